@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+using CALBETOR.Mobile.FL.Android.ViewModels.SubmitRecords;
+using CALBETOR.Mobile.FL.Android.Services.Logging;
+using CALBETOR.Mobile.FL.Android.Services.Settings;
+
+namespace CALBETOR.Mobile.FL.Android.Services.SubmitMenu
+{
+    /// <summary>
+    /// Builds the submit menu; an item is shown only when the company module and the user's role
+    /// both enable it.
+    /// </summary>
+    public class SubmitMenuService : ISubmitMenuService
+    {
+        #region Properties
+
+        private ILogService _logService;
+        private ISettingsService _settingsService;
+
+        #endregion
+
+        #region Constructor
+
+        public SubmitMenuService(ILogService logService, ISettingsService settingsService)
+        {
+            _logService = logService;
+            _settingsService = settingsService;
+        }
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Method to get the Submit Modules List
+        /// </summary>
+        /// <returns></returns>
+        public async Task<List<SubmitItemViewModel>> GetSubmitModulesListAsync()
+        {
+            // The list order here is the order of the menu items.
+            List<SubmitItemViewModel> _itemList = new List<SubmitItemViewModel>();
+
+            var clientModule = await _settingsService.GetClientModuleAsync();
+
+            var roleSetting = await _settingsService.GetRoleSettingsAsync();
+
+            // Throws if either settings object is null, as neither is checked.
+            if (clientModule.Timecard && roleSetting.IsTimecardEnabled)
+            {
+                _itemList.Add(new SubmitItemViewModel(Resource.Drawable.selector_submitmenu_timecard, Resource.String.timecard_title));
+            }
+
+            if (clientModule.ExpenseTracking && roleSetting.IsExpenseTrackingEnabled)
+            {
+                _itemList.Add(new SubmitItemViewModel(Resource.Drawable.selector_submitmenu_expense, Resource.String.submitrecord_expensetracking_title));
+            }
+
+            if (clientModule.Equipment && roleSetting.IsEquipmentEnabled)
+            {
+                _itemList.Add(new SubmitItemViewModel(Resource.Drawable.selector_submitmenu_equipment, Resource.String.equipment_title));
+            }
+
+            if (clientModule.Material && roleSetting.IsMaterialEnabled)
+            {
+                _itemList.Add(new SubmitItemViewModel(Resource.Drawable.selector_submitmenu_material, Resource.String.material_title));
+            }
+
+            // Purchase orders depend on the Timecard module; there is no module flag of their own
+            // here.
+            if (clientModule.Timecard && roleSetting.IsPurchaseOrderEnabled)
+            {
+                _itemList.Add(new SubmitItemViewModel(Resource.Drawable.selector_submitmenu_purchaseorder, Resource.String.purchase_order_title));
+            }
+
+            if (clientModule.Notes && roleSetting.IsJobNoteEnabled)
+            {
+                _itemList.Add(new SubmitItemViewModel(Resource.Drawable.selector_submitmenu_notes, Resource.String.note_title));
+            }
+
+            if (clientModule.Weather && roleSetting.IsWeatherEnabled)
+            {
+                _itemList.Add(new SubmitItemViewModel(Resource.Drawable.selector_submitmenu_weather, Resource.String.weather_title));
+            }
+
+            if (clientModule.Quantity && roleSetting.IsQuantityEnabled)
+            {
+                _itemList.Add(new SubmitItemViewModel(Resource.Drawable.selector_submitmenu_quantity_complete, Resource.String.quantity_title));
+            }
+
+            if (clientModule.Rfc && roleSetting.IsRFCEnabled)
+            {
+                // Both arguments are the title string resource, while every other item passes a
+                // drawable first.
+                _itemList.Add(new SubmitItemViewModel(Resource.String.rfc_title, Resource.String.rfc_title));
+            }
+
+            return _itemList;
+        }
+        #endregion
+    }
+}

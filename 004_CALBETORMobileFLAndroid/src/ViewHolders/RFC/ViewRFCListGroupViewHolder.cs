@@ -1,0 +1,20 @@
+using System;
+
+using Android.Widget;
+
+namespace CALBETOR.Mobile.FL.Android.ViewHolders.RFC
+{
+    /// <summary>
+    /// Java.Lang.Object group holder with references only. No events are wired here.
+    /// </summary>
+    public class ViewRFCListGroupViewHolder : Java.Lang.Object
+    {
+        public CheckBox GroupCheckBox { get; set; }
+
+        public TextView TitleTextView { get; set; }
+
+      public TextView HoursTextView { get; set; }
+
+      public ImageView ToggleImageView { get; set; }
+    }
+}

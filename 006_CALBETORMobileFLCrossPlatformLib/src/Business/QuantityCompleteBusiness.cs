@@ -1,0 +1,389 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using CALBETOR.Mobile.CrossPlatform.Common;
+using CALBETOR.Mobile.CrossPlatform.Common.Business;
+using CALBETOR.Mobile.FL.CrossPlatform.Library.Business;
+using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
+using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
+using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
+using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
+using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators;
+using CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO;
+using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
+
+namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
+{
+    public class QuantityCompleteBusiness : CommonBusiness, IQuantityCompleteBusiness
+    {
+        private IServicesBusiness _servicesBusiness;
+        private IRecentlyUsedItemsBusiness _recentlyUsedItemsBusiness;
+        private ISettingsBusiness _settingsBusiness;
+        private User UserInfo { get; set; }
+
+        private QuantityCompleteBusiness()
+        {
+        }
+
+        /// <summary>
+        /// This constructor leaves _servicesBusiness unset; only Factory assigns it.
+        /// </summary>
+        public QuantityCompleteBusiness(IDBOperations dbObj, IUserInformation userInformation, IRecentlyUsedItemsBusiness recentlyUsedItemsBusiness, ISettingsBusiness settingsBusiness)
+        {
+            _dbOperations = dbObj;
+            UserInfo = userInformation.UserInfo;
+            _recentlyUsedItemsBusiness = recentlyUsedItemsBusiness;
+            _settingsBusiness = settingsBusiness;
+        }
+
+        /// <summary>
+        /// Builds an instance from the stored auth model instead of injected user information. The
+        /// settings business needs UserInfo, so it is created after the user info call returns.
+        /// </summary>
+        public static async Task<QuantityCompleteBusiness> Factory(IDBOperations dbObj)
+        {
+            var toReturn = new QuantityCompleteBusiness();
+            toReturn._dbOperations = dbObj;
+            toReturn._servicesBusiness = new ServicesBusiness(dbObj);
+            toReturn._recentlyUsedItemsBusiness = new RecentlyUsedItemsBusiness(dbObj);
+            toReturn.UserInfo = await toReturn._servicesBusiness.GetUserInfo(toReturn._authModel.UserID, toReturn._authModel.AccessToken);
+            toReturn._settingsBusiness = await SettingsBusiness.Factory(dbObj, toReturn.UserInfo);
+            return toReturn;
+        }
+
+        public async Task<int> GetQuantityCompleteCount()
+        {
+            // Counts every non-deleted row on the device, with no company, client or user
+            // restriction, unlike the list query.
+            var _quantityCompletes = await _dbOperations.GetAsync<QuantityComplete>(x => x.IsDeleted == false);
+            return _quantityCompletes.Count;
+        }
+
+        /// <summary>
+        /// Builds the list query for the current user's company, client and user name, skipping
+        /// deleted rows. Jobs, phases, units and cost codes are left joined, so an entry with a
+        /// missing reference still comes back with null or empty descriptions instead of being
+        /// dropped.
+        /// </summary>
+        private string BuildQuantityCompleteQuery()
+        {
+            var t1 = "QuantityComplete";
+            var t2 = "Jobs";
+            var t3 = "Phases";
+            var t4 = "CostCodes";
+            var t5 = "JobBudgetPhaseCostCode";
+            var t6 = "UnitsOfMeasure";
+            var userName = UserInfo.UserName;
+            // Single quotes in the user name are doubled because the name is spliced into a quoted
+            // SQL literal below; an apostrophe such as O'Neil would otherwise end the string early
+            // and break the query.
+            if (userName.Contains("'"))
+                userName = userName.Replace("'", "''");
+            return $@"
+                SELECT DISTINCT {t1}.{nameof(QuantityComplete.ClientNo)},
+                       {t1}.{nameof(QuantityComplete.UserNo)},
+	                   {t1}.{nameof(QuantityComplete.CompanyRowID)},
+	                   {t1}.{nameof(QuantityComplete.CreateDate)},
+	                   {t1}.{nameof(QuantityComplete.Note)},
+	                   {t1}.{nameof(QuantityComplete.QuantityDate)},
+	                   {t1}.{nameof(QuantityComplete.UpdateDate)},
+	                   {t1}.{nameof(QuantityComplete.Quantity)},
+	                   {t1}.{nameof(QuantityComplete.IsSelected)},
+	                   {t1}.{nameof(QuantityComplete.IsSynced)},
+                       {t1}.{nameof(QuantityComplete.IsSubmitted)},
+	                   {t1}.{nameof(QuantityComplete.IsValid)},
+                       {t1}.{nameof(QuantityComplete.ID)},
+	                   {t1}.{nameof(QuantityComplete.IsDeleted)},
+                       {t2}.job_no as {nameof(QuantityComplete.JobNo)},
+                       {t2}.cost_code_method as {nameof(QuantityComplete.CostCodeMethod)},
+                       IfNull({t2}.job_full_description, '') as {nameof(QuantityComplete.job_full_description)},
+                       {t6}.unit_no as {nameof(QuantityComplete.UnitNo)},
+                       IfNull({t6}.unit_of_measure_full_description, '') as {nameof(QuantityComplete.unit_of_measure_full_description)},
+					   {t3}.phase_no as {nameof(QuantityComplete.PhaseNo)},
+	                   (CASE WHEN {t2}.cost_code_method = '{FLBusinessHelper.JOB_BUDGETED_COST_CODE_METHOD}' 
+                              THEN trim({t5}.phase_no) || ' - ' || {t5}.PhaseName          
+                              ELSE {t3}.phase_full_description 
+                              END) as {nameof(QuantityComplete.phase_full_description)},
+						{t4}.cost_code_no as {nameof(QuantityComplete.CostCodeNo)},
+						 (CASE WHEN {t2}.cost_code_method = '{FLBusinessHelper.JOB_BUDGETED_COST_CODE_METHOD}'
+                              THEN trim({t5}.cost_code_no) || ' - ' || {t5}.CostCodeName
+                              ELSE {t4}.cost_code_full_description                              
+                              END) as {nameof(QuantityComplete.cost_code_full_description)},
+					  (trim({t5}.phase_no) || ' - ' || {t5}.PhaseName) as {nameof(QuantityComplete.job_phase_full_description)},
+                      (trim({t5}.cost_code_no) || ' - ' || {t5}.CostCodeName) as {nameof(QuantityComplete.job_cost_code_full_description)}
+                FROM {t1}  
+                LEFT JOIN {t2} ON {t2}.job_no = {t1}.{nameof(QuantityComplete.JobNo)}
+                LEFT JOIN {t3} ON {t3}.phase_no = {t1}.{nameof(QuantityComplete.PhaseNo)}
+                LEFT JOIN {t6} ON {t6}.unit_no = {t1}.{nameof(QuantityComplete.UnitNo)}
+                LEFT JOIN {t4} ON {t4}.cost_code_no = {t1}.{nameof(QuantityComplete.CostCodeNo)}
+                LEFT JOIN {t5} ON {t5}.job_no = {t1}.{nameof(QuantityComplete.JobNo)}
+                AND {t5}.phase_no = IfNull({t1}.{nameof(QuantityComplete.PhaseNo)}, '         1')
+                AND {t5}.cost_code_no = {t1}.{nameof(QuantityComplete.CostCodeNo)}
+                WHERE {t1}.{nameof(QuantityComplete.CompanyRowID)} = {UserInfo.CompanyRowID} AND {t1}.{nameof(QuantityComplete.IsDeleted)} = 0
+                AND {t1}.{nameof(QuantityComplete.ClientNo)} = '{UserInfo.ClientID}' AND {t1}.{nameof(QuantityComplete.UserNo)} = '{userName}'";
+        }
+
+        /// <summary>
+        /// listOnly skips the role-filter pass, so list results may still carry jobs and cost codes
+        /// that the detail views would blank. id and jobNo have their quotes doubled before they
+        /// are appended to the SQL.
+        /// </summary>
+        private async Task<List<QuantityComplete>> GetQuantityCompleteAsync(bool listOnly, string id = null, string jobNo = null)
+        {
+            var t1 = "QuantityComplete";
+
+            var quantityCompletes = BuildQuantityCompleteQuery();
+
+            if (id != null)
+                quantityCompletes = $"{quantityCompletes} AND {t1}.ID = '{id.Replace("'", "''")}'";
+            if (jobNo != null)
+                quantityCompletes = $"{quantityCompletes} AND {t1}.JobNo = '{jobNo.Replace("'", "''")}'";
+
+            var updatedQuantityComplete = await _dbOperations.QueryAsync<QuantityComplete>(quantityCompletes);
+
+            if (!listOnly)
+                await EmptyFilteredMaterialMaintenanceKeys(updatedQuantityComplete);
+
+            return updatedQuantityComplete;
+        }
+
+        /// <summary>
+        /// Mutates the given entries in place, blanking job and cost code values that the current
+        /// role's filters do not allow.
+        /// </summary>
+        private async Task EmptyFilteredMaterialMaintenanceKeys(List<QuantityComplete> quantityCompletes)
+        {
+            MaintenanceBusiness maintenanceBusiness = await MaintenanceBusiness.Factory(_dbOperations);
+            var jobs = await maintenanceBusiness.GetJobsAsync(true, null, null);
+            // The two lists differ on purpose: jobs is the role-filtered list narrowed to the jobs
+            // in these entries and decides whether the job number stays visible, while
+            // jobsUnfiltered supplies the job itself for the cost code method and the budgeted
+            // check.
+            var updatedJobNos = quantityCompletes.Select(o => o.JobNo);
+            jobs = jobs.Where(o => updatedJobNos.Contains(o.job_no)).ToList();
+            var jobsUnfiltered = await _dbOperations.GetAsync<Jobs>(j => j.company_no == UserInfo.CompanyNo && j.IsDeleted == false);
+
+            string userRoleIdString = UserInfo.RoleID.ToString();
+
+            var costCodesUnfiltered = await _dbOperations.GetAsync<CostCodes>(o => o.company_no == UserInfo.CompanyNo && o.IsDeleted == false);
+            var jobCostCodeFiltersUnfiltered =
+                await
+                    _dbOperations.GetAsync<JobCostCodeFilter>(
+                        o => o.RoleID == userRoleIdString && o.IsDeleted == false);
+
+            CompanySetting costCodesCompanySettings = await _settingsBusiness.GetCompanySettingsAsync();
+
+            foreach (var qc in quantityCompletes)
+            {
+                Jobs job = jobs.FirstOrDefault(j => j.job_no == qc.JobNo);
+                Jobs unfilteredJob = jobsUnfiltered.FirstOrDefault(j => j.job_no == qc.JobNo);
+
+                // unfilteredJob comes from the unfiltered job list, so the cost code method is
+                // still found when the role filter hides the job. If the job number matches no job
+                // at all, unfilteredJob is null and reading cost_code_method throws.
+                var filteredCostCodeNumbers = maintenanceBusiness.FilterCostCodes(costCodesUnfiltered, jobCostCodeFiltersUnfiltered, costCodesCompanySettings, unfilteredJob.cost_code_method, qc.JobNo, qc.PhaseNo);
+
+                if (qc.JobNo != null && FLBusinessHelper.IsJobBudgeted(unfilteredJob))
+                {
+                    qc.phase_full_description = qc.job_phase_full_description ?? "";
+                    // On budgeted jobs the phase and cost code text come from the job budget rows
+                    // rather than the master tables. A cost code that is filtered out keeps its
+                    // master description, or empty if that is null.
+                    qc.cost_code_full_description = (!filteredCostCodeNumbers.Contains(qc.CostCodeNo)) ? qc.cost_code_full_description ?? "" : qc.job_cost_code_full_description;
+                }
+                else
+                {
+                    // On non-budgeted jobs a filtered-out cost code gets an empty description.
+                    qc.cost_code_full_description = (!filteredCostCodeNumbers.Contains(qc.CostCodeNo)) ? "" : qc.cost_code_full_description ?? "";
+                }
+
+                // A cost code outside the filtered set is blanked as well as its description, so
+                // an entry never shows a code the role is not allowed to see.
+                qc.CostCodeNo = filteredCostCodeNumbers.FirstOrDefault(x => x == qc.CostCodeNo) ?? "";
+                qc.job_full_description = (job == null) ? "" : qc.job_full_description;
+                // This clears the job after the cost code work above, which still needed the
+                // original JobNo. A job outside the role filter shows as an empty job number and
+                // description.
+                qc.JobNo = (job == null) ? "" : job.job_no;
+            }
+        }
+
+        public async Task<List<QuantityComplete>> GetQuantityCompleteAsync()
+        {
+            if (!await HasAccess())
+                throw new ForbiddenOperationException();
+
+            return await GetQuantityCompleteAsync(false);
+        }
+
+        public async Task<QuantityComplete> GetQuantityCompleteByIdAsync(string id)
+        {
+            if (!await HasAccess())
+                throw new ForbiddenOperationException();
+
+            var quantityCompletes = await GetQuantityCompleteAsync(false, id);
+            return quantityCompletes.FirstOrDefault();
+        }
+
+        public async Task<List<QuantityComplete>> GetQuantityCompleteListAsync()
+        {
+            if (!await HasAccess())
+                throw new ForbiddenOperationException();
+
+            return await GetQuantityCompleteAsync(true);
+        }
+
+        public async Task<List<QuantityComplete>> GetQuantityCompleteByJobNoAsync(string jobNo)
+        {
+            if (!await HasAccess())
+                throw new ForbiddenOperationException();
+
+            return await GetQuantityCompleteAsync(false, null, jobNo);
+        }
+
+        public async Task<MultiTransactionResult<QuantityComplete>> SaveQuantityComplete(List<QuantityComplete> quantityList,
+            bool saveRecentlyUsedMaintenanceItems)
+        {
+            if (!await HasAccess())
+                throw new ForbiddenOperationException();
+
+            var result = new MultiTransactionResult<QuantityComplete>();
+
+            // User and sync fields are stamped before validation, so the validator sees the final
+            // values.
+            FLBusinessHelper.UpdateCloudRecordsWithUserAndSyncInformation(quantityList, UserInfo);
+
+            CompanySetting companySettings = await _settingsBusiness.GetCompanySettingsAsync();
+
+            var validationResult = FLValidator.ValidateQuantityCompletes(quantityList, companySettings);
+
+            // Invalid records are reported back and not saved, but they do not stop the valid ones
+            // from saving.
+            if (validationResult.InvalidRecords.Any())
+                result.ErrorResult.InvalidObjects.AddRange(validationResult.InvalidRecords);
+
+            var validQuantityCompletes = validationResult.ValidRecords;
+
+            if (validQuantityCompletes.Count > 0)
+            {
+                var successfulQuantityCompletes = await _dbOperations.SaveAsync(validQuantityCompletes, false);
+                result.SuccessResult.AddRange(successfulQuantityCompletes);
+
+                if (saveRecentlyUsedMaintenanceItems)
+                {
+                    // Recent items are pushed for every valid record, not only the ones the save
+                    // returned. Each entry pushes four items: job, phase, cost code and unit.
+                    foreach (var record in validQuantityCompletes)
+                    {
+                        await _recentlyUsedItemsBusiness.PushRecentlyUsedItemAsync(typeof(Jobs).Name, record.JobNo,
+                            UserInfo);
+                        await _recentlyUsedItemsBusiness.PushRecentlyUsedItemAsync(typeof(Phases).Name, record.PhaseNo,
+                            UserInfo);
+                        await _recentlyUsedItemsBusiness.PushRecentlyUsedItemAsync(typeof(CostCodes).Name, record.CostCodeNo,
+                            UserInfo);
+                        await _recentlyUsedItemsBusiness.PushRecentlyUsedItemAsync(typeof(UnitsOfMeasure).Name, record.UnitNo,
+                            UserInfo);
+                    }
+                }
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Deletion is soft: the row is flagged, stamped with the UTC device time and marked
+        /// unsynced so the flag reaches the server. Blank and unknown IDs are skipped quietly, and
+        /// the method always returns true.
+        /// </summary>
+        public async Task<bool> DeleteQuantityComplete(List<string> recordIds, bool submitted)
+        {
+            if (!await HasAccess())
+                throw new ForbiddenOperationException();
+
+            List<QuantityComplete> Items = new List<QuantityComplete>();
+
+            foreach (var recordId in recordIds)
+            {
+                if (!string.IsNullOrWhiteSpace(recordId))
+                {
+                    var DeviceTimeStamp = DateTime.Now.ToUniversalTime();
+                    var Item = await _dbOperations.GetAsync<QuantityComplete>(recordId);
+                    if (Item != null)
+                    {
+                        Item.IsDeleted = true;
+                        // Submitting reuses the delete path. A submitted entry is both deleted and
+                        // submitted, which hides it from the lists while it still syncs.
+                        if(submitted)
+                        {
+                            Item.IsSubmitted = true;
+                        }
+                        Item.UpdateDate = DeviceTimeStamp;
+                        Item.IsSynced = false;
+                        Items.Add(Item);
+                    }
+                }
+            }
+            
+            if (Items.Count > 0)
+                await _dbOperations.SaveAsync(Items, false);
+
+            return true;
+        }
+
+        public async Task<bool> SubmitQuantityComplete(List<string> ids)
+        {
+            if (!await HasAccess())
+                throw new ForbiddenOperationException();
+
+            if (ids.Count > 0)
+            {
+                MaintenanceBusiness maintenanceBusiness =  await MaintenanceBusiness.Factory(_dbOperations);
+                List<string> recordIdsToDelete = new List<string>();
+                // Null and empty IDs are removed before the lookup. Only rows that exist and are
+                // not already deleted get submitted, so repeated or stale IDs do nothing.
+                ids = UtilityService.FilterOutNullAndEmptyFromStringList(ids);
+                foreach (var recordToDelete in (await _dbOperations.GetAsync<QuantityComplete>(i => ids.Contains(i.ID) && i.IsDeleted == false)).ToList())
+                {
+                    if (recordToDelete != null)
+                    {
+                        recordIdsToDelete.Add(recordToDelete.ID);
+                    }
+                }
+
+                await DeleteQuantityComplete(recordIdsToDelete, true);
+            }
+
+            return true;
+        }
+
+        public async Task<bool> SubmitAllQuantityComplete()
+        {
+            if (!await HasAccess())
+                throw new ForbiddenOperationException();
+
+            // This loads every stored entry and filters in memory to the current user's
+            // non-deleted, unsubmitted rows. Unlike the SQL query, UserNo is compared to the raw
+            // user name here, with no quote doubling.
+            var quantityCompletes = (await _dbOperations.GetAsync<QuantityComplete>())
+                .Where(
+                    o =>
+                        o.CompanyRowID == UserInfo.CompanyRowID && o.UserNo == UserInfo.UserName &&
+                        o.ClientNo == UserInfo.ClientID && !o.IsDeleted && !o.IsSubmitted);
+
+            return (quantityCompletes.Any())
+                ? await SubmitQuantityComplete(new List<string>(quantityCompletes.Select(i => i.ID)))
+                : true;
+        }
+
+        /// <summary>
+        /// A missing role settings record counts as no access, so every public method then throws
+        /// ForbiddenOperationException.
+        /// </summary>
+        private async Task<bool> HasAccess()
+        {
+            var roleSettings = await _settingsBusiness.GetRoleSettingsAsync();
+            return roleSettings?.IsQuantityEnabled ?? false;
+        }
+    }
+}

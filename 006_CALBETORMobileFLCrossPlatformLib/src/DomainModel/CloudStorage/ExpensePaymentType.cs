@@ -1,0 +1,33 @@
+using System;
+using CALBETOR.Mobile.Common.Domain.Library.Contracts;
+using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
+using CALBETOR.Mobile.FL.Domain.Library.Helper;
+using SQLite;
+
+namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage
+{
+    /// <summary>
+    /// Local SQLite row for an expense payment type. Sync state goes to the base class through the
+    /// explicit interface members.
+    /// </summary>
+    public class ExpensePaymentType: Domain.Library.CloudStorage.ExpensePaymentType, ISyncTable, IBaseTable
+    {
+        /// <summary>
+        /// String primary key that hides the base ID for SQLite-net.
+        /// </summary>
+        [SQLite.PrimaryKey]
+        public new string ID { get; set; }
+
+        DateTime ISyncTable.UpdateDate
+        {
+            get { return base.UpdateDate; }
+            set { base.UpdateDate = value; }
+        }
+
+        bool ISyncTable.IsSynced
+        {
+            get { return base.IsSynced; }
+            set { base.IsSynced = value; }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using CloudStorage = CALBETOR.Mobile.FL.Domain.Library.CloudStorage.Settings;
+
+
+namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings
+{
+    /// <summary>
+    /// Local type for the equipment group transaction view model; it adds nothing to the base.
+    /// </summary>
+    public class EquipmentGroupTransactionViewModel : CloudStorage.EquipmentGroupTransactionViewModel
+    {
+        public EquipmentGroupTransactionViewModel()
+        {}
+    }
+}

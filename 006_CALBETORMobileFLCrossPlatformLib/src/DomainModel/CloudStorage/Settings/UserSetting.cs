@@ -1,0 +1,26 @@
+using System;
+using CasSettings = CALBETOR.Mobile.FL.Domain.Library.CloudStorage.Settings;
+using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
+using SQLite;
+
+namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings
+{
+    /// <summary>
+    /// Local SQLite row for user settings, keyed by the redeclared string ID.
+    /// </summary>
+    public class UserSetting : CasSettings.UserSetting, ISyncTable
+    {
+        [PrimaryKey]
+        public new string ID { get; set; }
+
+        /// <summary>
+        /// OriginalId is not stored in the table and is lost on reload.
+        /// </summary>
+        [Ignore]
+        public string OriginalId { get; set; }
+
+        DateTime ISyncTable.UpdateDate { get => base.UpdateDate; set => base.UpdateDate = value; }
+
+        Boolean ISyncTable.IsSynced { get => base.IsSynced; set => base.IsSynced = value; }
+    }
+}

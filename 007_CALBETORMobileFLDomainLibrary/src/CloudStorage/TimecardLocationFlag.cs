@@ -1,0 +1,17 @@
+namespace CALBETOR.Mobile.FL.Domain.Library.CloudStorage
+{
+    /// <summary>
+    /// TimecardLocationFlag
+    /// </summary>
+    public enum TimecardLocationFlag
+    {
+        /// <summary>
+        /// HighAccuracy is the zero value, so an unset flag reads as HighAccuracy. The members are
+        /// not in accuracy order, so code should compare them by name, not by numeric value.
+        /// </summary>
+        HighAccuracy,
+        Unavailable,
+        Auto,
+        LowAccuracy
+    }
+}
