@@ -24,6 +24,11 @@ public class GoogleLocation
     public string lng { get; set; }
 }
 
+public class GoogleResults
+{
+    public GoogleGeometry geometry { get; set; }
+}
+
 public class GoogleResponse
 {
     public string status { get; set; }
@@ -55,6 +60,43 @@ public class Data
 	public List<object> hazard { get; set; }
 	public List<object> hazardUrl { get; set; }
 	public List<string> text { get; set; }
+}
+
+/// <summary>
+/// Latest observation from the weather service; every value arrives as text.
+/// </summary>
+public class Currentobservation
+{
+	public string Date { get; set; }
+	public string Temp { get; set; }
+	public string Winds { get; set; }
+	public string Windd { get; set; }
+	public string Relh { get; set; }
+	public string Weather { get; set; }
+}
+
+/// <summary>
+/// The weather service's JSON answer (FcstType=json).
+/// </summary>
+public class WeatherReturnObject
+{
+	public Currentobservation currentobservation { get; set; }
+	public Time time { get; set; }
+	public Data data { get; set; }
+}
+
+/// <summary>
+/// Current conditions or one forecast period, as handed to callers.
+/// </summary>
+public class Weather
+{
+	public DateTime Date { get; set; }
+	public string Temperature { get; set; }
+	public string WindSpeed { get; set; }
+	public string WindDirection { get; set; }
+	public string Humidity { get; set; }
+	public string Conditions { get; set; }
+	public string Icon { get; set; }
 }
 
 public class Time
@@ -89,6 +131,12 @@ public class WeatherService
     /// </summary>
     private string GoogleApiKey { get; set; }
 
+    /// <summary>
+    /// Address of the weather service's MapClick.php and of the geocoding service.
+    /// </summary>
+    public string WeatherUrl { get; set; } = @"http://forecast.weather.gov/MapClick.php";
+    public string GeocodingUrl { get; set; } = "https://maps.googleapis.com/maps/api/geocode/json";
+
     public WeatherService(string googleApiKey)
     {
         GoogleApiKey = googleApiKey;
@@ -117,7 +165,7 @@ public class WeatherService
 
             // Latitude and longitude are appended through the current culture's number formatting.
             // The HTTP endpoint is queried with FcstType=json.
-            var URL = @"http://forecast.weather.gov/MapClick.php?lat=" + weatherLocation.Latitude + "&lon=" + weatherLocation.Longitude + "&FcstType=json";
+            var URL = WeatherUrl + "?lat=" + weatherLocation.Latitude + "&lon=" + weatherLocation.Longitude + "&FcstType=json";
 
             WeatherReturnObject myDeserializedClass = JsonConvert.DeserializeObject<WeatherReturnObject>(DownloadFromURL(URL));
 
@@ -141,7 +189,7 @@ public class WeatherService
         {
             weatherLocation = CheckLocationObject(weatherLocation);
 
-            var URL = @"http://forecast.weather.gov/MapClick.php?lat=" + weatherLocation.Latitude + "&lon=" + weatherLocation.Longitude + "&FcstType=json";
+            var URL = WeatherUrl + "?lat=" + weatherLocation.Latitude + "&lon=" + weatherLocation.Longitude + "&FcstType=json";
 
             WeatherReturnObject myDeserializedClass = JsonConvert.DeserializeObject<WeatherReturnObject>(DownloadFromURL(URL));
 
@@ -324,7 +372,7 @@ public class WeatherService
         double latitude = 0;
 
         // The postal code is appended to the query unescaped.
-        string googleUrl = "https://maps.googleapis.com/maps/api/geocode/json?address=" + weatherLocation.ZipCode + "&key=" + GoogleApiKey;
+        string googleUrl = GeocodingUrl + "?address=" + weatherLocation.ZipCode + "&key=" + GoogleApiKey;
         GoogleResponse userGeoLocation = JsonConvert.DeserializeObject<GoogleResponse>(DownloadFromURL(googleUrl));
 
         // Takes only the first geocoding result. An empty or missing results array throws, and the
