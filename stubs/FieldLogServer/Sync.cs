@@ -1,0 +1,261 @@
+// Stand-in for the field-log API's sync service: for each table named in a sync request it stores
+// the rows the device pushed, echoes them back, and adds the rows of that table changed since the
+// request's LastSyncDate within the user's client and company.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace FieldLogServer
+{
+    /// <summary>
+    /// The signed-in user as the app's tables describe them.
+    /// </summary>
+    public class UserContext
+    {
+        public int UserID { get; set; }
+        public string UserName { get; set; }
+        public string ClientID { get; set; }
+        public int ClientRowID { get; set; }
+        public int CompanyRowID { get; set; }
+        public int CompanyNo { get; set; }
+        public string EmployeeNo { get; set; }
+        public int RoleID { get; set; }
+
+        public static UserContext Load(TableStore store, int userId)
+        {
+            var companyUser = store.Rows("CompanyUsers").FirstOrDefault(r => (int?)r["UserID"] == userId && !IsDeleted(r));
+            if (companyUser == null)
+            {
+                return null;
+            }
+            var user = store.Rows("Users").FirstOrDefault(r => (int?)r["UserID"] == userId);
+            var clientRowId = (int)companyUser["ClientRowID"];
+            var companyRowId = (int)companyUser["CompanyRowID"];
+            var client = store.Rows("Clients").FirstOrDefault(r => (int?)r["ClientRowID"] == clientRowId);
+            var company = store.Rows("Companies").FirstOrDefault(r => (int?)r["CompanyRowID"] == companyRowId);
+            var role = store.Rows("UserRoles").FirstOrDefault(r => (int?)r["UserID"] == userId);
+            int.TryParse((string)company?["DatabaseCompanyNo"], out var companyNo);
+            return new UserContext
+            {
+                UserID = userId,
+                UserName = (string)user?["UserName"],
+                EmployeeNo = (string)user?["EmployeeNo"],
+                ClientID = (string)client?["ClientID"],
+                ClientRowID = clientRowId,
+                CompanyRowID = companyRowId,
+                CompanyNo = companyNo,
+                RoleID = (int?)role?["RoleID"] ?? 0
+            };
+        }
+
+        /// <summary>
+        /// A row belongs to the user's client and company unless one of its client or company
+        /// fields names another.
+        /// </summary>
+        public bool InScope(JObject row)
+        {
+            return Matches(row, "ClientRowID", ClientRowID) &&
+                   Matches(row, "CompanyRowID", CompanyRowID) &&
+                   Matches(row, "company_no", CompanyNo) &&
+                   Matches(row, "ClientNo", ClientID);
+        }
+
+        private static bool Matches(JObject row, string field, object value)
+        {
+            var token = row[field];
+            return token == null || token.Type == JTokenType.Null || string.Equals(token.ToString().Trim(), value?.ToString(), StringComparison.OrdinalIgnoreCase);
+        }
+
+        public static bool IsDeleted(JObject row) => (bool?)row["IsDeleted"] ?? false;
+    }
+
+    public class Sync
+    {
+        /// <summary>
+        /// Tables whose rows get whole-number IDs from the server; a device row sent with its own
+        /// GUID is stored under a new server ID and answered with a GuidLookup.
+        /// </summary>
+        private static readonly HashSet<string> ServerIdTables = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "EmployeeGroup", "EmployeeGroupMember", "EquipmentGroup", "EquipmentGroupMember", "UserDefault", "RecentlyUsedItems"
+        };
+
+        private readonly TableStore _store;
+
+        public Sync(TableStore store)
+        {
+            _store = store;
+        }
+
+        /// <summary>
+        /// Answers a request object whose properties are sync collections (Data, LastSyncDate),
+        /// one per table. GuidLookups is added when the request had a GuidLookups list.
+        /// </summary>
+        public JObject SyncCollections(JObject request, UserContext user, Func<string, JObject, bool> filter = null)
+        {
+            var response = new JObject();
+            var guidLookups = new JArray();
+            foreach (var property in request.Properties())
+            {
+                if (property.Value is JObject collection && (collection.ContainsKey("Data") || collection.ContainsKey("LastSyncDate")))
+                {
+                    response[property.Name] = SyncTable(property.Name, collection, user, guidLookups, filter);
+                }
+            }
+            if (request.ContainsKey("GuidLookups"))
+            {
+                response["GuidLookups"] = guidLookups;
+            }
+            return response;
+        }
+
+        /// <summary>
+        /// Stores and echoes the pushed rows of one table and adds its rows changed since the
+        /// collection's LastSyncDate.
+        /// </summary>
+        public JObject SyncTable(string table, JObject collection, UserContext user, JArray guidLookups, Func<string, JObject, bool> filter = null)
+        {
+            var syncTime = DateTime.UtcNow;
+            var since = ParseUtc((string)collection["LastSyncDate"]) ?? DateTime.MinValue;
+            var pushed = (collection["Data"] as JArray)?.Children<JObject>().ToList() ?? new List<JObject>();
+
+            foreach (var row in pushed)
+            {
+                var id = (string)row["ID"];
+                if (ServerIdTables.Contains(table) && !int.TryParse(id, out _))
+                {
+                    var serverId = _store.NextIntId(table).ToString();
+                    guidLookups?.Add(new JObject { ["ID"] = id, ["ServerID"] = serverId, ["IsDeleted"] = false });
+                    row["ID"] = serverId;
+                }
+                row["IsSynced"] = true;
+                _store.Upsert(table, row);
+                OnStored(table, row, user);
+            }
+
+            var pushedIds = new HashSet<string>(pushed.Select(r => (string)r["ID"]));
+            var data = new JArray(pushed);
+            foreach (var row in _store.RowsChangedSince(table, since))
+            {
+                if (!pushedIds.Contains((string)row["ID"]) && user.InScope(row) && (filter == null || filter(table, row)))
+                {
+                    data.Add(row);
+                }
+            }
+
+            return new JObject
+            {
+                ["Data"] = data,
+                ["LastSyncDate"] = syncTime.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture),
+                ["SyncError"] = false,
+                ["ApiParameters"] = collection["ApiParameters"]
+            };
+        }
+
+        /// <summary>
+        /// A time card sent for approval opens one vote for each approver of its approval group.
+        /// </summary>
+        private void OnStored(string table, JObject row, UserContext user)
+        {
+            if (!string.Equals(table, "Timecard", StringComparison.OrdinalIgnoreCase) ||
+                !((bool?)row["IsApproval"] ?? false) || UserContext.IsDeleted(row) || (int?)row["ApprovalGroupID"] == null)
+            {
+                return;
+            }
+
+            var groupId = (int)row["ApprovalGroupID"];
+            var group = _store.Find("ApprovalGroup", groupId.ToString());
+            var approvers = _store.Rows("ApprovalGroupApprover").Where(a => (int?)a["ApprovalGroupID"] == groupId && !UserContext.IsDeleted(a)).ToList();
+            var votes = _store.Rows("ApprovalGroupApprovalVote");
+            var newVotes = new List<JObject>();
+            var nextVoteId = votes.Select(v => (int?)v["ApprovalGroupApprovalVoteID"] ?? 0).DefaultIfEmpty(0).Max() + 1;
+            foreach (var approver in approvers)
+            {
+                var approverId = int.Parse((string)approver["ID"]);
+                if (votes.Any(v => (string)v["TimecardRecordID"] == (string)row["RecordID"] &&
+                                   (int?)v["ApprovalGroupApproverID"] == approverId &&
+                                   (string)v["TimecardVersionGUID"] == (string)row["TimecardVersionGUID"]))
+                {
+                    continue;
+                }
+
+                var vote = new JObject();
+                foreach (var field in new[] { "TimecardVersionGUID", "EmployeeNo", "EarnTypeNo", "Amount", "JCQuantity", "Hours", "JobNo", "PhaseNo",
+                                              "CostCodeNo", "TradeNo", "ShiftNo", "EquipmentNo", "StartTime", "StopTime", "TimecardDate", "TimecardTime",
+                                              "Format", "TCDescription", "GroupID", "TimecardType", "ExpenseCategoryID", "ExpensePaymentTypeID",
+                                              "StartOdometer", "EndOdometer", "RateQuantity", "ClientNo" })
+                {
+                    vote[field] = row[field];
+                }
+                var now = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
+                vote["ID"] = Guid.NewGuid().ToString();
+                vote["ApprovalGroupApprovalVoteID"] = nextVoteId++;
+                vote["ClientRowID"] = user.ClientRowID;
+                vote["CompanyRowID"] = user.CompanyRowID;
+                vote["TimecardRecordID"] = row["RecordID"];
+                vote["ApprovalGroupID"] = groupId;
+                vote["ApprovalGroupApproverID"] = approverId;
+                vote["RecordID"] = Guid.NewGuid().ToString();
+                vote["Status"] = 0;
+                vote["UserId"] = approver["UserID"];
+                vote["ApproverUsername"] = _store.Rows("Users").FirstOrDefault(u => (int?)u["UserID"] == (int?)approver["UserID"])?["UserName"];
+                vote["TotalRequiredApprovers"] = approvers.Count;
+                vote["TotalApprovals"] = 0;
+                vote["ApprovalVoteMethod"] = group?["ApprovalVoteMethod"] ?? 0;
+                vote["CreatedBy"] = user.UserName;
+                vote["CreateDate"] = now;
+                vote["UpdateDate"] = now;
+                vote["ModifiedOn"] = now;
+                vote["IsSubmitted"] = false;
+                vote["IsSynced"] = true;
+                vote["IsValid"] = true;
+                vote["IsDeleted"] = false;
+                newVotes.Add(vote);
+            }
+            if (newVotes.Any())
+            {
+                _store.Upsert("ApprovalGroupApprovalVote", newVotes);
+            }
+        }
+
+        /// <summary>
+        /// Time cards, locations, votes and images that belong to approval groups where the user is
+        /// an approver.
+        /// </summary>
+        public Func<string, JObject, bool> ApprovalFilter(UserContext user)
+        {
+            var groupIds = new HashSet<int>(_store.Rows("ApprovalGroupApprover")
+                .Where(a => (int?)a["UserID"] == user.UserID && !UserContext.IsDeleted(a))
+                .Select(a => (int)a["ApprovalGroupID"]));
+            var recordIds = new HashSet<string>(_store.Rows("Timecard")
+                .Where(t => ((bool?)t["IsApproval"] ?? false) && groupIds.Contains((int?)t["ApprovalGroupID"] ?? 0))
+                .Select(t => ((string)t["RecordID"])?.ToLowerInvariant()), StringComparer.OrdinalIgnoreCase);
+
+            return (table, row) =>
+            {
+                switch (table.ToLowerInvariant())
+                {
+                    case "timecard":
+                        return ((bool?)row["IsApproval"] ?? false) && groupIds.Contains((int?)row["ApprovalGroupID"] ?? 0);
+                    case "approvalgroupapprovalvote":
+                        return groupIds.Contains((int?)row["ApprovalGroupID"] ?? 0);
+                    default:
+                        return recordIds.Contains((string)row["TimecardRecordID"] ?? "");
+                }
+            };
+        }
+
+        public static DateTime? ParseUtc(string text)
+        {
+            if (string.IsNullOrWhiteSpace(text))
+            {
+                return null;
+            }
+            return DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out var value)
+                ? value
+                : (DateTime?)null;
+        }
+    }
+}
