@@ -113,10 +113,10 @@ namespace FieldLogServer
             });
             foreach (var route in new[] { "/Sync/Cloud", "/Sync/CloudMigration", "/Sync/Maintenance", "/Sync/MaintenanceMigration", "/Sync/CreatePreProcessedSQLLiteDB" })
             {
-                api.MapPost(route, async (HttpContext context) =>
+                api.MapPost(route, async Task<IResult> (HttpContext context) =>
                     Identity.Json(sync.SyncCollections((JObject)await ReadJson(context.Request), CurrentUser(context))));
             }
-            api.MapPost("/Sync/TCApprovals", async (HttpContext context) =>
+            api.MapPost("/Sync/TCApprovals", async Task<IResult> (HttpContext context) =>
             {
                 var user = CurrentUser(context);
                 var request = (JObject)await ReadJson(context.Request);
@@ -125,7 +125,7 @@ namespace FieldLogServer
                 var response = sync.SyncCollections(request, user, (table, row) => (filter ??= sync.ApprovalFilter(user))(table, row));
                 return Identity.Json(response);
             });
-            api.MapPost("/Sync/Timecards", async (HttpContext context) =>
+            api.MapPost("/Sync/Timecards", async Task<IResult> (HttpContext context) =>
             {
                 var user = CurrentUser(context);
                 var collection = (JObject)await ReadJson(context.Request);
@@ -184,7 +184,7 @@ namespace FieldLogServer
                     ? Results.NotFound()
                     : Identity.Json(new JObject { ["Lat"] = ((double)match["Latitude"]).ToString(CultureInfo.InvariantCulture), ["Lng"] = ((double)match["Longitude"]).ToString(CultureInfo.InvariantCulture) });
             });
-            api.MapPost("/GeoTagging/Report", async (HttpContext context) =>
+            api.MapPost("/GeoTagging/Report", async Task<IResult> (HttpContext context) =>
                 Identity.Json(GeotaggingReport(store, CurrentUser(context), (JObject)await ReadJson(context.Request))));
 
             // Purchase order numbers count up per job.
@@ -204,7 +204,7 @@ namespace FieldLogServer
             });
 
             // Expense images live in a container per client and company on the storage emulator.
-            api.MapGet("/Expenses/GetSharedAccesSignature", async (HttpContext context) =>
+            api.MapGet("/Expenses/GetSharedAccesSignature", async Task<IResult> (HttpContext context) =>
             {
                 var user = CurrentUser(context);
                 var container = new BlobContainerClient(new Uri($"{blobEndpoint}/{user.ClientRowID}-{user.CompanyNo}"), new StorageSharedKeyCredential(DevStorageAccount, DevStorageKey));
@@ -217,7 +217,7 @@ namespace FieldLogServer
                 }.ToSasQueryParameters(new StorageSharedKeyCredential(DevStorageAccount, DevStorageKey)).ToString();
                 return Identity.Json(new JObject { ["SasUrl"] = $"{container.Uri}?{sas}", ["SasToken"] = "?" + sas });
             });
-            api.MapPost("/Expenses/ResizeImageMessage", async (HttpContext context) =>
+            api.MapPost("/Expenses/ResizeImageMessage", async Task<IResult> (HttpContext context) =>
             {
                 // The app sends the message as a JSON string holding the message's own JSON.
                 var body = await ReadJson(context.Request);
@@ -230,7 +230,7 @@ namespace FieldLogServer
             });
 
             // Images
-            api.MapPost("/Image/SaveImages", async (HttpContext context) =>
+            api.MapPost("/Image/SaveImages", async Task<IResult> (HttpContext context) =>
             {
                 var images = ((JArray)await ReadJson(context.Request)).Children<JObject>().ToList();
                 foreach (var image in images)
@@ -260,7 +260,7 @@ namespace FieldLogServer
             // Signatures
             api.MapGet("/Signatures/UnsignedTimecards", (HttpContext context, int? weeks) =>
                 Identity.Json(UnsignedTimecards(store, CurrentUser(context), weeks ?? 1)));
-            api.MapPost("/Signatures/SubmitSignatures", async (HttpContext context) =>
+            api.MapPost("/Signatures/SubmitSignatures", async Task<IResult> (HttpContext context) =>
             {
                 var signatures = ((JArray)await ReadJson(context.Request)).Children<JObject>().ToList();
                 foreach (var signature in signatures)

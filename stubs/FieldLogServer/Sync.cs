@@ -187,7 +187,10 @@ namespace FieldLogServer
                                               "Format", "TCDescription", "GroupID", "TimecardType", "ExpenseCategoryID", "ExpensePaymentTypeID",
                                               "StartOdometer", "EndOdometer", "RateQuantity", "ClientNo" })
                 {
-                    vote[field] = row[field];
+                    if (row[field] != null && row[field].Type != JTokenType.Null)
+                    {
+                        vote[field] = row[field];
+                    }
                 }
                 var now = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
                 vote["ID"] = Guid.NewGuid().ToString();
