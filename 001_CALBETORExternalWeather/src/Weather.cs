@@ -253,7 +253,7 @@ public class WeatherService
         // Drops the last four characters of the observation date before parsing, for example a
         // trailing zone token such as " EST". With NoCurrentDateDefault and no year in the format,
         // the parsed date falls in year 1. If parsing fails, Date stays DateTime.MinValue.
-        if (DateTime.TryParseExact(weatherReturnObject.currentobservation.Date.Substring(0, weatherReturnObject.currentobservation.Date.Length - 4), "d MMM HH:mm tt", null, DateTimeStyles.NoCurrentDateDefault, out DateTime returnDate))
+        if (DateTime.TryParseExact(weatherReturnObject.currentobservation.Date.Substring(0, weatherReturnObject.currentobservation.Date.Length - 4), "d MMM hh:mm tt", null, DateTimeStyles.NoCurrentDateDefault, out DateTime returnDate))
         {
             weather.Date = returnDate;
         }
