@@ -5,6 +5,9 @@ using CALBETOR.Mobile.Common.Domain.Library.Sync;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
 using CALBETOR.Mobile.CrossPlatform.Common.Library;
 using static CALBETOR.Mobile.CrossPlatform.Common.Library.AppConfigurationCommon;
+using AuthModel = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.AuthModel;
+using BaseTable = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.BaseTable;
+using ValidateUserResponse = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ValidateUserResponse;
 
 namespace CALBETOR.Mobile.CrossPlatform.Common.Business
 {

@@ -11,6 +11,9 @@ using System.Net;
 using System.Threading;
 using System.IO;
 using CALBETOR.Mobile.Common.Domain.Library.Sync;
+using AuthModel = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.AuthModel;
+using DelegateCredentials = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.DelegateCredentials;
+using ValidateUserResponse = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ValidateUserResponse;
 
 namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 {
@@ -36,7 +39,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
         /// Reads the auth model and token generator from AppConfigurationCommon at construction, so
         /// later changes to the configuration are not picked up by this instance.
         /// </summary>
-        public APIService(User userInfo, string baseURI = null)
+        public APIService(User userInfo = null, string baseURI = null)
         {
             _authModel = AppConfigurationCommon.authModel;
             if (!string.IsNullOrEmpty(baseURI))
@@ -352,16 +355,21 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                 }
 
                 HttpContent content = null;
-                if (mode == AppConfigurationCommon.MediaTypeModeEnum.Stream)
+                if (mode == AppConfigurationCommon.MediaTypeModeEnum.Stream || mode == AppConfigurationCommon.MediaTypeModeEnum.XSqlite)
                 {
 
                     // In Stream mode data must be a MemoryStream, or the cast throws. The length
                     // is set explicitly so the request carries a Content-Length.
                     content = new StreamContent((MemoryStream)data);
                 }
-                if(mode == AppConfigurationCommon.MediaTypeModeEnum.Stream)
+                if(mode == AppConfigurationCommon.MediaTypeModeEnum.Stream || mode == AppConfigurationCommon.MediaTypeModeEnum.XSqlite)
                 {
                     content.Headers.ContentLength = ((MemoryStream)data).Length;
+                }
+                // An XSqlite body is a whole SQLite database file.
+                if (mode == AppConfigurationCommon.MediaTypeModeEnum.XSqlite)
+                {
+                    content.Headers.ContentType = new MediaTypeHeaderValue("application/x-sqlite3");
                 }
                 // Every mode except Stream sends JSON.
                 if (content == null)

@@ -20,7 +20,9 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
             Dev = 0,
             QA = 1,
             Production = 2,
-            Custom = 3
+            Custom = 3,
+            MOBILE_4 = 4,
+            Legacy = 5
         }
 
         public static readonly int maxSyncCount = 100;
@@ -82,7 +84,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
             string customApiEnvironment,
             string customHelpApiEnvironment)
         {
-            if (apiEnvironment == ApiEnvironment.Custom)
+            if (apiEnvironment == ApiEnvironment.Custom || apiEnvironment == ApiEnvironment.MOBILE_4 || apiEnvironment == ApiEnvironment.Legacy)
             {
                 syncApiUrl = customApiEnvironment?.TrimEnd('/');
                 helpApiUrl = customHelpApiEnvironment?.TrimEnd('/');
@@ -116,6 +118,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
             Text = 2,
             Html = 3,
             Stream = 4,
+            XSqlite = 5,
         }
 
         public enum PlatformEnum
@@ -123,7 +126,8 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
             Invalid = 0,
             Android = 1,
             iOS = 2,
-            UWP = 3
+            UWP = 3,
+            Mobile = 4
         }
 
         public enum AppMessagePlatformEnum
@@ -137,6 +141,9 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
         {
             Invalid = 0,
             FieldLogs = 4,
+            FieldLog = FieldLogs,
+            FSIFIELDLOG = FieldLogs,
+            FL_IPHONE = FieldLogs,
             ServiceDispatch = 64,
         }
 

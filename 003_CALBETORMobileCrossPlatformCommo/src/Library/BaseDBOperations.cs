@@ -270,24 +270,43 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 			}
 		}
 
-		public async Task<T> SaveAsync<T>(T data, bool skipGuidLookup = false) where T : IBaseTable, new()
+		/// <summary>
+		/// shouldSyncToServer flags a sync record unsynced before it is written, so the next push
+		/// sends it. inTransaction writes the row inside a transaction.
+		/// </summary>
+		public async Task<T> SaveAsync<T>(T data, bool skipGuidLookup = false, bool shouldSyncToServer = false, bool inTransaction = false) where T : IBaseTable, new()
 		{
 			var dataResult = new T();
-			await LockHelper(async () => dataResult = await SaveAsyncHelper(data, skipGuidLookup));
+			await LockHelper(async () => dataResult = await SaveAsyncHelper(data, skipGuidLookup, shouldSyncToServer, inTransaction));
 			return dataResult;
 		}
-		private async Task<T> SaveAsyncHelper<T>(T data, bool skipGuidLookup = false) where T : IBaseTable, new()
+		private async Task<T> SaveAsyncHelper<T>(T data, bool skipGuidLookup = false, bool shouldSyncToServer = false, bool inTransaction = false) where T : IBaseTable, new()
 		{
 			try
 			{
 				var connection = new SQLiteAsyncConnection(_dbPath, _sqliteOpenFlags, storeDateTimeAsTicks: true);
+				if (shouldSyncToServer && data is ISyncTable syncRecord)
+				{
+					syncRecord.IsSynced = false;
+				}
+				async Task InsertOrReplaceAsync()
+				{
+					if (inTransaction)
+					{
+						await connection.RunInTransactionAsync((transaction) => transaction.InsertOrReplace(data));
+					}
+					else
+					{
+						await connection.InsertOrReplaceAsync(data);
+					}
+				}
 				// Only a null ID gets a new GUID here. An empty or whitespace ID is not replaced
 				// in this method, unlike the list overloads, which test with IsNullOrWhiteSpace.
 				if (data.ID == null)
 				{
 					var newGuid = Guid.NewGuid();
 					data.ID = newGuid.ToString();
-					await connection.InsertOrReplaceAsync(data);
+					await InsertOrReplaceAsync();
 				}
 				else
 				{
@@ -307,7 +326,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 						data.ID = records?.ServerID ?? data.ID;
 
 					}
-					await connection.InsertOrReplaceAsync(data);
+					await InsertOrReplaceAsync();
 				}
 				// The same instance passed in is returned, with its ID possibly changed by the
 				// steps above.
@@ -323,17 +342,30 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 			}
 		}
 
-		public async Task<List<T>> SaveAsync<T>(List<T> data, bool skipGuidLookup = false) where T : IBaseTable, new()
+		/// <summary>
+		/// updateTimestamp stamps each sync record's UpdateDate with the current UTC time before it
+		/// is written. With inTransaction false each row is written on its own.
+		/// </summary>
+		public async Task<List<T>> SaveAsync<T>(List<T> data, bool skipGuidLookup = false, bool updateTimestamp = false, bool inTransaction = true) where T : IBaseTable, new()
 		{
 			var dataResult = new List<T>();
-			await LockHelper(async () => dataResult = await SaveAsyncHelper(data, skipGuidLookup));
+			await LockHelper(async () => dataResult = await SaveAsyncHelper(data, skipGuidLookup, updateTimestamp, inTransaction));
 			return dataResult;
 		}
 
-		private async Task<List<T>> SaveAsyncHelper<T>(List<T> data, bool skipGuidLookup = false) where T : IBaseTable, new()
+		private async Task<List<T>> SaveAsyncHelper<T>(List<T> data, bool skipGuidLookup = false, bool updateTimestamp = false, bool inTransaction = true) where T : IBaseTable, new()
 		{
 			try
 			{
+				if (updateTimestamp)
+				{
+					var now = DateTime.UtcNow;
+					foreach (var syncRecord in data.OfType<ISyncTable>())
+					{
+						syncRecord.UpdateDate = now;
+					}
+				}
+
 				List<T> idRecords;
 				List<T> guidRecords;
 				List<T> nonIdRecords;
@@ -373,18 +405,25 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 				// The inserts and replaces run in one transaction, so a failure partway leaves
 				// none of the list written. The GUID lookups above are done before the transaction
 				// opens.
-				await connection.RunInTransactionAsync((transaction) =>
+				if (inTransaction)
 				{
-					transaction.InsertAll(nonIdRecords, true);
-					foreach (var idRecord in idRecords)
+					await connection.RunInTransactionAsync((transaction) =>
 					{
-						transaction.InsertOrReplace(idRecord);
-					}
-					foreach (var guidRecord in guidRecords)
-					{
-						transaction.InsertOrReplace(guidRecord);
-					}
-				});
+						transaction.InsertAll(nonIdRecords, true);
+						foreach (var idRecord in idRecords)
+						{
+							transaction.InsertOrReplace(idRecord);
+						}
+						foreach (var guidRecord in guidRecords)
+						{
+							transaction.InsertOrReplace(guidRecord);
+						}
+					});
+				}
+				else
+				{
+					await InsertOrReplaceEachAsync(connection, nonIdRecords.Concat(idRecords).Concat(guidRecords));
+				}
 
 				// The result is regrouped as server ids, then GUID ids, then new ids, so its order
 				// can differ from the input list. Callers should match records by ID, not by
@@ -401,15 +440,15 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 			}
 		}
 
-		public async Task<(List<T>, List<T2>)> SaveAsync<T, T2>(List<T> dataListOne, List<T2> dataListTwo, bool skipGuidLookup = false)
+		public async Task<(List<T> DataListOne, List<T2> DataListTwo)> SaveAsync<T, T2>(List<T> dataListOne, List<T2> dataListTwo, bool skipGuidLookup = false, bool inTransaction = true)
 			where T : IBaseTable, new()
 			where T2 : IBaseTable, new()
 		{
 			var dataResult = (new List<T>(), new List<T2>());
-			await LockHelper(async () => dataResult = await SaveAsyncHelper(dataListOne, dataListTwo, skipGuidLookup));
+			await LockHelper(async () => dataResult = await SaveAsyncHelper(dataListOne, dataListTwo, skipGuidLookup, inTransaction));
 			return dataResult;
 		}
-		private async Task<(List<T>, List<T2>)> SaveAsyncHelper<T, T2>(List<T> dataListOne, List<T2> dataListTwo, bool skipGuidLookup = false)
+		private async Task<(List<T>, List<T2>)> SaveAsyncHelper<T, T2>(List<T> dataListOne, List<T2> dataListTwo, bool skipGuidLookup = false, bool inTransaction = true)
 			where T : IBaseTable, new()
 			where T2 : IBaseTable, new()
 		{
@@ -476,7 +515,12 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 				}
 				// Both lists are written in one transaction, so the two record types are saved
 				// together or not at all.
-				await connection.RunInTransactionAsync((transaction) =>
+				if (!inTransaction)
+				{
+					await InsertOrReplaceEachAsync(connection, nonIdRecords.Concat(idRecords).Concat(guidRecords));
+					await InsertOrReplaceEachAsync(connection, nonIdRecordsTwo.Concat(idRecordsTwo).Concat(guidRecordsTwo));
+				}
+				else await connection.RunInTransactionAsync((transaction) =>
 				{
 					if (nonIdRecords?.Count() > 0)
 					{
@@ -519,6 +563,17 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 			finally
 			{
 				SQLiteAsyncConnection.ResetPool();
+			}
+		}
+
+		/// <summary>
+		/// Writes the rows one by one, each in its own statement, without an enclosing transaction.
+		/// </summary>
+		private static async Task InsertOrReplaceEachAsync<T>(SQLiteAsyncConnection connection, IEnumerable<T> records)
+		{
+			foreach (var record in records)
+			{
+				await connection.InsertOrReplaceAsync(record);
 			}
 		}
 

@@ -26,9 +26,9 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
         Task PermanentDeleteAsync<T>(List<T> obj) where T : IBaseTable, new();
         Task PermanentDeleteAsync<T>(T obj) where T : IBaseTable, new();
         Task<List<T>> QueryAsync<T>(string sql) where T : IBaseTable, new();
-        Task<List<T>> SaveAsync<T>(List<T> data, bool skipGuidLookup = false) where T : IBaseTable, new();
-        Task<(List<T> DataListOne, List<T2> DataListTwo)> SaveAsync<T, T2>(List<T> dataListOne, List<T2> dataListTwo, bool skipGuidLookup = false) where T : IBaseTable, new() where T2 : IBaseTable, new();
-        Task<T> SaveAsync<T>(T data, bool skipGuidLookup = false) where T : IBaseTable, new();
+        Task<List<T>> SaveAsync<T>(List<T> data, bool skipGuidLookup = false, bool updateTimestamp = false, bool inTransaction = true) where T : IBaseTable, new();
+        Task<(List<T> DataListOne, List<T2> DataListTwo)> SaveAsync<T, T2>(List<T> dataListOne, List<T2> dataListTwo, bool skipGuidLookup = false, bool inTransaction = true) where T : IBaseTable, new() where T2 : IBaseTable, new();
+        Task<T> SaveAsync<T>(T data, bool skipGuidLookup = false, bool shouldSyncToServer = false, bool inTransaction = false) where T : IBaseTable, new();
         Task<int> ExecuteScalarAsync(string sql);
     }
 }

@@ -4,10 +4,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static CALBETOR.Mobile.CrossPlatform.Common.AppConfigurationCommon;
+using static CALBETOR.Mobile.CrossPlatform.Common.Library.AppConfigurationCommon;
 using CALBETOR.Mobile.CrossPlatform.Common.Utility;
 using Plugin.Connectivity;
-using CALBETOR.Mobile.CrossPlatform.Common.DomainModel.Repositories;
+using CALBETOR.Mobile.Common.Domain.Library.Sync;
+using GuidLookup = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.GuidLookup;
+using SyncConfiguration = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.SyncConfiguration;
 
 namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 {

@@ -106,7 +106,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Utility
         /// Returns 23:59 on the same day as timestamp, e.g. any time on 5 Mar gives 5 Mar 23:59. A
         /// null input returns null.
         /// </summary>
-        public static DateTime? GetOneMinuteBeforeMidnight(DateTime? timestamp)
+        public static DateTime? GetOneMinuteBeforeMidnight(this DateTime? timestamp)
         {
             if (!timestamp.HasValue)
                 return timestamp;
