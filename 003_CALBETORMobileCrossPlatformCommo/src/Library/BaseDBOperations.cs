@@ -320,7 +320,10 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 					{
 						//See if there is a new id due to synching to have it not be used anymore
 						//Can check and make sure the id has not been used again when syncing goes in
-						var records = await connection.Table<GuidLookup>().Where(m => m.ID == data.ID).FirstOrDefaultAsync();
+						// The ID is read into a local first: sqlite-net cannot evaluate data.ID inside
+						// the query, because data is reached through the IBaseTable interface.
+						var dataId = data.ID;
+						var records = await connection.Table<GuidLookup>().Where(m => m.ID == dataId).FirstOrDefaultAsync();
 
 						//Try to find a new record for this guid, else just return the id being provided
 						data.ID = records?.ServerID ?? data.ID;
