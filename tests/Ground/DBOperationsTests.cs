@@ -108,7 +108,7 @@ namespace CALBETOR.Tests.Ground
             await Db.SaveAsync(new Clients { ID = offlineId, Name = "Kept as GUID" }, skipGuidLookup: true);
 
             var rows = await Db.GetAsync<Clients>(null);
-            Assert.Equal(new[] { "900", offlineId }, rows.Select(c => c.ID).OrderBy(id => id, StringComparer.Ordinal));
+            Assert.Equal(new[] { "900", offlineId }.OrderBy(id => id), rows.Select(c => c.ID).OrderBy(id => id));
             Assert.Equal("Edited in a list", rows.Single(c => c.ID == "900").Name);
         }
     }

@@ -405,28 +405,25 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 						guidRecord.ID = records?.ServerID ?? guidRecord.ID;
 					}
 				}
-				// The inserts and replaces run in one transaction, so a failure partway leaves
-				// none of the list written. The GUID lookups above are done before the transaction
-				// opens.
-				if (inTransaction)
-				{
-					await connection.RunInTransactionAsync((transaction) =>
-					{
-						transaction.InsertAll(nonIdRecords, true);
-						foreach (var idRecord in idRecords)
-						{
-							transaction.InsertOrReplace(idRecord);
-						}
-						foreach (var guidRecord in guidRecords)
-						{
-							transaction.InsertOrReplace(guidRecord);
-						}
-					});
-				}
-				else
+				// Unless inTransaction is false, the inserts and replaces run in one transaction, so
+				// a failure partway leaves none of the list written. The GUID lookups above are done
+				// before the transaction opens.
+				if (!inTransaction)
 				{
 					await InsertOrReplaceEachAsync(connection, nonIdRecords.Concat(idRecords).Concat(guidRecords));
 				}
+				else await connection.RunInTransactionAsync((transaction) =>
+				{
+					transaction.InsertAll(nonIdRecords, true);
+					foreach (var idRecord in idRecords)
+					{
+						transaction.InsertOrReplace(idRecord);
+					}
+					foreach (var guidRecord in guidRecords)
+					{
+						transaction.InsertOrReplace(guidRecord);
+					}
+				});
 
 				// The result is regrouped as server ids, then GUID ids, then new ids, so its order
 				// can differ from the input list. Callers should match records by ID, not by
@@ -516,8 +513,8 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 						guidRecordTwo.ID = records?.ServerID ?? guidRecordTwo.ID;
 					}
 				}
-				// Both lists are written in one transaction, so the two record types are saved
-				// together or not at all.
+				// Unless inTransaction is false, both lists are written in one transaction, so the
+				// two record types are saved together or not at all.
 				if (!inTransaction)
 				{
 					await InsertOrReplaceEachAsync(connection, nonIdRecords.Concat(idRecords).Concat(guidRecords));
