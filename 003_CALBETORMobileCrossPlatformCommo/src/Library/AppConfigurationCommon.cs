@@ -109,6 +109,8 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
             Warn = 2,
             Error = 3,
             Fatal = 4,
+            Verbose = 5,
+            Warning = 6,
         }
 
         public enum MediaTypeModeEnum
@@ -134,7 +136,8 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
         {
             Web = 1,
             Android = 2,
-            iOS = 3
+            iOS = 3,
+            FLAndroid = 4
         }
 
         public enum ProductType
