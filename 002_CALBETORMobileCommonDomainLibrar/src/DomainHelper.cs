@@ -8,5 +8,16 @@ namespace CALBETOR.Mobile.Common.Domain.Library
         /// </summary>
         public const string GENERIC_ENDUSER_ERROR_MSG =
             "An error has occurred. Please try again, and if the problem persists, contact support.";
+
+        /// <summary>
+        /// Approval status that records submitted from the mobile app carry.
+        /// </summary>
+        public const string MOBILE_APPROVAL_STATUS = "A";
+
+        /// <summary>
+        /// Phase number stored right-aligned in a width of 10, the same shape ApplyPadding gives a
+        /// numeric value.
+        /// </summary>
+        public const string DEFAULT_PHASE = "         1";
     }
 }

@@ -23,14 +23,14 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// Phase number stored right-aligned in a width of 10, the same shape ApplyPadding gives a
         /// numeric value.
         /// </summary>
-        public static readonly string DEFAULT_PHASE_NUMBER = "         1";
+        public static readonly string DEFAULT_PHASE_NUMBER = CALBETOR.Mobile.Common.Domain.Library.DomainHelper.DEFAULT_PHASE;
         public static readonly string VENDOR_CATEGORY_NO = "V";
         public static readonly string WAREHOUSE_CATEGORY_NO = "W";
 
         public static readonly string PURCHASE_ORDER_MOBILE_SOURCE_FLAG = "M";
         public static readonly string PURCHASE_ORDER_FORMAT_FLAG_BASIC = "B";
         public static readonly string PURCHASE_ORDER_FORMAT_FLAG_DETAILED = "D";
-        public static readonly string MOBILE_APPROVAL_STATUS = "A";
+        public static readonly string MOBILE_APPROVAL_STATUS = CALBETOR.Mobile.Common.Domain.Library.DomainHelper.MOBILE_APPROVAL_STATUS;
         public static readonly string EARN_CODE_TYPE_ADDITIONAL = "A";
         public static readonly string EARN_CODE_TYPE_NON_MONETARY_FRINGE = "F";
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CALBETOR.Mobile.Common.Domain.Library;
 
 namespace CALBETOR.Mobile.FL.Domain.Library.CloudStorage
 {

@@ -1,9 +1,7 @@
 using CALBETOR.Mobile.Common.Domain.Library;
 using CALBETOR.Mobile.Common.Domain.Library.Contracts;
 using CALBETOR.Mobile.Common.Domain.Library.Sync;
-using CALBETOR.Mobile.FL.Domain.Library.CloudStorage.Enum;
 using CALBETOR.Mobile.FL.Domain.Library.Cas;
-using CALBETOR.Mobile.FL.Domain.Library.Cas.Enum;
 using SQLite;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using CALBETOR.Mobile.Common.Domain.Library;
 using CALBETOR.Mobile.Common.Domain.Library.Contracts;
 using CALBETOR.Mobile.Common.Domain.Library.Sync;
-using CALBETOR.Mobile.FL.Domain.Library.CloudStorage.Enum;
 using CALBETOR.Mobile.FL.Domain.Library.Cas;
 using SQLite;
 using System;

@@ -7,7 +7,7 @@ namespace CALBETOR.Mobile.FL.Domain.Library.CloudStorage
     /// <summary>
     /// Class to keep track of which Rfc are in the Cloud Storage.
     /// </summary>
-    public class Rfc : CloudSyncTable, ISqLitePushPullRecord
+    public class Rfc : CloudSyncTable, ISqLitePushPullRecord, ICloudRecord
     {
         /// <summary>
         /// Client, user and company identify whose data the row belongs to when it is pushed or

@@ -7,7 +7,7 @@ namespace CALBETOR.Mobile.FL.Domain.Library.CloudStorage
     /// <summary>
     /// Keeps track of which mobile sync tests exist within the cloud storage.
     /// </summary>
-    public class SyncTest : CloudSyncTable, ISqLitePushPullRecord
+    public class SyncTest : CloudSyncTable, ISqLitePushPullRecord, ICloudRecord
     {
         public string ClientNo { get; set; }
         public string UserNo { get; set; }

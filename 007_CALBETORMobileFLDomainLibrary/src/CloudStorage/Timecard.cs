@@ -1,10 +1,10 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
+using CALBETOR.Mobile.Common.Domain.Library;
 using CALBETOR.Mobile.Common.Domain.Library.Contracts;
 using CALBETOR.Mobile.Common.Domain.Library.Sync;
 using CALBETOR.Mobile.FL.Domain.Library.Cas;
-using CALBETOR.Mobile.FL.Domain.Library.Common.Extensions;
 using Newtonsoft.Json;
 
 namespace CALBETOR.Mobile.FL.Domain.Library.CloudStorage
@@ -14,7 +14,7 @@ namespace CALBETOR.Mobile.FL.Domain.Library.CloudStorage
     /// This table is used to determine which timecards need to be posted
     /// or removed from Linq (FLPendingTimecards).
     /// </summary>
-    public class Timecard : CloudSyncTable, ISqLitePushPullRecord
+    public class Timecard : CloudSyncTable, ISqLitePushPullRecord, ICloudRecord
     {
         public byte TimecardType { get; set; }
         public string ClientNo { get; set; }

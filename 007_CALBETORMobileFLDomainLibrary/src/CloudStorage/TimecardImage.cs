@@ -7,7 +7,7 @@ namespace CALBETOR.Mobile.FL.Domain.Library.CloudStorage
     /// <summary>
     /// Class to keep track of which timecard are in the Cloud Storage.
     /// </summary>
-    public class TimecardImage : CloudSyncTable, ISqLitePushPullRecord
+    public class TimecardImage : CloudSyncTable, ISqLitePushPullRecord, ICloudRecord
     {
         /// <summary>
         /// TimecardRecordID links the image to the RecordID of its Timecard. TimecardImageID and

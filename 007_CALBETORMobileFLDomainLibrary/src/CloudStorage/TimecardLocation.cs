@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using CALBETOR.Mobile.Common.Domain.Library.Constants;
+using CALBETOR.Mobile.Common.Domain.Library;
 using CALBETOR.Mobile.Common.Domain.Library.Contracts;
 using CALBETOR.Mobile.Common.Domain.Library.Sync;
 using CALBETOR.Mobile.FL.Domain.Library.Cas;
@@ -12,7 +12,7 @@ namespace CALBETOR.Mobile.FL.Domain.Library.CloudStorage
     /// <summary>
     /// Represents timecard location data that is stored in the cloud database. This data is used to submit timecard location data to CAS.
     /// </summary>
-    public class TimecardLocation : CloudSyncTable, ISqLitePushPullRecord
+    public class TimecardLocation : CloudSyncTable, ISqLitePushPullRecord, ICloudRecord
     {
         public string ClientNo { get; set; }
         public string UserNo { get; set; }

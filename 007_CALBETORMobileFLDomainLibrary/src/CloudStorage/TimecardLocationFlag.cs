@@ -12,6 +12,19 @@ namespace CALBETOR.Mobile.FL.Domain.Library.CloudStorage
         HighAccuracy,
         Unavailable,
         Auto,
-        LowAccuracy
+        LowAccuracy,
+        /// <summary>
+        /// Named when a timecard location has no flag at all.
+        /// </summary>
+        unknown,
+        /// <summary>
+        /// Results of the geotagging report for a clock in or clock out.
+        /// </summary>
+        NotTagged,
+        ManuallyRecorded,
+        Calculated,
+        NotCalculated,
+        Flagged,
+        NoLocation
     }
 }

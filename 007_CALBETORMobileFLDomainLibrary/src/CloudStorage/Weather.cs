@@ -7,7 +7,7 @@ namespace CALBETOR.Mobile.FL.Domain.Library.CloudStorage
     /// <summary>
     /// Class to keep track of which weather are in the Cloud Storage.
     /// </summary>
-    public class Weather : CloudSyncTable, ISqLitePushPullRecord
+    public class Weather : CloudSyncTable, ISqLitePushPullRecord, ICloudRecord
     {
         /// <summary>
         /// Client, user and company scope the weather entry to its owner for sync.

@@ -73,8 +73,8 @@ namespace CALBETOR.Mobile.FL.Domain.Library.Sync
         /// </summary>
         public SyncCollection<GridTimecardInstance> GridTimecards { get; set; } = new SyncCollection<GridTimecardInstance>();       
         public SyncCollection<LogData> LogData { get; set; } = new SyncCollection<LogData>();
-        public SyncCollection<JobLocation> JobLocation { get; set; } = new SyncCollection<JobLocation>();
-        public SyncCollection<TimecardLocation> TimecardLocation { get; set; } = new SyncCollection<TimecardLocation>();
+        public SyncCollection<CloudStorage.JobLocation> JobLocation { get; set; } = new SyncCollection<CloudStorage.JobLocation>();
+        public SyncCollection<CloudStorage.TimecardLocation> TimecardLocation { get; set; } = new SyncCollection<CloudStorage.TimecardLocation>();
         public SyncCollection<PurchaseOrderHeader> PurchaseOrderHeader { get; set; } = new SyncCollection<PurchaseOrderHeader>();
         public SyncCollection<PurchaseOrderItem> PurchaseOrderItem { get; set; } = new SyncCollection<PurchaseOrderItem>();
 
@@ -119,10 +119,10 @@ namespace CALBETOR.Mobile.FL.Domain.Library.Sync
         public SyncCollection<UnitsOfMeasure> UnitsOfMeasure { get; set; } = new SyncCollection<UnitsOfMeasure>();
         public SyncCollection<Vendors> Vendors { get; set; } = new SyncCollection<Vendors>();
         /// <summary>
-        /// Qualified as Cas.Version so it does not resolve to System.Version, which the System
-        /// import also brings into scope.
+        /// Qualified as Common.Domain.Library.Sync.Version so it does not resolve to System.Version,
+        /// which the System import also brings into scope.
         /// </summary>
-        public SyncCollection<Cas.Version> Version { get; set; } = new SyncCollection<Cas.Version>();
+        public SyncCollection<Common.Domain.Library.Sync.Version> Version { get; set; } = new SyncCollection<Common.Domain.Library.Sync.Version>();
         public SyncCollection<Warehouses> Warehouses { get; set; } = new SyncCollection<Warehouses>();
     }
 }

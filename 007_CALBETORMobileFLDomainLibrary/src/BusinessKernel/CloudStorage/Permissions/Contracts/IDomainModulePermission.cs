@@ -1,4 +1,4 @@
-using CALBETOR.Mobile.FL.Domain.Library.Cas;
+using CALBETOR.Mobile.Common.Domain.Library.Sync;
 using CALBETOR.Mobile.FL.Domain.Library.CloudStorage.Settings;
 using System.Collections.Generic;
 
