@@ -513,13 +513,17 @@ namespace FieldLogServer
         /// </summary>
         private static JArray UnsignedTimecards(TableStore store, UserContext user, int weeks)
         {
+            // A signature lists the time cards it covers, as a list or as that list's JSON text.
             var signedIds = new HashSet<string>(store.Rows("SignedTimecard")
-                .SelectMany(s => (s["UnsignedTimecardData"] as JArray)?.Children<JObject>() ?? Enumerable.Empty<JObject>())
+                .SelectMany(s => (s["UnsignedTimecardData"] as JArray ??
+                                  (string.IsNullOrWhiteSpace((string)s["UnsignedTimecardsSerializedString"]) ? new JArray() : TableStore.Parse((string)s["UnsignedTimecardsSerializedString"]) as JArray))
+                                 ?.Children<JObject>() ?? Enumerable.Empty<JObject>())
                 .Select(u => (string)u["ID"]));
             var since = DateTime.UtcNow.Date.AddDays(-7 * weeks);
             var jobs = store.Rows("Jobs").Where(user.InScope).ToList();
             var phases = store.Rows("Phases").Where(user.InScope).ToList();
             var costCodes = store.Rows("CostCodes").Where(user.InScope).ToList();
+            var employee = store.Rows("Employees").FirstOrDefault(e => user.InScope(e) && ((string)e["employee_no"])?.Trim() == user.EmployeeNo?.Trim());
             string Describe(List<JObject> rows, string key, string value) =>
                 (string)rows.FirstOrDefault(r => ((string)r[key])?.Trim() == value?.Trim())?["description"];
 
@@ -533,6 +537,9 @@ namespace FieldLogServer
                 {
                     ["ID"] = timecard["ID"],
                     ["EmployeeNo"] = timecard["EmployeeNo"],
+                    ["FirstName"] = employee?["first_name"],
+                    ["LastName"] = employee?["last_name"],
+                    ["Suffix"] = employee?["suffix"],
                     ["TimecardDate"] = timecard["TimecardDate"],
                     ["JobNo"] = timecard["JobNo"],
                     ["JobDescription"] = Describe(jobs, "job_no", (string)timecard["JobNo"]),
@@ -542,7 +549,7 @@ namespace FieldLogServer
                     ["CostCodeDescription"] = Describe(costCodes, "cost_code_no", (string)timecard["CostCodeNo"]),
                     ["TimeIn"] = timecard["StartTime"],
                     ["TimeOut"] = timecard["StopTime"],
-                    ["Hours"] = timecard["Hours"]
+                    ["Hours"] = (decimal?)timecard["Hours"] ?? 0
                 });
             }
             return result;
