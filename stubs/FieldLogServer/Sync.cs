@@ -82,6 +82,18 @@ namespace FieldLogServer
             "EmployeeGroup", "EmployeeGroupMember", "EquipmentGroup", "EquipmentGroupMember", "UserDefault", "RecentlyUsedItems"
         };
 
+        /// <summary>
+        /// Tables the app replaces whole with each answer (its refresh sync types), so they are
+        /// answered with every row rather than the rows changed since the last sync.
+        /// </summary>
+        private static readonly HashSet<string> WholeTables = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "ExpensePaymentType", "ApprovalGroupMember", "ApprovalGroupApprover", "ClientModule", "CompanySetting", "CompanyFilter",
+            "SignatureEmployee", "Disclaimer", "Statement", "JobCostCodeFilter", "RfcEmail", "RoleFilter", "RoleSetting", "RoleGridEarnCodes",
+            "Version", "TimecardLocation", "EmployeeGroup", "EmployeeGroupMember", "EquipmentGroup", "EquipmentGroupMember", "UserDefault",
+            "PendingPurchaseOrderHeaders", "PendingPurchaseOrderItems"
+        };
+
         private readonly TableStore _store;
 
         public Sync(TableStore store)
@@ -118,7 +130,7 @@ namespace FieldLogServer
         public JObject SyncTable(string table, JObject collection, UserContext user, JArray guidLookups, Func<string, JObject, bool> filter = null)
         {
             var syncTime = DateTime.UtcNow;
-            var since = ParseUtc((string)collection["LastSyncDate"]) ?? DateTime.MinValue;
+            var since = WholeTables.Contains(table) ? DateTime.MinValue : ParseUtc((string)collection["LastSyncDate"]) ?? DateTime.MinValue;
             var pushed = (collection["Data"] as JArray)?.Children<JObject>().ToList() ?? new List<JObject>();
 
             foreach (var row in pushed)
@@ -224,8 +236,8 @@ namespace FieldLogServer
         }
 
         /// <summary>
-        /// Time cards, locations, votes and images that belong to approval groups where the user is
-        /// an approver.
+        /// Time cards and votes that belong to approval groups where the user is an approver, and
+        /// the locations and images of those time cards and of the user's own.
         /// </summary>
         public Func<string, JObject, bool> ApprovalFilter(UserContext user)
         {
@@ -233,8 +245,8 @@ namespace FieldLogServer
                 .Where(a => (int?)a["UserID"] == user.UserID && !UserContext.IsDeleted(a))
                 .Select(a => (int)a["ApprovalGroupID"]));
             var recordIds = new HashSet<string>(_store.Rows("Timecard")
-                .Where(t => ((bool?)t["IsApproval"] ?? false) && groupIds.Contains((int?)t["ApprovalGroupID"] ?? 0))
-                .Select(t => ((string)t["RecordID"])?.ToLowerInvariant()), StringComparer.OrdinalIgnoreCase);
+                .Where(t => (((bool?)t["IsApproval"] ?? false) && groupIds.Contains((int?)t["ApprovalGroupID"] ?? 0)) || (string)t["UserNo"] == user.UserName)
+                .Select(t => (string)t["RecordID"]), StringComparer.OrdinalIgnoreCase);
 
             return (table, row) =>
             {
