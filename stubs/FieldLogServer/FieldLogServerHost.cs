@@ -17,6 +17,7 @@ using CALBETOR.External.Weather;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json.Linq;
 
@@ -52,10 +53,11 @@ namespace FieldLogServer
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
             var config = builder.Configuration;
 
-            var app = builder.Build();
             var store = new TableStore(
                 Path.GetFullPath(config["DataDirectory"] ?? Path.Combine(Path.GetTempPath(), "FieldLogServer")),
                 config["SeedFile"] ?? Path.Combine(AppContext.BaseDirectory, "seed-data.json"));
+            builder.Services.AddSingleton(store);
+            var app = builder.Build();
             var identity = new Identity(store);
             var sync = new Sync(store);
             var blobEndpoint = (config["BlobEndpoint"] ?? $"http://127.0.0.1:10000/{DevStorageAccount}").TrimEnd('/');

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using FieldLogServer;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace CALBETOR.Tests.Server
@@ -18,6 +19,11 @@ namespace CALBETOR.Tests.Server
         public string DataDirectory { get; } = Path.Combine(Path.GetTempPath(), "fls-test-" + Guid.NewGuid().ToString("N"));
 
         public string Url { get; private set; }
+
+        /// <summary>
+        /// The server's store, to see what reached the server.
+        /// </summary>
+        public TableStore Store => _app.Services.GetRequiredService<TableStore>();
 
         public async Task InitializeAsync()
         {
