@@ -142,6 +142,11 @@ namespace FieldLogServer
                     guidLookups?.Add(new JObject { ["ID"] = id, ["ServerID"] = serverId, ["IsDeleted"] = false });
                     row["ID"] = serverId;
                 }
+                // A record the device sent without its record ID gets the ID it is stored under.
+                if (row["RecordID"] != null && Guid.TryParse((string)row["RecordID"], out var recordId) && recordId == Guid.Empty && Guid.TryParse((string)row["ID"], out _))
+                {
+                    row["RecordID"] = row["ID"];
+                }
                 row["IsSynced"] = true;
                 _store.Upsert(table, row);
                 OnStored(table, row, user);
