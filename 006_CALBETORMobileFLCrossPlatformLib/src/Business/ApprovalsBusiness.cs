@@ -92,7 +92,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             // and not deleted. Pending votes are included.
             var approvals = await _dbOperations.GetAsync<ApprovalGroupApprovalVote>(x => x.UserNo == UserInfo.UserID && x.Status != (byte)StatusOfApprovalRecord.Rejected &&
                                                                                     x.Status != (byte)StatusOfApprovalRecord.Approved &&
-                                                                                    x.TimecardType == (int)TimecardType.Regular && x.IsDeleted == false);
+                                                                                    x.TimecardType == (int)TimecardType.Timecard && x.IsDeleted == false);
             return approvals?.Count() ?? 0;
         }
 
@@ -149,8 +149,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         public async Task<List<ApprovalGroupApprovalVote>> GetApprovalsListAsync(StatusOfApprovalRecord? status = null)
         {
             var allApprovalsList = status != null
-                                   ? await GetApprovalsAsync(x => x.Status == (byte)status && x.TimecardType == (int)TimecardType.Regular, listOnly: true)
-                                   : await GetApprovalsAsync(x => x.TimecardType == (int)TimecardType.Regular, listOnly: true);
+                                   ? await GetApprovalsAsync(x => x.Status == (byte)status && x.TimecardType == (int)TimecardType.Timecard, listOnly: true)
+                                   : await GetApprovalsAsync(x => x.TimecardType == (int)TimecardType.Timecard, listOnly: true);
 
             return allApprovalsList?.ToList();
         }
@@ -598,13 +598,13 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 var group = groupsForUser?.FirstOrDefault
                           (g => g.ID == approval.ApprovalGroupID.ToString());
 
-                // Under EachMustApprove, every vote that shares this vote's TimecardVersionGUID
+                // Under AllMustApprove, every vote that shares this vote's TimecardVersionGUID
                 // counts as one required approver. Two null GUIDs count as a match, so all votes
                 // without a version are grouped together. Example: three votes on one version, two
                 // of them Approved, give TotalRequiredApprovers 3 and TotalApprovals 2.
-                if (group.ApprovalVoteMethod == (int)ApprovalVoteMethods.EachMustApprove)
+                if (group.ApprovalVoteMethod == (int)ApprovalVoteMethod.AllMustApprove)
                 {
-                    approval.ApprovalVoteMethod = (int)ApprovalVoteMethods.EachMustApprove;
+                    approval.ApprovalVoteMethod = (int)ApprovalVoteMethod.AllMustApprove;
                     var votesTotal = allApprovalsList.Where(x =>
                                 {
                                     if (x.TimecardVersionGUID == null && approval.TimecardVersionGUID == null)
@@ -619,10 +619,10 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 }
                 else
                 {
-                    // A value of -1 marks that no approver count applies under AnyCanApprove, so
+                    // A value of -1 marks that no approver count applies under OneMustApprove, so
                     // readers must not treat it as a real count.
                     approval.TotalRequiredApprovers = -1;
-                    approval.ApprovalVoteMethod = (int)ApprovalVoteMethods.AnyCanApprove;
+                    approval.ApprovalVoteMethod = (int)ApprovalVoteMethod.OneMustApprove;
                 }
             }
 

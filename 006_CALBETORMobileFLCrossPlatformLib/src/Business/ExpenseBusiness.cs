@@ -14,6 +14,7 @@ using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.SupportingClasses;
+using CALBETOR.Mobile.FL.Domain.Library.Enums;
 using CALBETOR.Mobile.FL.Domain.Library.Models;
 using SQLite;
 using System;
@@ -87,23 +88,23 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             if (isFiltered)
             {
                 // Role filtering is skipped when no filter settings exist or the method is
-                // NoFilter.
+                // IncludeAll.
                 var filters = await _settingsBusiness.GetRoleFiltersAsync();
-                if (filters != null && filters.ExpenseCategoryFilterMethod != FLConstants.RoleFilterMethod.NoFilter)
+                if (filters != null && filters.ExpenseCategoryFilterMethod != (byte)AppConfigurationFL.FilterMethod.IncludeAll)
                 {
-                    // Only DenyList and AllowList change the query. Any other filter method falls
+                    // Only IncludeAllExcept and IncludeOnly change the query. Any other filter method falls
                     // through the switch, and the categories are then returned with no role
                     // filtering.
                     var items = UtilityService.ParseStringifiedArray(filters.ExpenseCategoryFilterList);
                     switch (filters.ExpenseCategoryFilterMethod)
                     {
-                        case FLConstants.RoleFilterMethod.DenyList:
+                        case (byte)AppConfigurationFL.FilterMethod.IncludeAllExcept:
                             // Each ID is quoted and its single quotes are doubled, so an ID of
                             // O'Neil becomes 'O''Neil'. An empty filter list yields "NOT IN ()".
                             sql += $" AND ExpenseCategory.ExpenseCategoryID NOT IN ({string.Join(",", items.Select(x => $"'{x?.Replace("'", "''")}'"))})";
                             break;
-                        case FLConstants.RoleFilterMethod.AllowList:
-                            // With AllowList, only the listed category IDs are returned. An empty
+                        case (byte)AppConfigurationFL.FilterMethod.IncludeOnly:
+                            // With IncludeOnly, only the listed category IDs are returned. An empty
                             // list yields "IN ()", which leaves no categories.
                             sql += $" AND ExpenseCategory.ExpenseCategoryID IN ({string.Join(",", items.Select(x => $"'{x?.Replace("'", "''")}'"))})";
                             break;
@@ -382,7 +383,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 && o.UserNo == _user.UserName
                 && o.IsDeleted == false
                 && o.IsSubmitted == false
-                && o.TimecardType == (byte)FLConstants.TimecardType.ExpenseTimecard
+                && o.TimecardType == (byte)TimecardType.Expense
                 && o.IsApproval == false);
             // Only records with both times set to a real date, or with neither time set, are
             // submitted. A record with just one of StartTime or StopTime set, or with a time equal
@@ -458,7 +459,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             // Update TcImage records and post them to DB.
             foreach (TimecardImage tcImage in tcImages)
             {
-                tcImage.Status = (byte)FLConstants.TimecardImageStatus.ReadyToSubmit;
+                tcImage.Status = (byte)TimecardImageStatus.Server;
                 // Every image gets the same base URL, not a per-image URL. A null base URL is
                 // stored as an empty string.
                 tcImage.ImageUrl = image_CommonPrefix ?? "";

@@ -445,7 +445,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// Returns at most MAX_RECENTLY_USED_ITEMS entries that have a rank, lowest rank first.
         /// Items with a rank of 0 or less are not recent.
         /// </summary>
-        public IEnumerable<T> GetRecentlyUsed<T>(IEnumerable<T> resourceList) where T : DomainModel.Contracts.IRecentlyUsedItems
+        public IEnumerable<T> GetRecentlyUsed<T>(IEnumerable<T> resourceList) where T : Domain.Library.Contracts.IRecentlyUsedItems
         {
             return resourceList
                 .Where(r => r.RecentlyUsedOrder > 0)

@@ -142,7 +142,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
             // Exactly one signing employee means the user signs only their own timecards. Any
             // larger count means the user signs for others as a supervisor.
-            return signingEmployees.Count == 1 ? SignatureMethod.SelfSign : SignatureMethod.Supervisor;
+            return signingEmployees.Count == 1 ? SignatureMethod.SingleUser : SignatureMethod.MultiUser;
         }
 
         private async Task<IEnumerable<string>> GetEmployeesRequiringSignatures(string employeeNo)
@@ -161,19 +161,19 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 return GetSingleSignEmployeesRequiringSignature(employeeNo, companySettings.EmployeeSignatureMethod, signatureEmployeeConfiguration);
             }
 
-            // The user's own number is appended to the active employees, so PersonalOnly always
+            // The user's own number is appended to the active employees, so IncludeAll always
             // yields at least one entry. If the user is also active, they can appear twice.
             List<string> allActiveEmployeeNumbers = (await MaintenanceBusiness.GetEmployeesAsync(true)).Select(e => e.employee_no).Concat(new[] { employeeNo }).ToList();
 
             switch ((int?)companySettings.EmployeeSignatureMethod)
             {
-                case (int)ESignatureMethod.PersonalOnly:
+                case (int)EmployeeSignatureMethod.IncludeAll:
                     return allActiveEmployeeNumbers;
-                case (int)ESignatureMethod.SupervisorOnly:
-                    // SupervisorOnly keeps only employees absent from the signature configuration.
+                case (int)EmployeeSignatureMethod.IncludeAllExcept:
+                    // IncludeAllExcept keeps only employees absent from the signature configuration.
                     return allActiveEmployeeNumbers.Where(ve => !signatureEmployeeConfiguration.Any(sec => sec.EmployeeNo.Equals(ve)));
-                case (int)ESignatureMethod.Conditional:
-                    // Conditional keeps only employees present in the signature configuration.
+                case (int)EmployeeSignatureMethod.IncludeOnly:
+                    // IncludeOnly keeps only employees present in the signature configuration.
                     return allActiveEmployeeNumbers.Where(ve => signatureEmployeeConfiguration.Any(sec => sec.EmployeeNo.Equals(ve)));
             }
 
@@ -186,11 +186,11 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             // The int? is boxed for Equals, so a null method matches no case and falls through to
             // an empty result.
-            if (((int)ESignatureMethod.PersonalOnly).Equals(configuredSignatureMethod))
+            if (((int)EmployeeSignatureMethod.IncludeAll).Equals(configuredSignatureMethod))
             {
                 return new List<string>() { userEmployeeNo };
             }
-            else if (((int)ESignatureMethod.SupervisorOnly).Equals(configuredSignatureMethod))
+            else if (((int)EmployeeSignatureMethod.IncludeAllExcept).Equals(configuredSignatureMethod))
             {
                 var unrestrictedEmployee = !signatureEmployeeConfiguration.Any(sec => sec.EmployeeNo.Equals(userEmployeeNo));
 
@@ -201,7 +201,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
                 return Enumerable.Empty<string>();
             }
-            else if (((int)ESignatureMethod.Conditional).Equals(configuredSignatureMethod))
+            else if (((int)EmployeeSignatureMethod.IncludeOnly).Equals(configuredSignatureMethod))
             {
                 var conditionalEmployee = signatureEmployeeConfiguration.Any(sec => sec.EmployeeNo.Equals(userEmployeeNo));
                 return conditionalEmployee ? new List<string>() { userEmployeeNo } : Enumerable.Empty<string>();
@@ -321,7 +321,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
         private static bool RolesAreConfiguredAndSelfSubmission(RoleFilter roleFilters)
         {
-            return roleFilters != null && roleFilters.EmployeeFilterMethod == RoleBasedVisibility.SelfSignOnly;
+            return roleFilters != null && roleFilters.EmployeeFilterMethod == (int)AppConfigurationFL.EmployeeFilterMethod.SelfEntryOnly;
         }
 
         private static bool SignaturesDisabledOrNotConfigured(CompanySetting companySettings)

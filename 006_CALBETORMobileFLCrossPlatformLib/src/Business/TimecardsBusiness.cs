@@ -1208,7 +1208,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 case (int)FLBusinessHelper.MobileApprovalAssignmentMethod.Job:
                     approvalMemberIdToFind = timecard.JobNo;
                     break;
-                case (int)FLBusinessHelper.MobileApprovalAssignmentMethod.SupervisorUserId:
+                case (int)FLBusinessHelper.MobileApprovalAssignmentMethod.User:
                     approvalMemberIdToFind = timecard.UserNo;
                     break;
             }          

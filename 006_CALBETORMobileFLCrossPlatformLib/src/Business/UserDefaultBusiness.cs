@@ -123,10 +123,10 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             string jobNo = string.Empty;
             CloudStorage.Timecard defaultCICO = new CloudStorage.Timecard();
-            List<UserDefault> cicoUserDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.CLOCKINOUT);
-            // Clock-in also draws job and date from the shared SINGLECLOCKINOUT defaults, and the
+            List<UserDefault> cicoUserDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.CICO);
+            // Clock-in also draws job and date from the shared SetDefaultJobDate defaults, and the
             // method runs if either list has entries.
-            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SINGLECLOCKINOUT));
+            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SetDefaultJobDate));
             CompanySetting companySettings = await _settingsBusiness.GetCompanySettingsAsync();
 
             if (cicoUserDefaults.Count > 0 || jobAndDateUserDefaults.Count > 0)
@@ -171,7 +171,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
                     #region Job
                     // Short-circuit order matters here. A screen-specific job wins, and the shared
-                    // SINGLECLOCKINOUT job is read only when it is absent. If both are missing,
+                    // SetDefaultJobDate job is read only when it is absent. If both are missing,
                     // jobNo holds whatever the second call wrote out.
                     if (cicoUserDefaults.FindUserDefault(UserDefaultConstants.CLOCKINOUT_JOB_UIFIELDTAG, out jobNo) ||
                 jobAndDateUserDefaults.FindUserDefault(UserDefaultConstants.JOB_UIFIELDTAG, out jobNo))
@@ -337,8 +337,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             string jobNo = string.Empty;
             string dateValue = string.Empty;
             CloudStorage.Equipment defaultEquipment = new CloudStorage.Equipment();
-            List<UserDefault> eqDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.EQUIPMENT);
-            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SINGLECLOCKINOUT));
+            List<UserDefault> eqDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.Equipment);
+            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SetDefaultJobDate));
             CompanySetting companySettings = await _settingsBusiness.GetCompanySettingsAsync();
 
             if (eqDefaults.Count > 0 || jobAndDateUserDefaults.Count > 0)
@@ -477,15 +477,15 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         #region Geolocation
 
         /// <summary>
-        /// The job here comes only from the geotagging default; the shared SINGLECLOCKINOUT list
+        /// The job here comes only from the geotagging default; the shared SetDefaultJobDate list
         /// only affects whether this block runs.
         /// </summary>
         public async Task<GeolocationFilter> GetInitialGeolocationFilterWithUserDefaults()
         {
             var jobNo = string.Empty;
             GeolocationFilter defaultGeoFilter = new GeolocationFilter();
-            List<UserDefault> geoDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.GEOTAGGING);
-            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SINGLECLOCKINOUT));
+            List<UserDefault> geoDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.Geotagging);
+            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SetDefaultJobDate));
 
             if (geoDefaults.Count > 0 || jobAndDateUserDefaults.Count > 0)
             {
@@ -556,8 +556,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             string jobNo = string.Empty;
             string dateValue = string.Empty;
             MaterialHeader defaultMaterial = new MaterialHeader();
-            List<UserDefault> materialUserDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.MATERIAL);
-            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SINGLECLOCKINOUT));
+            List<UserDefault> materialUserDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.Materials);
+            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SetDefaultJobDate));
 
             if(materialUserDefaults.Count > 0 || jobAndDateUserDefaults.Count > 0)
             {                
@@ -715,8 +715,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             string jobNo = string.Empty;
             string dateValue = string.Empty;
             Note defaultNote = new Note();
-            List<UserDefault> noteDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.NOTE);
-            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SINGLECLOCKINOUT));
+            List<UserDefault> noteDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.Notes);
+            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SetDefaultJobDate));
 
             if (noteDefaults.Count > 0 || jobAndDateUserDefaults.Count > 0)
             {
@@ -800,8 +800,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             string jobNo = string.Empty;
             string dateValue = string.Empty;
             PurchaseOrderHeader defaultPO = new PurchaseOrderHeader();
-            List<UserDefault> poDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.PURCHASEORDER);
-            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SINGLECLOCKINOUT));
+            List<UserDefault> poDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.PurchaseOrder);
+            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SetDefaultJobDate));
 
             if (poDefaults.Count > 0 || jobAndDateUserDefaults.Count > 0)
             {
@@ -915,8 +915,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             string jobNo = string.Empty;
             string dateValue = string.Empty;
             QuantityComplete defaultQC = new QuantityComplete();
-            List<UserDefault> qcDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.QUANTITYCOMPLETE);
-            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SINGLECLOCKINOUT));
+            List<UserDefault> qcDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.QuantityComplete);
+            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SetDefaultJobDate));
             CompanySetting companySettings = await _settingsBusiness.GetCompanySettingsAsync();
 
             if (qcDefaults.Count > 0 || jobAndDateUserDefaults.Count > 0)
@@ -1021,7 +1021,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             string dateValue = string.Empty;
             Rfc defaultRfc = new Rfc();
             List<UserDefault> rfcDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.RFC);
-            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SINGLECLOCKINOUT));
+            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SetDefaultJobDate));
 
             if (rfcDefaults.Count > 0 || jobAndDateUserDefaults.Count > 0)
             {
@@ -1102,8 +1102,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             string jobNo = string.Empty;
             string dateValue = string.Empty;
             CloudStorage.Timecard defaultTimecard = new CloudStorage.Timecard();
-            List<UserDefault> singleTimecardUserDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.TIMECARD);
-            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SINGLECLOCKINOUT));
+            List<UserDefault> singleTimecardUserDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.SingleTimecard);
+            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SetDefaultJobDate));
             CompanySetting companySettings = await _settingsBusiness.GetCompanySettingsAsync();
 
             if (singleTimecardUserDefaults.Count > 0 || jobAndDateUserDefaults.Count > 0)
@@ -1303,8 +1303,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             string jobNo = string.Empty;
             string dateValue = string.Empty;
             Weather defaultWeather = new Weather();
-            List<UserDefault> weatherDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.WEATHER);
-            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SINGLECLOCKINOUT));
+            List<UserDefault> weatherDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.Weather);
+            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SetDefaultJobDate));
 
             if (weatherDefaults.Count > 0 || jobAndDateUserDefaults.Count > 0)
             {
@@ -1397,8 +1397,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             string jobNo = string.Empty;
             string dateValue = string.Empty;
             CloudStorage.Timecard defaultExpense = new CloudStorage.Timecard();
-            List<UserDefault> expenseUserDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.EXPENSETRACKING);
-            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SINGLECLOCKINOUT));
+            List<UserDefault> expenseUserDefaults = await GetUserDefaultByUIFunctionAsync(UIFunction.ExpenseTracking);
+            List<UserDefault> jobAndDateUserDefaults = await GetUserDefaultByUIFunctionAsync((UIFunction.SetDefaultJobDate));
             CompanySetting companySettings = await _settingsBusiness.GetCompanySettingsAsync();
 
             if (expenseUserDefaults.Count > 0 || jobAndDateUserDefaults.Count > 0)

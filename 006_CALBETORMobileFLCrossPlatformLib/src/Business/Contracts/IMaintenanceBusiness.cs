@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using static CALBETOR.Mobile.FL.CrossPlatform.Library.AppConfigurationFL;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Contracts;
+using CALBETOR.Mobile.FL.Domain.Library.Contracts;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts
 {

@@ -33,9 +33,9 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators
                     // DependentRules runs these only after ExpenseCategoryID passes NotEmpty, so
                     // the category conditions below can read ExpenseCategoryID.Value without it
                     // being null.
-                    WhenAsync(IsType(ExpenseCategoryType.Value.EIG), AddOdometerExpenseRules);
+                    WhenAsync(IsType(ExpenseCategoryType.Value.Mileage), AddOdometerExpenseRules);
 
-                    WhenAsync(IsType(ExpenseCategoryType.Value.EPR), () =>
+                    WhenAsync(IsType(ExpenseCategoryType.Value.FixedRate), () =>
                     {
                         RuleFor(e => e.RateQuantity)
                             .NotEmpty();

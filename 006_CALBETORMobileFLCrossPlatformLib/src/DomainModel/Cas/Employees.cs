@@ -2,7 +2,7 @@ using System;
 using CasModel = CALBETOR.Mobile.FL.Domain.Library.Cas;
 using SQLite;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Contracts;
+using CALBETOR.Mobile.FL.Domain.Library.Contracts;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
 {

@@ -1,5 +1,4 @@
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Contracts;
 using CALBETOR.Mobile.FL.Domain.Library.Cas;
 using CALBETOR.Mobile.FL.Domain.Library.Contracts;
 using SQLite;

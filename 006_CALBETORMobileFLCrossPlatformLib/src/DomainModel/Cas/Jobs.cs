@@ -1,7 +1,7 @@
 using System;
 
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Contracts;
+using CALBETOR.Mobile.FL.Domain.Library.Contracts;
 using SQLite;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas

@@ -2,7 +2,7 @@ using System;
 using CasSettings = CALBETOR.Mobile.FL.Domain.Library.CloudStorage.Settings;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
 using SQLite;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Contracts;
+using CALBETOR.Mobile.FL.Domain.Library.Contracts;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings
 {

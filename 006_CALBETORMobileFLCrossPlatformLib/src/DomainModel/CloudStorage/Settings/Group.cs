@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using CasSettings = CALBETOR.Mobile.FL.Domain.Library.CloudStorage.Settings;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Contracts;
+using CALBETOR.Mobile.FL.Domain.Library.Contracts;
 using SQLite;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings
