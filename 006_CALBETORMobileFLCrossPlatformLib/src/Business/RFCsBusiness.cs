@@ -3,6 +3,7 @@ using CALBETOR.Mobile.CrossPlatform.Common.Business;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
 using CALBETOR.Mobile.CrossPlatform.Common.Library;
 using CALBETOR.Mobile.Common.Domain.Library;
+using CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
@@ -215,14 +216,14 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// Stamps user and sync data on every record, then validates; invalid records are reported
         /// in ErrorResult while valid ones are still saved, so a batch can partly succeed.
         /// </summary>
-        public async Task<MultiTransactionDTO.MultiTransactionResult<Rfc>> SaveRFCs(List<Rfc> rfcList, bool saveRecentlyUsedMaintenanceItems)
+        public async Task<MultiTransactionResult<Rfc>> SaveRFCs(List<Rfc> rfcList, bool saveRecentlyUsedMaintenanceItems)
         {
             if (!(await HasAccess()))
             {
                 throw new ForbiddenOperationException();
             }
 
-            MultiTransactionDTO.MultiTransactionResult<Rfc> lResult = new MultiTransactionDTO.MultiTransactionResult<Rfc>();
+            MultiTransactionResult<Rfc> lResult = new MultiTransactionResult<Rfc>();
 
             FLBusinessHelper.UpdateCloudRecordsWithUserAndSyncInformation(rfcList, UserInfo);
 

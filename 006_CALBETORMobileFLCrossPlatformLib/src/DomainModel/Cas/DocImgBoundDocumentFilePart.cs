@@ -1,11 +1,9 @@
-using CloudStorage = CALBETOR.Mobile.FL.Domain.Library.Cas;
-
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
 {
     /// <summary>
     /// Local type for DocImgBoundDocumentFilePart; it adds nothing to the base.
     /// </summary>
-    public class DocImgBoundDocumentFilePart: CloudStorage.DocImgBoundDocumentFilePart
+    public class DocImgBoundDocumentFilePart: Domain.Library.Cas.DocImgBoundDocumentFilePart
     {
         public DocImgBoundDocumentFilePart()
         {

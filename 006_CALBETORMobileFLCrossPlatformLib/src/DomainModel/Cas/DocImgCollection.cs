@@ -1,11 +1,9 @@
-using CloudStorage = CALBETOR.Mobile.FL.Domain.Library.Cas;
-
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
 {
     /// <summary>
     /// Local type for DocImgCollection; it adds nothing to the base.
     /// </summary>
-    public class DocImgCollection: CloudStorage.DocImgCollection
+    public class DocImgCollection: Domain.Library.Cas.DocImgCollection
     {
         public DocImgCollection()
         {

@@ -1,11 +1,9 @@
-using CloudStorage = CALBETOR.Mobile.FL.Domain.Library.Cas;
-
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
 {
     /// <summary>
     /// Local type for DocImgDocument; it adds nothing to the base.
     /// </summary>
-    public class DocImgDocument: CloudStorage.DocImgDocument
+    public class DocImgDocument: Domain.Library.Cas.DocImgDocument
     {
         public DocImgDocument()
         {

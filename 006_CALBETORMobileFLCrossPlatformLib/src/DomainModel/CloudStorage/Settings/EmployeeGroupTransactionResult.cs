@@ -1,11 +1,9 @@
-using CloudStorage = CALBETOR.Mobile.FL.Domain.Library.CloudStorage.Settings;
-
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings
 {
     /// <summary>
     /// Local type for the employee group transaction result; it adds nothing to the base.
     /// </summary>
-    public class EmployeeGroupTransactionResult : CloudStorage.EmployeeGroupTransactionResult
+    public class EmployeeGroupTransactionResult : Domain.Library.CloudStorage.Settings.EmployeeGroupTransactionResult
     {
         public EmployeeGroupTransactionResult()
         {

@@ -1,12 +1,9 @@
-using CloudStorage = CALBETOR.Mobile.FL.Domain.Library.CloudStorage.Settings;
-
-
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings
 {
     /// <summary>
     /// Local type for the employee group transaction view model; it adds nothing to the base.
     /// </summary>
-    public class EmployeeGroupTransactionViewModel : CloudStorage.EmployeeGroupTransactionViewModel
+    public class EmployeeGroupTransactionViewModel : Domain.Library.CloudStorage.Settings.EmployeeGroupTransactionViewModel
     {
         public EmployeeGroupTransactionViewModel()
         {}
