@@ -7,12 +7,11 @@ using FluentValidation;
 using FluentValidation.Results;
 using CALBETOR.Mobile.CrossPlatform.Common.Business;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel.Services;
-using CALBETOR.Mobile.CrossPlatform.Common.Library.DataValidation;
+using CALBETOR.Mobile.CrossPlatform.Common.Utility;
+using CALBETOR.Mobile.FL.Domain.Library.Enums;
 using CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO;
-using CALBETOR.Mobile.Common.Domain.Library.Services;
 using CALBETOR.Mobile.Common.Domain.Library.Sync;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DataValidation;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
@@ -111,13 +110,13 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// </summary>
         public async Task<int> GetRejectionsCount()
         {
-            var approvals = await _timecardsBusiness.GetApprovalTimecardsAsync(includeRejected: true);
+            var approvals = await _timecardsBusiness.GetApprovalTimecardsAsync(includeRejections: true);
             return approvals?.Where(x => x.IsRejection == true).Count() ?? 0;
         }
 
         public async Task<int> GetExpenseRejectionsCount()
         {
-            var approvals = await _timecardsBusiness.GetExpenseApprovalTimecardsAsync(includeRejected: true);
+            var approvals = await _timecardsBusiness.GetExpenseApprovalTimecardsAsync(includeRejections: true);
             return approvals?.Where(x => x.IsRejection == true).Count() ?? 0;
         }
 
@@ -126,13 +125,13 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// </summary>
         public async Task<List<Timecard>> GetRejections()
         {
-            var approvals = await _timecardsBusiness.GetApprovalTimecardsAsync(includeRejected: true);
+            var approvals = await _timecardsBusiness.GetApprovalTimecardsAsync(includeRejections: true);
             return approvals?.Where(x => x.IsRejection == true).ToList();
         }
 
         public async Task<List<Timecard>> GetExpenseRejections()
         {
-            var approvals = await _timecardsBusiness.GetExpenseApprovalTimecardsAsync(includeRejected: true);
+            var approvals = await _timecardsBusiness.GetExpenseApprovalTimecardsAsync(includeRejections: true);
             return approvals?.Where(x => x.IsRejection == true).ToList();
         }
 
@@ -338,18 +337,17 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
         /// <summary>
         /// Builds the raw SQL for votes in the current user's company and client, with display
-        /// descriptions taken from the lookup tables. Table names come from nameof plus a trailing
-        /// "s" where the stored table is plural. Renaming one of those classes therefore changes
-        /// the SQL too.
+        /// descriptions taken from the lookup tables. Table names come from nameof of the table
+        /// classes. Renaming one of those classes therefore changes the SQL too.
         /// </summary>
         private string BuildApprovalsQuery(string id = null)
         {
             string approvalGroupApprovalVote = $"{nameof(ApprovalGroupApprovalVote)}";
-            string earnCodeTable = $"{nameof(EarnCode)}s";
-            string employeeTable = $"{nameof(Employee)}s";
+            string earnCodeTable = $"{nameof(EarnCodes)}";
+            string employeeTable = $"{nameof(Employees)}";
             string equipmentTable = $"{nameof(CasEquipment)}";
-            string tradeTable = $"{nameof(Trade)}s";
-            string shiftTable = $"{nameof(Shift)}s";
+            string tradeTable = $"{nameof(Trades)}";
+            string shiftTable = $"{nameof(Shifts)}";
             string jobTable = $"{nameof(Jobs)}";
             string phaseTable = "Phases";
             string jobBudgetPhaseCostCodeTable = "JobBudgetPhaseCostCode";
@@ -541,7 +539,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 {
                     var jobUnfiltered = jobsUnfiltered.FirstOrDefault(j => j.job_no == o.JobNo);
                     var costCodeList = maintenanceBusiness.FilterCostCodes(costCodesUnfiltered, jobCostCodeFiltersUnfiltered,
-                        companySettings, job: jobUnfiltered.cost_code_method, jobNo: o.JobNo, phaseNo: o.PhaseNo);
+                        companySettings, jobCostCodeMethod: jobUnfiltered.cost_code_method, jobNo: o.JobNo, phaseNo: o.PhaseNo);
                     // For budgeted jobs the phase and cost code text comes from the job budget
                     // join. Otherwise the cost code description is kept only while the code
                     // survives the role filter.
@@ -822,7 +820,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                                                                                                                           StatusOfApprovalRecord status)
         {
             // An empty or null list is rejected before any database read.
-            if (IsNullOrEmpty(approvals))
+            if (FLBusinessHelper.IsNullOrEmpty(approvals))
             {
                 throw new ArgumentException(nameof(ApprovalGroupApprovalVote));
             }

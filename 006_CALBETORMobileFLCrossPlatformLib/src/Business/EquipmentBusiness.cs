@@ -1,17 +1,15 @@
 using CALBETOR.Mobile.CrossPlatform.Common;
 using CALBETOR.Mobile.CrossPlatform.Common.Business;
-using CALBETOR.Mobile.CrossPlatform.Common.DomainModel.Reports;
+using CALBETOR.Mobile.CrossPlatform.Common.Utility;
 using CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CALBETOR.Mobile.Common.Domain.Library.Sync;
-using CALBETOR.Mobile.Common.Domain.Library.Services;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
 

@@ -1,6 +1,8 @@
 using CALBETOR.Mobile.CrossPlatform.Common.Business;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
 using CALBETOR.Mobile.CrossPlatform.Common.Library;
+using CALBETOR.Mobile.CrossPlatform.Common.Utility;
+using CALBETOR.Mobile.CrossPlatform.Common;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
@@ -164,7 +166,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             dbGroup.UpdateDate = DateTime.Now.ToUniversalTime();
 
             // saveToDevice is false for group and member saves throughout this class.
-            await _dbOperations.SaveAsync(dbGroup, saveToDevice: false);
+            await _dbOperations.SaveAsync(dbGroup, false);
         }
 
         /// <summary>
@@ -318,7 +320,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 equipmentGroupMember.IsSynced = false;
                 equipmentGroupMember.UpdateDate = DateTime.Now.ToUniversalTime();
 
-                await _dbOperations.SaveAsync(equipmentGroupMember, saveToDevice: false);
+                await _dbOperations.SaveAsync(equipmentGroupMember, false);
             }
         }
 
@@ -354,7 +356,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             equipmentGroup.UserNo = UserInfo.UserName;
             equipmentGroup.ClientNo = UserInfo.ClientID;
 
-            var userGroups = await _dbOperations.SaveAsync(new List<EquipmentGroup> { equipmentGroup }, saveToDevice: false);
+            var userGroups = await _dbOperations.SaveAsync(new List<EquipmentGroup> { equipmentGroup }, false);
 
             // If the save returns nothing, newGroup is null, and member saving below throws when
             // it reads newGroup.ID.
@@ -377,7 +379,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 equipmentGroupMember.IsSynced = false;
             }
 
-            var userGroupMembers = await _dbOperations.SaveAsync(equipmentGroupMembers, saveToDevice: false);
+            var userGroupMembers = await _dbOperations.SaveAsync(equipmentGroupMembers, false);
 
             foreach (var member in userGroupMembers)
             {

@@ -3,9 +3,7 @@ using CALBETOR.Mobile.CrossPlatform.Common;
 using CALBETOR.Mobile.CrossPlatform.Common.Business;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
 using CALBETOR.Mobile.CrossPlatform.Common.Library;
-using CALBETOR.Mobile.CrossPlatform.Common.Library.CloudStorage;
-using CALBETOR.Mobile.CrossPlatform.Common.Library.Exceptions;
-using CALBETOR.Mobile.CrossPlatform.Common.Resources;
+using CALBETOR.Mobile.CrossPlatform.Common.Utility;
 using CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators;
@@ -13,7 +11,6 @@ using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.SupportingClasses;
 using CALBETOR.Mobile.FL.Domain.Library.Enums;
 using CALBETOR.Mobile.FL.Domain.Library.Models;
 using SQLite;
@@ -313,7 +310,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 throw new ForbiddenOperationException();
             }
 
-            return await _timecardsBusiness.DeleteExpenseTimecards(expenseIDList, deleteApprovals: false);
+            return await _timecardsBusiness.DeleteExpenseTimecards(expenseIDList, submitted: false);
         }
 
         /// <summary>
@@ -331,9 +328,9 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             bool isSuccessful = false;
             // Images are marked deleted only after the approvals delete succeeds. The result is
             // true only when the save reports as many rows as there were images to mark.
-            if (await _approvalsBusiness.DeleteApprovalsAsync(expenseIDList, deleteTimecard: false))
+            if (await _approvalsBusiness.DeleteApprovalsAsync(expenseIDList, submitted: false))
             {
-                var imagesToDelete = await _timecardsBusiness.SetTimecardImagesAsDeleted(expenseIDList);
+                var imagesToDelete = await _timecardsBusiness.SetTimecardImagesAsDeleted(expenseIDList, false);
                 if ((await _dbOperations.SaveAsync(imagesToDelete)).Count == imagesToDelete.Count)
                 {
                     isSuccessful = true;

@@ -148,7 +148,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// it unsynced so the next sync picks it up. All records in one call share the same
         /// timestamp.
         /// </summary>
-        internal static void UpdateCloudRecordsWithUserAndSyncInformation<T>(List<T> cloudRecords, User userInfo) where T : ICloudRecord
+        internal static void UpdateCloudRecordsWithUserAndSyncInformation<T>(this List<T> cloudRecords, User userInfo) where T : ICloudRecord
         {
             var currentDateTime = DateTime.Now;
 
@@ -172,7 +172,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// <summary>
         /// Single-record form of the method above, with the same rules.
         /// </summary>
-        internal static void UpdateCloudRecordWithUserAndSyncInformation<T>(T cloudRecord, User userInfo) where T : ICloudRecord
+        internal static void UpdateCloudRecordWithUserAndSyncInformation<T>(this T cloudRecord, User userInfo) where T : ICloudRecord
         {
             var currentDateTime = DateTime.Now;
 

@@ -2,7 +2,6 @@ using CALBETOR.Mobile.CrossPlatform.Common.Business;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Sqlite;
 using System;
 using System.Threading.Tasks;
 
@@ -85,7 +84,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     flUserStatisticsLog.IsSynced = false;
                     flUserStatisticsLog.UserNo = UserInfo.UserName;
 
-                    await _dbOperations.SaveAsync(flUserStatisticsLog, syncData: false);
+                    await _dbOperations.SaveAsync(flUserStatisticsLog, shouldSyncToServer: false);
 
                     return true;
                 }

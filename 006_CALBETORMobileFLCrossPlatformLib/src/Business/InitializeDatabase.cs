@@ -15,6 +15,11 @@ using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings
 using SyncConfiguration = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.SyncConfiguration;
 using SyncLog = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.SyncLog;
 using Version = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.Version;
+using AuthModel = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.AuthModel;
+using LogData = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.LogData;
+using GuidLookup = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.GuidLookup;
+using JobLocation = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.JobLocation;
+using TimecardLocation = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.TimecardLocation;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 {

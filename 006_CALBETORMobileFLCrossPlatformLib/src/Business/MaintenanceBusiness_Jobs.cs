@@ -6,6 +6,7 @@ using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using JobLocation = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.JobLocation;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 {

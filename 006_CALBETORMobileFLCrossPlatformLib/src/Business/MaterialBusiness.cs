@@ -3,18 +3,14 @@ using CALBETOR.Mobile.CrossPlatform.Common;
 using CALBETOR.Mobile.CrossPlatform.Common.Business;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
 using CALBETOR.Mobile.CrossPlatform.Common.Library;
-using CALBETOR.Mobile.Common.Domain.Library.Enums;
-using CALBETOR.Mobile.Common.Domain.Library.Messaging;
+using CALBETOR.Mobile.CrossPlatform.Common.Utility;
 using CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO;
-using CALBETOR.Mobile.Common.Domain.Library.Services;
 using CALBETOR.Mobile.Common.Domain.Library.Sync;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators.Framework;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.PCL.Enums;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -477,7 +473,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     // cost-code filters and the company settings.
                     var costCodesForTask = maintenanceBusiness.FilterCostCodes(costCodesUnfiltered, jobCostCodeFiltersUnfiltered, companySettings, jobFull.cost_code_method, material.JobNo, material.ToPhaseNo);
 
-                    if (material.JobNo != null && jobFull.IsJobBudgeted())
+                    if (material.JobNo != null && FLBusinessHelper.IsJobBudgeted(jobFull))
                     {
                         material.phase_full_description = material.job_phase_full_description ?? "";
                         // For budgeted jobs, the budget description is used only when the cost

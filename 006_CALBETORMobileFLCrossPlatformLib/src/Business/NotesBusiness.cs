@@ -2,17 +2,16 @@ using CALBETOR.Mobile.CrossPlatform.Common;
 using CALBETOR.Mobile.CrossPlatform.Common.Business;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
 using CALBETOR.Mobile.CrossPlatform.Common.Library;
+using CALBETOR.Mobile.CrossPlatform.Common.Utility;
 using CALBETOR.Mobile.Common.Domain.Library;
 using CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.UtilityClasses;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using CALBETOR.Mobile.Common.Domain.Library.Services;
 using CALBETOR.Mobile.Common.Domain.Library.Sync;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators;
 

@@ -2,7 +2,6 @@ using CALBETOR.Mobile.CrossPlatform.Common.Business;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
 using CALBETOR.Mobile.CrossPlatform.Common.Library;
 using CALBETOR.Mobile.Common.Domain.Library;
-using CALBETOR.Mobile.Common.Domain.Library.Services;
 using CALBETOR.Mobile.Common.Domain.Library.Sync;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
@@ -10,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.UtilityClasses;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business

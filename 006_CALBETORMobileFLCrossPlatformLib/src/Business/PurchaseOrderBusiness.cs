@@ -14,9 +14,11 @@ using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
 using CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO;
 using CALBETOR.Mobile.CrossPlatform.Common.Library;
+using CALBETOR.Mobile.CrossPlatform.Common.Utility;
 using CALBETOR.Mobile.Common.Domain.Library;
 using CALBETOR.Mobile.Common.Domain.Library.Sync;
 using System.Linq.Expressions;
+using AuthModel = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.AuthModel;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 {

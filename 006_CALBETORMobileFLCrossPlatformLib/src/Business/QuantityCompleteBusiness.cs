@@ -12,6 +12,7 @@ using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators;
 using CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
+using CALBETOR.Mobile.CrossPlatform.Common.Utility;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 {

@@ -21,6 +21,10 @@ using AuthModel = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.AuthModel;
 using GuidLookup = CALBETOR.Mobile.Common.Domain.Library.Sync.GuidLookup;
 using SyncLog = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.SyncLog;
 using Version = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.Version;
+using DelegateCredentials = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.DelegateCredentials;
+using LogData = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.LogData;
+using JobLocation = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.JobLocation;
+using TimecardLocation = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.TimecardLocation;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 {
@@ -333,7 +337,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             var tcRequest = await Timecard.GetSyncCollectionAsync();
             var startSyncTime = DateTime.Now.ToUniversalTime();
 
-            var tcResponse = await new APIService<CALBETOR.Mobile.CrossPlatform.Common.Library.SyncCollection<Timecard>>(UserInfo).PostData(tcRequest, "Sync/Timecards");
+            var tcResponse = await new APIService<SyncCollection<Timecard>>(UserInfo).PostData(tcRequest, "Sync/Timecards");
 
             await Timecard.WriteSyncResponseAsync(startSyncTime, tcResponse, tcRequest, false);
 

@@ -75,9 +75,9 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             var recordsToSave = toSave.ValidRecords;
             if (recordsToSave.Any())
             {
-                // isDirtyOverride is passed as false to SaveAsync. The result holds the records
+                // updateTimestamp is passed as false to SaveAsync. The result holds the records
                 // SaveAsync returns, not the input list.
-                var returnedLocs = (await this._dbOperations.SaveAsync<TimecardLocation>(recordsToSave, isDirtyOverride: false));
+                var returnedLocs = (await this._dbOperations.SaveAsync<TimecardLocation>(recordsToSave, updateTimestamp: false));
                 result.SuccessResult.AddRange(returnedLocs);
             }
 

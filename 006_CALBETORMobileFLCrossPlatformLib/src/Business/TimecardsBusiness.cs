@@ -2,7 +2,6 @@ using CALBETOR.Mobile.CrossPlatform.Common.Business;
 using CALBETOR.Mobile.CrossPlatform.Common.Library;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DataAccess;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
@@ -12,13 +11,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
+using CALBETOR.Mobile.CrossPlatform.Common.Utility;
+using CALBETOR.Mobile.CrossPlatform.Common;
+using CALBETOR.Mobile.FL.Domain.Library.Enums;
 using CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO;
 using CALBETOR.Mobile.Common.Domain.Library.Sync;
 
 using static CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators.FLValidator;
-using static CALBETOR.Mobile.FL.CrossPlatform.Library.Constants.StaticVariables;
 using System.ComponentModel.DataAnnotations;
 using FluentValidation.Results;
+using TimecardLocation = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.TimecardLocation;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 {
@@ -70,7 +72,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
 
             string query = CreateCountQuery(false);
@@ -82,7 +84,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
 
             string query = CreateCountQuery(true);
@@ -293,7 +295,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 nameof(Timecard.job_full_description), earnCodesTable, nameof(EarnCodes.earn_type_no), nameof(Timecard.EarnTypeNo), earnCodesTable, nameof(EarnCodes.earn_type_flag),
                 nameof(Timecard.earn_type_flag),
                 earnCodesTable, nameof(EarnCodes.earn_code_full_description), nameof(Timecard.earn_code_full_description), employeesTable, nameof(Employees.employee_no),
-                nameof(Timecard.EmployeeNo), employeesTable, nameof(Employees.employee_full_description), nameof(Timecard.employee_full_description), equipmentTable, nameof(Equipment.equipment_no),
+                nameof(Timecard.EmployeeNo), employeesTable, nameof(Employees.employee_full_description), nameof(Timecard.employee_full_description), equipmentTable, nameof(CasEquipment.equipment_no),
                 nameof(Timecard.EquipmentNo), equipmentTable, nameof(Equipment.equipment_full_description), nameof(Timecard.equipment_full_description), tradesTable, nameof(Trades.trade_no),
                 nameof(Timecard.TradeNo), tradesTable, nameof(Trades.trade_full_description), nameof(Timecard.trade_full_description), shiftsTable, nameof(Shifts.shift_no),
                 nameof(Timecard.ShiftNo), shiftsTable, nameof(Shifts.shift_full_description), nameof(Timecard.shift_full_description), phasesTable, nameof(Phases.phase_no),
@@ -304,7 +306,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 nameof(Timecard.cost_code_full_description), jobBudgetPhaseCostCodeTable, nameof(JobBudgetPhaseCostCode.phase_no), jobBudgetPhaseCostCodeTable, nameof(JobBudgetPhaseCostCode.PhaseName), "job_phase_full_description",
                 jobBudgetPhaseCostCodeTable, nameof(JobBudgetPhaseCostCode.cost_code_no), jobBudgetPhaseCostCodeTable, nameof(JobBudgetPhaseCostCode.CostCodeName), "job_cost_code_full_description", 
                 timecardTable, jobsTable, jobsTable, nameof(Jobs.job_no), timecardTable, nameof(Timecard.JobNo), earnCodesTable, earnCodesTable, nameof(EarnCodes.earn_type_no), timecardTable, nameof(Timecard.EarnTypeNo),
-                employeesTable, employeesTable, nameof(Employees.employee_no), timecardTable, nameof(Timecard.EmployeeNo), equipmentTable, equipmentTable, nameof(Equipment.equipment_no), timecardTable, nameof(Timecard.EquipmentNo),
+                employeesTable, employeesTable, nameof(Employees.employee_no), timecardTable, nameof(Timecard.EmployeeNo), equipmentTable, equipmentTable, nameof(CasEquipment.equipment_no), timecardTable, nameof(Timecard.EquipmentNo),
                 tradesTable, tradesTable, nameof(Trades.trade_no), timecardTable, nameof(Timecard.TradeNo), shiftsTable, shiftsTable, nameof(Shifts.shift_no), timecardTable, nameof(Timecard.ShiftNo), phasesTable, phasesTable,
                 nameof(Phases.phase_no), timecardTable, nameof(Timecard.PhaseNo), jobBudgetPhaseCostCodeTable, jobBudgetPhaseCostCodeTable, nameof(JobBudgetPhaseCostCode.job_no), timecardTable, nameof(Timecard.JobNo),
                 jobBudgetPhaseCostCodeTable, nameof(JobBudgetPhaseCostCode.phase_no), timecardTable, nameof(Timecard.PhaseNo), jobBudgetPhaseCostCodeTable, nameof(JobBudgetPhaseCostCode.cost_code_no), timecardTable, nameof(Timecard.CostCodeNo),
@@ -432,7 +434,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
             // Keeps only completed entries and entries with no times at all. Clocked-in rows,
             // which have a start time but no stop time, are left out.
@@ -444,7 +446,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
             return await GetTimecardsAsync(false, false, false);
         }
@@ -453,7 +455,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
             return await GetTimecardsAsync(false, false, false, true);
         }
@@ -462,7 +464,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
             return await GetTimecardsAsync(false, true, includeRejections, false);
         }
@@ -471,7 +473,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
             return await GetTimecardsAsync(false, true, includeRejections, true);
         }
@@ -480,7 +482,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
             return await GetTimecardsAsync(true, false, false);
         }
@@ -489,7 +491,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
             return (await GetTimecardsAsync(null, false, id: id)).FirstOrDefault();
         }
@@ -498,7 +500,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
 
             return await GetAllClockedInTimecardsAsync(false);
@@ -508,7 +510,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
 
             return await GetAllClockedInTimecardsAsync(true);
@@ -522,7 +524,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
             var employees = await (await MaintenanceBusiness.Factory(_dbOperations)).GetEmployeesAsync(true, null);
             var clockedInTimecards = await GetTimecardsAsync(o => o.StartTime > DateTime.MinValue && o.StopTime == null, listOnly, employees: employees);
@@ -621,7 +623,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
             return await GetTimecardsAsync(null, false, null, null, jobNo);
         }
@@ -671,7 +673,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
 
             var result = new MultiTransactionResult<Timecard>();
@@ -713,7 +715,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
 
             var isSuccess = false;
@@ -833,7 +835,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
 
             var tcsToDelete = await SetTimecardsAsDeleted(recordIds, submitted);
@@ -940,7 +942,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasCICOAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
 
             return await SaveTimecards(timecardsToClockIn.ToList(), saveRecentlyUsedMaintenanceItems, true);
@@ -955,7 +957,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasCICOAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
 
             var ToReturnClockedOut = new List<Timecard>();
@@ -1027,7 +1029,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
 
             var timecardsToSubmit = await GetFilteredTimecards(ids);
@@ -1060,7 +1062,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
 
             var timecardsToSubmit = await GetFilteredTimecards(ids);
@@ -1109,7 +1111,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
             if (!timecardsToSubmit.Any())
             {
-                throw new Common.CriticalRecordNotFoundException(@"Timecard record(s) not found in the database: " + string.Join(",", ids));
+                throw new CriticalRecordNotFoundException(@"Timecard record(s) not found in the database: " + string.Join(",", ids));
             }
             return timecardsToSubmit;
         }
@@ -1224,7 +1226,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             if (await HasTimecardsAccess() == false)
             {
-                throw new Common.ForbiddenOperationException();
+                throw new ForbiddenOperationException();
             }
 
             var bulkTimecardsToSubmit = (await _dbOperations.GetAsync<Timecard>(o => o.CompanyRowID == UserInfo.CompanyRowID && o.ClientNo == UserInfo.ClientID && o.UserNo == UserInfo.UserName && o.IsDeleted == false && o.IsSubmitted == false && o.TimecardType == (int)TimecardType.Timecard && o.IsApproval == false))

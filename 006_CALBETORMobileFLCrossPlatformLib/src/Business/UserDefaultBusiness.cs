@@ -201,7 +201,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                         // phaseNo is the value FindUserDefault wrote out, even when the phase
                         // default was missing or did not match, so the cost-code lookup uses the
                         // saved text rather than the resolved PhaseNo.
-                        CostCodes foundCostCode = (await _maintenanceBusiness.GetCostCodesAsync(jobNo, phaseNo, isActiveCondition:true))?.FirstOrDefault(x => string.Equals(x.cost_code_no, costCodeNo, StringComparison.OrdinalIgnoreCase));
+                        CostCodes foundCostCode = (await _maintenanceBusiness.GetCostCodesAsync(jobNo, phaseNo, isFiltered:true))?.FirstOrDefault(x => string.Equals(x.cost_code_no, costCodeNo, StringComparison.OrdinalIgnoreCase));
                         defaultCICO.cost_code_full_description = foundCostCode?.cost_code_full_description ?? string.Empty;
                         if (!string.IsNullOrWhiteSpace(foundCostCode?.cost_code_full_description))
                             defaultCICO.CostCodeNo = foundCostCode?.cost_code_no;
@@ -417,7 +417,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     //Job, or both Job and Phase, need to be defaulted before the Cost Code.
                     if (requiredFieldsFilled && eqDefaults.FindUserDefault(UserDefaultConstants.EQUIPMENT_COSTCODE_UIFIELDTAG, out string costCodeNo))
                     {
-                        CostCodes foundCostCode = (await _maintenanceBusiness.GetCostCodesAsync(jobNo, phaseNo, isActiveCondition: true))?.FirstOrDefault(x => string.Equals(x.cost_code_no, costCodeNo, StringComparison.OrdinalIgnoreCase));
+                        CostCodes foundCostCode = (await _maintenanceBusiness.GetCostCodesAsync(jobNo, phaseNo, isFiltered: true))?.FirstOrDefault(x => string.Equals(x.cost_code_no, costCodeNo, StringComparison.OrdinalIgnoreCase));
                         defaultEquipment.cost_code_full_description = foundCostCode?.cost_code_full_description ?? string.Empty;
                         if (!string.IsNullOrWhiteSpace(foundCostCode?.cost_code_full_description))
                             defaultEquipment.CostCodeNo = foundCostCode?.cost_code_no;
@@ -647,7 +647,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     #region Cost Code
                     if (materialUserDefaults.FindUserDefault(UserDefaultConstants.MATERIAL_COSTCODE_UIFIELDTAG, out string costCodeNo))
                     {
-                        CostCodes foundCostCode = (await _maintenanceBusiness.GetCostCodesAsync(jobNo, phaseNo, isActiveCondition: true))?.FirstOrDefault(x => string.Equals(x.cost_code_no, costCodeNo, StringComparison.OrdinalIgnoreCase));
+                        CostCodes foundCostCode = (await _maintenanceBusiness.GetCostCodesAsync(jobNo, phaseNo, isFiltered: true))?.FirstOrDefault(x => string.Equals(x.cost_code_no, costCodeNo, StringComparison.OrdinalIgnoreCase));
                         defaultMaterial.cost_code_full_description = foundCostCode?.cost_code_full_description ?? string.Empty;
                         if (!string.IsNullOrWhiteSpace(foundCostCode?.cost_code_full_description))
                             defaultMaterial.ToCostCodeNo = foundCostCode?.cost_code_no;
@@ -967,7 +967,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     //Job, or both Job and Phase, need to be defaulted before the Cost Code.
                     if (requiredFieldsFilled && qcDefaults.FindUserDefault(UserDefaultConstants.QUANTITYCOMPLETE_COSTCODE_UIFIELDTAG, out string costCodeNo))
                     {
-                        CostCodes foundCostCode = (await _maintenanceBusiness.GetCostCodesAsync(jobNo, phaseNo, isActiveCondition: true))?.FirstOrDefault(x => string.Equals(x.cost_code_no, costCodeNo, StringComparison.OrdinalIgnoreCase));
+                        CostCodes foundCostCode = (await _maintenanceBusiness.GetCostCodesAsync(jobNo, phaseNo, isFiltered: true))?.FirstOrDefault(x => string.Equals(x.cost_code_no, costCodeNo, StringComparison.OrdinalIgnoreCase));
                         defaultQC.cost_code_full_description = foundCostCode?.cost_code_full_description ?? string.Empty;
                         if (!string.IsNullOrWhiteSpace(foundCostCode?.cost_code_full_description))
                             defaultQC.CostCodeNo = foundCostCode?.cost_code_no;
@@ -985,7 +985,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     #region UnitOfMeasure
                     if (qcDefaults.FindUserDefault(UserDefaultConstants.QUANTITYCOMPLETE_UNITOFMEASURE_UIFIELDTAG, out string unitsOfMeasureNo))
                     {
-                        UnitsOfMeasure foundUnitOfMeasure = (await _maintenanceBusiness.GetUnitsOfMeasureAsync())?.FirstOrDefault(x => string.Equals(x.unit_no, unitsOfMeasureNo, StringComparison.OrdinalIgnoreCase));
+                        UnitsOfMeasure foundUnitOfMeasure = (await _maintenanceBusiness.GetUnitsOfMeasureAsync(null, default(AppConfigurationFL.TransactionSource)))?.FirstOrDefault(x => string.Equals(x.unit_no, unitsOfMeasureNo, StringComparison.OrdinalIgnoreCase));
                         defaultQC.unit_of_measure_full_description = foundUnitOfMeasure?.unit_of_measure_full_description ?? string.Empty;
                         if (!string.IsNullOrWhiteSpace(foundUnitOfMeasure?.unit_of_measure_full_description))
                             defaultQC.UnitNo = foundUnitOfMeasure?.unit_no;
@@ -1171,7 +1171,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     #region Cost Code
                     if (singleTimecardUserDefaults.FindUserDefault(UserDefaultConstants.TIMECARD_COSTCODE_UIFIELDTAG, out string costCodeNo))
                     {
-                        CostCodes foundCostCode = (await _maintenanceBusiness.GetCostCodesAsync(jobNo, phaseNo, isActiveCondition: true))?.FirstOrDefault(x => string.Equals(x.cost_code_no, costCodeNo, StringComparison.OrdinalIgnoreCase));
+                        CostCodes foundCostCode = (await _maintenanceBusiness.GetCostCodesAsync(jobNo, phaseNo, isFiltered: true))?.FirstOrDefault(x => string.Equals(x.cost_code_no, costCodeNo, StringComparison.OrdinalIgnoreCase));
                         defaultTimecard.cost_code_full_description = foundCostCode?.cost_code_full_description ?? string.Empty;
                         if (!string.IsNullOrWhiteSpace(foundCostCode?.cost_code_full_description))
                             defaultTimecard.CostCodeNo = foundCostCode?.cost_code_no;
@@ -1484,7 +1484,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     #region CostCode
                     if (expenseUserDefaults.FindUserDefault(UserDefaultConstants.EXPENSETRACKING_COSTCODE_UIFIELDTAG, out string costCodeNo))
                     {
-                        CostCodes foundCostCode = (await _maintenanceBusiness.GetCostCodesAsync(jobNo, phaseNo, isActiveCondition: true))?.FirstOrDefault(x => string.Equals(x.cost_code_no, costCodeNo, StringComparison.OrdinalIgnoreCase));
+                        CostCodes foundCostCode = (await _maintenanceBusiness.GetCostCodesAsync(jobNo, phaseNo, isFiltered: true))?.FirstOrDefault(x => string.Equals(x.cost_code_no, costCodeNo, StringComparison.OrdinalIgnoreCase));
                         defaultExpense.cost_code_full_description = foundCostCode?.cost_code_full_description ?? string.Empty;
                         if (!string.IsNullOrWhiteSpace(foundCostCode?.cost_code_full_description))
                             defaultExpense.CostCodeNo = foundCostCode?.cost_code_no;

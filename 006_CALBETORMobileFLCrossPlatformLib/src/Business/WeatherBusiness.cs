@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using CALBETOR.Mobile.CrossPlatform.Common.Library;
 using CALBETOR.Mobile.CrossPlatform.Common;
 using CALBETOR.Mobile.CrossPlatform.Common.Business;
+using CALBETOR.Mobile.CrossPlatform.Common.Utility;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business

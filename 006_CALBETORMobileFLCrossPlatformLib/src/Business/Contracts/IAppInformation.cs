@@ -1,4 +1,4 @@
-using CALBETOR.Mobile.CrossPlatform.Common.Library.AppConfigurationCommon;
+using static CALBETOR.Mobile.CrossPlatform.Common.Library.AppConfigurationCommon;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts
 {

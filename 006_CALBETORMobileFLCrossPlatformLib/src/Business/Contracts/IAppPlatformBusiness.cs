@@ -11,8 +11,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts
         Task<(bool, bool)> IsUpdateRequiredAsync();
         Task<bool> IsUpdateAvailableAsync();
         /// <summary>
-        /// May return a different database path, which callers should use after the migration.
+        /// Returns whether the database is ready for use and, when it is not, the error message.
         /// </summary>
-        Task<(bool isDataMigrationRequired, string dbPath)> PerformDataMigrationBeforeUpdateIfRequired(IDBOperations dbOperations, ISyncTriggers syncTriggers, string dbPath);
+        Task<(bool updated, string errorMessage)> PerformDataMigrationBeforeUpdateIfRequired(IDBOperations dbOperations, ISyncTriggers syncTriggers, string dbPath);
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using Newtonsoft.Json;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Extensions;
 using System.Threading.Tasks;
 using CALBETOR.Mobile.FL.Domain.Library;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;

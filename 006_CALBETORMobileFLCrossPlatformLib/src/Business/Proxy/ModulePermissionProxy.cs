@@ -14,6 +14,7 @@ using CompanySettingDomain = CALBETOR.Mobile.FL.Domain.Library.CloudStorage.Sett
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
 using RoleGridEarnCodeDomain = CALBETOR.Mobile.FL.Domain.Library.CloudStorage.Settings.RoleGridEarnCode;
 using RoleSettingDomain = CALBETOR.Mobile.FL.Domain.Library.CloudStorage.Settings.RoleSetting;
+using AuthModel = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.AuthModel;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Proxy
 {

@@ -6,6 +6,7 @@ using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
 using CALBETOR.Mobile.FL.Domain.Library.CloudStorage;
+using Timecard = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Timecard;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators
 {

@@ -2,7 +2,6 @@ using FluentValidation;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
 using System;
-using CALBETOR.Mobile.CrossPlatform.Common.Library.Extensions;
 
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators
@@ -43,7 +42,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators
 
             RuleFor(x => x.MaterialItems).NotEmpty();
             // Each item is checked on its own by MaterialItemValidator.
-            RuleFor(x => x.MaterialItems).SetCollectionValidator(new MaterialItemValidator());
+            RuleForEach(x => x.MaterialItems).SetValidator(new MaterialItemValidator());
         }
     }
 }

@@ -1,7 +1,6 @@
 using FluentValidation;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using System;
-using CALBETOR.Mobile.CrossPlatform.Common.Library.Extensions;
 
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators

@@ -71,8 +71,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators
             {
                 // A null line list skips line checks entirely, while an empty list passes with no
                 // lines checked.
-                RuleFor(o => o.PurchaseOrderItems)
-                .SetCollectionValidator(new PurchaseOrderItemValidator(roleSetting));
+                RuleForEach(o => o.PurchaseOrderItems)
+                .SetValidator(new PurchaseOrderItemValidator(roleSetting));
             });
         }
     }

@@ -9,7 +9,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// <summary>
     /// Local SQLite row for equipment; it can be selected and appear in recently used lists.
     /// </summary>
-    public class CasEquipment : CasModel.CasEquipment, ISelectable, ICasSyncTable, IRecentlyUsedItems
+    public class CasEquipment : CasModel.CasEquipment, ISelectable, ISyncTable, IRecentlyUsedItems
     {
         [PrimaryKey]
         public new string ID { get; set; }

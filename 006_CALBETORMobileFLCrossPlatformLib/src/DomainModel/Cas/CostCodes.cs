@@ -9,7 +9,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// <summary>
     /// Local SQLite row for a cost code, synced as a Cas table and usable in recently used lists.
     /// </summary>
-    public class CostCodes : CasModel.CostCodes, ICasSyncTable, IRecentlyUsedItems
+    public class CostCodes : CasModel.CostCodes, ISyncTable, IRecentlyUsedItems
     {
         [PrimaryKey]
         public new string ID { get; set; }

@@ -8,7 +8,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// <summary>
     /// Local SQLite row for DcFieldLogs, keyed by the redeclared string ID.
     /// </summary>
-    public class DcFieldLogs : CasModel.DcFieldLogs, ICasSyncTable
+    public class DcFieldLogs : CasModel.DcFieldLogs, ISyncTable
     {
         [PrimaryKey]
         public new string ID { get; set; }

@@ -9,7 +9,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// <summary>
     /// Local SQLite row for an earn code, synced as a Cas table and usable in recently used lists.
     /// </summary>
-    public class EarnCodes : CasModels.EarnCodes, ICasSyncTable, IRecentlyUsedItems
+    public class EarnCodes : CasModels.EarnCodes, ISyncTable, IRecentlyUsedItems
     {
         [PrimaryKey]
         public new string ID { get; set; }

@@ -9,7 +9,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// <summary>
     /// Local SQLite row for an employee; it can be selected and appear in recently used lists.
     /// </summary>
-    public class Employees : CasModel.Employees, ISelectable, ICasSyncTable, IRecentlyUsedItems
+    public class Employees : CasModel.Employees, ISelectable, ISyncTable, IRecentlyUsedItems
     {
         [PrimaryKey]
         public new string ID { get; set; }

@@ -8,7 +8,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// <summary>
     /// Local SQLite row for an InventoryJobMatDetail line, keyed by the redeclared string ID.
     /// </summary>
-    public class InventoryJobMatDetail : CasModel.InventoryJobMatDetail, ICasSyncTable
+    public class InventoryJobMatDetail : CasModel.InventoryJobMatDetail, ISyncTable
     {
         [PrimaryKey]
         public new string ID { get; set; }

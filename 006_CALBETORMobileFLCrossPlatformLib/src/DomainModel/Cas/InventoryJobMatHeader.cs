@@ -8,7 +8,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// <summary>
     /// Local SQLite row for an InventoryJobMatHeader, keyed by the redeclared string ID.
     /// </summary>
-    public class InventoryJobMatHeader: CasModel.InventoryJobMatHeader, ICasSyncTable
+    public class InventoryJobMatHeader: CasModel.InventoryJobMatHeader, ISyncTable
     {
         [PrimaryKey]
         public new string ID { get; set; }

@@ -7,7 +7,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// adds the local key and the sync contract.
     /// </summary>
     public class ItemPriceLevels : CALBETOR.Mobile.FL.Domain.Library.Cas.ItemPriceLevels,
-        CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ICasSyncTable,
+        CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ISyncTable,
         CALBETOR.Mobile.Common.Domain.Library.Contracts.IBaseTable
     {
         /// <summary>

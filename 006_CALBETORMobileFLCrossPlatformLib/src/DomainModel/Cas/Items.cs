@@ -11,7 +11,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// table.
     /// </summary>
     public class Items : CALBETOR.Mobile.FL.Domain.Library.Cas.Items,
-        ISelectable, Contracts.IRecentlyUsedItems, CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ICasSyncTable,
+        ISelectable, IRecentlyUsedItems, CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ISyncTable,
         CALBETOR.Mobile.Common.Domain.Library.Contracts.IBaseTable
     {
         /// <summary>

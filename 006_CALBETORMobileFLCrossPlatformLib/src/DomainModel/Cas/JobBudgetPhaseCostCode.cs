@@ -6,7 +6,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// Local table for budget lines per job, phase and cost code.
     /// </summary>
     public class JobBudgetPhaseCostCode : CALBETOR.Mobile.FL.Domain.Library.Cas.JobBudgetPhaseCostCode,
-        CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ICasSyncTable,
+        CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ISyncTable,
         CALBETOR.Mobile.Common.Domain.Library.Contracts.IBaseTable
     {
         /// <summary>

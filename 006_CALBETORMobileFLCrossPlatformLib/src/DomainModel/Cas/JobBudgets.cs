@@ -6,7 +6,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// Local table for job budgets, carrying sync state.
     /// </summary>
     public class JobBudgets : CALBETOR.Mobile.FL.Domain.Library.Cas.JobBudgets,
-        CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ICasSyncTable,
+        CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ISyncTable,
         CALBETOR.Mobile.Common.Domain.Library.Contracts.IBaseTable
     {
         /// <summary>

@@ -6,7 +6,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// Local table for job locations, carrying sync state.
     /// </summary>
     public class JobLocation : CALBETOR.Mobile.FL.Domain.Library.Cas.JobLocation,
-        CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ICasSyncTable,
+        CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ISyncTable,
         CALBETOR.Mobile.Common.Domain.Library.Contracts.IBaseTable
     {
         /// <summary>

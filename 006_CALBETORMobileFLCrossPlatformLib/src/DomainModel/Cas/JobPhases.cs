@@ -6,7 +6,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// Local table linking jobs to phases, carrying sync state.
     /// </summary>
     public class JobPhases : CALBETOR.Mobile.FL.Domain.Library.Cas.JobPhases,
-        CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ICasSyncTable,
+        CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ISyncTable,
         CALBETOR.Mobile.Common.Domain.Library.Contracts.IBaseTable
     {
         /// <summary>

@@ -10,7 +10,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// Jobs are tracked as recently used and stored as a synced local table.
     /// </summary>
     public class Jobs : CALBETOR.Mobile.FL.Domain.Library.Cas.Jobs,
-        IRecentlyUsedItems, CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ICasSyncTable,
+        IRecentlyUsedItems, CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ISyncTable,
         CALBETOR.Mobile.Common.Domain.Library.Contracts.IBaseTable
     {
         /// <summary>

@@ -9,7 +9,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// Note priorities, tracked as recently used and stored as a synced local table.
     /// </summary>
     public class NotePriorities : CALBETOR.Mobile.FL.Domain.Library.Cas.NotePriorities,
-        IRecentlyUsedItems, CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ICasSyncTable,
+        IRecentlyUsedItems, CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ISyncTable,
         CALBETOR.Mobile.Common.Domain.Library.Contracts.IBaseTable
     {
         /// <summary>

@@ -7,7 +7,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// Header of a purchase order created on the device and awaiting sync.
     /// </summary>
     public class PendingPurchaseOrderHeader : Domain.Library.Cas.PendingPurchaseOrderHeader,
-        CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ICasSyncTable,
+        CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ISyncTable,
         CALBETOR.Mobile.Common.Domain.Library.Contracts.IBaseTable
     {
         /// <summary>

@@ -6,7 +6,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// Line of a pending purchase order, stored as its own synced table.
     /// </summary>
     public class PendingPurchaseOrderItem : Domain.Library.Cas.PendingPurchaseOrderItem,
-        CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ICasSyncTable,
+        CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ISyncTable,
         CALBETOR.Mobile.Common.Domain.Library.Contracts.IBaseTable
     {
         /// <summary>

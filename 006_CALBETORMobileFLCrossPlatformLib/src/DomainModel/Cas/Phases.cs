@@ -8,7 +8,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// Phases, tracked as recently used, with extra job phase columns stored locally.
     /// </summary>
     public class Phases : CALBETOR.Mobile.FL.Domain.Library.Cas.Phases,
-        IRecentlyUsedItems, CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ICasSyncTable,
+        IRecentlyUsedItems, CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ISyncTable,
         CALBETOR.Mobile.Common.Domain.Library.Contracts.IBaseTable
     {
         /// <summary>

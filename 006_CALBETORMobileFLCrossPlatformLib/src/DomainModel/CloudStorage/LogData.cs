@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CALBETOR.Mobile.Common.Domain.Library.Contracts;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
-using CALBETOR.Mobile.FL.Domain.Library.Helper;
 using SQLite;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage

@@ -1,7 +1,6 @@
 using System;
 using CALBETOR.Mobile.Common.Domain.Library.Contracts;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
-using CALBETOR.Mobile.FL.Domain.Library.Helper;
 using SQLite;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage

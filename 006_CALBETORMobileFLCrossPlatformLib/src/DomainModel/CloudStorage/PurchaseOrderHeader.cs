@@ -5,7 +5,6 @@ using CALBETOR.Mobile.Common.Domain.Library.Contracts;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
-using CALBETOR.Mobile.FL.Domain.Library.Helper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using SQLite;

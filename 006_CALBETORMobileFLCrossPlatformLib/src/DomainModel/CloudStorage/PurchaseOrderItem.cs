@@ -1,7 +1,6 @@
 using System;
 using CALBETOR.Mobile.Common.Domain.Library.Contracts;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
-using CALBETOR.Mobile.FL.Domain.Library.Helper;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
 using Newtonsoft.Json;

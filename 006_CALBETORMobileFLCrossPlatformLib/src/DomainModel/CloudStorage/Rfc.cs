@@ -1,6 +1,5 @@
 using CALBETOR.Mobile.Common.Domain.Library.Contracts;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
-using CALBETOR.Mobile.FL.Domain.Library.Helper;
 using SQLite;
 using System;
 

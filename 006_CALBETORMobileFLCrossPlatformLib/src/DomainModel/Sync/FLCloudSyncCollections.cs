@@ -1,8 +1,8 @@
 using CALBETOR.Mobile.Common.Domain.Library.Sync;
-using CALBETOR.Mobile.CrossPlatform.Common.Library;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
 using System.Collections.Generic;
+using LogData = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.LogData;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Sync
 {

@@ -1,4 +1,4 @@
-using CALBETOR.Mobile.CrossPlatform.Common.Library;
+using CALBETOR.Mobile.Common.Domain.Library.Sync;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Sync
 {

@@ -1,5 +1,5 @@
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel.Services;
-using CALBETOR.Mobile.CrossPlatform.Common.Library;
+using CALBETOR.Mobile.Common.Domain.Library.Sync;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
 using System;

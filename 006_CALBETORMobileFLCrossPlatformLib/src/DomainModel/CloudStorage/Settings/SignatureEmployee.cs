@@ -1,7 +1,6 @@
 using System;
 using CasSettings = CALBETOR.Mobile.FL.Domain.Library.CloudStorage.Settings;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
-using CALBETOR.Mobile.CrossPlatform.Common.Infrastructure.Contracts;
 using SQLite;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings

@@ -1,5 +1,4 @@
 using System;
-using CALBETOR.Mobile.CrossPlatform.Common.DomainModel.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using CALBETOR.Mobile.FL.Domain.Library.Cas;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CALBETOR.Mobile.CrossPlatform.Common.DomainModel.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using CALBETOR.Mobile.FL.Domain.Library.Cas;
 using Newtonsoft.Json;
