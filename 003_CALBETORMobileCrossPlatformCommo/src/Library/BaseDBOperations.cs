@@ -320,7 +320,10 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 					{
 						//See if there is a new id due to synching to have it not be used anymore
 						//Can check and make sure the id has not been used again when syncing goes in
-						var records = await connection.Table<GuidLookup>().Where(m => m.ID == data.ID).FirstOrDefaultAsync();
+						// The ID is read into a local first: sqlite-net cannot evaluate data.ID inside
+						// the query, because data is reached through the IBaseTable interface.
+						var dataId = data.ID;
+						var records = await connection.Table<GuidLookup>().Where(m => m.ID == dataId).FirstOrDefaultAsync();
 
 						//Try to find a new record for this guid, else just return the id being provided
 						data.ID = records?.ServerID ?? data.ID;
@@ -402,28 +405,25 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 						guidRecord.ID = records?.ServerID ?? guidRecord.ID;
 					}
 				}
-				// The inserts and replaces run in one transaction, so a failure partway leaves
-				// none of the list written. The GUID lookups above are done before the transaction
-				// opens.
-				if (inTransaction)
-				{
-					await connection.RunInTransactionAsync((transaction) =>
-					{
-						transaction.InsertAll(nonIdRecords, true);
-						foreach (var idRecord in idRecords)
-						{
-							transaction.InsertOrReplace(idRecord);
-						}
-						foreach (var guidRecord in guidRecords)
-						{
-							transaction.InsertOrReplace(guidRecord);
-						}
-					});
-				}
-				else
+				// Unless inTransaction is false, the inserts and replaces run in one transaction, so
+				// a failure partway leaves none of the list written. The GUID lookups above are done
+				// before the transaction opens.
+				if (!inTransaction)
 				{
 					await InsertOrReplaceEachAsync(connection, nonIdRecords.Concat(idRecords).Concat(guidRecords));
 				}
+				else await connection.RunInTransactionAsync((transaction) =>
+				{
+					transaction.InsertAll(nonIdRecords, true);
+					foreach (var idRecord in idRecords)
+					{
+						transaction.InsertOrReplace(idRecord);
+					}
+					foreach (var guidRecord in guidRecords)
+					{
+						transaction.InsertOrReplace(guidRecord);
+					}
+				});
 
 				// The result is regrouped as server ids, then GUID ids, then new ids, so its order
 				// can differ from the input list. Callers should match records by ID, not by
@@ -513,8 +513,8 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 						guidRecordTwo.ID = records?.ServerID ?? guidRecordTwo.ID;
 					}
 				}
-				// Both lists are written in one transaction, so the two record types are saved
-				// together or not at all.
+				// Unless inTransaction is false, both lists are written in one transaction, so the
+				// two record types are saved together or not at all.
 				if (!inTransaction)
 				{
 					await InsertOrReplaceEachAsync(connection, nonIdRecords.Concat(idRecords).Concat(guidRecords));
