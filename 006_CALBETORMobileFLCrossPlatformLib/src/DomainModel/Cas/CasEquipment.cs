@@ -2,14 +2,14 @@ using System;
 using CasModel = CALBETOR.Mobile.FL.Domain.Library.Cas;
 using SQLite;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Contracts;
+using CALBETOR.Mobile.FL.Domain.Library.Contracts;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
 {
     /// <summary>
     /// Local SQLite row for equipment; it can be selected and appear in recently used lists.
     /// </summary>
-    public class CasEquipment : CasModel.CasEquipment, ISelectable, ICasSyncTable, IRecentlyUsedItems
+    public class CasEquipment : CasModel.CasEquipment, ISelectable, ISyncTable, IRecentlyUsedItems
     {
         [PrimaryKey]
         public new string ID { get; set; }
