@@ -2,14 +2,14 @@ using System;
 using CasModel = CALBETOR.Mobile.FL.Domain.Library.Cas;
 using SQLite;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Contracts;
+using CALBETOR.Mobile.FL.Domain.Library.Contracts;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
 {
     /// <summary>
     /// Local SQLite row for a cost code, synced as a Cas table and usable in recently used lists.
     /// </summary>
-    public class CostCodes : CasModel.CostCodes, ICasSyncTable, IRecentlyUsedItems
+    public class CostCodes : CasModel.CostCodes, ISyncTable, IRecentlyUsedItems
     {
         [PrimaryKey]
         public new string ID { get; set; }

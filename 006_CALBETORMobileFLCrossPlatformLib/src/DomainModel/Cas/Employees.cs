@@ -2,14 +2,14 @@ using System;
 using CasModel = CALBETOR.Mobile.FL.Domain.Library.Cas;
 using SQLite;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Contracts;
+using CALBETOR.Mobile.FL.Domain.Library.Contracts;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
 {
     /// <summary>
     /// Local SQLite row for an employee; it can be selected and appear in recently used lists.
     /// </summary>
-    public class Employees : CasModel.Employees, ISelectable, ICasSyncTable, IRecentlyUsedItems
+    public class Employees : CasModel.Employees, ISelectable, ISyncTable, IRecentlyUsedItems
     {
         [PrimaryKey]
         public new string ID { get; set; }
