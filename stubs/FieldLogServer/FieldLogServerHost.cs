@@ -1,6 +1,6 @@
 // Stand-in for the servers the field-log app talks to: its sign-in server (Identity.cs), its cloud
 // API (/api/...: user and API validation, app messages and updates, sync, weather, geotagging,
-// purchase order numbers, expense image storage on Azurite, images and signatures) and the outside
+// purchase order numbers, expense image storage on Azurite, images, signatures and the app log) and the outside
 // weather (MapClick.php) and geocoding services that CALBETOR.External.Weather calls. It works on
 // what clients send and answers from its own store, which starts from seed-data.json.
 using System;
@@ -232,16 +232,7 @@ namespace FieldLogServer
             });
 
             // Images
-            api.MapPost("/Image/SaveImages", async Task<IResult> (HttpContext context) =>
-            {
-                var images = ((JArray)await ReadJson(context.Request)).Children<JObject>().ToList();
-                foreach (var image in images)
-                {
-                    image["IsSynced"] = true;
-                }
-                store.Upsert("ImageDetail", images);
-                return Identity.Json(new JArray(images));
-            });
+            api.MapPost("/Image/SaveImages", PushRows(store, "ImageDetail"));
             api.MapGet("/Image/GetImagesByUniqueIdn", (HttpContext context, string uniqueIdn) =>
                 Identity.Json(new JArray(store.Rows("ImageDetail").Where(i => (string)i["JoinKeyValue"] == uniqueIdn && !UserContext.IsDeleted(i) && CurrentUser(context).InScope(i)))));
             // Images are stored as sent, so a thumbnail is the stored image itself.
@@ -262,18 +253,30 @@ namespace FieldLogServer
             // Signatures
             api.MapGet("/Signatures/UnsignedTimecards", (HttpContext context, int? weeks) =>
                 Identity.Json(UnsignedTimecards(store, CurrentUser(context), weeks ?? 1)));
-            api.MapPost("/Signatures/SubmitSignatures", async Task<IResult> (HttpContext context) =>
-            {
-                var signatures = ((JArray)await ReadJson(context.Request)).Children<JObject>().ToList();
-                foreach (var signature in signatures)
-                {
-                    signature["IsSynced"] = true;
-                }
-                store.Upsert("SignedTimecard", signatures);
-                return Identity.Json(new JArray(signatures));
-            });
+            api.MapPost("/Signatures/SubmitSignatures", PushRows(store, "SignedTimecard"));
+
+            // The app's own log
+            api.MapPost("/Logger/PushLogData", PushRows(store, "LogData"));
 
             return app;
+        }
+
+        /// <summary>
+        /// A route that stores the list of rows it is sent in a table and answers them back as
+        /// synced.
+        /// </summary>
+        private static Delegate PushRows(TableStore store, string table)
+        {
+            return async Task<IResult> (HttpContext context) =>
+            {
+                var rows = ((JArray)await ReadJson(context.Request)).Children<JObject>().ToList();
+                foreach (var row in rows)
+                {
+                    row["IsSynced"] = true;
+                }
+                store.Upsert(table, rows);
+                return Identity.Json(new JArray(rows));
+            };
         }
 
         private static async Task<JToken> ReadJson(HttpRequest request)
