@@ -1,8 +1,9 @@
 // Stand-in for the servers the field-log app talks to: its sign-in server (Identity.cs), its cloud
 // API (/api/...: user and API validation, app messages and updates, sync, weather, geotagging,
-// purchase order numbers, expense image storage on Azurite, images, signatures and the app log) and the outside
-// weather (MapClick.php) and geocoding services that CALBETOR.External.Weather calls. It works on
-// what clients send and answers from its own store, which starts from seed-data.json.
+// purchase order numbers, expense image storage on Azurite, images, signatures and the app log)
+// and the outside weather (MapClick.php) and geocoding services that CALBETOR.External.Weather
+// calls. It works on what clients send and answers from its own store, which starts from
+// seed-data.json.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
