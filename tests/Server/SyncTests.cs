@@ -19,8 +19,8 @@ using Xunit;
 namespace CALBETOR.Tests.Server
 {
     /// <summary>
-    /// Devices sign in at the in-process server's token endpoint and sync fresh databases through
-    /// the app's own sync triggers.
+    /// Devices sign in at the in-process server's token endpoint, sync fresh databases through the
+    /// app's own sync triggers and call the cloud API through the app's business classes.
     /// </summary>
     public class SyncTests : IClassFixture<ServerFixture>, IDisposable
     {
@@ -145,6 +145,23 @@ namespace CALBETOR.Tests.Server
 
             var approval = Assert.Single(await (await ApprovalsBusiness.Factory(approverDb)).GetApprovalsListAsync());
             Assert.Equal(("200", "1002", 6m, "approver"), (approval.EmployeeNo, approval.JobNo, approval.Hours, approval.UserName));
+        }
+
+        [Fact]
+        public async Task WeatherComesThroughTheCloudApiAsTheAppsWeatherRows()
+        {
+            var db = await NewDeviceAsync(await SignInAsync("fielduser", "Field#2026"));
+            await new SyncTriggers(db).InitiateSync();
+            var weather = await WeatherBusiness.Factory(db);
+
+            // Denver's zip code reaches the Denver station: 52 degrees, wind 6 from 180, fair.
+            var current = await weather.GetGetCurrentWeatherWithLocation("local-maps-key", null, null, "80202", false);
+            Assert.Equal((52, 6, "S", 19, "Fair", "wi-day-sunny"), (current.Temperature, current.WindSpeed, current.WindDirection, current.Humidity, current.GeneralConditions, current.Icon));
+
+            // Chicago's coordinates: now, then the next three days.
+            var forecast = await weather.GetCurrentWeatherAndThreeDayForecastWithLocation("local-maps-key", 41.88, -87.62);
+            Assert.Equal(new int?[] { 28, 26, 33, 35 }, forecast.Select(w => w.Temperature));
+            Assert.Equal(new[] { 1, 2, 3 }, forecast.Skip(1).Select(w => (w.WeatherDate.Value.Date - forecast[0].WeatherDate.Value.Date).Days));
         }
     }
 }
