@@ -1,0 +1,30 @@
+// Stand-in for Android.Accounts of Mono.Android (Account, AccountManager): accounts are kept in memory by the device.
+using System.Collections.Generic;
+using System.Linq;
+using Android.Content;
+using Android.OS;
+
+namespace Android.Accounts
+{
+    public class Account : Java.Lang.Object, IParcelable
+    {
+        public Account(string name, string type) { Name = name; Type = type; }
+        public string Name { get; }
+        public string Type { get; }
+        public override bool Equals(object obj) => obj is Account a && a.Name == Name && a.Type == Type;
+        public override int GetHashCode() => (Name + "|" + Type).GetHashCode();
+    }
+
+    public class AccountManager : Java.Lang.Object
+    {
+        static readonly List<Account> accounts = new List<Account>();
+        static readonly AccountManager instance = new AccountManager();
+        public static AccountManager Get(Context context) => instance;
+        public bool AddAccountExplicitly(Account account, string password, Bundle userdata)
+        {
+            lock (accounts) { if (accounts.Contains(account)) return false; accounts.Add(account); return true; }
+        }
+        public Account[] GetAccountsByType(string type) { lock (accounts) return accounts.Where(a => a.Type == type).ToArray(); }
+        public Account[] GetAccounts() { lock (accounts) return accounts.ToArray(); }
+    }
+}

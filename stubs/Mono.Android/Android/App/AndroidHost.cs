@@ -1,0 +1,321 @@
+// Host-facing part of the Android stand-in (no Android API): app start-up, data folder, activity manager, dialogs, services, receivers.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Android.Content;
+using Android.Content.Res;
+using Android.OS;
+
+namespace Android.App
+{
+    public static partial class AndroidHost
+    {
+        static readonly object gate = new object();
+        static readonly List<Activity> stack = new List<Activity>();
+        static readonly List<Dialog> dialogs = new List<Dialog>();
+        static readonly Dictionary<Type, Service> services = new Dictionary<Type, Service>();
+        static readonly List<(BroadcastReceiver Receiver, IntentFilter Filter)> receivers = new List<(BroadcastReceiver, IntentFilter)>();
+        static string dataDir;
+
+        public static Assembly AppAssembly { get; private set; }
+        public static Type ResourceClass { get; private set; }
+        public static Application ApplicationInstance { get; internal set; }
+        public static DeviceState Device { get; } = new DeviceState();
+        public static ManifestInfo Manifest { get; } = new ManifestInfo();
+
+        public static string PackageName => Manifest.PackageName ?? AppAssembly?.GetName().Name?.ToLowerInvariant() ?? "app";
+
+        /// <summary>The device's data folder (shared preferences, files, databases, log).</summary>
+        public static string DataDir
+        {
+            get
+            {
+                if (dataDir == null) { dataDir = Path.GetFullPath("device-data"); Directory.CreateDirectory(dataDir); }
+                return dataDir;
+            }
+        }
+
+        public static Java.IO.File DataFile(string relative)
+        {
+            var p = Path.Combine(DataDir, relative);
+            Directory.CreateDirectory(p);
+            return new Java.IO.File(p);
+        }
+
+        /// <summary>
+        /// Called by the device before it creates the Application: sets the data folder, finds the app's Resource class
+        /// (a type named Resource in the assembly's root namespace) and the Resources/ folder next to the assembly.
+        /// </summary>
+        public static void Initialize(Assembly appAssembly, string dataDirectory)
+        {
+            AppAssembly = appAssembly;
+            dataDir = Path.GetFullPath(dataDirectory ?? "device-data");
+            Directory.CreateDirectory(dataDir);
+            Device.OpenLog(Path.Combine(dataDir, "device.log"));
+            ResourceClass = FindResourceClass(appAssembly);
+            var assemblyDir = string.IsNullOrEmpty(appAssembly?.Location) ? AppContext.BaseDirectory : Path.GetDirectoryName(appAssembly.Location);
+            ResourceTable.Load(ResourceClass, Path.Combine(assemblyDir, "Resources"));
+            Manifest.Load(appAssembly, Path.Combine(assemblyDir, "Properties", "AndroidManifest.xml"));
+            EnsureUiThread();
+        }
+
+        static Type FindResourceClass(Assembly asm)
+        {
+            if (asm == null) return null;
+            var rootNamespace = asm.GetName().Name;
+            var t = asm.GetType(rootNamespace + ".Resource");
+            if (t != null) return t;
+            Type[] types;
+            try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }
+            return types.Where(x => x.Name == "Resource" && !x.IsNested).OrderBy(x => x.Namespace?.Length ?? 0).FirstOrDefault();
+        }
+
+        /// <summary>Creates the app's [Application] class (or a plain Application) and runs its OnCreate on the UI thread.</summary>
+        public static Application CreateApplication()
+        {
+            var type = Manifest.ApplicationType ?? typeof(Application);
+            return Run(() =>
+            {
+                var app = (Application)CreateInstance(type);
+                ApplicationInstance = app;
+                app.OnCreate();
+                return app;
+            });
+        }
+
+        /// <summary>Starts the activity marked MainLauncher = true.</summary>
+        public static Activity StartMainActivity()
+        {
+            var type = Manifest.MainLauncher ?? throw new InvalidOperationException("No activity is marked MainLauncher = true");
+            Run(() => StartActivity(null, new Intent(ApplicationInstance, type).SetAction(Intent.ActionMain), -1));
+            return CurrentActivity;
+        }
+
+        internal static object CreateInstance(Type type)
+        {
+            var ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            if (ctor != null) return ctor.Invoke(null);
+            ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(IntPtr), typeof(Android.Runtime.JniHandleOwnership) }, null);
+            if (ctor != null) return ctor.Invoke(new object[] { IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer });
+            throw new MissingMethodException(type.FullName + " has no constructor the host can call");
+        }
+
+        // ---------------------------------------------------------------- activities
+
+        public static IReadOnlyList<Activity> Stack { get { lock (gate) return stack.ToList(); } }
+
+        public static Activity CurrentActivity { get { lock (gate) return stack.Count == 0 ? null : stack[stack.Count - 1]; } }
+
+        /// <summary>Raised when the screen may have changed (activity started/finished, dialog shown/dismissed).</summary>
+        public static event Action ScreenChanged;
+
+        internal static void OnScreenChanged() => ScreenChanged?.Invoke();
+
+        internal static void StartActivity(Activity caller, Intent intent, int requestCode)
+        {
+            if (!IsUiThread) { Run(() => StartActivity(caller, intent, requestCode)); return; }
+            var type = intent.Component?.Type;
+            if (type == null)
+            {
+                // An implicit intent: camera, gallery, file picker, viewer … the device answers it.
+                Device.HandleExternalIntent(caller, intent, requestCode);
+                return;
+            }
+            if ((intent.Flags & ActivityFlags.ClearTask) != 0)
+            {
+                foreach (var a in Stack.AsEnumerable().Reverse()) Destroy(a, true);
+            }
+            else if ((intent.Flags & ActivityFlags.ClearTop) != 0)
+            {
+                var existing = Stack.LastOrDefault(a => a.GetType() == type);
+                if (existing != null)
+                {
+                    foreach (var a in Stack.AsEnumerable().Reverse())
+                    {
+                        if (a == existing) break;
+                        Destroy(a, true);
+                    }
+                    existing.Intent = intent;
+                    existing.PerformNewIntent(intent);
+                    existing.PerformResume();
+                    OnScreenChanged();
+                    return;
+                }
+            }
+            var below = CurrentActivity;
+            below?.PerformPause();
+            var activity = (Activity)CreateInstance(type);
+            activity.Attach(intent, requestCode >= 0 ? caller : null, requestCode);
+            lock (gate) stack.Add(activity);
+            try
+            {
+                activity.PerformCreate(null);
+                if (!activity.IsFinishing)
+                {
+                    activity.PerformStart();
+                    activity.PerformResume();
+                }
+            }
+            finally
+            {
+                below?.PerformStop();
+                OnScreenChanged();
+            }
+        }
+
+        internal static void FinishActivity(Activity activity)
+        {
+            if (!IsUiThread) { Run(() => FinishActivity(activity)); return; }
+            bool wasTop;
+            lock (gate)
+            {
+                if (!stack.Contains(activity)) return;
+                wasTop = stack[stack.Count - 1] == activity;
+            }
+            Destroy(activity, false);
+            if (wasTop)
+            {
+                var top = CurrentActivity;
+                if (top != null)
+                {
+                    if (activity.ResultCaller == top)
+                        top.PerformActivityResult(activity.RequestCode, activity.ResultCode, activity.ResultData);
+                    top.PerformRestart();
+                    top.PerformStart();
+                    top.PerformResume();
+                }
+            }
+            else if (activity.ResultCaller != null && Stack.Contains(activity.ResultCaller))
+            {
+                activity.ResultCaller.PerformActivityResult(activity.RequestCode, activity.ResultCode, activity.ResultData);
+            }
+            OnScreenChanged();
+        }
+
+        static void Destroy(Activity activity, bool cleared)
+        {
+            lock (gate) stack.Remove(activity);
+            lock (gate)
+            {
+                foreach (var d in dialogs.Where(d => d.OwnerActivity == activity).ToList()) dialogs.Remove(d);
+            }
+            if (activity.IsResumed) activity.PerformPause();
+            if (activity.IsStarted) activity.PerformStop();
+            activity.PerformDestroy();
+        }
+
+        /// <summary>The back key: the top dialog is cancelled, else the current activity's OnBackPressed.</summary>
+        public static void Back()
+        {
+            Run(() =>
+            {
+                var d = ShowingDialogs.LastOrDefault();
+                if (d != null) { if (d.Cancelable) d.Cancel(); return; }
+                CurrentActivity?.OnBackPressed();
+                OnScreenChanged();
+            });
+        }
+
+        // ---------------------------------------------------------------- dialogs
+
+        public static IReadOnlyList<Dialog> ShowingDialogs { get { lock (gate) return dialogs.ToList(); } }
+
+        internal static void ShowDialog(Dialog dialog)
+        {
+            lock (gate) { dialogs.Remove(dialog); dialogs.Add(dialog); }
+            OnScreenChanged();
+        }
+
+        internal static void HideDialog(Dialog dialog)
+        {
+            lock (gate) dialogs.Remove(dialog);
+            OnScreenChanged();
+        }
+
+        // ---------------------------------------------------------------- services and broadcasts
+
+        internal static ComponentName StartService(Context context, Intent intent)
+        {
+            var type = intent.Component?.Type;
+            if (type == null) return null;
+            Run(() =>
+            {
+                Service s;
+                lock (gate) services.TryGetValue(type, out s);
+                if (s == null)
+                {
+                    s = (Service)CreateInstance(type);
+                    lock (gate) services[type] = s;
+                    s.OnCreate();
+                }
+                s.OnStartCommand(intent, 0, ++s.StartId);
+            });
+            return intent.Component;
+        }
+
+        internal static bool StopService(Intent intent)
+        {
+            var type = intent.Component?.Type;
+            if (type == null) return false;
+            Service s;
+            lock (gate)
+            {
+                if (!services.TryGetValue(type, out s)) return false;
+                services.Remove(type);
+            }
+            Run(() => s.OnDestroy());
+            return true;
+        }
+
+        internal static void StopService(Service s)
+        {
+            lock (gate)
+            {
+                var key = services.FirstOrDefault(kv => kv.Value == s).Key;
+                if (key == null) return;
+                services.Remove(key);
+            }
+            Run(() => s.OnDestroy());
+        }
+
+        public static IReadOnlyList<Service> RunningServices { get { lock (gate) return services.Values.ToList(); } }
+
+        internal static void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
+        {
+            lock (gate) receivers.Add((receiver, filter));
+        }
+
+        internal static void UnregisterReceiver(BroadcastReceiver receiver)
+        {
+            lock (gate) receivers.RemoveAll(r => r.Receiver == receiver);
+        }
+
+        /// <summary>Delivers a broadcast to the registered receivers on the UI thread.</summary>
+        public static void SendBroadcast(Context context, Intent intent)
+        {
+            List<BroadcastReceiver> targets;
+            lock (gate) targets = receivers.Where(r => r.Filter == null || r.Filter.HasAction(intent.Action)).Select(r => r.Receiver).ToList();
+            foreach (var r in targets) Post(() => r.OnReceive(context ?? ApplicationInstance, intent));
+        }
+
+        // ---------------------------------------------------------------- system services
+
+        internal static object GetSystemService(Context context, string name)
+        {
+            switch (name)
+            {
+                case Context.ConnectivityService: return new Android.Net.ConnectivityManager();
+                case Context.LocationService: return new Android.Locations.LocationManager();
+                case Context.InputMethodService: return new Android.Views.InputMethods.InputMethodManager();
+                case Context.LayoutInflaterService: return Android.Views.LayoutInflater.From(context);
+                case Context.NotificationService: return new NotificationManager();
+                case Context.AlarmService: return new AlarmManager();
+                case Context.AccountService: return Android.Accounts.AccountManager.Get(context);
+                case Context.WindowService: return new Android.Views.WindowManagerImpl();
+                default: return null;
+            }
+        }
+    }
+}

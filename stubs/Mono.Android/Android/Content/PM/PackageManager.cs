@@ -1,0 +1,107 @@
+// Stand-in for Android.Content.PM of Mono.Android (package manager, permissions, package info), written from the app's callers.
+using System;
+using System.Reflection;
+using Android.App;
+
+namespace Android.Content.PM
+{
+    public enum Permission
+    {
+        Denied = -1,
+        Granted = 0,
+    }
+
+    [Flags]
+    public enum PackageInfoFlags
+    {
+        Activities = 1,
+        MetaData = 128,
+        Permissions = 4096,
+    }
+
+    public enum ScreenOrientation
+    {
+        Unspecified = -1,
+        Landscape = 0,
+        Portrait = 1,
+        User = 2,
+        Behind = 3,
+        Sensor = 4,
+        Nosensor = 5,
+        SensorLandscape = 6,
+        SensorPortrait = 7,
+        FullSensor = 10,
+        Locked = 14,
+    }
+
+    [Flags]
+    public enum ConfigChanges
+    {
+        Mcc = 1,
+        Mnc = 2,
+        Locale = 4,
+        Touchscreen = 8,
+        Keyboard = 16,
+        KeyboardHidden = 32,
+        Navigation = 64,
+        Orientation = 128,
+        ScreenLayout = 256,
+        UiMode = 512,
+        ScreenSize = 1024,
+        SmallestScreenSize = 2048,
+        LayoutDirection = 8192,
+        FontScale = 1073741824,
+    }
+
+    public enum LaunchMode
+    {
+        Multiple = 0,
+        SingleTop = 1,
+        SingleTask = 2,
+        SingleInstance = 3,
+    }
+
+    public class PackageInfo : Java.Lang.Object
+    {
+        public string PackageName { get; set; }
+        public string VersionName { get; set; }
+        public int VersionCode { get; set; }
+        public long LongVersionCode { get; set; }
+        public long FirstInstallTime { get; set; }
+        public long LastUpdateTime { get; set; }
+    }
+
+    public class PackageManager : Java.Lang.Object
+    {
+        public static readonly PackageManager Instance = new PackageManager();
+
+        public class NameNotFoundException : Java.Lang.Exception
+        {
+            public NameNotFoundException() { }
+            public NameNotFoundException(string name) : base(name) { }
+        }
+
+        public virtual PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) => GetPackageInfo(packageName, (int)flags);
+
+        public virtual PackageInfo GetPackageInfo(string packageName, int flags)
+        {
+            if (packageName != AndroidHost.PackageName) throw new NameNotFoundException(packageName);
+            var asm = AndroidHost.AppAssembly;
+            var version = asm?.GetName().Version ?? new Version(1, 0);
+            var info = asm?.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion;
+            return new PackageInfo
+            {
+                PackageName = packageName,
+                VersionName = AndroidHost.Manifest.VersionName ?? (info != null ? info.Split('+')[0] : version.ToString(3)),
+                VersionCode = AndroidHost.Manifest.VersionCode,
+                LongVersionCode = AndroidHost.Manifest.VersionCode,
+            };
+        }
+
+        public virtual bool HasSystemFeature(string name) => AndroidHost.Device.HasFeature(name);
+
+        public const string FeatureCamera = "android.hardware.camera";
+        public const string FeatureCameraAny = "android.hardware.camera.any";
+        public const string FeatureLocationGps = "android.hardware.location.gps";
+    }
+}

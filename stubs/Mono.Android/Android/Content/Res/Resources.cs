@@ -1,0 +1,144 @@
+// Stand-in for Android.Content.Res.Resources / Configuration / ColorStateList of Mono.Android, reading the app's Resources/values.
+using System;
+using System.Globalization;
+using Android.Graphics;
+using Android.Util;
+
+namespace Android.Content.Res
+{
+    public class Resources : Java.Lang.Object
+    {
+        public static readonly Resources Instance = new Resources();
+        public static Resources System => Instance;
+
+        public class NotFoundException : Java.Lang.Exception
+        {
+            public NotFoundException() { }
+            public NotFoundException(string message) : base(message) { }
+        }
+
+        public class Theme : Java.Lang.Object
+        {
+            public void ApplyStyle(int resId, bool force) { }
+            public bool ResolveAttribute(int resid, TypedValue outValue, bool resolveRefs) { return false; }
+        }
+
+        public Theme NewTheme() => new Theme();
+
+        public virtual DisplayMetrics DisplayMetrics => Android.App.AndroidHost.Device.DisplayMetrics;
+        public virtual Configuration Configuration => Android.App.AndroidHost.Device.Configuration;
+
+        public virtual string GetString(int id) => ResourceTable.GetString(id);
+
+        public virtual string GetString(int id, params Java.Lang.Object[] formatArgs)
+        {
+            var format = ResourceTable.GetString(id);
+            return JavaFormat(format, formatArgs);
+        }
+
+        public virtual string[] GetStringArray(int id) => ResourceTable.GetStringArray(id);
+
+        public virtual int[] GetIntArray(int id) => Array.ConvertAll(ResourceTable.GetStringArray(id), s => int.Parse(s, CultureInfo.InvariantCulture));
+
+        public virtual Java.Lang.ICharSequence GetText(int id) => new Java.Lang.String(GetString(id));
+
+        public virtual string GetQuantityString(int id, int quantity, params Java.Lang.Object[] formatArgs) => GetString(id, formatArgs);
+
+        public virtual Color GetColor(int id) => Color.ParseColor(ResourceTable.GetColorText(id));
+
+        public virtual Color GetColor(int id, Theme theme) => GetColor(id);
+
+        public virtual ColorStateList GetColorStateList(int id) => ColorStateList.ValueOf(GetColor(id));
+
+        public virtual ColorStateList GetColorStateList(int id, Theme theme) => GetColorStateList(id);
+
+        public virtual float GetDimension(int id) => ResourceTable.ParseDimension(ResourceTable.GetDimensionText(id), DisplayMetrics.Density);
+
+        public virtual int GetDimensionPixelSize(int id) => (int)Math.Round(GetDimension(id));
+
+        public virtual int GetDimensionPixelOffset(int id) => (int)GetDimension(id);
+
+        public virtual int GetInteger(int id) => int.Parse(ResourceTable.GetIntegerText(id), CultureInfo.InvariantCulture);
+
+        public virtual bool GetBoolean(int id) => bool.Parse(ResourceTable.GetBoolText(id));
+
+        public virtual Android.Graphics.Drawables.Drawable GetDrawable(int id) => new Android.Graphics.Drawables.ResourceDrawable(id);
+
+        public virtual Android.Graphics.Drawables.Drawable GetDrawable(int id, Theme theme) => GetDrawable(id);
+
+        public virtual string GetResourceEntryName(int id) => ResourceTable.TryGetName(id, out _, out var n) ? n : throw new NotFoundException("0x" + id.ToString("x"));
+
+        public virtual string GetResourceName(int id) => Android.App.AndroidHost.PackageName + ":" + ResourceTable.EntryName(id);
+
+        public virtual int GetIdentifier(string name, string defType, string defPackage) => ResourceTable.FindId(defType, name);
+
+        /// <summary>Formats like java.lang.String.format: %s, %d, %1$s, %.2f, %%, %n.</summary>
+        public static string JavaFormat(string format, object[] args)
+        {
+            if (args == null || args.Length == 0) return format;
+            var sb = new global::System.Text.StringBuilder();
+            int next = 0;
+            for (int i = 0; i < format.Length; i++)
+            {
+                var c = format[i];
+                if (c != '%' || i + 1 >= format.Length) { sb.Append(c); continue; }
+                int j = i + 1;
+                if (format[j] == '%') { sb.Append('%'); i = j; continue; }
+                if (format[j] == 'n') { sb.Append('\n'); i = j; continue; }
+                int argIndex = -1;
+                int k = j;
+                while (k < format.Length && char.IsDigit(format[k])) k++;
+                if (k < format.Length && format[k] == '$' && k > j) { argIndex = int.Parse(format.Substring(j, k - j)) - 1; j = k + 1; }
+                int specStart = j;
+                while (j < format.Length && "-#+ 0,(.0123456789".IndexOf(format[j]) >= 0) j++;
+                if (j >= format.Length) { sb.Append(format, i, format.Length - i); break; }
+                var spec = format.Substring(specStart, j - specStart);
+                var conv = format[j];
+                var arg = argIndex >= 0 ? (argIndex < args.Length ? args[argIndex] : null) : (next < args.Length ? args[next++] : null);
+                object value = arg is Java.Lang.Integer ji ? ji.IntValue() : arg is Java.Lang.Long jl ? jl.LongValue() : arg is Java.Lang.Double jd ? jd.DoubleValue() : arg is Java.Lang.Boolean jb ? jb.BooleanValue() : arg;
+                string text;
+                switch (char.ToLowerInvariant(conv))
+                {
+                    case 'd': text = Convert.ToInt64(value, CultureInfo.InvariantCulture).ToString(spec.Contains(",") ? "N0" : "D", CultureInfo.InvariantCulture); break;
+                    case 'f':
+                        var dot = spec.IndexOf('.');
+                        var digits = dot >= 0 ? int.Parse(spec.Substring(dot + 1)) : 6;
+                        text = Convert.ToDouble(value, CultureInfo.InvariantCulture).ToString((spec.Contains(",") ? "N" : "F") + digits, CultureInfo.InvariantCulture); break;
+                    default: text = value is bool b ? (b ? "true" : "false") : value?.ToString() ?? "null"; break;
+                }
+                if (char.IsUpper(conv)) text = text.ToUpperInvariant();
+                var widthText = spec.TrimStart('-', '0', ',').Split('.')[0];
+                if (int.TryParse(widthText, out var width) && text.Length < width)
+                    text = spec.StartsWith("-") ? text.PadRight(width) : text.PadLeft(width, spec.StartsWith("0") ? '0' : ' ');
+                sb.Append(text);
+                i = j;
+            }
+            return sb.ToString();
+        }
+    }
+
+    public enum Orientation
+    {
+        Undefined = 0,
+        Portrait = 1,
+        Landscape = 2,
+    }
+
+    public class Configuration : Java.Lang.Object
+    {
+        public Orientation Orientation { get; set; } = Orientation.Portrait;
+        public Java.Util.Locale Locale { get; set; } = Java.Util.Locale.Default;
+        public float FontScale { get; set; } = 1f;
+        public int ScreenWidthDp { get; set; } = 411;
+        public int ScreenHeightDp { get; set; } = 731;
+    }
+
+    public class ColorStateList : Java.Lang.Object
+    {
+        public ColorStateList(int[][] states, int[] colors) { States = states; Colors = colors; }
+        public int[][] States { get; }
+        public int[] Colors { get; }
+        public int DefaultColor => Colors.Length > 0 ? Colors[Colors.Length - 1] : 0;
+        public static ColorStateList ValueOf(Color color) => new ColorStateList(new[] { new int[0] }, new[] { color.ToArgb() });
+    }
+}

@@ -1,0 +1,115 @@
+// Stand-in for Android.OS.Handler / Looper / Build / IBinder / SystemClock of Mono.Android: handlers post to the host's UI thread.
+using System;
+using Android.App;
+using Android.Runtime;
+
+namespace Android.OS
+{
+    public sealed class Looper : Java.Lang.Object
+    {
+        Looper() { }
+        public static Looper MainLooper { get; } = new Looper();
+        public static Looper MyLooper() => AndroidHost.IsUiThread ? MainLooper : null;
+        public static void Prepare() { }
+        public Java.Lang.Thread Thread => null;
+    }
+
+    public class Handler : Java.Lang.Object
+    {
+        readonly Action<Message> callback;
+        public Handler() { }
+        public Handler(Looper looper) { }
+        public Handler(Action<Message> handler) { callback = handler; }
+        public Handler(Looper looper, ICallback callback) { this.callback = m => callback.HandleMessage(m); }
+        public Handler(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public interface ICallback : IJavaObject
+        {
+            bool HandleMessage(Message msg);
+        }
+
+        public Looper Looper => Looper.MainLooper;
+
+        public bool Post(Action action) { AndroidHost.Post(action, 0, action); return true; }
+        public bool Post(Java.Lang.IRunnable r) { AndroidHost.Post(r.Run, 0, r); return true; }
+        public bool PostDelayed(Action action, long delayMillis) { AndroidHost.Post(action, delayMillis, action); return true; }
+        public bool PostDelayed(Java.Lang.IRunnable r, long delayMillis) { AndroidHost.Post(r.Run, delayMillis, r); return true; }
+        public void RemoveCallbacks(Action action) => AndroidHost.RemoveCallbacks(action);
+        public void RemoveCallbacks(Java.Lang.IRunnable r) => AndroidHost.RemoveCallbacks(r);
+        public void RemoveCallbacksAndMessages(Java.Lang.Object token) => AndroidHost.RemoveCallbacks(this);
+
+        public virtual void HandleMessage(Message msg) => callback?.Invoke(msg);
+        public bool SendMessage(Message msg) { AndroidHost.Post(() => HandleMessage(msg), 0, this); return true; }
+        public bool SendEmptyMessage(int what) => SendMessage(new Message { What = what });
+        public bool SendEmptyMessageDelayed(int what, long delayMillis) { var m = new Message { What = what }; AndroidHost.Post(() => HandleMessage(m), delayMillis, this); return true; }
+        public Message ObtainMessage(int what) => new Message { What = what, Target = this };
+        public Message ObtainMessage(int what, Java.Lang.Object obj) => new Message { What = what, Obj = obj, Target = this };
+    }
+
+    public sealed class Message : Java.Lang.Object
+    {
+        public int What;
+        public int Arg1;
+        public int Arg2;
+        public Java.Lang.Object Obj;
+        public Handler Target;
+        public Bundle Data { get; set; }
+        public void SendToTarget() => Target?.SendMessage(this);
+        public static Message Obtain() => new Message();
+    }
+
+    public interface IBinder : IJavaObject { }
+
+    public class Binder : Java.Lang.Object, IBinder { }
+
+    public enum BuildVersionCodes
+    {
+        Base = 1, IceCreamSandwich = 14, JellyBean = 16, JellyBeanMr1 = 17, JellyBeanMr2 = 18, Kitkat = 19, Lollipop = 21, LollipopMr1 = 22,
+        M = 23, N = 24, NMr1 = 25, O = 26, OMr1 = 27, P = 28, Q = 29, R = 30, S = 31, SV2 = 32, Tiramisu = 33,
+    }
+
+    public static class Build
+    {
+        public static string Manufacturer => "Device";
+        public static string Model => "Stand-in";
+        public static string Brand => "Device";
+        public static string Device => "standin";
+        public static string Product => "standin";
+        public static string Serial => "0";
+        public static string Id => "0";
+        public static class VERSION
+        {
+            public static BuildVersionCodes SdkInt => BuildVersionCodes.P;
+            public static string Release => "9";
+            public static string Sdk => "28";
+        }
+    }
+
+    public static class SystemClock
+    {
+        public static long ElapsedRealtime() => AndroidHost.UptimeMillis;
+        public static long UptimeMillis() => AndroidHost.UptimeMillis;
+        public static void Sleep(long ms) => System.Threading.Thread.Sleep((int)ms);
+    }
+
+    public class Environment : Java.Lang.Object
+    {
+        public const string DirectoryPictures = "Pictures";
+        public const string DirectoryDownloads = "Download";
+        public const string DirectoryDocuments = "Documents";
+        public const string DirectoryDcim = "DCIM";
+        public const string MediaMounted = "mounted";
+        public static string ExternalStorageState => MediaMounted;
+        public static Java.IO.File ExternalStorageDirectory => AndroidHost.DataFile("sdcard");
+        public static Java.IO.File GetExternalStoragePublicDirectory(string type) => AndroidHost.DataFile(System.IO.Path.Combine("sdcard", type ?? ""));
+        public static Java.IO.File DataDirectory => AndroidHost.DataFile("data");
+    }
+
+    public class AsyncTask : Java.Lang.Object { }
+
+    public class CancellationSignal : Java.Lang.Object
+    {
+        public bool IsCanceled { get; private set; }
+        public void Cancel() { IsCanceled = true; }
+    }
+}

@@ -1,0 +1,57 @@
+// Stand-in for Java.Lang.Thread / JavaSystem of Mono.Android, written from the app's callers.
+using System;
+
+namespace Java.Lang
+{
+    public class Thread : Object
+    {
+        readonly System.Threading.Thread thread;
+        public Thread() { thread = System.Threading.Thread.CurrentThread; }
+        public Thread(Action action) { thread = new System.Threading.Thread(() => action()) { IsBackground = true }; }
+        public Thread(IRunnable runnable) : this(runnable.Run) { }
+        public static Thread CurrentThread() => new Thread();
+        public virtual void Start() => thread.Start();
+        public virtual void Interrupt() => thread.Interrupt();
+        public void Join() => thread.Join();
+        public string Name { get => thread.Name; set => thread.Name = value; }
+        public static void Sleep(long millis) => System.Threading.Thread.Sleep((int)millis);
+    }
+
+    public static class JavaSystem
+    {
+        public static long CurrentTimeMillis() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+        public static long NanoTime() => System.Diagnostics.Stopwatch.GetTimestamp() * (1000000000L / System.Diagnostics.Stopwatch.Frequency);
+        public static string GetProperty(string key) => key == "line.separator" ? "\n" : null;
+        public static void Gc() => GC.Collect();
+    }
+
+    public class RuntimeException : Exception
+    {
+        public RuntimeException() { }
+        public RuntimeException(string message) : base(message) { }
+    }
+
+    public class IllegalStateException : RuntimeException
+    {
+        public IllegalStateException() { }
+        public IllegalStateException(string message) : base(message) { }
+    }
+
+    public class IllegalArgumentException : RuntimeException
+    {
+        public IllegalArgumentException() { }
+        public IllegalArgumentException(string message) : base(message) { }
+    }
+
+    public class NullPointerException : RuntimeException
+    {
+        public NullPointerException() { }
+        public NullPointerException(string message) : base(message) { }
+    }
+
+    public class SecurityException : RuntimeException
+    {
+        public SecurityException() { }
+        public SecurityException(string message) : base(message) { }
+    }
+}
