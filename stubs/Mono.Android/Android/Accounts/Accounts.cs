@@ -15,6 +15,18 @@ namespace Android.Accounts
         public override int GetHashCode() => (Name + "|" + Type).GetHashCode();
     }
 
+    public interface IAccountManagerFuture : Android.Runtime.IJavaObject
+    {
+        Java.Lang.Object Result { get; }
+        bool IsDone { get; }
+        bool IsCancelled { get; }
+    }
+
+    public interface IAccountManagerCallback : Android.Runtime.IJavaObject
+    {
+        void Run(IAccountManagerFuture future);
+    }
+
     public class AccountManager : Java.Lang.Object
     {
         static readonly List<Account> accounts = new List<Account>();
@@ -26,5 +38,23 @@ namespace Android.Accounts
         }
         public Account[] GetAccountsByType(string type) { lock (accounts) return accounts.Where(a => a.Type == type).ToArray(); }
         public Account[] GetAccounts() { lock (accounts) return accounts.ToArray(); }
+        public bool RemoveAccountExplicitly(Account account) { lock (accounts) return accounts.Remove(account); }
+        public IAccountManagerFuture RemoveAccount(Account account, IAccountManagerCallback callback, Handler handler)
+        {
+            bool removed;
+            lock (accounts) removed = accounts.Remove(account);
+            var future = new Future(removed);
+            if (callback != null) Android.App.AndroidHost.Post(() => callback.Run(future));
+            return future;
+        }
+
+        sealed class Future : Java.Lang.Object, IAccountManagerFuture
+        {
+            readonly bool result;
+            public Future(bool result) { this.result = result; }
+            public Java.Lang.Object Result => Java.Lang.Boolean.ValueOf(result);
+            public bool IsDone => true;
+            public bool IsCancelled => false;
+        }
     }
 }

@@ -57,14 +57,21 @@ namespace Android.App
             AttachBaseContext(AndroidHost.ApplicationInstance);
         }
 
-        internal void PerformCreate(Bundle state) { OnCreate(state); PerformPostCreate(state); }
+        void Callbacks(Action<Application.IActivityLifecycleCallbacks> call)
+        {
+            var app = AndroidHost.ApplicationInstance;
+            if (app == null) return;
+            foreach (var c in app.LifecycleCallbacks.ToArray()) call(c);
+        }
+
+        internal void PerformCreate(Bundle state) { OnCreate(state); Callbacks(c => c.OnActivityCreated(this, state)); PerformPostCreate(state); }
         internal virtual void PerformPostCreate(Bundle state) { OnPostCreate(state); }
-        internal void PerformStart() { IsStarted = true; OnStart(); }
+        internal void PerformStart() { IsStarted = true; OnStart(); Callbacks(c => c.OnActivityStarted(this)); }
         internal void PerformRestart() { OnRestart(); }
-        internal void PerformResume() { IsResumed = true; OnResume(); OnPostResume(); }
-        internal void PerformPause() { IsResumed = false; OnPause(); }
-        internal void PerformStop() { IsStarted = false; OnStop(); }
-        internal void PerformDestroy() { IsDestroyed = true; IsFinishing = true; OnDestroy(); }
+        internal void PerformResume() { IsResumed = true; OnResume(); Callbacks(c => c.OnActivityResumed(this)); OnPostResume(); }
+        internal void PerformPause() { IsResumed = false; OnPause(); Callbacks(c => c.OnActivityPaused(this)); }
+        internal void PerformStop() { IsStarted = false; OnStop(); Callbacks(c => c.OnActivityStopped(this)); }
+        internal void PerformDestroy() { IsDestroyed = true; IsFinishing = true; OnDestroy(); Callbacks(c => c.OnActivityDestroyed(this)); }
         internal void PerformNewIntent(Intent intent) { OnNewIntent(intent); }
         internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) { OnActivityResult(requestCode, resultCode, data); }
 

@@ -83,11 +83,29 @@ namespace Android.App
             }
         }
 
+        /// <summary>An exception nothing caught goes to the default uncaught-exception handler (the app may have set its own).</summary>
         internal static void ReportUnhandled(Exception e)
         {
+            var handler = Java.Lang.Thread.DefaultUncaughtExceptionHandler;
+            if (handler == null) { ReportCrash(e); return; }
+            try { handler.UncaughtException(new Java.Lang.Thread(), Java.Lang.Throwable.FromException(e)); }
+            catch (Exception inner) { ReportCrash(inner); }
+        }
+
+        /// <summary>The host's own crash report: logged, then raised as UnhandledException.</summary>
+        public static void ReportCrash(Exception e)
+        {
             Android.Util.Log.Error("AndroidRuntime", "FATAL EXCEPTION: main\n" + e);
-            var h = UnhandledException;
-            if (h != null) h(e);
+            UnhandledException?.Invoke(e);
+        }
+
+        /// <summary>Raised when the app asks to end its process (JavaSystem.Exit, Process.KillProcess).</summary>
+        public static event Action<int> ExitRequested;
+
+        internal static void RequestExit(int status)
+        {
+            var h = ExitRequested;
+            if (h != null) h(status); else System.Environment.Exit(status);
         }
 
         /// <summary>Queues an action on the UI thread, after delayMillis.</summary>

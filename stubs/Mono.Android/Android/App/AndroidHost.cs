@@ -211,6 +211,8 @@ namespace Android.App
         {
             Run(() =>
             {
+                var p = ShowingPopups.LastOrDefault();
+                if (p != null) { p.Dismiss(); return; }
                 var d = ShowingDialogs.LastOrDefault();
                 if (d != null) { if (d.Cancelable) d.Cancel(); return; }
                 CurrentActivity?.OnBackPressed();
@@ -231,6 +233,23 @@ namespace Android.App
         internal static void HideDialog(Dialog dialog)
         {
             lock (gate) dialogs.Remove(dialog);
+            OnScreenChanged();
+        }
+
+        static readonly List<Android.Widget.PopupMenu> popups = new List<Android.Widget.PopupMenu>();
+
+        /// <summary>Popup menus now shown (the last is on top).</summary>
+        public static IReadOnlyList<Android.Widget.PopupMenu> ShowingPopups { get { lock (gate) return popups.ToList(); } }
+
+        internal static void ShowPopup(Android.Widget.PopupMenu popup)
+        {
+            lock (gate) { popups.Remove(popup); popups.Add(popup); }
+            OnScreenChanged();
+        }
+
+        internal static void HidePopup(Android.Widget.PopupMenu popup)
+        {
+            lock (gate) popups.Remove(popup);
             OnScreenChanged();
         }
 

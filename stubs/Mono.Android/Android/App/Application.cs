@@ -22,20 +22,23 @@ namespace Android.App
         public virtual void OnTrimMemory([GeneratedEnum] TrimMemory level) { }
         public override Context ApplicationContext => this;
 
-        public virtual void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { }
+        internal readonly System.Collections.Generic.List<IActivityLifecycleCallbacks> LifecycleCallbacks = new System.Collections.Generic.List<IActivityLifecycleCallbacks>();
+
+        public virtual void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { if (callback != null) LifecycleCallbacks.Add(callback); }
+        public virtual void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => LifecycleCallbacks.Remove(callback);
+
+        public interface IActivityLifecycleCallbacks : IJavaObject
+        {
+            void OnActivityCreated(Activity activity, Bundle savedInstanceState);
+            void OnActivityDestroyed(Activity activity);
+            void OnActivityPaused(Activity activity);
+            void OnActivityResumed(Activity activity);
+            void OnActivitySaveInstanceState(Activity activity, Bundle outState);
+            void OnActivityStarted(Activity activity);
+            void OnActivityStopped(Activity activity);
+        }
 
         public static Android.OS.Handler SynchronizationContextHandler => new Android.OS.Handler(Looper.MainLooper);
-    }
-
-    public interface IActivityLifecycleCallbacks : IJavaObject
-    {
-        void OnActivityCreated(Activity activity, Bundle savedInstanceState);
-        void OnActivityDestroyed(Activity activity);
-        void OnActivityPaused(Activity activity);
-        void OnActivityResumed(Activity activity);
-        void OnActivitySaveInstanceState(Activity activity, Bundle outState);
-        void OnActivityStarted(Activity activity);
-        void OnActivityStopped(Activity activity);
     }
 
     public enum TrimMemory { Complete = 80, Moderate = 60, Background = 40, UiHidden = 20, RunningCritical = 15, RunningLow = 10, RunningModerate = 5 }

@@ -65,6 +65,9 @@ namespace Android.App
 
         public void ClearLocation() { Location = null; LocationChanged?.Invoke(); }
 
+        /// <summary>The clock setting: 24-hour or 12-hour.</summary>
+        public bool Use24HourFormat { get; set; }
+
         public bool IsGranted(string permission) { lock (gate) return !denied.Contains(permission); }
         public void Grant(string permission) { lock (gate) denied.Remove(permission); }
         public void Deny(string permission) { lock (gate) denied.Add(permission); }

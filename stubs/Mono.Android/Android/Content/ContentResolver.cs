@@ -4,7 +4,7 @@ using Android.Database;
 
 namespace Android.Content
 {
-    public class ContentResolver : Java.Lang.Object
+    public partial class ContentResolver : Java.Lang.Object
     {
         public static readonly ContentResolver Instance = new ContentResolver();
 

@@ -9,6 +9,8 @@ namespace Android.OS
     {
         readonly Dictionary<string, object> map = new Dictionary<string, object>();
 
+        public static readonly Bundle Empty = new Bundle();
+
         public Bundle() { }
         public Bundle(Bundle other) { if (other != null) foreach (var kv in other.map) map[kv.Key] = kv.Value; }
 

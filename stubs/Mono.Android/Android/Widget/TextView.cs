@@ -10,12 +10,11 @@ using Android.Runtime;
 using Android.Text;
 using Android.Util;
 using Android.Views;
+using Android.Views.InputMethods;
 using Java.Lang;
 
 namespace Android.Widget
 {
-    public enum ImeAction { ImeNull = 0, Unspecified = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6, Previous = 7, ImeMaskAction = 255 }
-
     [Flags]
     public enum PaintFlags { UnderlineText = 8, StrikeThruText = 16, FakeBoldText = 32, AntiAlias = 1 }
 
@@ -145,6 +144,8 @@ namespace Android.Widget
         public int[] CompoundDrawables { get; private set; } = new int[4];
         public int CompoundDrawablePadding { get; set; }
         public int[] GetCompoundDrawablesResources() => CompoundDrawables;
+        /// <summary>Host-facing: the links Linkify found in the text.</summary>
+        public System.Collections.Generic.IList<string> Links { get; set; } = new System.Collections.Generic.List<string>();
         public bool TextIsSelectable { get; set; }
         public void SetTextIsSelectable(bool selectable) => TextIsSelectable = selectable;
 

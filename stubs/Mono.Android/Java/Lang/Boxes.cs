@@ -48,6 +48,7 @@ namespace Java.Lang
         readonly bool value;
         public Boolean(bool value) { this.value = value; }
         public bool BooleanValue() => value;
+        public static Boolean ValueOf(bool value) => new Boolean(value);
         public override string ToString() => value ? "true" : "false";
         public override bool Equals(object obj) => obj is Boolean i && i.value == value;
         public override int GetHashCode() => value.GetHashCode();
@@ -82,6 +83,7 @@ namespace Java.Lang
         public Throwable(string message) : base(message) { }
         public Throwable(string message, System.Exception inner) : base(message, inner) { }
         public virtual string LocalizedMessage => Message;
+        public static Throwable FromException(System.Exception e) => e as Throwable ?? new Throwable(e.Message, e);
     }
 
     public class Exception : Throwable

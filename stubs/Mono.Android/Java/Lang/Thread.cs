@@ -15,6 +15,19 @@ namespace Java.Lang
         public void Join() => thread.Join();
         public string Name { get => thread.Name; set => thread.Name = value; }
         public static void Sleep(long millis) => System.Threading.Thread.Sleep((int)millis);
+
+        /// <summary>The handler for exceptions nothing caught; the host's own one reports the crash (AndroidHost.UnhandledException).</summary>
+        public static IUncaughtExceptionHandler DefaultUncaughtExceptionHandler { get; set; } = new HostCrashHandler();
+
+        public interface IUncaughtExceptionHandler : Android.Runtime.IJavaObject
+        {
+            void UncaughtException(Thread t, Throwable e);
+        }
+
+        sealed class HostCrashHandler : Object, IUncaughtExceptionHandler
+        {
+            public void UncaughtException(Thread t, Throwable e) => Android.App.AndroidHost.ReportCrash(e.InnerException ?? e);
+        }
     }
 
     public static class JavaSystem
@@ -23,6 +36,8 @@ namespace Java.Lang
         public static long NanoTime() => System.Diagnostics.Stopwatch.GetTimestamp() * (1000000000L / System.Diagnostics.Stopwatch.Frequency);
         public static string GetProperty(string key) => key == "line.separator" ? "\n" : null;
         public static void Gc() => GC.Collect();
+        /// <summary>Ends the app: the host is told (AndroidHost.ExitRequested); with nobody listening the process ends.</summary>
+        public static void Exit(int status) => Android.App.AndroidHost.RequestExit(status);
     }
 
     public class RuntimeException : Exception

@@ -19,5 +19,5 @@ namespace Android.Views.InputMethods
         public bool IsAcceptingText => KeyboardShown;
     }
 
-    public enum ImeAction { None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6 }
+    public enum ImeAction { ImeNull = 0, Unspecified = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6, Previous = 7, ImeMaskAction = 255 }
 }
