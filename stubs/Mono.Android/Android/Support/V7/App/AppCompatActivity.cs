@@ -25,6 +25,20 @@ namespace Android.Support.V7.App
 
         public ActionBar SupportActionBar => _supportActionBar;
 
+        /// <summary>The activity's title shows in its support action bar.</summary>
+        public override string Title
+        {
+            get => base.Title;
+            set
+            {
+                base.Title = value;
+                if (_supportActionBar != null)
+                {
+                    _supportActionBar.Title = value;
+                }
+            }
+        }
+
         public virtual void SetSupportActionBar(Toolbar toolbar)
         {
             _supportActionBar?.Detach();
