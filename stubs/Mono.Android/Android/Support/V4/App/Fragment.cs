@@ -102,7 +102,7 @@ namespace Android.Support.V4.App
 
         public int TargetRequestCode { get; private set; }
 
-        public bool IsAdded => Manager != null && !IsRemovingFlag && State >= Created;
+        public bool IsAdded => Manager != null && Manager.IsAdded(this);
 
         public bool IsDetached { get; internal set; }
 

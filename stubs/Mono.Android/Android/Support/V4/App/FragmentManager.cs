@@ -114,12 +114,18 @@ namespace Android.Support.V4.App
 
         internal void Enqueue(Action action)
         {
-            _pending.Add(action);
-            if (!_posted)
+            lock (_pending)
             {
+                _pending.Add(action);
+                if (_posted)
+                {
+                    return;
+                }
+
                 _posted = true;
-                Android.App.AndroidHost.Post(() => ExecPendingActions());
             }
+
+            Android.App.AndroidHost.Post(() => ExecPendingActions());
         }
 
         internal bool ExecPendingActions()
@@ -133,10 +139,21 @@ namespace Android.Support.V4.App
             _executing = true;
             try
             {
-                while (_pending.Count > 0)
+                while (true)
                 {
-                    var actions = _pending.ToList();
-                    _pending.Clear();
+                    List<Action> actions;
+                    lock (_pending)
+                    {
+                        actions = _pending.ToList();
+                        _pending.Clear();
+                        _posted = false;
+                    }
+
+                    if (actions.Count == 0)
+                    {
+                        break;
+                    }
+
                     foreach (var action in actions)
                     {
                         action();
@@ -147,7 +164,6 @@ namespace Android.Support.V4.App
             finally
             {
                 _executing = false;
-                _posted = false;
             }
 
             return didSomething;
@@ -214,6 +230,8 @@ namespace Android.Support.V4.App
         }
 
         internal IEnumerable<Fragment> AddedFragments => _added.ToList();
+
+        internal bool IsAdded(Fragment fragment) => _added.Contains(fragment);
 
         // ------------------------------------------------ operations
 
