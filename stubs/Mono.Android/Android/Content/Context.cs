@@ -54,6 +54,10 @@ namespace Android.Content
         public virtual ContentResolver ContentResolver => ContentResolver.Instance;
         public virtual Resources.Theme Theme => Resources.NewTheme();
 
+        public TypedArray ObtainStyledAttributes(Android.Util.IAttributeSet set, int[] attrs) => Resources.StyledAttributes(set, attrs);
+        public TypedArray ObtainStyledAttributes(Android.Util.IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => Resources.StyledAttributes(set, attrs);
+        public TypedArray ObtainStyledAttributes(int[] attrs) => Resources.StyledAttributes(null, attrs);
+
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
 
         public virtual object GetSystemService(string name) => AndroidHost.GetSystemService(this, name);

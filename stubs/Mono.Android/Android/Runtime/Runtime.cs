@@ -37,13 +37,28 @@ namespace Android.Runtime
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
     public sealed class GeneratedEnumAttribute : Attribute { }
 
+    /// <summary>Runs the app's Resource.UpdateIdValues once, which copies the app's ids into its libraries' Resource classes.</summary>
     public static class ResourceIdManager
     {
-        static bool done;
+        static int done;
+
         public static void UpdateIdValues()
         {
-            if (done) return;
-            done = true;
+            if (System.Threading.Interlocked.Exchange(ref done, 1) != 0) return;
+            var resource = Android.App.AndroidHost.ResourceClass ?? FindAppResourceClass();
+            var update = resource?.GetMethod("UpdateIdValues", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static, null, Type.EmptyTypes, null);
+            update?.Invoke(null, null);
+        }
+
+        static Type FindAppResourceClass()
+        {
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (asm.IsDynamic || asm == typeof(ResourceIdManager).Assembly) continue;
+                var t = asm.GetType(asm.GetName().Name + ".Resource", false);
+                if (t != null && t.GetMethod("UpdateIdValues", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static, null, Type.EmptyTypes, null) != null) return t;
+            }
+            return null;
         }
     }
 }

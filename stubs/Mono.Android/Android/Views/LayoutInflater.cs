@@ -160,12 +160,15 @@ namespace Android.Views
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             try
             {
+                // As on a device, a view from XML gets its attributes (custom views read theirs with ObtainStyledAttributes).
                 var c1 = type.GetConstructor(flags, null, new[] { typeof(Context) }, null);
-                if (c1 != null) return (View)c1.Invoke(new object[] { context });
                 var c2 = type.GetConstructor(flags, null, new[] { typeof(Context), typeof(IAttributeSet) }, null);
-                if (c2 != null) return (View)c2.Invoke(new object[] { context, attrs });
                 var c3 = type.GetConstructor(flags, null, new[] { typeof(Context), typeof(IAttributeSet), typeof(int) }, null);
-                if (c3 != null) return (View)c3.Invoke(new object[] { context, attrs, 0 });
+                if (attrs != null && c2 != null) return (View)c2.Invoke(new object[] { context, attrs });
+                if (attrs != null && c3 != null) return (View)c3.Invoke(new object[] { context, attrs, 0 });
+                if (c1 != null) return (View)c1.Invoke(new object[] { context });
+                if (c2 != null) return (View)c2.Invoke(new object[] { context, null });
+                if (c3 != null) return (View)c3.Invoke(new object[] { context, null, 0 });
             }
             catch (TargetInvocationException e)
             {
@@ -195,6 +198,7 @@ namespace Android.Views
         public int AttributeCount => attributes.Count;
         public string GetAttributeName(int index) => attributes[index].Name.LocalName;
         public string GetAttributeValue(int index) => attributes[index].Value;
+        public string NamespaceOf(int index) => attributes[index].Name.NamespaceName;
         public string GetAttributeValue(string namespaceUri, string name) => (string)Element.Attribute(XName.Get(name, namespaceUri ?? ""));
 
         /// <summary>android:NAME</summary>

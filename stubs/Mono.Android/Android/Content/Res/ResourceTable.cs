@@ -236,6 +236,18 @@ namespace Android.Content.Res
             throw new Resources.NotFoundException("array/" + name + " is not in Resources/values");
         }
 
+        /// <summary>The items of an array resource as written (references not resolved).</summary>
+        public static string[] GetRawArray(int id)
+        {
+            if (!TryGetName(id, out _, out var name))
+                throw new Resources.NotFoundException("Resource ID #0x" + id.ToString("x"));
+            lock (gate)
+            {
+                if (arrays.TryGetValue(name, out var items)) return items.ToArray();
+            }
+            throw new Resources.NotFoundException("array/" + name + " is not in Resources/values");
+        }
+
         /// <summary>A string-valued attribute from XML: "@string/x" is looked up, anything else is literal.</summary>
         public static string ResolveText(string value)
         {

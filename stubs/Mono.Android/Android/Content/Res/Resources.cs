@@ -38,6 +38,29 @@ namespace Android.Content.Res
 
         public virtual string[] GetStringArray(int id) => ResourceTable.GetStringArray(id);
 
+        public virtual TypedArray ObtainTypedArray(int id) => new TypedArray(ResourceTable.GetRawArray(id));
+
+        public virtual TypedArray ObtainAttributes(Android.Util.IAttributeSet set, int[] attrs) => StyledAttributes(set, attrs);
+
+        /// <summary>The values a layout element gives to the attributes of a styleable (app namespace by name, android:NAME in the android namespace).</summary>
+        internal static TypedArray StyledAttributes(Android.Util.IAttributeSet set, int[] attrs)
+        {
+            var values = new string[attrs?.Length ?? 0];
+            for (int i = 0; i < values.Length; i++)
+            {
+                if (set == null || !ResourceTable.TryGetName(attrs[i], out _, out var name)) continue;
+                if (name.StartsWith("android:")) { values[i] = set.GetAttributeValue(ResourceTable.AndroidNs.NamespaceName, name.Substring(8)); continue; }
+                for (int a = 0; a < set.AttributeCount; a++)
+                {
+                    if (set.GetAttributeName(a) != name) continue;
+                    if (set is Android.Views.XmlAttributeSet x && x.NamespaceOf(a) == ResourceTable.AndroidNs.NamespaceName) continue;
+                    values[i] = set.GetAttributeValue(a);
+                    break;
+                }
+            }
+            return new TypedArray(values);
+        }
+
         public virtual int[] GetIntArray(int id) => Array.ConvertAll(ResourceTable.GetStringArray(id), s => int.Parse(s, CultureInfo.InvariantCulture));
 
         public virtual Java.Lang.ICharSequence GetText(int id) => new Java.Lang.String(GetString(id));
