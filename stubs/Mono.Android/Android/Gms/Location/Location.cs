@@ -380,6 +380,7 @@ namespace Android.Gms.Location
         {
             public CircularGeofence Fence;
             public PendingIntent PendingIntent;
+            public int InitialTrigger;
             public bool? Inside;
         }
 
@@ -394,26 +395,23 @@ namespace Android.Gms.Location
         public Task AddGeofencesAsync(GeofencingRequest geofencingRequest, PendingIntent pendingIntent)
         {
             LocationServices.CheckPermission();
-            var added = new List<Registered>();
             lock (Gate)
             {
                 foreach (var fence in geofencingRequest.Geofences.Cast<CircularGeofence>())
                 {
                     Fences.RemoveAll(f => f.Fence.RequestId == fence.RequestId);
-                    var registered = new Registered { Fence = fence, PendingIntent = pendingIntent };
-                    Fences.Add(registered);
-                    added.Add(registered);
+                    Fences.Add(new Registered { Fence = fence, PendingIntent = pendingIntent, InitialTrigger = geofencingRequest.InitialTrigger });
                 }
 
                 if (!_listening)
                 {
                     _listening = true;
-                    AndroidHost.Device.LocationChanged += () => AndroidHost.Post(() => Evaluate(null, 0));
+                    AndroidHost.Device.LocationChanged += () => AndroidHost.Post(Evaluate);
                 }
             }
 
             // The initial trigger fires once the device knows where it is (now, or when it learns).
-            AndroidHost.Post(() => Evaluate(added, geofencingRequest.InitialTrigger));
+            AndroidHost.Post(Evaluate);
             return Task.CompletedTask;
         }
 
@@ -432,7 +430,7 @@ namespace Android.Gms.Location
         /// the initial trigger it was added with; afterwards a change of side reports its
         /// transition when the fence asked for it.
         /// </summary>
-        private static void Evaluate(List<Registered> initial, int initialTrigger)
+        private static void Evaluate()
         {
             var location = AndroidHost.Device.Location;
             if (location == null)
@@ -450,19 +448,10 @@ namespace Android.Gms.Location
                     var transition = inside ? Geofence.GeofenceTransitionEnter : Geofence.GeofenceTransitionExit;
                     if (registered.Inside == null)
                     {
-                        if (initial != null && initial.Contains(registered))
+                        registered.Inside = inside;
+                        var trigger = inside ? GeofencingRequest.InitialTriggerEnter : GeofencingRequest.InitialTriggerExit;
+                        if ((registered.InitialTrigger & trigger) != 0)
                         {
-                            registered.Inside = inside;
-                            var trigger = inside ? GeofencingRequest.InitialTriggerEnter : GeofencingRequest.InitialTriggerExit;
-                            if ((initialTrigger & trigger) != 0)
-                            {
-                                events.Add((registered, transition));
-                            }
-                        }
-                        else if (initial == null)
-                        {
-                            // Added while the location was unknown: its initial state is known now.
-                            registered.Inside = inside;
                             events.Add((registered, transition));
                         }
                     }
