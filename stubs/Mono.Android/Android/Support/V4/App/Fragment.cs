@@ -179,15 +179,6 @@ namespace Android.Support.V4.App
         {
         }
 
-        [Obsolete]
-        public virtual void OnAttach(Android.App.Activity activity)
-        {
-        }
-
-        public virtual void OnAttachFragment(Fragment childFragment)
-        {
-        }
-
         public virtual void OnCreate(Bundle savedInstanceState)
         {
         }
@@ -207,10 +198,6 @@ namespace Android.Support.V4.App
         }
 
         public virtual void OnActivityCreated(Bundle savedInstanceState)
-        {
-        }
-
-        public virtual void OnViewStateRestored(Bundle savedInstanceState)
         {
         }
 
@@ -277,8 +264,6 @@ namespace Android.Support.V4.App
         internal void PerformAttach()
         {
             OnAttach(Context);
-            OnAttach(Activity);
-            ParentFragment?.OnAttachFragment(this);
             _childFragmentManager?.AttachHost(Manager.Host);
         }
 
@@ -305,7 +290,6 @@ namespace Android.Support.V4.App
         internal virtual void PerformActivityCreated(Bundle savedInstanceState)
         {
             OnActivityCreated(savedInstanceState);
-            OnViewStateRestored(savedInstanceState);
             _childFragmentManager?.DispatchState(ActivityCreated);
         }
 

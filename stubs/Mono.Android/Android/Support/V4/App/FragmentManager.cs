@@ -21,15 +21,9 @@ namespace Android.Support.V4.App
         private readonly List<Fragment> _active = new List<Fragment>();
         private readonly List<FragmentTransaction> _backStack = new List<FragmentTransaction>();
         private readonly List<Action> _pending = new List<Action>();
-        private readonly List<IOnBackStackChangedListener> _backStackListeners = new List<IOnBackStackChangedListener>();
         private int _state = Fragment.Initializing;
         private bool _executing;
         private bool _posted;
-
-        public interface IOnBackStackChangedListener
-        {
-            void OnBackStackChanged();
-        }
 
         internal FragmentManager(FragmentActivity host)
         {
@@ -89,16 +83,6 @@ namespace Android.Support.V4.App
         {
             ExecPendingActions();
             return PopBackStackState();
-        }
-
-        public void AddOnBackStackChangedListener(IOnBackStackChangedListener listener)
-        {
-            _backStackListeners.Add(listener);
-        }
-
-        public void RemoveOnBackStackChangedListener(IOnBackStackChangedListener listener)
-        {
-            _backStackListeners.Remove(listener);
         }
 
         // ------------------------------------------------ host-facing
@@ -325,7 +309,6 @@ namespace Android.Support.V4.App
         internal void AddBackStackState(FragmentTransaction transaction)
         {
             _backStack.Add(transaction);
-            ReportBackStackChanged();
         }
 
         private bool PopBackStackState()
@@ -338,16 +321,7 @@ namespace Android.Support.V4.App
             var transaction = _backStack[_backStack.Count - 1];
             _backStack.RemoveAt(_backStack.Count - 1);
             transaction.Undo();
-            ReportBackStackChanged();
             return true;
-        }
-
-        private void ReportBackStackChanged()
-        {
-            foreach (var listener in _backStackListeners.ToList())
-            {
-                listener.OnBackStackChanged();
-            }
         }
 
         private void MakeActive(Fragment fragment)
