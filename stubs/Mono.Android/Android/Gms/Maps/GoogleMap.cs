@@ -30,12 +30,6 @@ namespace Android.Gms.Maps
     {
         public static CameraUpdate NewCameraPosition(CameraPosition cameraPosition) => new CameraUpdate(_ => cameraPosition);
 
-        public static CameraUpdate NewLatLng(LatLng latLng) => new CameraUpdate(c => new CameraPosition(latLng, c.Zoom, c.Tilt, c.Bearing));
-
-        public static CameraUpdate NewLatLngZoom(LatLng latLng, float zoom) => new CameraUpdate(c => new CameraPosition(latLng, zoom, c.Tilt, c.Bearing));
-
-        public static CameraUpdate ZoomTo(float zoom) => new CameraUpdate(c => new CameraPosition(c.Target, zoom, c.Tilt, c.Bearing));
-
         /// <summary>
         /// Centres the camera on the bounds, with the zoom at which their larger span fits a
         /// 256-pixel-per-tile world on a phone-sized view less the padding.
@@ -61,22 +55,10 @@ namespace Android.Gms.Maps
     {
         public bool ZoomControlsEnabled { get; set; }
         public bool MyLocationButtonEnabled { get; set; } = true;
-        public bool CompassEnabled { get; set; } = true;
-        public bool MapToolbarEnabled { get; set; } = true;
-        public bool ScrollGesturesEnabled { get; set; } = true;
-        public bool ZoomGesturesEnabled { get; set; } = true;
-        public bool RotateGesturesEnabled { get; set; } = true;
-        public bool TiltGesturesEnabled { get; set; } = true;
     }
 
     public sealed class GoogleMap : Java.Lang.Object
     {
-        public const int MapTypeNone = 0;
-        public const int MapTypeNormal = 1;
-        public const int MapTypeSatellite = 2;
-        public const int MapTypeTerrain = 3;
-        public const int MapTypeHybrid = 4;
-
         public interface IOnMarkerClickListener
         {
             bool OnMarkerClick(Marker marker);
@@ -102,8 +84,6 @@ namespace Android.Gms.Maps
         public UiSettings UiSettings { get; } = new UiSettings();
 
         public bool MyLocationEnabled { get; set; }
-
-        public int MapType { get; set; } = MapTypeNormal;
 
         public MapStyleOptions Style { get; private set; }
 
@@ -144,12 +124,6 @@ namespace Android.Gms.Maps
             // The move lands at once; the idle callback follows as it does when an animation ends.
             CameraPosition = update.Apply(CameraPosition);
             PostCameraIdle();
-        }
-
-        public void Clear()
-        {
-            _markers.Clear();
-            _circles.Clear();
         }
 
         public void SetOnMarkerClickListener(IOnMarkerClickListener listener)

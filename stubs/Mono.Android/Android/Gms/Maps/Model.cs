@@ -46,15 +46,6 @@ namespace Android.Gms.Maps.Model
                 ? (Southwest.Longitude + Northeast.Longitude) / 2
                 : (Southwest.Longitude + Northeast.Longitude + 360) / 2);
 
-        public bool Contains(LatLng point)
-        {
-            var inLatitude = point.Latitude >= Southwest.Latitude && point.Latitude <= Northeast.Latitude;
-            var inLongitude = Southwest.Longitude <= Northeast.Longitude
-                ? point.Longitude >= Southwest.Longitude && point.Longitude <= Northeast.Longitude
-                : point.Longitude >= Southwest.Longitude || point.Longitude <= Northeast.Longitude;
-            return inLatitude && inLongitude;
-        }
-
         public sealed class Builder : Java.Lang.Object
         {
             private readonly List<LatLng> _points = new List<LatLng>();
@@ -115,24 +106,10 @@ namespace Android.Gms.Maps.Model
 
     public static class BitmapDescriptorFactory
     {
-        public const float HueRed = 0.0f;
-        public const float HueOrange = 30.0f;
-        public const float HueYellow = 60.0f;
-        public const float HueGreen = 120.0f;
-        public const float HueCyan = 180.0f;
-        public const float HueAzure = 210.0f;
-        public const float HueBlue = 240.0f;
-        public const float HueViolet = 270.0f;
-        public const float HueMagenta = 300.0f;
-        public const float HueRose = 330.0f;
-
         public static BitmapDescriptor FromBitmap(Android.Graphics.Bitmap image) => new BitmapDescriptor(image);
 
-        public static BitmapDescriptor FromResource(int resourceId) => new BitmapDescriptor(resourceId);
+        public static BitmapDescriptor DefaultMarker() => new BitmapDescriptor(0.0f);
 
-        public static BitmapDescriptor DefaultMarker() => new BitmapDescriptor(HueRed);
-
-        public static BitmapDescriptor DefaultMarker(float hue) => new BitmapDescriptor(hue);
     }
 
     public sealed class MapStyleOptions : Java.Lang.Object
@@ -151,8 +128,6 @@ namespace Android.Gms.Maps.Model
         public BitmapDescriptor Icon { get; private set; }
         public string Title { get; private set; }
         public string Snippet { get; private set; }
-        public bool IsVisible { get; private set; } = true;
-        public bool IsDraggable { get; private set; }
 
         public MarkerOptions SetPosition(LatLng position)
         {
@@ -177,18 +152,6 @@ namespace Android.Gms.Maps.Model
             Snippet = snippet;
             return this;
         }
-
-        public MarkerOptions Visible(bool visible)
-        {
-            IsVisible = visible;
-            return this;
-        }
-
-        public MarkerOptions Draggable(bool draggable)
-        {
-            IsDraggable = draggable;
-            return this;
-        }
     }
 
     public sealed class Marker : Java.Lang.Object
@@ -204,8 +167,6 @@ namespace Android.Gms.Maps.Model
             Icon = options.Icon;
             Title = options.Title;
             Snippet = options.Snippet;
-            Visible = options.IsVisible;
-            Draggable = options.IsDraggable;
         }
 
         public string Id { get; }
@@ -213,9 +174,6 @@ namespace Android.Gms.Maps.Model
         public BitmapDescriptor Icon { get; private set; }
         public string Title { get; set; }
         public string Snippet { get; set; }
-        public bool Visible { get; set; }
-        public bool Draggable { get; set; }
-        public Java.Lang.Object Tag { get; set; }
         public bool IsRemoved { get; private set; }
 
         public void SetIcon(BitmapDescriptor icon)
@@ -290,7 +248,6 @@ namespace Android.Gms.Maps.Model
         public int FillColor { get; set; }
         public int StrokeColor { get; set; }
         public float StrokeWidth { get; set; }
-        public bool Visible { get; set; } = true;
 
         public void Remove()
         {
