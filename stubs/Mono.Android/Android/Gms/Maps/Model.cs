@@ -109,7 +109,6 @@ namespace Android.Gms.Maps.Model
         public static BitmapDescriptor FromBitmap(Android.Graphics.Bitmap image) => new BitmapDescriptor(image);
 
         public static BitmapDescriptor DefaultMarker() => new BitmapDescriptor(0.0f);
-
     }
 
     public sealed class MapStyleOptions : Java.Lang.Object
