@@ -31,6 +31,7 @@ namespace Android.Support.V7.Widget
         private LayoutManager _layoutManager;
         private bool _layoutPosted;
         private bool _allInvalid;
+        private bool _inLayout;
 
         public RecyclerView(Context context) : base(context)
         {
@@ -167,6 +168,19 @@ namespace Android.Support.V7.Widget
                 return;
             }
 
+            _inLayout = true;
+            try
+            {
+                LayoutItems();
+            }
+            finally
+            {
+                _inLayout = false;
+            }
+        }
+
+        private void LayoutItems()
+        {
             var count = _adapter.ItemCount;
             if (_allInvalid)
             {
@@ -283,14 +297,24 @@ namespace Android.Support.V7.Widget
 
         // ------------------------------------------------ adapter changes
 
+        private void AssertNotInLayout()
+        {
+            if (_inLayout)
+            {
+                throw new Java.Lang.IllegalStateException("Cannot call this method while RecyclerView is computing a layout or scrolling");
+            }
+        }
+
         private void OnChanged()
         {
+            AssertNotInLayout();
             _allInvalid = true;
             RequestLayout();
         }
 
         private void OnItemRangeChanged(int positionStart, int itemCount)
         {
+            AssertNotInLayout();
             for (var i = positionStart; i < positionStart + itemCount && i < _holders.Count; i++)
             {
                 if (_holders[i] != null)
@@ -304,6 +328,7 @@ namespace Android.Support.V7.Widget
 
         private void OnItemRangeInserted(int positionStart, int itemCount)
         {
+            AssertNotInLayout();
             var at = Math.Min(Math.Max(0, positionStart), _holders.Count);
             _holders.InsertRange(at, Enumerable.Repeat<ViewHolder>(null, itemCount));
             RenumberHolders();
@@ -312,6 +337,7 @@ namespace Android.Support.V7.Widget
 
         private void OnItemRangeRemoved(int positionStart, int itemCount)
         {
+            AssertNotInLayout();
             for (var i = 0; i < itemCount && positionStart < _holders.Count; i++)
             {
                 Recycle(_holders[positionStart]);
@@ -324,6 +350,7 @@ namespace Android.Support.V7.Widget
 
         private void OnItemRangeMoved(int fromPosition, int toPosition, int itemCount)
         {
+            AssertNotInLayout();
             if (fromPosition < _holders.Count && toPosition < _holders.Count)
             {
                 var holder = _holders[fromPosition];
