@@ -44,7 +44,6 @@ namespace Android.Support.V4.App
         internal int State = Initializing;
         internal FragmentManager Manager;
         internal bool IsRemovingFlag;
-        internal bool InLayout;
         internal ViewGroup Container;
 
         // ------------------------------------------------ state
@@ -89,7 +88,10 @@ namespace Android.Support.V4.App
                 {
                     _childFragmentManager = new FragmentManager(this);
                     _childFragmentManager.AttachHost(Manager?.Host);
-                    _childFragmentManager.DispatchState(State);
+                    if (State > Initializing)
+                    {
+                        _childFragmentManager.DispatchState(State);
+                    }
                 }
 
                 return _childFragmentManager;
@@ -98,23 +100,11 @@ namespace Android.Support.V4.App
 
         internal FragmentManager ChildFragmentManagerIfAny => _childFragmentManager;
 
-        public Fragment TargetFragment { get; private set; }
-
-        public int TargetRequestCode { get; private set; }
-
         public bool IsAdded => Manager != null && Manager.IsAdded(this);
 
         public bool IsDetached { get; internal set; }
 
         public bool IsHidden { get; internal set; }
-
-        public bool IsRemoving => IsRemovingFlag;
-
-        public bool IsResumed => State >= Resumed;
-
-        public bool IsInLayout => InLayout;
-
-        public bool IsVisible => IsAdded && !IsHidden && View != null && View.Parent != null && View.Visibility == ViewStates.Visible;
 
         public bool IsStateSaved => Manager?.IsStateSaved ?? false;
 
@@ -144,12 +134,6 @@ namespace Android.Support.V4.App
         public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
 
         public Java.Lang.ICharSequence GetText(int resId) => RequireContext().GetText(resId);
-
-        public void SetTargetFragment(Fragment fragment, int requestCode)
-        {
-            TargetFragment = fragment;
-            TargetRequestCode = requestCode;
-        }
 
         // ------------------------------------------------ navigation
 

@@ -41,8 +41,6 @@ namespace Android.Support.V4.App
 
         internal bool IsStateSaved { get; set; }
 
-        public bool IsDestroyed { get; private set; }
-
         public IList<Fragment> Fragments => _added.ToList();
 
         public int BackStackEntryCount => _backStack.Count;
@@ -159,10 +157,6 @@ namespace Android.Support.V4.App
         internal void DispatchState(int state)
         {
             _state = state;
-            if (state == Fragment.Initializing)
-            {
-                IsDestroyed = true;
-            }
 
             var fragments = state > Fragment.Initializing ? _added.ToList() : _active.ToList();
             if (state < Fragment.Resumed)
@@ -445,7 +439,7 @@ namespace Android.Support.V4.App
             if (fragment.Id != 0)
             {
                 container = FindContainer(fragment.Id);
-                if (container == null && !fragment.InLayout)
+                if (container == null)
                 {
                     throw new Java.Lang.IllegalArgumentException("No view found for id 0x" + fragment.Id.ToString("x") + " for fragment " + fragment);
                 }
