@@ -22,11 +22,6 @@ namespace TinyIoC
         {
         }
 
-        public static NamedParameterOverloads FromIDictionary(IDictionary<string, object> data)
-        {
-            return data as NamedParameterOverloads ?? new NamedParameterOverloads(data);
-        }
-
         public static NamedParameterOverloads Default => new NamedParameterOverloads();
     }
 
@@ -68,11 +63,6 @@ namespace TinyIoC
 
         #region Registration
 
-        public RegisterOptions Register(Type registerType)
-        {
-            return Register(registerType, registerType, string.Empty);
-        }
-
         public RegisterOptions Register(Type registerType, Type registerImplementation)
         {
             return Register(registerType, registerImplementation, string.Empty);
@@ -110,11 +100,6 @@ namespace TinyIoC
             return AddRegistration(registerType, name, new InstanceFactory(instance));
         }
 
-        public RegisterOptions Register<RegisterType>() where RegisterType : class
-        {
-            return Register(typeof(RegisterType));
-        }
-
         public RegisterOptions Register<RegisterType, RegisterImplementation>()
             where RegisterType : class
             where RegisterImplementation : class, RegisterType
@@ -125,11 +110,6 @@ namespace TinyIoC
         public RegisterOptions Register<RegisterType>(RegisterType instance) where RegisterType : class
         {
             return Register(typeof(RegisterType), instance);
-        }
-
-        public RegisterOptions Register<RegisterType>(RegisterType instance, string name) where RegisterType : class
-        {
-            return Register(typeof(RegisterType), instance, name);
         }
 
         public bool Unregister(Type registerType, string name = "")
@@ -182,11 +162,6 @@ namespace TinyIoC
             return Resolve(resolveType, string.Empty, NamedParameterOverloads.Default);
         }
 
-        public object Resolve(Type resolveType, string name)
-        {
-            return Resolve(resolveType, name, NamedParameterOverloads.Default);
-        }
-
         public object Resolve(Type resolveType, NamedParameterOverloads parameters)
         {
             return Resolve(resolveType, string.Empty, parameters);
@@ -200,11 +175,6 @@ namespace TinyIoC
         public ResolveType Resolve<ResolveType>() where ResolveType : class
         {
             return (ResolveType)Resolve(typeof(ResolveType));
-        }
-
-        public ResolveType Resolve<ResolveType>(string name) where ResolveType : class
-        {
-            return (ResolveType)Resolve(typeof(ResolveType), name);
         }
 
         public ResolveType Resolve<ResolveType>(NamedParameterOverloads parameters) where ResolveType : class
@@ -230,20 +200,6 @@ namespace TinyIoC
         public bool CanResolve<ResolveType>() where ResolveType : class
         {
             return CanResolve(typeof(ResolveType));
-        }
-
-        public bool TryResolve<ResolveType>(out ResolveType resolvedType) where ResolveType : class
-        {
-            try
-            {
-                resolvedType = Resolve<ResolveType>();
-                return true;
-            }
-            catch (TinyIoCResolutionException)
-            {
-                resolvedType = null;
-                return false;
-            }
         }
 
         private object ResolveInternal(Type type, string name, NamedParameterOverloads parameters, HashSet<Type> resolving)
