@@ -33,6 +33,7 @@ namespace Device
 
         readonly object gate = new object();
         readonly List<string> crashes = new List<string>();
+        readonly Dictionary<string, string> savedEnvironment = new Dictionary<string, string>();
 
         DeviceSession(Assembly appAssembly, string dataDir)
         {
@@ -97,9 +98,9 @@ namespace Device
             Directory.CreateDirectory(DataDir);
             Directory.CreateDirectory(FilesDir);
             // On Android SpecialFolder.Personal is the app's files folder; .NET reads it from HOME.
-            Environment.SetEnvironmentVariable("HOME", FilesDir);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(FilesDir, ".config"));
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(FilesDir, ".local", "share"));
+            SetEnvironment("HOME", FilesDir);
+            SetEnvironment("XDG_CONFIG_HOME", Path.Combine(FilesDir, ".config"));
+            SetEnvironment("XDG_DATA_HOME", Path.Combine(FilesDir, ".local", "share"));
 
             AndroidHost.Initialize(AppAssembly, DataDir);
             AndroidHost.UnhandledException += OnCrash;
@@ -114,6 +115,12 @@ namespace Device
                 UserAction(() => AndroidHost.StartMainActivity());
                 WaitIdle();
             }
+        }
+
+        void SetEnvironment(string name, string value)
+        {
+            savedEnvironment[name] = Environment.GetEnvironmentVariable(name);
+            Environment.SetEnvironmentVariable(name, value);
         }
 
         /// <summary>Ends the session: the activities finish and the host no longer reports to it.</summary>
@@ -137,6 +144,7 @@ namespace Device
             AndroidHost.UnhandledException -= OnCrash;
             AndroidHost.ExitRequested -= OnExitRequested;
             AndroidHost.Device.NetworkChanged -= CrossConnectivity.SetConnected;
+            foreach (var kv in savedEnvironment) Environment.SetEnvironmentVariable(kv.Key, kv.Value);
             Exited = true;
         }
 
