@@ -260,6 +260,7 @@ namespace Android.Support.Design.Widget
         private static Snackbar _current;
 
         private Action<View> _action;
+        private System.Threading.Timer _timer;
 
         private Snackbar(View view, string text, int duration)
         {
@@ -321,8 +322,9 @@ namespace Android.Support.Design.Widget
             Android.App.AndroidHost.OnScreenChanged();
             if (Duration != LengthIndefinite)
             {
-                // Timed snackbars leave after their time on screen, as on a device.
-                Android.App.AndroidHost.Post(Dismiss, Duration == LengthShort ? 1500 : 2750, this);
+                // Timed snackbars leave after their time on screen, as on a device; the wait is
+                // not work the UI thread has queued, so it does not hold up an idle wait.
+                _timer = new System.Threading.Timer(_ => Android.App.AndroidHost.Post(Dismiss), null, Duration == LengthShort ? 1500 : 2750, System.Threading.Timeout.Infinite);
             }
         }
 
@@ -336,7 +338,8 @@ namespace Android.Support.Design.Widget
                 }
             }
 
-            Android.App.AndroidHost.RemoveCallbacks(this);
+            _timer?.Dispose();
+            _timer = null;
         }
 
         /// <summary>Host-facing: a tap on the snackbar's action, which then dismisses it.</summary>
