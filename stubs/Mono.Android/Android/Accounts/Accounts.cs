@@ -58,3 +58,30 @@ namespace Android.Accounts
         }
     }
 }
+
+namespace Android.Accounts
+{
+    /// <summary>The account system's side of an authenticator: the host asks it for tokens and account changes.</summary>
+    public abstract class AbstractAccountAuthenticator : Java.Lang.Object
+    {
+        protected AbstractAccountAuthenticator(Android.Content.Context context) { Context = context; }
+
+        public Android.Content.Context Context { get; }
+        public Android.OS.IBinder IBinder { get; } = new Android.OS.Binder();
+
+        public abstract Android.OS.Bundle EditProperties(AccountAuthenticatorResponse response, string accountType);
+        public abstract Android.OS.Bundle AddAccount(AccountAuthenticatorResponse response, string accountType, string authTokenType, string[] requiredFeatures, Android.OS.Bundle options);
+        public abstract Android.OS.Bundle ConfirmCredentials(AccountAuthenticatorResponse response, Account account, Android.OS.Bundle options);
+        public abstract Android.OS.Bundle GetAuthToken(AccountAuthenticatorResponse response, Account account, string authTokenType, Android.OS.Bundle options);
+        public abstract string GetAuthTokenLabel(string authTokenType);
+        public abstract Android.OS.Bundle UpdateCredentials(AccountAuthenticatorResponse response, Account account, string authTokenType, Android.OS.Bundle options);
+        public abstract Android.OS.Bundle HasFeatures(AccountAuthenticatorResponse response, Account account, string[] features);
+    }
+
+    public class AccountAuthenticatorResponse : Java.Lang.Object
+    {
+        public Android.OS.Bundle Result { get; private set; }
+        public void OnResult(Android.OS.Bundle value) => Result = value;
+        public void OnError(int errorCode, string errorMessage) { }
+    }
+}

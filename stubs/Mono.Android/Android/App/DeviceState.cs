@@ -73,6 +73,10 @@ namespace Android.App
         public void Deny(string permission) { lock (gate) denied.Add(permission); }
 
         public bool HasFeature(string name) { lock (gate) return !missingFeatures.Contains(name); }
+
+        /// <summary>Whether the device has an app for this action: the camera needs the camera feature; pickers and viewers are always there.</summary>
+        public bool HandlesAction(string action) =>
+            action != Android.Provider.MediaStore.ActionImageCapture && action != Android.Provider.MediaStore.ActionVideoCapture || HasFeature(Android.Content.PM.PackageManager.FeatureCamera);
         public void SetFeature(string name, bool present) { lock (gate) { if (present) missingFeatures.Remove(name); else missingFeatures.Add(name); } }
 
         // ---------------------------------------------------------------- toasts

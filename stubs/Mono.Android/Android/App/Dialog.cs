@@ -59,6 +59,9 @@ namespace Android.App
         public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => dismissListener = listener;
         public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => cancelListener = listener;
         public void SetOnShowListener(IDialogInterfaceOnShowListener listener) => showListener = listener;
+        Message dismissMessage;
+        /// <summary>A message sent to its handler when the dialog is dismissed (null: none).</summary>
+        public void SetDismissMessage(Message msg) => dismissMessage = msg;
         public bool RequestWindowFeature(int featureId) => true;
         public virtual void Create()
         {
@@ -90,6 +93,7 @@ namespace Android.App
             OnStop();
             dismissListener?.OnDismiss(this);
             DismissEvent?.Invoke(this, EventArgs.Empty);
+            dismissMessage?.SendToTarget();
         }
 
         public virtual void Cancel()

@@ -44,6 +44,18 @@ namespace Android.Content
         public ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) =>
             File.Exists(uri?.Path) ? new FileCursor(uri.Path) : null;
 
+        public ICursor Query(Android.Net.Uri uri, string[] projection, Android.OS.Bundle queryArgs, Android.OS.CancellationSignal cancellationSignal) =>
+            Query(uri, projection, (string)null, null, null);
+
+        /// <summary>A new media entry (MediaStore): a new file in the device's shared storage for the matching kind; its Uri is returned.</summary>
+        public Android.Net.Uri Insert(Android.Net.Uri url, ContentValues values)
+        {
+            var folder = url != null && url.ToString().Contains("/images/") ? Android.OS.Environment.DirectoryPictures : "Media";
+            var dir = Android.OS.Environment.GetExternalStoragePublicDirectory(folder).Path;
+            var name = (values?.GetAsString("title") is string t && t.Length > 0 ? string.Concat(t.Split(Path.GetInvalidFileNameChars())) + "_" : "IMG_") + System.Guid.NewGuid().ToString("N").Substring(0, 8) + ".jpg";
+            return Android.Net.Uri.FromFile(new Java.IO.File(Path.Combine(dir, name)));
+        }
+
         public void TakePersistableUriPermission(Android.Net.Uri uri, ActivityFlags modeFlags) { }
 
         /// <summary>One row describing a file (display name, size, data path).</summary>

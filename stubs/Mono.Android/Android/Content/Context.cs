@@ -53,6 +53,7 @@ namespace Android.Content
         public virtual Android.Content.PM.PackageManager PackageManager => Android.Content.PM.PackageManager.Instance;
         public virtual ContentResolver ContentResolver => ContentResolver.Instance;
         public virtual Resources.Theme Theme => Resources.NewTheme();
+        public virtual AssetManager Assets => new AssetManager();
 
         public TypedArray ObtainStyledAttributes(Android.Util.IAttributeSet set, int[] attrs) => Resources.StyledAttributes(set, attrs);
         public TypedArray ObtainStyledAttributes(Android.Util.IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => Resources.StyledAttributes(set, attrs);

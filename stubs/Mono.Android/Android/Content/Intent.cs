@@ -45,6 +45,7 @@ namespace Android.Content
         public const string ExtraAllowMultiple = "android.intent.extra.ALLOW_MULTIPLE";
         public const string ExtraMimeTypes = "android.intent.extra.MIME_TYPES";
         public const string ExtraTitle = "android.intent.extra.TITLE";
+        public const string ExtraLocalOnly = "android.intent.extra.LOCAL_ONLY";
 
         readonly Bundle extras = new Bundle();
         readonly List<string> categories = new List<string>();
@@ -88,6 +89,7 @@ namespace Android.Content
         public Intent PutExtra(string name, float value) { extras.PutFloat(name, value); return this; }
         public Intent PutExtra(string name, string[] value) { extras.PutStringArray(name, value); return this; }
         public Intent PutExtra(string name, int[] value) { extras.PutIntArray(name, value); return this; }
+        public Intent PutExtra(string name, byte[] value) { extras.PutByteArray(name, value); return this; }
         public Intent PutExtra(string name, Bundle value) { extras.PutBundle(name, value); return this; }
         public Intent PutExtra(string name, IParcelable value) { extras.PutParcelable(name, value); return this; }
         public Intent PutExtra(string name, Java.IO.ISerializable value) { extras.PutSerializable(name, value); return this; }
@@ -103,6 +105,7 @@ namespace Android.Content
         public double GetDoubleExtra(string name, double defaultValue) => extras.GetDouble(name, defaultValue);
         public string[] GetStringArrayExtra(string name) => extras.GetStringArray(name);
         public int[] GetIntArrayExtra(string name) => extras.GetIntArray(name);
+        public byte[] GetByteArrayExtra(string name) => extras.GetByteArray(name);
         public IList<string> GetStringArrayListExtra(string name) => extras.GetStringArrayList(name);
         public Bundle GetBundleExtra(string name) => extras.GetBundle(name);
         public Java.Lang.Object GetParcelableExtra(string name) => extras.GetParcelable(name);

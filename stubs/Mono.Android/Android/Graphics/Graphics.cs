@@ -83,12 +83,16 @@ namespace Android.Graphics
         }
 
         public void Recycle() { IsRecycled = true; }
+
+        public System.Threading.Tasks.Task<bool> CompressAsync(CompressFormat format, int quality, Stream stream) =>
+            System.Threading.Tasks.Task.Run(() => Compress(format, quality, stream));
     }
 
     public class Matrix : Java.Lang.Object
     {
         public float Rotation { get; private set; }
         public bool PostRotate(float degrees) { Rotation += degrees; return true; }
+        public bool PreRotate(float degrees) { Rotation += degrees; return true; }
         public void SetRotate(float degrees) { Rotation = degrees; }
     }
 
@@ -124,6 +128,12 @@ namespace Android.Graphics
         }
 
         public static Bitmap DecodeByteArray(byte[] data, int offset, int length) => DecodeByteArray(data, offset, length, null);
+
+        public static System.Threading.Tasks.Task<Bitmap> DecodeByteArrayAsync(byte[] data, int offset, int length) => System.Threading.Tasks.Task.Run(() => DecodeByteArray(data, offset, length, null));
+        public static System.Threading.Tasks.Task<Bitmap> DecodeByteArrayAsync(byte[] data, int offset, int length, Options opts) => System.Threading.Tasks.Task.Run(() => DecodeByteArray(data, offset, length, opts));
+        public static System.Threading.Tasks.Task<Bitmap> DecodeStreamAsync(Stream stream) => System.Threading.Tasks.Task.Run(() => DecodeStream(stream, null, null));
+        public static System.Threading.Tasks.Task<Bitmap> DecodeStreamAsync(Stream stream, Rect outPadding, Options opts) => System.Threading.Tasks.Task.Run(() => DecodeStream(stream, outPadding, opts));
+        public static System.Threading.Tasks.Task<Bitmap> DecodeFileAsync(string pathName, Options opts) => System.Threading.Tasks.Task.Run(() => DecodeFile(pathName, opts));
 
         public static Bitmap DecodeByteArray(byte[] data, int offset, int length, Options opts)
         {

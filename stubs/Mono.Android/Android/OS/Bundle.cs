@@ -45,6 +45,8 @@ namespace Android.OS
         public void PutStringArray(string key, string[] value) => map[key] = value;
         public string[] GetStringArray(string key) => Read<string[]>(key, null);
         public void PutIntArray(string key, int[] value) => map[key] = value;
+        public void PutByteArray(string key, byte[] value) => map[key] = value;
+        public byte[] GetByteArray(string key) => Read<byte[]>(key, null);
         public int[] GetIntArray(string key) => Read<int[]>(key, null);
         public void PutStringArrayList(string key, IList<string> value) => map[key] = value;
         public IList<string> GetStringArrayList(string key) => Read<IList<string>>(key, null);

@@ -17,7 +17,12 @@ namespace Android.Provider
                     using (var s = cr.OpenInputStream(url)) return Android.Graphics.BitmapFactory.DecodeStream(s);
                 }
             }
-            public static class ImageColumns { public const string Data = "_data"; }
+            public static class ImageColumns
+            {
+                public const string Data = "_data";
+                public const string Title = "title";
+                public const string Description = "description";
+            }
         }
 
         public static class MediaColumns

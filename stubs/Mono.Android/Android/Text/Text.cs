@@ -80,6 +80,8 @@ namespace Android.Text
         public override string ToString() => text.ToString();
         public override bool Equals(object obj) => obj is ICharSequence c && c.ToString() == ToString();
         public override int GetHashCode() => ToString().GetHashCode();
+        public IEnumerator<char> GetEnumerator() => ToString().GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class SpannableStringBuilder : SpannableString, IEditable

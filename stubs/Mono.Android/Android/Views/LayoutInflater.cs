@@ -28,6 +28,7 @@ namespace Android.Views
         protected LayoutInflater(Context context) { this.context = context; }
 
         public static LayoutInflater From(Context context) => new LayoutInflater(context ?? Android.App.Application.Context);
+        public static LayoutInflater FromContext(Context context) => From(context);
 
         public virtual Context Context => context;
 

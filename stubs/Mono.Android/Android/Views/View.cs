@@ -106,6 +106,7 @@ namespace Android.Views
         public virtual bool SoundEffectsEnabled { get; set; }
         public virtual bool NestedScrollingEnabled { get; set; }
         public virtual bool VerticalScrollBarEnabled { get; set; }
+        public virtual bool HorizontalScrollBarEnabled { get; set; }
         public virtual int ScrollX { get; set; }
         public virtual int ScrollY { get; set; }
         public virtual Drawable Background { get; set; }
@@ -246,6 +247,7 @@ namespace Android.Views
             return true;
         }
         public virtual void ClearFocus() => SetFocused(false);
+        public bool RequestFocusFromTouch() => RequestFocus();
         public View FindFocus() => Descendants().FirstOrDefault(v => v.focused);
         void SetFocused(bool value)
         {
@@ -272,6 +274,7 @@ namespace Android.Views
 
         /// <summary>Host-facing: whether a tap on this view does anything.</summary>
         public bool HasClickHandler => Click != null || clickListener != null;
+        public bool HasOnClickListeners => HasClickHandler;
 
         public virtual bool PerformClick()
         {

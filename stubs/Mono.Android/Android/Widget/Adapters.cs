@@ -335,6 +335,20 @@ namespace Android.Widget
 
         public override View GetRowView(int position) => rows.TryGetValue(position, out var v) ? v : null;
 
+        /// <summary>A list's saved state is public (the checked position), as its owners save and restore it.</summary>
+        public new virtual Android.OS.IParcelable OnSaveInstanceState() => new ListSavedState(base.OnSaveInstanceState()) { CheckedPosition = CheckedItemPosition };
+
+        public new virtual void OnRestoreInstanceState(Android.OS.IParcelable state)
+        {
+            if (state is ListSavedState s) CheckedItemPosition = s.CheckedPosition;
+        }
+
+        sealed class ListSavedState : BaseSavedState
+        {
+            public ListSavedState(Android.OS.IParcelable superState) : base(superState) { }
+            public int CheckedPosition;
+        }
+
         public override bool PerformItemClick(View view, int position, long id)
         {
             if (ChoiceMode == ChoiceMode.Single) CheckedItemPosition = position;
@@ -370,6 +384,10 @@ namespace Android.Widget
         public bool RemoveHeaderView(View v) => headers.Remove(v);
         public int HeaderViewsCount => headers.Count;
         public int FooterViewsCount => footers.Count;
+        public bool HeaderDividersEnabled { get; private set; } = true;
+        public bool FooterDividersEnabled { get; private set; } = true;
+        public void SetHeaderDividersEnabled(bool headerDividersEnabled) => HeaderDividersEnabled = headerDividersEnabled;
+        public void SetFooterDividersEnabled(bool footerDividersEnabled) => FooterDividersEnabled = footerDividersEnabled;
     }
 
     public class GridView : AbsListView

@@ -50,6 +50,7 @@ namespace Android.Widget
     {
         public ImageButton(Context context) : base(context) { Clickable = true; }
         public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs) { Clickable = true; }
+        public ImageButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { Clickable = true; }
         protected ImageButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
@@ -279,6 +280,9 @@ namespace Android.Widget
     {
         public RelativeLayout(Context context) : base(context) { }
         public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public RelativeLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
+        public GravityFlags Gravity { get; set; }
+        public void SetGravity(GravityFlags gravity) => Gravity = gravity;
         protected RelativeLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public new class LayoutParams : ViewGroup.MarginLayoutParams

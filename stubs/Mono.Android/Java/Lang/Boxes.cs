@@ -3,7 +3,7 @@ using System;
 
 namespace Java.Lang
 {
-    public interface ICharSequence : IDisposable
+    public interface ICharSequence : IDisposable, System.Collections.Generic.IEnumerable<char>
     {
         int Length();
         char CharAt(int index);
@@ -20,6 +20,8 @@ namespace Java.Lang
         public override string ToString() => value;
         public override bool Equals(object obj) => obj is String s ? s.value == value : obj is string t && t == value;
         public override int GetHashCode() => value.GetHashCode();
+        public System.Collections.Generic.IEnumerator<char> GetEnumerator() => value.GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => value.GetEnumerator();
     }
 
     public sealed class Integer : Object
@@ -91,5 +93,6 @@ namespace Java.Lang
         public Exception() { }
         public Exception(string message) : base(message) { }
         public Exception(string message, System.Exception inner) : base(message, inner) { }
+        public Exception(Throwable cause) : base(cause?.ToString(), cause) { }
     }
 }

@@ -21,7 +21,7 @@ namespace Java.Util
         public override string ToString() => culture.Name.Replace('-', '_');
     }
 
-    public class ArrayList : Java.Lang.Object, IList
+    public class ArrayList : Java.Lang.Object, IList, Java.Lang.IIterable
     {
         readonly List<object> items = new List<object>();
         public ArrayList() { }

@@ -17,6 +17,20 @@ namespace Android.Content.PM
         Activities = 1,
         MetaData = 128,
         Permissions = 4096,
+        MatchDefaultOnly = 65536,
+    }
+
+    /// <summary>An activity (of the app or of the device) that handles an intent.</summary>
+    public class ResolveInfo : Java.Lang.Object
+    {
+        public ActivityInfo ActivityInfo { get; set; }
+        public string LoadLabel(PackageManager pm) => ActivityInfo?.Name;
+    }
+
+    public class ActivityInfo : Java.Lang.Object
+    {
+        public string Name { get; set; }
+        public string PackageName { get; set; }
     }
 
     public enum ScreenOrientation
@@ -99,6 +113,17 @@ namespace Android.Content.PM
         }
 
         public virtual bool HasSystemFeature(string name) => AndroidHost.Device.HasFeature(name);
+
+        /// <summary>The activities that handle the intent: the app's own (by component) or the device's (camera, pickers, viewers).</summary>
+        public virtual System.Collections.Generic.IList<ResolveInfo> QueryIntentActivities(Android.Content.Intent intent, PackageInfoFlags flags)
+        {
+            var list = new System.Collections.Generic.List<ResolveInfo>();
+            if (intent.Component != null)
+                list.Add(new ResolveInfo { ActivityInfo = new ActivityInfo { Name = intent.Component.ClassName, PackageName = intent.Component.PackageName } });
+            else if (AndroidHost.Device.HandlesAction(intent.Action))
+                list.Add(new ResolveInfo { ActivityInfo = new ActivityInfo { Name = "device:" + intent.Action, PackageName = "device" } });
+            return list;
+        }
 
         public const string FeatureCamera = "android.hardware.camera";
         public const string FeatureCameraAny = "android.hardware.camera.any";
