@@ -6,6 +6,7 @@ using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
 using CALBETOR.Mobile.FL.Domain.Library.CloudStorage;
+using Timecard = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Timecard;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators
 {
@@ -33,9 +34,9 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators
                     // DependentRules runs these only after ExpenseCategoryID passes NotEmpty, so
                     // the category conditions below can read ExpenseCategoryID.Value without it
                     // being null.
-                    WhenAsync(IsType(ExpenseCategoryType.Value.EIG), AddOdometerExpenseRules);
+                    WhenAsync(IsType(ExpenseCategoryType.Value.Mileage), AddOdometerExpenseRules);
 
-                    WhenAsync(IsType(ExpenseCategoryType.Value.EPR), () =>
+                    WhenAsync(IsType(ExpenseCategoryType.Value.FixedRate), () =>
                     {
                         RuleFor(e => e.RateQuantity)
                             .NotEmpty();

@@ -1,7 +1,7 @@
 using System;
 
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Contracts;
+using CALBETOR.Mobile.FL.Domain.Library.Contracts;
 using SQLite;
 
 namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
@@ -10,7 +10,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas
     /// Jobs are tracked as recently used and stored as a synced local table.
     /// </summary>
     public class Jobs : CALBETOR.Mobile.FL.Domain.Library.Cas.Jobs,
-        IRecentlyUsedItems, CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ICasSyncTable,
+        IRecentlyUsedItems, CALBETOR.Mobile.CrossPlatform.Common.DomainModel.ISyncTable,
         CALBETOR.Mobile.Common.Domain.Library.Contracts.IBaseTable
     {
         /// <summary>
