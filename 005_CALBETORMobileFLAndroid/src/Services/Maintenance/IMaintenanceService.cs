@@ -1,8 +1,8 @@
 using CALBETOR.Mobile.FL.Android.Services.AbstractServices;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.AppConfigurationFL;
+using static CALBETOR.Mobile.FL.CrossPlatform.Library.AppConfigurationFL;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Contracts;
+using CALBETOR.Mobile.FL.Domain.Library.Contracts;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -8,6 +8,7 @@ using CALBETOR.Mobile.FL.Android.Services.Expense;
 using CALBETOR.Mobile.FL.Android.Shared.Utils;
 using CALBETOR.Mobile.FL.Android.Shared.ViewModels.Shared;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
+using CALBETOR.Mobile.FL.Domain.Library.Enums;
 
 namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.Expense
 {
@@ -80,9 +81,9 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.Expense
         {
             switch (image.Status)
             {
-                case TimecardImage.Statuses.Active:
+                case (byte)TimecardImageStatus.Local:
                     return ExpenseImageUtils.GetFileStreamFromUri(image);
-                case TimecardImage.Statuses.Archived:
+                case (byte)TimecardImageStatus.Server:
                     return await _expenseService.GetAzureImageStreamByImageIDAsync(image.TimecardImageGuid);
                 default:
                     return null;

@@ -7,12 +7,11 @@ using Android.Arch.Lifecycle;
 using Android.Content;
 using Android.Graphics;
 using Android.Provider;
-using CALBETOR.Mobile.CrossPlatform.Common.Library.Cloud.ViewModels;
-using CALBETOR.Mobile.Domain.Library.CloudStorage.WorkObject;
 using CALBETOR.Mobile.FL.Android.Services.Expense;
 using CALBETOR.Mobile.FL.Android.Shared.Utils;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
+using CALBETOR.Mobile.FL.Domain.Library.Enums;
 using Path = System.IO.Path;
 using Uri = Android.Net.Uri;
 
@@ -113,7 +112,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.Expense
             imageObject.Extension = extension;
             imageObject.TimecardImageGuid = guid;
             // Marked Add and not synced, so the save and upload steps treat it as a new image.
-            imageObject.Status = (byte) StatusEnum.Add;
+            imageObject.Status = (byte) TimecardImageStatus.Local;
             imageObject.CreateDate = DateTime.UtcNow;
             imageObject.DisplayName = name;
             imageObject.ImageUrl = uriString;

@@ -9,7 +9,6 @@ using CALBETOR.Mobile.FL.Android.Services.Approvals;
 using CALBETOR.Mobile.FL.Android.Services.Expense;
 using CALBETOR.Mobile.FL.Android.Services.Maintenance;
 using CALBETOR.Mobile.FL.Android.Services.Settings;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.CasApi;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;

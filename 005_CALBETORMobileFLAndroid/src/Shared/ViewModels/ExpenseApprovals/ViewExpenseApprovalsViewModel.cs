@@ -6,6 +6,7 @@ using CALBETOR.Mobile.FL.Android.Services.Approvals;
 using CALBETOR.Mobile.FL.Android.Services.Expense;
 using CALBETOR.Mobile.FL.Android.Shared.Models.Expenses;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
+using static CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -102,17 +103,17 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals
 		/// </summary>
 		public void SelectUnReviewed()
 		{
-			ApprovalList.Where(x => x.ApprovalVote.Status == ApprovalGroupApprovalVoteStatus.UnReviewed).ToList().ForEach(x => { x.ApprovalVote.IsSelected = true; });
+			ApprovalList.Where(x => x.ApprovalVote.Status == (byte)StatusOfApprovalRecord.Unreviewed).ToList().ForEach(x => { x.ApprovalVote.IsSelected = true; });
 		}
 
 		public void SelectRejected()
 		{
-			ApprovalList.Where(x => x.ApprovalVote.Status == ApprovalGroupApprovalVoteStatus.PendingRejected).ToList().ForEach(x => { x.ApprovalVote.IsSelected = true; });
+			ApprovalList.Where(x => x.ApprovalVote.Status == (byte)StatusOfApprovalRecord.PendingRejected).ToList().ForEach(x => { x.ApprovalVote.IsSelected = true; });
 		}
 
 		public void SelectApproved()
 		{
-			ApprovalList.Where(x => x.ApprovalVote.Status == ApprovalGroupApprovalVoteStatus.PendingApproved).ToList().ForEach(x => { x.ApprovalVote.IsSelected = true; });
+			ApprovalList.Where(x => x.ApprovalVote.Status == (byte)StatusOfApprovalRecord.PendingApproval).ToList().ForEach(x => { x.ApprovalVote.IsSelected = true; });
 		}
 
 		/// <summary>

@@ -98,7 +98,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.PurchaseOrders
         {
             get
             {
-                return _roleSetting.PurchaseOrderFormat == PurchaseOrderFormat.UserChoice;
+                return _roleSetting.PurchaseOrderFormat == PurchaseOrderFormat.Both;
             }
         }
 

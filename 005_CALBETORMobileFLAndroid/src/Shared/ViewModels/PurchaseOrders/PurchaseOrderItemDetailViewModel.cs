@@ -3,7 +3,7 @@ using CALBETOR.Mobile.FL.Android.Services.Maintenance;
 using CALBETOR.Mobile.FL.Android.Services.PurchaseOrders;
 using CALBETOR.Mobile.FL.Android.Services.Settings;
 using CALBETOR.Mobile.FL.Android.ViewModels.PurchaseOrders;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.AppConfigurationFL;
+using static CALBETOR.Mobile.FL.CrossPlatform.Library.AppConfigurationFL;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
 using System.Collections.Generic;
@@ -81,7 +81,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.PurchaseOrders
             UnitList.Clear();
             foreach (var item in selectedPOItems)
             {
-                var unitOfMeasueByItemNo = (await _maintenanceService.GetUnitsOfMeasureAsync(item.No, TransactionSource.Job)).ToList(); //get unitOfMeasue for item No
+                var unitOfMeasueByItemNo = (await _maintenanceService.GetUnitsOfMeasureAsync(item.No, TransactionSource.Vendor)).ToList(); //get unitOfMeasue for item No
                 if (unitOfMeasueByItemNo.Any())
                 {
                     UnitList.Add(unitOfMeasueByItemNo);
