@@ -20,7 +20,7 @@ namespace CALBETOR.Mobile.FL.Android {
 			}
 		}
 		
-		public class Integer {
+		public partial class Integer {
 			
 			// aapt resource value: 0x7f0b0000
 			public const int abc_config_activityDefaultDur = 2131361792;
@@ -66,7 +66,7 @@ namespace CALBETOR.Mobile.FL.Android {
 			}
 		}
 		
-		public class Layout {
+		public partial class Layout {
 			
 			// aapt resource value: 0x7f0d0000
 			public const int abc_action_bar_title_item = 2131427328;
@@ -853,7 +853,7 @@ namespace CALBETOR.Mobile.FL.Android {
 			}
 		}
 		
-		public class Menu {
+		public partial class Menu {
 			
 			// aapt resource value: 0x7f0e0000
 			public const int ApprovalsTimeCardSelectMenu = 2131492864;
@@ -896,7 +896,7 @@ namespace CALBETOR.Mobile.FL.Android {
 			}
 		}
 		
-		public class Mipmap {
+		public partial class Mipmap {
 			
 			// aapt resource value: 0x7f0f0000
 			public const int ic_launcher = 2131558400;
@@ -912,7 +912,7 @@ namespace CALBETOR.Mobile.FL.Android {
 			}
 		}
 		
-		public class Raw {
+		public partial class Raw {
 			
 			// aapt resource value: 0x7f100000
 			public const int amu_ballon_gx_prefix = 2131623936;

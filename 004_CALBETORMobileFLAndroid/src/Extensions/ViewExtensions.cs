@@ -2,7 +2,6 @@ using System;
 using Android.Views;
 using Android.Widget;
 using CALBETOR.Mobile.FL.Android.Views.Common.AbstractViews;
-using CALBETOR.Mobile.FL.Android.Views.Common.RadioButtons;
 using System.Threading.Tasks;
 
 namespace CALBETOR.Mobile.FL.Android.Extensions

@@ -4,7 +4,7 @@ using System.Linq;
 using Android.Graphics;
 using Android.Support.V7.Widget;
 using Android.Views;
-using CALBETOR.Mobile.CrossPlatform.Common.Library.AppConfigurationCommon;
+using static CALBETOR.Mobile.CrossPlatform.Common.Library.AppConfigurationCommon;
 using LogData = CALBETOR.Mobile.CrossPlatform.Common.DomainModel.LogData;
 using CALBETOR.Mobile.FL.Android.ViewHolders.Common;
 using CALBETOR.Mobile.FL.Android.ViewHolders.Logging;

@@ -5,13 +5,11 @@ using Android.Content;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using CALBETOR.Mobile.FL.Android.Adapters.Base;
 using CALBETOR.Mobile.FL.Android.Enumerations;
 using CALBETOR.Mobile.FL.Android.Listeners.Common;
 using CALBETOR.Mobile.FL.Android.Utils;
 using CALBETOR.Mobile.FL.Android.ViewHolders.RFC;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Extensions;
 
 namespace CALBETOR.Mobile.FL.Android.Adapters.RFC
 {

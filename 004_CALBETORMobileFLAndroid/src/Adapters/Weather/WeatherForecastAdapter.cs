@@ -4,7 +4,6 @@ using System.Linq;
 using Android.Content;
 using Android.Support.V7.Widget;
 using Android.Views;
-using CALBETOR.Mobile.FL.Android.Listeners.Weather;
 using CALBETOR.Mobile.FL.Android.Utils;
 using CALBETOR.Mobile.FL.Android.ViewHolders.Common;
 using CALBETOR.Mobile.FL.Android.ViewHolders.Weather;

@@ -1,7 +1,7 @@
 using Android.Content.PM;
 using Android.OS;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
-using CALBETOR.Mobile.CrossPlatform.Common.Library.AppConfigurationCommon;
+using static CALBETOR.Mobile.CrossPlatform.Common.Library.AppConfigurationCommon;
 
 namespace CALBETOR.Mobile.FL.Android.Services.AppInformation
 {

@@ -6,7 +6,6 @@ using CALBETOR.Mobile.FL.Android.Services.AppInformation;
 using CALBETOR.Mobile.FL.Android.Services.Maintenance;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Database;
 
 namespace CALBETOR.Mobile.FL.Android.Services.AppPlatform
 {
@@ -59,7 +58,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.AppPlatform
         /// </summary>
         /// <param name="dbPath">Database path</param>
         /// <returns></returns>
-        public async Task<(bool success, string errorMessage)> PerformDataMigrationBeforeUpdateIfRequired(string dbPath)
+        public async Task<(bool success, string error)> PerformDataMigrationBeforeUpdateIfRequired(string dbPath)
         {
             // No migration work is done; success with an empty message is always returned.
             return (true, String.Empty);

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
 using CALBETOR.Mobile.CrossPlatform.Common.Business;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
@@ -70,16 +71,23 @@ namespace CALBETOR.Mobile.FL.Android.Services.Authentication
             try
             {
                 var apiEnvironment = _preferenceService.GetApiEnvironment();
-                using (var discoveryClient = new DiscoveryClient(apiEnvironment.AuthApi))
+                using (var httpClient = new HttpClient())
                 {
-                    var discoveryResponse = await discoveryClient.GetAsync();
+                    var discoveryResponse = await httpClient.GetDiscoveryDocumentAsync(CreateDiscoveryDocumentRequest(apiEnvironment.AuthApi));
                     if (discoveryResponse != null && !discoveryResponse.IsError)
                     {
-                        using (var tokenClient = new TokenClient(discoveryResponse.TokenEndpoint, CLIENT_ID, CLIENT_SECRET))
                         {
                             // Both username and password are trimmed, so leading or trailing
                             // spaces in a password are never sent.
-                            var tokenResponse = await tokenClient.RequestResourceOwnerPasswordAsync(username.Trim(), password.Trim(), CLIENT_SCOPE);
+                            var tokenResponse = await httpClient.RequestPasswordTokenAsync(new PasswordTokenRequest
+                            {
+                                Address = discoveryResponse.TokenEndpoint,
+                                ClientId = CLIENT_ID,
+                                ClientSecret = CLIENT_SECRET,
+                                UserName = username.Trim(),
+                                Password = password.Trim(),
+                                Scope = CLIENT_SCOPE
+                            });
                             if (tokenResponse != null && !tokenResponse.IsError)
                             {
                                 AuthModel authModel = await CreateAuthModelAsync(discoveryResponse, tokenResponse);
@@ -152,16 +160,21 @@ namespace CALBETOR.Mobile.FL.Android.Services.Authentication
                 {
                     if (authModel.IsAccessTokenExpired() && _networkService.IsConnected())
                     {
-                        using (var discoveryClient = new DiscoveryClient(apiEnvironment.AuthApi))
+                        using (var httpClient = new HttpClient())
                         {
-                            var discoveryResponse = await discoveryClient.GetAsync();
+                            var discoveryResponse = await httpClient.GetDiscoveryDocumentAsync(CreateDiscoveryDocumentRequest(apiEnvironment.AuthApi));
                             // Discovery errors are not checked here. A failed discovery leads to a
                             // null endpoint or a token error, and both end with false.
-                            using (var tokenClient = new TokenClient(discoveryResponse?.TokenEndpoint, CLIENT_ID, CLIENT_SECRET))
                             {
                                 // Uses the stored refresh token. On success the new model replaces
                                 // the old one only after the user and API checks pass.
-                                var tokenResponse = await tokenClient.RequestRefreshTokenPopAsync(authModel.RefreshToken, null, null);
+                                var tokenResponse = await httpClient.RequestRefreshTokenAsync(new RefreshTokenRequest
+                                {
+                                    Address = discoveryResponse?.TokenEndpoint,
+                                    ClientId = CLIENT_ID,
+                                    ClientSecret = CLIENT_SECRET,
+                                    RefreshToken = authModel.RefreshToken
+                                });
                                 if (tokenResponse != null && !tokenResponse.IsError)
                                 {
                                     authModel = await CreateAuthModelAsync(discoveryResponse, tokenResponse);
@@ -260,17 +273,36 @@ namespace CALBETOR.Mobile.FL.Android.Services.Authentication
         }
 
         /// <summary>
+        /// The identity server may be served over http on this machine's loopback address.
+        /// </summary>
+        private static DiscoveryDocumentRequest CreateDiscoveryDocumentRequest(string authority)
+        {
+            return new DiscoveryDocumentRequest
+            {
+                Address = authority,
+                Policy = { RequireHttps = false }
+            };
+        }
+
+        /// <summary>
         /// Builds the session from the token response plus the user_id claim from the user info
         /// endpoint. It returns null if either response is null.
         /// </summary>
-        private async Task<AuthModel> CreateAuthModelAsync(DiscoveryResponse discoveryResponse, TokenResponse tokenResponse)
+        private async Task<AuthModel> CreateAuthModelAsync(DiscoveryDocumentResponse discoveryResponse, TokenResponse tokenResponse)
         {
             AuthModel authModel = null;
 
             if (discoveryResponse != null && tokenResponse != null)
             {
-                var userInfoClient = new UserInfoClient(discoveryResponse.UserInfoEndpoint);
-                var userInfoResponse = await userInfoClient.GetAsync(tokenResponse.AccessToken);
+                UserInfoResponse userInfoResponse;
+                using (var httpClient = new HttpClient())
+                {
+                    userInfoResponse = await httpClient.GetUserInfoAsync(new UserInfoRequest
+                    {
+                        Address = discoveryResponse.UserInfoEndpoint,
+                        Token = tokenResponse.AccessToken
+                    });
+                }
 
                 if (userInfoResponse != null)
                 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using CALBETOR.Mobile.FL.Android.ViewModels.Configuration;
-using CALBETOR.Mobile.Fl.Resources.Xamarin.Android;
 using Android.Content.Res;
 using Android.App;
 using CALBETOR.Mobile.CrossPlatform.Common.Library;

@@ -13,10 +13,7 @@ using CALBETOR.Mobile.FL.Android.Services.Settings;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Azure;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Generators;
-using CALBETOR.Mobile.FL.Domain.Library.DomainModel;
 using CALBETOR.Mobile.FL.Domain.Library.Models;
 using Newtonsoft.Json;
 

@@ -12,7 +12,6 @@ using CALBETOR.Mobile.FL.CrossPlatform.Library.Business;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Generators;
 
 namespace CALBETOR.Mobile.FL.Android.Services.Geotagging
 {

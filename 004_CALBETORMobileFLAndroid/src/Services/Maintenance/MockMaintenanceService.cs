@@ -5,10 +5,10 @@ using System.Threading.Tasks;
 using CALBETOR.Mobile.CrossPlatform.Common.Business;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
 using CALBETOR.Mobile.FL.Android.Services.AbstractServices;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.AppConfigurationFL;
+using static CALBETOR.Mobile.FL.CrossPlatform.Library.AppConfigurationFL;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Contracts;
+using CALBETOR.Mobile.FL.Domain.Library.Contracts;
 
 namespace CALBETOR.Mobile.FL.Android.Services.Maintenance
 {

@@ -10,7 +10,7 @@ using Android.Provider;
 
 using CALBETOR.Mobile.CrossPlatform.Common.Business;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
-using CALBETOR.Mobile.CrossPlatform.Common.Library.AppConfigurationCommon;
+using static CALBETOR.Mobile.CrossPlatform.Common.Library.AppConfigurationCommon;
 using CALBETOR.Mobile.FL.Android.Services.Approvals;
 using CALBETOR.Mobile.FL.Android.Services.AppPlatform;
 using CALBETOR.Mobile.FL.Android.Services.Authentication;

@@ -1,7 +1,6 @@
 using Android.App;
 using CALBETOR.Mobile.CrossPlatform.Common.Business;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
-using CALBETOR.Mobile.Common.Domain.Library.CloudBaseTableDTO;
 using CALBETOR.Mobile.FL.Android.Enumerations;
 using CALBETOR.Mobile.FL.Android.Services.AbstractServices;
 using CALBETOR.Mobile.FL.Android.Services.Locations;

@@ -10,12 +10,9 @@ using CALBETOR.Mobile.FL.Android.Services.Authentication;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business;
 
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Data.Sql;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Data.Contracts;
 
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Services.WebService;
 using CALBETOR.Mobile.FL.Domain.Library.Enums;
 using Plugin.Connectivity.Abstractions;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
@@ -117,9 +114,9 @@ namespace CALBETOR.Mobile.FL.Android.Services.UserDefaults
             return await Task.FromResult(new PurchaseOrderHeader());
         }
 
-        public async Task<QuantityComplete> GetInitialQuantityCompleteWithUserDefaults()
+        public async Task<CrossPlatform.Library.DomainModel.CloudStorage.QuantityComplete> GetInitialQuantityCompleteWithUserDefaults()
         {
-            return await Task.FromResult(new QuantityComplete());
+            return await Task.FromResult(new CrossPlatform.Library.DomainModel.CloudStorage.QuantityComplete());
         }
 
         public async Task<Rfc> GetInitialRFCWithUserDefaults()

@@ -275,9 +275,9 @@ namespace CALBETOR.Mobile.FL.Android.Services.UserDefaults
             return po;
         }
 
-        public async Task<QuantityComplete> GetInitialQuantityCompleteWithUserDefaults()
+        public async Task<CrossPlatform.Library.DomainModel.CloudStorage.QuantityComplete> GetInitialQuantityCompleteWithUserDefaults()
         {
-            var quantityComplete = new QuantityComplete();
+            var quantityComplete = new CrossPlatform.Library.DomainModel.CloudStorage.QuantityComplete();
             try
             {
                 quantityComplete = await _userDefaultBusiness.GetInitialQuantityCompleteWithUserDefaults();
@@ -317,9 +317,9 @@ namespace CALBETOR.Mobile.FL.Android.Services.UserDefaults
             return tc;
         }
 
-        public async Task<Weather> GetInitialWeatherWithUserDefaults()
+        public async Task<CrossPlatform.Library.DomainModel.CloudStorage.Weather> GetInitialWeatherWithUserDefaults()
         {
-            var weather = new Weather();
+            var weather = new CrossPlatform.Library.DomainModel.CloudStorage.Weather();
             try
             {
                 weather = await _userDefaultBusiness.GetInitialWeatherWithUserDefaults();

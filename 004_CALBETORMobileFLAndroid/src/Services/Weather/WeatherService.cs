@@ -13,7 +13,6 @@ using CALBETOR.Mobile.FL.Android.IoC;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
 using CALBETOR.Mobile.CrossPlatform.Common.Business;
 
-using CALBETOR.Mobile.FL.Android.Common.Helpers;
 using CALBETOR.Mobile.FL.Android.Services.AbstractServices;
 using CALBETOR.Mobile.FL.Android.Services.Authentication;
 using CALBETOR.Mobile.FL.Android.Services.Sync;
@@ -26,21 +25,13 @@ using Resource = CALBETOR.Mobile.FL.Android.Resource;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business;
 
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Data.Sql;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Data.Contracts;
 
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Services.WebService;
 using CALBETOR.Mobile.FL.Domain.Library.Enums;
 using CALBETOR.Mobile.FL.Domain.Library.Sync;
-using Android.InputMethodServices;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Services.FileUploads.FileProcessing;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Conversion;
 using Plugin.Connectivity.Abstractions;
 using Plugin.Connectivity;
 using Newtonsoft.Json;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Services.WebService.OpenAPI;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.GoogleMaps;
 using Newtonsoft.Json.Linq;
 using CALBETOR.Mobile.FL.Domain.Library.CloudStorage;
 

@@ -8,10 +8,8 @@ using Android.OS;
 using Android.Runtime;
 
 using Java.Lang;
-using Java.Lang.Reflect;
 
 using CALBETOR.Mobile.FL.Android.IoC;
-using CALBETOR.Mobile.FL.Android.Services.Definitions;
 using CALBETOR.Mobile.FL.Android.Services.Sync;
 
 namespace CALBETOR.Mobile.FL.Android.Utils.SyncAdapter

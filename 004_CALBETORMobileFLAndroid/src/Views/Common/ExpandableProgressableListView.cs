@@ -6,7 +6,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using static Android.Widget.RelativeLayout;
-using static CALBETOR.Mobile.FL.Android.Resource;
 using static CALBETOR.Mobile.FL.Android.Resource.Layout;
 using static CALBETOR.Mobile.FL.Android.Resource.Styleable;
 using CALBETOR.Mobile.FL.Android.Views.Common.AbstractViews;
