@@ -18,7 +18,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
 {
     class ReviewExpenseApprovalsExpandableAdapter : BaseExpandableListAdapter, ExpandableListView.IOnChildClickListener
     {
-        public SortBy SortBy { get; set; } = SortBy.DateSubmittedDesc;
+        public SortBy SortBy { get; set; } = SortBy.Date;
 
         private ReviewExpenseApprovalsViewModel _viewModel;
         private Context _context;

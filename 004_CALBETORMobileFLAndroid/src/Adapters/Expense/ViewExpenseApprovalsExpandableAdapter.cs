@@ -23,7 +23,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
 
         #region Public Properties
 
-		public Enumerations.SortBy SortBy { get; set; } = Enumerations.SortBy.Approver;
+		public Enumerations.SortBy SortBy { get; set; } = Enumerations.SortBy.Employee;
 
         #endregion
 
@@ -118,7 +118,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
 							.ThenBy(x => x.Description, new DescriptionIdComparer())
 						.ToList();
 					break;
-				case Enumerations.SortBy.Approver:
+				case Enumerations.SortBy.Employee:
 					_sortedApprovalList =
 						_approvalList
 						.OrderBy(x => x.ApprovalVote.TimecardTime ?? DateTime.MinValue)
@@ -237,7 +237,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
 					viewHolder.DetailOneLabelTextView.Text = _context.Resources.GetString(Resource.String.employee);
 					viewHolder.DetailTwoLabelTextView.Text = _context.Resources.GetString(Resource.String.expense_category);
 					break;
-				case Enumerations.SortBy.Approver:
+				case Enumerations.SortBy.Employee:
 					viewHolder.DetailOneTextView.Text = approval.ApprovalVote.job_full_description;
 					viewHolder.DetailTwoTextView.Text = _expenseCategoryList?.Find(e => e.ExpenseCategoryID == approval.ApprovalVote.ExpenseCategoryID)?.Name;
 					viewHolder.DetailOneLabelTextView.Text = _context.Resources.GetString(Resource.String.job);

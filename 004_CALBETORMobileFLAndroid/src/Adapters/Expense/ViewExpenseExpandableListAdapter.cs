@@ -15,7 +15,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
 {
     class ViewExpenseExpandableListAdapter : BaseExpandableListAdapter, global::Android.Widget.ExpandableListView.IOnChildClickListener
     {
-        public SortBy SortBy { get; set; } = SortBy.Person;
+        public SortBy SortBy { get; set; } = SortBy.Employee;
         public bool IsEditing { get; set; }
         public bool IsExpanded { get; set; }
         public event EventHandler<Timecard> OnItemDeleted;
@@ -54,7 +54,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
         {
             switch (SortBy)
             {
-                case SortBy.JobName:
+                case SortBy.Job:
                     _sortedExpenses =
                         (from timecard in _expenseList
                             orderby timecard.TimecardDate
@@ -84,7 +84,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
                             into grp
                             select grp).OrderBy(grp => grp.Key, new DateTimeCompare()).ToList();
                     break;
-                case SortBy.Person:
+                case SortBy.Employee:
                     _sortedExpenses =
                         (from timecard in _expenseList
                             orderby timecard.TimecardDate
@@ -176,7 +176,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
                     viewHolder.DetailOneTextLabel.Text = _context.Resources.GetString(Resource.String.Person);
                     viewHolder.DetailTwoTextLabel.Text = _context.Resources.GetString(Resource.String.Category);
                     break;
-                case SortBy.JobName:
+                case SortBy.Job:
                     // SubHeading shows whichever field the grouping does not already show. It uses
                     // the same date format as the date group key.
                     viewHolder.SubHeading.Text = expense.TimecardDate.Value.ToString("MM/dd/yyyy - ddd");
@@ -193,7 +193,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
                     viewHolder.DetailOneTextLabel.Text = _context.Resources.GetString(Resource.String.Job);
                     viewHolder.DetailTwoTextLabel.Text = _context.Resources.GetString(Resource.String.Person);
                     break;
-                case SortBy.Person:
+                case SortBy.Employee:
                     viewHolder.SubHeading.Text = expense.TimecardDate.Value.ToString("MM/dd/yyyy - ddd");
                     viewHolder.DetailOneText.Text = expense.job_full_description;
                     viewHolder.DetailTwoText.Text = _expenseCategoryList.Find(e => e.ExpenseCategoryID == expense.ExpenseCategoryID.Value)

@@ -32,7 +32,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Materials
 
         public bool IsEditing { get; set; }
         public bool IsExpanded { get; set; }
-        public Enumerations.SortBy SortBy { get; set; } = Enumerations.SortBy.Description;
+        public Enumerations.SortBy SortBy { get; set; } = Enumerations.SortBy.Job;
 
         public ViewMaterialExpandableAdapter(Context context, List<MaterialHeader> materials)
         {
@@ -50,7 +50,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Materials
         {
             switch (SortBy)
             {
-                case Enumerations.SortBy.Description:
+                case Enumerations.SortBy.Job:
                     // MaterialDate.Value throws when any entry has no date, so every material must
                     // carry one.
                     _sortedMaterials = _materials.OrderBy(x => x.MaterialDate.Value)
@@ -70,7 +70,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Materials
                         .OrderBy(x => x.Key, new DateTimeCompare())
                         .ToList();
                     break;
-                case Enumerations.SortBy.DailyDate:
+                case Enumerations.SortBy.Item:
                     _sortedMaterials = _materials.OrderBy(x => x.MaterialDate.Value)
                         .ThenBy(x => x.MaterialItems.Count > 1 ? "Multiple Items" : x.MaterialItems.FirstOrDefault()?.item_full_description ?? string.Empty)
                         .GroupBy(x => x.cost_code_full_description)
@@ -185,7 +185,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Materials
 
             switch (SortBy)
             {
-                case Enumerations.SortBy.Description:
+                case Enumerations.SortBy.Job:
                     viewHolder.TitleTextView.Text = description ?? "";
                     viewHolder.DetailTextView.Text = material.MaterialDate.Value.ToString("MM/dd/yyyy - ddd") + " \n" +
                         sourceTitle + ": " + sourceName + " " +
@@ -197,7 +197,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Materials
                         sourceTitle + ": " + sourceName + " \nTo: " +
                         $"{phaseCode}{material.cost_code_full_description} \n{quantity} {unitDescription}";
                     break;
-                case Enumerations.SortBy.DailyDate:
+                case Enumerations.SortBy.Item:
                     viewHolder.TitleTextView.Text = material.MaterialDate.Value.ToString("MM/dd/yyyy - ddd") ?? "";
                     viewHolder.DetailTextView.Text = material.job_full_description + " \n" +
                         sourceTitle + ": " + sourceName + " \nTo: " +

@@ -30,7 +30,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Notes
         public bool IsEditing { get; set; } = false;
         public bool IsExpanded { get; set; } = false;
 
-        public SortBy SortBy { get; set; } = SortBy.CustomerFacility;
+        public SortBy SortBy { get; set; } = SortBy.Job;
 
         public event EventHandler<Note> OnItemDeleted;
         public event EventHandler<Note> OnItemClicked;
@@ -58,7 +58,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Notes
                     // share one group. NoteDate must have a value or this throws.
                     _sortedNotes = _notes.OrderBy(x => x.job_full_description).GroupBy(x => x.NoteDate.Value.ToString("MM/dd/yyyy - ddd")).Select(x => x).OrderBy(x => x.Key, new DateTimeCompare()).ToList();
                     break;
-                case SortBy.CustomerFacility:
+                case SortBy.Job:
                     _sortedNotes = _notes.OrderBy(x => x.NoteDate).GroupBy(x => x.job_full_description).Select(x => x).OrderBy(x => x.Key, new DescriptionIdComparer()).ToList();
                     break;
             }
@@ -137,7 +137,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Notes
                     viewHolder.TitleTextView.Text = note.NoteDate.Value.ToString("MM/dd/yyyy - ddd") ?? "";
                     viewHolder.DetailTextView.Text = note.job_full_description + " \n" + note.Subject + ": " + note.NoteText;
                     break;
-                case SortBy.CustomerFacility:
+                case SortBy.Job:
                     viewHolder.TitleTextView.Text = note.job_full_description ?? "";
                     viewHolder.DetailTextView.Text = note.NoteDate.Value.ToString("MM/dd/yyyy - ddd") + " \n" + note.Subject + ": " + note.NoteText;
                     break;

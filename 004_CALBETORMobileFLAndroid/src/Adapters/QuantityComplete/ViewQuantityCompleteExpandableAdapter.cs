@@ -44,7 +44,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.QuantityComplete
 
         public bool IsEditing { get; set; }
 
-        public SortBy SortBy { get; set; } = SortBy.JobDescription;
+        public SortBy SortBy { get; set; } = SortBy.Job;
 
         public bool IsExpanded { get; set; }
 
@@ -70,7 +70,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.QuantityComplete
         {
             switch (SortBy)
             {
-                case SortBy.JobDescription:
+                case SortBy.Job:
 
                     // Sorting by date before grouping keeps the children in date order, because
                     // GroupBy preserves element order. Only the groups are then reordered by key.
@@ -175,7 +175,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.QuantityComplete
             {
                 // The child title shows whichever field is not the group key: the date under job
                 // groups, the job under date groups.
-                case SortBy.JobDescription:
+                case SortBy.Job:
 
                     viewHolder.TitleTextView.Text = itemAtPosition?.QuantityDate?.ToString("MM/dd/yyyy - ddd") ?? "";
                     

@@ -25,7 +25,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.RFC
         public bool IsEditing { get; set; }
         public bool IsExpanded { get; set; }
 
-        public SortBy SortBy { get; set; } = SortBy.Newest;
+        public SortBy SortBy { get; set; } = SortBy.Job;
         public event EventHandler<Rfc> OnItemDeleted;
         public event EventHandler<Rfc> OnItemClicked;
         public event EventHandler OnDataSetChanged;
@@ -45,7 +45,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.RFC
         {
             switch (SortBy)
             {
-                case SortBy.Newest:
+                case SortBy.Job:
                     // Items are ordered by date before grouping, and GroupBy keeps source order
                     // within a group, so each job's requests list oldest first; groups are then
                     // ordered by key with DescriptionIdComparer.
@@ -135,7 +135,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.RFC
             // job under date groups.
             switch (SortBy)
             {
-                case SortBy.Newest:
+                case SortBy.Job:
                     viewHolder.TitleTextView.Text = item.RFCDate?.ToString("MM/dd/yyyy - ddd") ?? "";
                     break;
                 default:

@@ -153,7 +153,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
                                         .OrderBy(x => x.Key, new DescriptionIdComparer())
                                         .ToList();
                     break;
-                case SortBy.Type:
+                case SortBy.ExpenseCategory:
                     // A card whose category is not found, or a null category list, yields a null
                     // key, so all such cards share one group with a null title.
                     _sortedRejections = _rejectedExpenseList
@@ -250,7 +250,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
                     viewHolder.DetailOneLabelTextView.Text = _context.Resources.GetString(Resource.String.job);
                     viewHolder.DetailTwoLabelTextView.Text = _context.Resources.GetString(Resource.String.expense_type_);
                     break;
-                case SortBy.Type:
+                case SortBy.ExpenseCategory:
                     viewHolder.DetailOneTextView.Text = expRejection.employee_full_description;
                     viewHolder.DetailTwoTextView.Text = expRejection.job_full_description;
                     viewHolder.DetailOneLabelTextView.Text = _context.Resources.GetString(Resource.String.employee_);

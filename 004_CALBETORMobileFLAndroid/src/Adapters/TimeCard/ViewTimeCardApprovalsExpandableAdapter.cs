@@ -18,7 +18,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
 	    private List<ApprovalTimeCardViewModel> _sortedApprovals;
 	    public event EventHandler<TimeCardApprovalEventArgs> OnItemClicked;
 	    public event EventHandler<ApprovalGroupApprovalVote> OnItemDeleted;
-	    public SortBy SortBy { get; set; } = SortBy.Status;
+	    public SortBy SortBy { get; set; } = SortBy.Job;
 		    
 	    public ViewTimeCardApprovalsExpandableAdapter(List<ApprovalGroupApprovalVote> approvals)
 	    {
@@ -30,7 +30,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
 	    {
 		    switch (SortBy)
 		    {
-				case SortBy.Status:
+				case SortBy.Job:
 					// Items are ordered by date before grouping so each group's Approvals keep
 					// date order, because GroupBy preserves source order; entries with no date
 					// sort first as DateTime.MinValue.
@@ -47,7 +47,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
 					                   .ThenBy(x => x.Description, new DescriptionIdComparer())
 					                   .ToList();
 					break;
-				case SortBy.Employees:
+				case SortBy.Employee:
 					_sortedApprovals = _approvals
 					                   .OrderBy(x => x.TimecardTime ?? DateTime.MinValue)
 					                   .GroupBy(x => new { x.CurrentUserStatus, x.employee_full_description })
@@ -111,7 +111,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
 			}
 			// Only pending entries can be removed; Invisible keeps the button's space so rows stay
 			// aligned.
-			if (approval.Status == (byte)CALBETOR.Mobile.FL.Domain.Library.CloudStorage.ApprovalGroupApprovalVoteStatus.Pending)
+			if (approval.Status == (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.Unreviewed)
 			{
 				viewHolder.DeleteButton.Visibility = ViewStates.Visible;
 			}
@@ -281,13 +281,13 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
 
 		    switch (status)
 		    {
-				case (byte)CALBETOR.Mobile.FL.Domain.Library.CloudStorage.ApprovalGroupApprovalVoteStatus.Pending:
+				case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.Unreviewed:
 					rtn = (int) ApprovalTimeCardViewModel.StatusOrder.Pending;
 					break;
-				case (byte)CALBETOR.Mobile.FL.Domain.Library.CloudStorage.ApprovalGroupApprovalVoteStatus.Rejected:
+				case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingRejected:
 					rtn = (int) ApprovalTimeCardViewModel.StatusOrder.Rejected;
 					break;
-				case (byte)CALBETOR.Mobile.FL.Domain.Library.CloudStorage.ApprovalGroupApprovalVoteStatus.Approved:
+				case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingApproval:
 					rtn = (int) ApprovalTimeCardViewModel.StatusOrder.Approved;
 					break;
 		    }
@@ -302,13 +302,13 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
 		    // Unknown statuses give an empty header text.
 		    switch (status)
 		    {
-                case (byte)CALBETOR.Mobile.FL.Domain.Library.CloudStorage.ApprovalGroupApprovalVoteStatus.Pending:
+                case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.Unreviewed:
 					rtn = "Unreviewed";
 					break;
-                case (byte)CALBETOR.Mobile.FL.Domain.Library.CloudStorage.ApprovalGroupApprovalVoteStatus.Rejected:
+                case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingRejected:
 					rtn = "Marked Rejected";
 					break;
-                case (byte)CALBETOR.Mobile.FL.Domain.Library.CloudStorage.ApprovalGroupApprovalVoteStatus.Approved:
+                case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingApproval:
 					rtn = "Marked Approved";
 					break;
 		    }

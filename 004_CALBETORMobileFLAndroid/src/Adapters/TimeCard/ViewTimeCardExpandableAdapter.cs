@@ -32,7 +32,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
         public bool IsEditing { get; set; }
         public bool IsExpanded { get; set; }
 
-        public SortBy SortBy { get; set; } = SortBy.Description;
+        public SortBy SortBy { get; set; } = SortBy.Job;
 
         #endregion Properties
 
@@ -63,7 +63,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
         {
             switch (this.SortBy)
             {
-                case SortBy.Description:
+                case SortBy.Job:
                     // Job grouping: cards are ordered by date first so each group's children come
                     // out in date order, then groups are ordered by key with
                     // DescriptionIdComparer. TimecardDate.Value throws if any card has no date.
@@ -74,7 +74,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
                     // DateTimeCompare orders the keys; children are ordered by employee.
                     _sortedTimeCards = _timeCards.OrderBy(x => x.employee_full_description).GroupBy(x => x.TimecardDate.Value.ToString("MM/dd/yyyy - ddd")).Select(x => x).OrderBy(x => x.Key, new DateTimeCompare()).ToList();
                     break;
-                case SortBy.Line:
+                case SortBy.Employee:
                     _sortedTimeCards = _timeCards.OrderBy(x => x.TimecardDate.Value).GroupBy(x => x.employee_full_description).Select(x => x).OrderBy(x => x.Key, new DescriptionIdComparer()).ToList();
                     break;
 
@@ -150,10 +150,10 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
             // shows employee and job but not the date.
             switch(SortBy)
             {
-                case SortBy.Description:
+                case SortBy.Job:
                     viewHolder.TitleTextView.Text = $"{timeCard.TimecardDate.Value.ToString("MM/dd/yyyy - ddd")} {timeCard.employee_full_description}";
                     break;
-                case SortBy.Line:
+                case SortBy.Employee:
                    viewHolder.TitleTextView.Text = $"{timeCard.TimecardDate.Value.ToString("MM/dd/yyyy - ddd")} {timeCard.job_full_description}";
                     break;
                 case SortBy.Date:

@@ -18,9 +18,9 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
     class ViewTimeCardRejectionsExpandableAdapter : BaseExpandableListAdapter, ExpandableListView.IOnChildClickListener
     {
         /// <summary>
-        /// SortBy.Descending.
+        /// SortBy.Job.
         /// </summary>
-        public SortBy SortBy { get; set; } = SortBy.Descending;
+        public SortBy SortBy { get; set; } = SortBy.Job;
 
         private List<Timecard> _rejections;
         private List<IGrouping<string, Timecard>> _sortedApprovals;
@@ -48,21 +48,19 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
         {
             switch (SortBy)
             {
-                case SortBy.Descending:
+                case SortBy.Job:
                     // Within each group, entries keep the ascending TimecardTime order set here,
                     // because GroupBy preserves source order. Value throws if any entry has a null
-                    // TimecardTime. Groups are keyed by job description, so this mode lists
-                    // entries by job.
+                    // TimecardTime. Groups are keyed by job description.
                     _sortedApprovals = _rejections
                     .OrderBy(x => x.TimecardTime.Value)
                     .GroupBy(x => x.job_full_description)
                     .Select(x => x)
                     .OrderBy(x => x.Key, new DescriptionIdComparer()).ToList();
                     break;
-                case SortBy.Ascending:
-                    // Despite the name, this mode groups by employee description rather than
-                    // reversing the order. Groups are still ordered by DescriptionIdComparer and
-                    // entries still ascend by time.
+                case SortBy.Employee:
+                    // Groups are keyed by employee description and ordered by DescriptionIdComparer;
+                    // entries ascend by time.
                     _sortedApprovals = _rejections
                   .OrderBy(x => x.TimecardTime.Value)
                   .GroupBy(x => x.employee_full_description)

@@ -29,7 +29,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Weather
 
         public bool IsEditing { get; set; }
         public bool IsExpanded { get; set; }
-        public SortBy SortBy { get; set; } = SortBy.ByDate;
+        public SortBy SortBy { get; set; } = SortBy.Job;
 
         public ViewWeatherExpandableAdapter(Context context, List<CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Weather> weather)
         {
@@ -48,7 +48,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Weather
         {
             switch (SortBy)
             {
-                case SortBy.ByDate:
+                case SortBy.Job:
                 {
                     // Records are ordered by date before grouping, so the children inside each job
                     // group come out in date order, and the groups themselves are then ordered by
@@ -61,14 +61,14 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Weather
                         .ToList();
                     return;
                 }
-                case SortBy.ByDivision:
+                case SortBy.Date:
                 {
                     // The ThenBy uses the formatted date string, so children sort by month, then
                     // day, then year rather than chronologically; for example 01/05/2024 sorts
                     // before 12/01/2023.
                     _sortedWeather = _weather.OrderBy(x => x.job_full_description)
                         .ThenBy(x => x.WeatherDate.Value.ToString("MM/dd/yyyy - ddd"))
-                        .GroupBy(x => x.job_full_description)
+                        .GroupBy(x => x.WeatherDate.Value.ToString("MM/dd/yyyy - ddd"))
                         .Select(x => x)
                         .OrderBy(x => x.Key, new DateTimeCompare()).ToList();
                     return;
@@ -144,13 +144,13 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Weather
 
             switch (SortBy)
             {
-                case SortBy.ByDate:
+                case SortBy.Job:
                 {
                     viewHolder.TitleTextView.Text = $"{viewItem?.WeatherDate?.ToString("MM/dd/yyyy - ddd")} " +
                                                     $"{viewItem?.WeatherTime?.ToShortTimeString()}";
                     break;
                 }
-                case SortBy.ByDivision:
+                case SortBy.Date:
                 {
                     viewHolder.TitleTextView.Text = $"{viewItem?.job_full_description} " +
                                                     $"{viewItem?.WeatherTime?.ToShortTimeString()}";

@@ -41,8 +41,8 @@ namespace CALBETOR.Mobile.FL.Android.Services.AppPlatform
             var isUpdateRequired = false;
             try
             {
-                // Only the flag is used; the error and URL values from the check are discarded.
-                var (_isUpdateRequired, _error, _url) = await _appPlatformBusiness.IsUpdateRequiredAsync();
+                // Only the flag is used; the error value from the check is discarded.
+                var (_isUpdateRequired, _error) = await _appPlatformBusiness.IsUpdateRequiredAsync();
                 isUpdateRequired = _isUpdateRequired;
             }
             catch (Exception)

@@ -108,7 +108,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             var approvals = new List<ApprovalGroupApprovalVote>();
             try
             {
-                approvals = await _approvalsBusiness.GetApprovalsListAsync(FLBusinessHelper.StatusOfApprovalRecord.UnReviewed);
+                approvals = await _approvalsBusiness.GetApprovalsListAsync(FLBusinessHelper.StatusOfApprovalRecord.Unreviewed);
             }
             catch (Exception ex)
             {
@@ -126,7 +126,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             var approvals = new List<ApprovalGroupApprovalVote>();
             try
             {
-                approvals = await _approvalsBusiness.GetApprovalsListAsync(FLBusinessHelper.StatusOfApprovalRecord.PendingRejection);
+                approvals = await _approvalsBusiness.GetApprovalsListAsync(FLBusinessHelper.StatusOfApprovalRecord.PendingRejected);
             }
             catch (Exception ex)
             {
@@ -165,7 +165,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             var approvals = new List<ApprovalGroupApprovalVote>();
             try
             {
-                approvals = await _approvalsBusiness.GetExpenseApprovalsListAsync(FLBusinessHelper.StatusOfApprovalRecord.UnReviewed);
+                approvals = await _approvalsBusiness.GetExpenseApprovalsListAsync(FLBusinessHelper.StatusOfApprovalRecord.Unreviewed);
             }
             catch (Exception ex)
             {
@@ -183,7 +183,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             var approvals = new List<ApprovalGroupApprovalVote>();
             try
             {
-                approvals = await _approvalsBusiness.GetExpenseApprovalsListAsync(FLBusinessHelper.StatusOfApprovalRecord.PendingRejection);
+                approvals = await _approvalsBusiness.GetExpenseApprovalsListAsync(FLBusinessHelper.StatusOfApprovalRecord.PendingRejected);
             }
             catch (Exception ex)
             {
@@ -260,13 +260,13 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             try
             {
                 var result = await _approvalsBusiness.SubmitApprovalsAsync(approvals);
-                if (result.ResultStatus == CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Ok)
+                if (result.ResultStatus == CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
                 {
                     isSuccessful = true;
                 }
                 else
                 {
-                    await _logService.LogWarningAsync("Submit Approvals Failed", "ApprovalsService.SubmitApprovalsAsync", result: result);
+                    await _logService.LogWarningAsync("Submit Approvals Failed", "ApprovalsService.SubmitApprovalsAsync", null, result);
                 }
             }
             catch (Exception ex)
@@ -287,7 +287,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             try
             {
                 var result = await _approvalsBusiness.SetAsPendingRejection(approvals);
-                if (result.ResultStatus == CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Ok)
+                if (result.ResultStatus == CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
                 {
                     isSuccessful = true;
                 }
@@ -296,7 +296,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
                     await _logService.LogWarningAsync(
                         Resources.System.GetString(Resource.String.set_vote_pending_rejection_error_message),
                         "ApprovalsService.SetAsPendingRejectionAsync",
-                        result: result);
+                        null, result);
                 }
             }
             catch (Exception ex)
@@ -316,7 +316,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             try
             {
                 var result = await _approvalsBusiness.SetAsPendingApproved(approvals);
-                if (result.ResultStatus == CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Ok)
+                if (result.ResultStatus == CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
                 {
                     isSuccessful = true;
                 }
@@ -325,7 +325,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
                     await _logService.LogWarningAsync(
                         Resources.System.GetString(Resource.String.set_vote_pending_approval_error_message),
                         "ApprovalsService.SetAsPendingApprovalAsync",
-                        result: result);
+                        null, result);
                 }
             }
             catch (Exception ex)
@@ -345,7 +345,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             try
             {
                 var result = await _approvalsBusiness.SetAsUnreviewed(approvals);
-                if (result.ResultStatus == CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Ok)
+                if (result.ResultStatus == CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
                 {
                     isSuccessful = true;
                 }
@@ -354,7 +354,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
                     await _logService.LogWarningAsync(
                         Resources.System.GetString(Resource.String.set_vote_unreviewed_error_message),
                         "ApprovalsService.SetAsUnreviewedAsync",
-                        result: result);
+                        null, result);
                 }
             }
             catch (Exception ex)
@@ -377,7 +377,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             try
             {
                 var result = await _approvalsBusiness.ResubmitTimecards(approvals);
-                if (result.ResultStatus == CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Ok)
+                if (result.ResultStatus == CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
                 {
                     isSuccessful = true;
                 }
@@ -386,7 +386,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
                     await _logService.LogWarningAsync(
                         Resources.System.GetString(Resource.String.resubmit_timecards_error_message),
                         "ApprovalsService.ResubmitTimeCardsAsync",
-                        result: result);
+                        null, result);
                 }
             }
             catch (Exception ex)
@@ -417,7 +417,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
                 }
                 else
                 {
-                    await _logService.LogWarningAsync("Delete Approvals Failed", "ApprovalsService.DeleteApprovalsAsync", result: timecardRecordIds);
+                    await _logService.LogWarningAsync("Delete Approvals Failed", "ApprovalsService.DeleteApprovalsAsync", null, timecardRecordIds);
                 }
             }
             catch (Exception ex)

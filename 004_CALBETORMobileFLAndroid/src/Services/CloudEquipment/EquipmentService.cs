@@ -117,7 +117,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.CloudEquipment
                 // Only a Clean result counts as success; any other status is logged as a warning
                 // together with the whole transaction result.
                 var multiTransactionResult = await _equipmentBusiness.SaveEquipment(equipment, saveRecentlyUsedMaintenanceItems);
-                if (multiTransactionResult.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Clean)
+                if (multiTransactionResult.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
                 {
                     isSuccessful = true;
                     return isSuccessful;

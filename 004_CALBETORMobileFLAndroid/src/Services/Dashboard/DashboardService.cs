@@ -100,7 +100,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Dashboard
                 }
 
                 //check timecard signatures
-                if (!clientModule.Timecard || (companySettings.TimecardSignatureMethod == 0) || (signatureMethod == SignatureMethod.None))
+                if (!clientModule.Timecard || (companySettings.TimecardSignatureMethod == 0) || (signatureMethod == SignatureMethod.NoEmployeesFound))
                 {
                     dashboardSettings.RemoveAll(x => (x.TileName.Equals("TimecardSignatures", StringComparison.OrdinalIgnoreCase)));
                 }
@@ -247,7 +247,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Dashboard
                 // the business object is still null.
                 MultiTransactionResult<DashboardSetting> postResult = await _dashboardSettingsBusiness.SaveDashboardSettings(dashboardSettings);
 
-                if (postResult.ResultStatus == TransactionResultStatus.Successful)
+                if (postResult.ResultStatus == TransactionResultStatus.Success)
                 {
                     isSuccessful = true;
                 }

@@ -148,7 +148,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.EmployeeGroups
                 // too.
                 EmployeeGroupTransactionViewModel transaction = await _employeeGroupsBusiness.CreateEmployeeGroup(group.GroupName, group.GroupDescription, group.GroupMembers?.Select(x => x.MemberNo).ToList());
 
-                if (transaction.GroupTransactionResult.EmployeeGroupResult.ResultStatus == TransactionResultStatus.COMMITTEDALLSUCCESSFUL)
+                if (transaction.GroupTransactionResult.EmployeeGroupResult.ResultStatus == TransactionResultStatus.Success)
                 {
                     isSuccessful = true;
                 }
@@ -177,7 +177,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.EmployeeGroups
             {
                 EmployeeGroupTransactionViewModel transaction = await _employeeGroupsBusiness.UpdateEmployeeGroupDataFromViewModelAsync(group);
 
-                if (transaction.GroupTransactionResult.EmployeeGroupResult.ResultStatus == TransactionResultStatus.COMMITTEDALLSUCCESSFUL)
+                if (transaction.GroupTransactionResult.EmployeeGroupResult.ResultStatus == TransactionResultStatus.Success)
                 {
                     isSuccessful = true;
                 }

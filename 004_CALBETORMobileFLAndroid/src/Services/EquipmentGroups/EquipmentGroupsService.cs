@@ -151,7 +151,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.EquipmentGroups
                 // GroupName, GroupDescription and member numbers are sent; GroupID is not.
                 EquipmentGroupTransactionViewModel transaction = await _equipmentGroupsBusiness.CreateEquipmentGroup(group.GroupName, group.GroupDescription, group.GroupMembers?.Select(x => x.MemberNo).ToList());
 
-                if (transaction.GroupTransactionResult.EquipmentGroupResult.ResultStatus == TransactionResultStatus.COMMITTEDALLSUCCESSFUL)
+                if (transaction.GroupTransactionResult.EquipmentGroupResult.ResultStatus == TransactionResultStatus.Success)
                 {
                     isSuccessful = true;
                 }
@@ -180,7 +180,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.EquipmentGroups
             {
                 EquipmentGroupTransactionViewModel transaction = await _equipmentGroupsBusiness.UpdateEquipmentGroupDataFromViewModelAsync(group);
 
-                if (transaction.GroupTransactionResult.EquipmentGroupResult.ResultStatus == TransactionResultStatus.COMMITTEDALLSUCCESSFUL)
+                if (transaction.GroupTransactionResult.EquipmentGroupResult.ResultStatus == TransactionResultStatus.Success)
                 {
                     isSuccessful = true;
                 }

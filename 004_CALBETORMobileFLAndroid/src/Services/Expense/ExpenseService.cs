@@ -212,7 +212,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Expense
                 var result = await _expenseBusiness.SubmitExpenseTimecardsAsync(ids);
                 // PARTIAL_SUCCESSFUL also returns true, so some of the given ids may not have been
                 // submitted even when this reports success.
-                if (result.ResultStatus == TransactionResultStatus.SUCCESSFUL_ONLINE || result.ResultStatus == TransactionResultStatus.PARTIAL_SUCCESSFUL)
+                if (result.ResultStatus == TransactionResultStatus.Success || result.ResultStatus == TransactionResultStatus.PartialSuccess)
                     isSuccessful = true;
 
                 else
@@ -242,7 +242,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Expense
             {
                 var result = await _expenseBusiness.SubmitAllExpenseTimecardsAsync();
                 // As with SubmitExpensesAsync, a partial submit counts as success.
-                if (result.ResultStatus == TransactionResultStatus.SUCCESSFUL_ONLINE || result.ResultStatus == TransactionResultStatus.PARTIAL_SUCCESSFUL)
+                if (result.ResultStatus == TransactionResultStatus.Success || result.ResultStatus == TransactionResultStatus.PartialSuccess)
                     isSuccessful = true;
                 else
                 {
@@ -275,7 +275,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Expense
                     var result = await _expenseBusiness.SaveExpenseImagesToAzure(noLocalImageList);
                     // Any status other than SUCCESSFUL_ONLINE leaves the result false without a
                     // log entry.
-                    if (result.ResultStatus == TransactionResultStatus.SUCCESSFUL_ONLINE)
+                    if (result.ResultStatus == TransactionResultStatus.Success)
                     {
                         isSuccess = true;
                     }

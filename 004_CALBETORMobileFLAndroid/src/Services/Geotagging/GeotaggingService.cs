@@ -70,7 +70,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Geotagging
             try
             {
                 var result = await _geotaggingBusiness.PostJobLocation(jobLocation);
-                if (result.ResultStatus == TransactionResultStatus.SUCCESSFUL_ONLINE)
+                if (result.ResultStatus == TransactionResultStatus.Success)
                     isSuccessful = true;
 
                 else

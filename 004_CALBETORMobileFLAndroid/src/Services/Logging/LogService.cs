@@ -167,7 +167,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Logging
                 {
                     { Resources.System.GetString(Resource.String.appversion), platformVersionInfo?.VersionName },
                     { Resources.System.GetString(Resource.String.appbuilddisplay), platformVersionInfo?.VersionCode.ToString() },
-                    { Resources.System.GetString(Resource.String.syncversion), $"{global::Android.OS.Build.VERSION.SdkInt} ({global::Android.OS.Build.VERSION.Release})" }
+                    { Resources.System.GetString(Resource.String.syncversion), $"{(global::Android.OS.Build.VERSION.SdkInt)} ({(global::Android.OS.Build.VERSION.Release)})" }
                 };
             }
             catch

@@ -73,7 +73,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Materials
 				var response = await _materialBusiness.SaveMaterialAsync(material, saveRecentlyUsedMaintenanceItems);
 				// Any status other than Passed is a soft failure, logged with the response so the
 				// reason can be traced.
-				if (response.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Passed)
+				if (response.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
 				{
 					isSuccessful = true;
 				}

@@ -121,7 +121,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Notes
 				var response = await _notesBusiness.SaveNotes(notes, saveRecentlyUsedMaintenanceItems);
 				// Only a Passed status counts as success; any other status is logged as a warning
 				// together with the response and reported as false.
-				if (response.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Passed)
+				if (response.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
 				{
 					isSuccessful = true;
 				}

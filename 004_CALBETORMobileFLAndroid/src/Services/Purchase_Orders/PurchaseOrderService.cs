@@ -112,7 +112,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Purchase_Orders
                 // A non-success status returns false without any log entry. Only exceptions are
                 // logged.
                 var result = await _purchaseOrderBusiness.SavePurchaseOrderAsync(pOHeader, saveRecentlyUsedMaintenanceItems);
-                if (result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.SUCCESS)
+                if (result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
                 {
                     isSuccessful = true;
                 }

@@ -85,7 +85,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.TimeCard
                 var result = await _timecardsBusiness.SaveTimecards(timeCards, saveRecentlyUsedMaintenanceItems, isClockIn);
                 // Only SUCCESS counts here. Any other status, including
                 // NO_TABLE_OBJECTS_TO_PROCESS, is logged as a warning and returned as false.
-                if (result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.SUCCESS)
+                if (result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
                 {
                     isSuccessful = true;
                 }
@@ -184,7 +184,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.TimeCard
                 // Only the IDs go to the business layer, so any unsaved edits on these objects are
                 // not submitted.
                 var result = await _timecardsBusiness.SubmitTimecards(timeCards.Select(x => x.ID).ToList());
-                if (result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.SUCCESS)
+                if (result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
                 {
                     isSuccessful = true;
                 }
@@ -210,8 +210,8 @@ namespace CALBETOR.Mobile.FL.Android.Services.TimeCard
             {
                 var result = await _timecardsBusiness.SubmitAllTimecards();
                 // Unlike a targeted submit, having nothing to submit counts as success here.
-                if (result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.SUCCESS
-                    || result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.NO_TABLE_OBJECTS_TO_PROCESS)
+                if (result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success
+                    || result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.NoActionPerformed)
                 {
                     isSuccessful = true;
                 }

@@ -52,7 +52,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.TimeCard
         {
             // Any failure, including use before initialization, is logged and reported as None
             // rather than thrown.
-            var signatureMethod = SignatureMethod.None;
+            var signatureMethod = SignatureMethod.NoEmployeesFound;
             try
             {
                 signatureMethod = await _signatureBusiness.GetSignatureMethod();

@@ -14,5 +14,16 @@ namespace CALBETOR.Mobile.FL.Android.ViewModels.TimeCard
         public String Description { get; set; }
 
         public List<ApprovalGroupApprovalVote> Approvals { get; set; }
+
+        /// <summary>
+        /// Display rank of a group's status: unreviewed first, then rejected, then approved.
+        /// </summary>
+        public enum StatusOrder
+        {
+            None,
+            Pending,
+            Rejected,
+            Approved
+        }
     }
 }
