@@ -117,7 +117,7 @@ namespace CALBETOR.Mobile.FL.Android.IoC
         /// <summary>
         /// Injects the service dependencies for fields that have a [ServiceDependencyAttribute].
         /// </summary>
-        public static void InjectServiceDependencies(object obj)
+        public static void InjectServiceDependencies(this object obj)
         {
             // Only private and protected instance fields declared on the runtime type are scanned;
             // fields in base classes and public fields are not injected.
