@@ -45,7 +45,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Locations
             {
                 // Reading the secure setting can throw, for example when it is missing; any
                 // failure is reported as false.
-                isSensorOnlyEnabled = Settings.Secure.GetInt(context.ContentResolver, Settings.Secure.LocationMode) == (int)LocationMode.SensorsOnly;
+                isSensorOnlyEnabled = global::Android.Provider.Settings.Secure.GetInt(context.ContentResolver, global::Android.Provider.Settings.Secure.LocationMode) == (int)LocationMode.SensorsOnly;
             }
             catch
             {
@@ -63,7 +63,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Locations
             {
                 // Any mode other than Off counts as enabled. If the read fails, services are
                 // treated as disabled.
-                isLocationServicesEnabled = Settings.Secure.GetInt(context.ContentResolver, Settings.Secure.LocationMode) != (int)LocationMode.Off;
+                isLocationServicesEnabled = global::Android.Provider.Settings.Secure.GetInt(context.ContentResolver, global::Android.Provider.Settings.Secure.LocationMode) != (int)LocationMode.Off;
             }
             catch
             {
