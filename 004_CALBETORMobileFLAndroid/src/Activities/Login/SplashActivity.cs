@@ -1,0 +1,88 @@
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using CALBETOR.Mobile.FL.Android.Activities.AbstractActivities;
+using CALBETOR.Mobile.FL.Android.Activities.Navigation;
+using CALBETOR.Mobile.FL.Android.Services.Authentication;
+using CALBETOR.Mobile.FL.Android.Services.Configuration;
+using CALBETOR.Mobile.FL.Android.Services.Navigation;
+using CALBETOR.Mobile.FL.Android.Services.Preferences;
+
+namespace CALBETOR.Mobile.FL.Android.Activities.Login
+{
+    /// <summary>
+    /// The launcher: applies the stored API environment (the default one on first start), then
+    /// opens the app when the stored login still holds, else the login screen.
+    /// </summary>
+    [Activity(Label = "@string/app_name", MainLauncher = true, NoHistory = true)]
+    public class SplashActivity : BaseActivity
+    {
+        #region Service Dependencies
+
+        [ServiceDependency]
+        private IPreferenceService _preferenceService;
+
+        [ServiceDependency]
+        private IConfigurationService _configurationService;
+
+        [ServiceDependency]
+        private IAuthenticationService _authenticationService;
+
+        [ServiceDependency]
+        private INavigationService _navigationService;
+
+        #endregion
+
+        #region Public Override Methods
+
+        protected override async void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+
+            SetContentView(Resource.Layout.ActivitySplash);
+
+            ApplyApiEnvironment();
+
+            if (await _authenticationService.ReauthenticateUserAsync())
+            {
+                // The navigation menu is built from the synced settings before the drawer reads it.
+                await _navigationService.InitializeAsync();
+                StartNextActivity(typeof(NavigationActivity));
+            }
+            else
+            {
+                StartNextActivity(typeof(LoginActivity));
+            }
+        }
+
+        #endregion
+
+        #region Private Methods
+
+        private void ApplyApiEnvironment()
+        {
+            var apiEnvironment = _preferenceService.GetApiEnvironment();
+
+            // Nothing stored reads back as an empty model; the first listed environment is the
+            // default.
+            if (string.IsNullOrEmpty(apiEnvironment?.FieldLogApi))
+            {
+                apiEnvironment = _configurationService.GetApiEnvironments().FirstOrDefault();
+                _preferenceService.SetApiEnvironment(apiEnvironment);
+            }
+
+            _configurationService.SetApiEnvironment(apiEnvironment);
+        }
+
+        private void StartNextActivity(System.Type activityType)
+        {
+            var intent = new Intent(this, activityType);
+            intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
+            StartActivity(intent);
+            Finish();
+        }
+
+        #endregion
+    }
+}
