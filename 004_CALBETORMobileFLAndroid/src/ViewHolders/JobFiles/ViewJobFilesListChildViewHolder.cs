@@ -2,7 +2,6 @@ using System;
 using Android.Views;
 using Android.Widget;
 using Java.Lang;
-using IInterface = Android.OS.IInterface;
 
 namespace CALBETOR.Mobile.FL.Android.ViewHolders.JobFiles
 {

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using Android.Content;
 using Android.Support.V7.Widget;
 using Android.Text;
-using Android.Text.Style;
 using Android.Views;
 using Android.Widget;
 using CALBETOR.Mobile.FL.Android.Shared.InputFilters.PurchaseOrders;
