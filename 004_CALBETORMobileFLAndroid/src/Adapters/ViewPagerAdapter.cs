@@ -10,7 +10,6 @@ using Android.Support.V7.Widget.Helper;
 using Android.Support.V4.View;
 using Android.Support.V4.App;
 using Java.Lang;
-using CALBETOR.Mobile.FL.Android.Fragments.Maintenance;
 
 
 namespace CALBETOR.Mobile.FL.Android.Adapters
