@@ -5,13 +5,11 @@ using Android.Content;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using CALBETOR.Mobile.FL.Android.Adapters.Base;
 using CALBETOR.Mobile.FL.Android.Enumerations;
 using CALBETOR.Mobile.FL.Android.Listeners.Common;
 using CALBETOR.Mobile.FL.Android.Utils;
 using CALBETOR.Mobile.FL.Android.ViewHolders.RFC;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Extensions;
 
 namespace CALBETOR.Mobile.FL.Android.Adapters.RFC
 {
@@ -27,7 +25,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.RFC
         public bool IsEditing { get; set; }
         public bool IsExpanded { get; set; }
 
-        public SortBy SortBy { get; set; } = SortBy.Newest;
+        public SortBy SortBy { get; set; } = SortBy.Job;
         public event EventHandler<Rfc> OnItemDeleted;
         public event EventHandler<Rfc> OnItemClicked;
         public event EventHandler OnDataSetChanged;
@@ -47,7 +45,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.RFC
         {
             switch (SortBy)
             {
-                case SortBy.Newest:
+                case SortBy.Job:
                     // Items are ordered by date before grouping, and GroupBy keeps source order
                     // within a group, so each job's requests list oldest first; groups are then
                     // ordered by key with DescriptionIdComparer.
@@ -137,7 +135,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.RFC
             // job under date groups.
             switch (SortBy)
             {
-                case SortBy.Newest:
+                case SortBy.Job:
                     viewHolder.TitleTextView.Text = item.RFCDate?.ToString("MM/dd/yyyy - ddd") ?? "";
                     break;
                 default:

@@ -6,7 +6,6 @@ using CALBETOR.Mobile.FL.Android.Services.AppInformation;
 using CALBETOR.Mobile.FL.Android.Services.Maintenance;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Database;
 
 namespace CALBETOR.Mobile.FL.Android.Services.AppPlatform
 {
@@ -42,8 +41,8 @@ namespace CALBETOR.Mobile.FL.Android.Services.AppPlatform
             var isUpdateRequired = false;
             try
             {
-                // Only the flag is used; the error and URL values from the check are discarded.
-                var (_isUpdateRequired, _error, _url) = await _appPlatformBusiness.IsUpdateRequiredAsync();
+                // Only the flag is used; the error value from the check is discarded.
+                var (_isUpdateRequired, _error) = await _appPlatformBusiness.IsUpdateRequiredAsync();
                 isUpdateRequired = _isUpdateRequired;
             }
             catch (Exception)
@@ -59,7 +58,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.AppPlatform
         /// </summary>
         /// <param name="dbPath">Database path</param>
         /// <returns></returns>
-        public async Task<(bool success, string errorMessage)> PerformDataMigrationBeforeUpdateIfRequired(string dbPath)
+        public async Task<(bool success, string error)> PerformDataMigrationBeforeUpdateIfRequired(string dbPath)
         {
             // No migration work is done; success with an empty message is always returned.
             return (true, String.Empty);

@@ -13,10 +13,7 @@ using CALBETOR.Mobile.FL.Android.Services.Settings;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Azure;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Generators;
-using CALBETOR.Mobile.FL.Domain.Library.DomainModel;
 using CALBETOR.Mobile.FL.Domain.Library.Models;
 using Newtonsoft.Json;
 
@@ -215,7 +212,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Expense
                 var result = await _expenseBusiness.SubmitExpenseTimecardsAsync(ids);
                 // PARTIAL_SUCCESSFUL also returns true, so some of the given ids may not have been
                 // submitted even when this reports success.
-                if (result.ResultStatus == TransactionResultStatus.SUCCESSFUL_ONLINE || result.ResultStatus == TransactionResultStatus.PARTIAL_SUCCESSFUL)
+                if (result.ResultStatus == TransactionResultStatus.Success || result.ResultStatus == TransactionResultStatus.PartialSuccess)
                     isSuccessful = true;
 
                 else
@@ -245,7 +242,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Expense
             {
                 var result = await _expenseBusiness.SubmitAllExpenseTimecardsAsync();
                 // As with SubmitExpensesAsync, a partial submit counts as success.
-                if (result.ResultStatus == TransactionResultStatus.SUCCESSFUL_ONLINE || result.ResultStatus == TransactionResultStatus.PARTIAL_SUCCESSFUL)
+                if (result.ResultStatus == TransactionResultStatus.Success || result.ResultStatus == TransactionResultStatus.PartialSuccess)
                     isSuccessful = true;
                 else
                 {
@@ -278,7 +275,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Expense
                     var result = await _expenseBusiness.SaveExpenseImagesToAzure(noLocalImageList);
                     // Any status other than SUCCESSFUL_ONLINE leaves the result false without a
                     // log entry.
-                    if (result.ResultStatus == TransactionResultStatus.SUCCESSFUL_ONLINE)
+                    if (result.ResultStatus == TransactionResultStatus.Success)
                     {
                         isSuccess = true;
                     }

@@ -12,7 +12,6 @@ using CALBETOR.Mobile.FL.CrossPlatform.Library.Business;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Generators;
 
 namespace CALBETOR.Mobile.FL.Android.Services.Geotagging
 {
@@ -71,7 +70,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Geotagging
             try
             {
                 var result = await _geotaggingBusiness.PostJobLocation(jobLocation);
-                if (result.ResultStatus == TransactionResultStatus.SUCCESSFUL_ONLINE)
+                if (result.ResultStatus == TransactionResultStatus.Success)
                     isSuccessful = true;
 
                 else

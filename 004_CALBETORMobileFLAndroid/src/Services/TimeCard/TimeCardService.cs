@@ -1,7 +1,6 @@
 using Android.App;
 using CALBETOR.Mobile.CrossPlatform.Common.Business;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
-using CALBETOR.Mobile.Common.Domain.Library.CloudBaseTableDTO;
 using CALBETOR.Mobile.FL.Android.Enumerations;
 using CALBETOR.Mobile.FL.Android.Services.AbstractServices;
 using CALBETOR.Mobile.FL.Android.Services.Locations;
@@ -86,7 +85,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.TimeCard
                 var result = await _timecardsBusiness.SaveTimecards(timeCards, saveRecentlyUsedMaintenanceItems, isClockIn);
                 // Only SUCCESS counts here. Any other status, including
                 // NO_TABLE_OBJECTS_TO_PROCESS, is logged as a warning and returned as false.
-                if (result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.SUCCESS)
+                if (result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
                 {
                     isSuccessful = true;
                 }
@@ -185,7 +184,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.TimeCard
                 // Only the IDs go to the business layer, so any unsaved edits on these objects are
                 // not submitted.
                 var result = await _timecardsBusiness.SubmitTimecards(timeCards.Select(x => x.ID).ToList());
-                if (result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.SUCCESS)
+                if (result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
                 {
                     isSuccessful = true;
                 }
@@ -211,8 +210,8 @@ namespace CALBETOR.Mobile.FL.Android.Services.TimeCard
             {
                 var result = await _timecardsBusiness.SubmitAllTimecards();
                 // Unlike a targeted submit, having nothing to submit counts as success here.
-                if (result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.SUCCESS
-                    || result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.NO_TABLE_OBJECTS_TO_PROCESS)
+                if (result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success
+                    || result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.NoActionPerformed)
                 {
                     isSuccessful = true;
                 }
