@@ -160,7 +160,8 @@ namespace Android.App
             }
             finally
             {
-                below?.PerformStop();
+                // An activity that finished in OnCreate has already given the screen back to the one below.
+                if (below != null && !activity.IsFinishing && Stack.Contains(below) && below.IsStarted) below.PerformStop();
                 OnScreenChanged();
             }
         }
@@ -182,9 +183,8 @@ namespace Android.App
                 {
                     if (activity.ResultCaller == top)
                         top.PerformActivityResult(activity.RequestCode, activity.ResultCode, activity.ResultData);
-                    top.PerformRestart();
-                    top.PerformStart();
-                    top.PerformResume();
+                    if (!top.IsStarted) { top.PerformRestart(); top.PerformStart(); }
+                    if (!top.IsResumed) top.PerformResume();
                 }
             }
             else if (activity.ResultCaller != null && Stack.Contains(activity.ResultCaller))
@@ -218,6 +218,33 @@ namespace Android.App
                 CurrentActivity?.OnBackPressed();
                 OnScreenChanged();
             });
+        }
+
+        /// <summary>
+        /// Host-facing: the view with this id name (a Resource.Id field name) on the screen: the top dialog first, then the
+        /// current activity's content. Null if none is shown.
+        /// </summary>
+        public static Android.Views.View FindView(string idName)
+        {
+            var id = ResourceTable.FindId("id", idName);
+            if (id == 0) return null;
+            foreach (var root in ScreenRoots().Reverse())
+            {
+                var v = root.FindViewById(id);
+                if (v != null) return v;
+            }
+            return null;
+        }
+
+        /// <summary>Host-facing: the view trees on the screen, bottom first: the current activity's content, then the showing dialogs' views.</summary>
+        public static IEnumerable<Android.Views.View> ScreenRoots()
+        {
+            var list = new List<Android.Views.View>();
+            var a = CurrentActivity;
+            if (a?.ContentView != null) list.Add(a.ContentView);
+            foreach (var d in ShowingDialogs)
+                if (d.ContentView != null) list.Add(d.ContentView);
+            return list;
         }
 
         // ---------------------------------------------------------------- dialogs

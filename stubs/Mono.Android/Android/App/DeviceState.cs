@@ -65,6 +65,15 @@ namespace Android.App
 
         public void ClearLocation() { Location = null; LocationChanged?.Invoke(); }
 
+        Android.Locations.LocationMode? locationMode;
+
+        /// <summary>The location setting: high accuracy while the device has a location, off without one, unless set.</summary>
+        public Android.Locations.LocationMode LocationMode
+        {
+            get => locationMode ?? (Location != null ? Android.Locations.LocationMode.HighAccuracy : Android.Locations.LocationMode.Off);
+            set => locationMode = value;
+        }
+
         /// <summary>The clock setting: 24-hour or 12-hour.</summary>
         public bool Use24HourFormat { get; set; }
 

@@ -45,6 +45,8 @@ namespace Android.Locations
         }
     }
 
+    public enum LocationMode { Off = 0, SensorsOnly = 1, BatterySaving = 2, HighAccuracy = 3 }
+
     public enum Availability { OutOfService = 0, TemporarilyUnavailable = 1, Available = 2 }
 
     public interface ILocationListener : IJavaObject

@@ -107,6 +107,13 @@ namespace Android.OS
 
     public class AsyncTask : Java.Lang.Object { }
 
+    public class Process : Java.Lang.Object
+    {
+        /// <summary>The id of the device's app process (this process).</summary>
+        public static int MyPid() => System.Environment.ProcessId;
+        public static void KillProcess(int pid) { if (pid == MyPid()) AndroidHost.RequestExit(0); }
+    }
+
     public class CancellationSignal : Java.Lang.Object
     {
         public bool IsCanceled { get; private set; }

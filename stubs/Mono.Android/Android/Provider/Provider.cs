@@ -50,6 +50,22 @@ namespace Android.Provider
         public sealed class Secure : Java.Lang.Object
         {
             public const string AndroidId = "android_id";
+            public const string LocationMode = "location_mode";
+
+            public class SettingNotFoundException : Java.Lang.Exception
+            {
+                public SettingNotFoundException(string name) : base(name) { }
+            }
+
+            /// <summary>The device's settings: location_mode follows the device's location (none = off).</summary>
+            public static int GetInt(Android.Content.ContentResolver cr, string name)
+            {
+                if (name == LocationMode) return (int)Android.App.AndroidHost.Device.LocationMode;
+                throw new SettingNotFoundException(name);
+            }
+
+            public static int GetInt(Android.Content.ContentResolver cr, string name, int def) =>
+                name == LocationMode ? (int)Android.App.AndroidHost.Device.LocationMode : def;
             public static string GetString(Android.Content.ContentResolver resolver, string name) =>
                 name == AndroidId ? Android.App.AndroidHost.Device.AndroidId : null;
         }

@@ -285,6 +285,15 @@ namespace Android.Views
             return handled;
         }
 
+        /// <summary>Calls the click listeners without the tap's side effects.</summary>
+        public bool CallOnClick()
+        {
+            var handled = false;
+            if (clickListener != null) { clickListener.OnClick(this); handled = true; }
+            if (Click != null) { Click(this, EventArgs.Empty); handled = true; }
+            return handled;
+        }
+
         public virtual bool PerformLongClick()
         {
             if (!Enabled) return false;
