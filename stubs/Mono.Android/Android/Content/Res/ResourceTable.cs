@@ -205,15 +205,11 @@ namespace Android.Content.Res
 
         static string FrameworkValue(string kind, string name)
         {
-            switch (kind + "/" + name)
+            switch (kind + "/" + name.ToLowerInvariant())
             {
                 case "color/transparent": return "#00000000";
-                case "color/black": return "#FF000000";
-                case "color/white": return "#FFFFFFFF";
                 case "string/ok": return "OK";
                 case "string/cancel": return "Cancel";
-                case "string/yes": return "Yes";
-                case "string/no": return "No";
                 default: throw new Resources.NotFoundException("android:" + kind + "/" + name);
             }
         }
