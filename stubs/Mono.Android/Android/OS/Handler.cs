@@ -100,7 +100,17 @@ namespace Android.OS
         public const string DirectoryDcim = "DCIM";
         public const string MediaMounted = "mounted";
         public static string ExternalStorageState => MediaMounted;
-        public static Java.IO.File ExternalStorageDirectory => AndroidHost.DataFile("sdcard");
+        /// <summary>The device's shared storage (in its data folder), with the standard folders a device has.</summary>
+        public static Java.IO.File ExternalStorageDirectory
+        {
+            get
+            {
+                var root = AndroidHost.DataFile("sdcard");
+                foreach (var d in new[] { DirectoryDownloads, DirectoryPictures, DirectoryDocuments, DirectoryDcim })
+                    System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root.Path, d));
+                return root;
+            }
+        }
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) => AndroidHost.DataFile(System.IO.Path.Combine("sdcard", type ?? ""));
         public static Java.IO.File DataDirectory => AndroidHost.DataFile("data");
     }
