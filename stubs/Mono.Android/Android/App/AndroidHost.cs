@@ -162,6 +162,8 @@ namespace Android.App
             {
                 // An activity that finished in OnCreate has already given the screen back to the one below.
                 if (below != null && !activity.IsFinishing && Stack.Contains(below) && below.IsStarted) below.PerformStop();
+                // A no-history activity leaves the stack as soon as another one covers it.
+                if (below != null && !activity.IsFinishing && Stack.Contains(below) && IsNoHistory(below)) Destroy(below, true);
                 OnScreenChanged();
             }
         }
@@ -193,6 +195,10 @@ namespace Android.App
             }
             OnScreenChanged();
         }
+
+        static bool IsNoHistory(Activity activity) =>
+            (activity.Intent != null && (activity.Intent.Flags & ActivityFlags.NoHistory) != 0) ||
+            activity.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true;
 
         static void Destroy(Activity activity, bool cleared)
         {
