@@ -185,6 +185,14 @@ namespace Android.Content
         public int Which { get; }
     }
 
+    public enum DialogButtonType
+    {
+        Negative = -2,
+        Neutral = -3,
+        Positive = -1,
+    }
+
+    /// <summary>Host-facing: the dialog button numbers (DialogButtonType as int).</summary>
     public static class DialogButtons
     {
         public const int Positive = -1;
