@@ -398,10 +398,16 @@ namespace Android.Widget
         public void SetNumColumns(int numColumns) => NumColumns = numColumns;
     }
 
+    /// <summary>
+    /// As on a device, a selection change (a new adapter selects its first item; SetSelection) is reported to the listeners
+    /// once, on the UI thread right after the change, and only if it differs from the last one reported.
+    /// </summary>
     public abstract class AbsSpinner : AdapterView<ISpinnerAdapter>
     {
         ISpinnerAdapter adapter;
         int selected = InvalidPosition;
+        int lastNotified = InvalidPosition;
+        bool checkPosted;
         readonly Observer observer;
 
         protected AbsSpinner(Context context) : base(context) { observer = new Observer(this); }
@@ -417,10 +423,8 @@ namespace Android.Widget
                 adapter = value;
                 adapter?.RegisterDataSetObserver(observer);
                 selected = InvalidPosition;
-                var count = adapter?.Count ?? 0;
-                // Like a device, a spinner with items selects the first one, and tells the listener once the layout pass runs.
-                if (count > 0) SetSelectionInternal(0, notifyLater: true);
-                else RebuildSelectedView();
+                lastNotified = InvalidPosition;
+                SetSelectionInternal((adapter?.Count ?? 0) > 0 ? 0 : InvalidPosition);
             }
         }
 
@@ -429,23 +433,25 @@ namespace Android.Widget
         public Java.Lang.Object SelectedItem => selected < 0 || adapter == null ? null : adapter.GetItem(selected);
         public View SelectedView => ChildCount > 0 ? GetChildAt(0) : null;
 
-        public virtual void SetSelection(int position) => SetSelectionInternal(position, notifyLater: false);
+        public virtual void SetSelection(int position) => SetSelectionInternal(position);
         public virtual void SetSelection(int position, bool animate) => SetSelection(position);
 
-        void SetSelectionInternal(int position, bool notifyLater)
+        void SetSelectionInternal(int position)
         {
             var count = adapter?.Count ?? 0;
             if (position >= count) position = count - 1;
             if (position < 0) position = InvalidPosition;
-            var changed = position != selected;
             selected = position;
             RebuildSelectedView();
-            if (!changed) return;
-            var pos = position;
-            if (notifyLater)
-                Android.App.AndroidHost.Post(() => { if (selected == pos) FireSelected(SelectedView, pos, SelectedItemId); });
-            else
-                FireSelected(SelectedView, pos, SelectedItemId);
+            if (checkPosted) return;
+            checkPosted = true;
+            Android.App.AndroidHost.Post(() =>
+            {
+                checkPosted = false;
+                if (selected == lastNotified) return;
+                lastNotified = selected;
+                FireSelected(SelectedView, selected, SelectedItemId);
+            });
         }
 
         void RebuildSelectedView()
@@ -467,8 +473,7 @@ namespace Android.Widget
             public override void OnChanged()
             {
                 var count = owner.adapter?.Count ?? 0;
-                if (owner.selected >= count) owner.SetSelectionInternal(count - 1, false);
-                else if (owner.selected < 0 && count > 0) owner.SetSelectionInternal(0, true);
+                if (owner.selected >= count || owner.selected < 0 && count > 0) owner.SetSelectionInternal(owner.selected < 0 ? 0 : count - 1);
                 else owner.RebuildSelectedView();
             }
         }
