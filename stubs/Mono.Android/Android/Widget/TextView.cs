@@ -247,6 +247,7 @@ namespace Android.Widget
         public void Type(string text)
         {
             RequestFocus();
+            Android.Views.InputMethods.InputMethodManager.KeyboardShown = true;
             foreach (var c in text)
             {
                 var start = Math.Min(SelectionStart, SelectionEnd);

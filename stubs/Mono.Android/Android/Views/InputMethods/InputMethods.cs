@@ -10,7 +10,8 @@ namespace Android.Views.InputMethods
 
     public class InputMethodManager : Java.Lang.Object
     {
-        public static bool KeyboardShown { get; private set; }
+        /// <summary>Host-facing: whether the soft keyboard is up (typing into a field brings it up).</summary>
+        public static bool KeyboardShown { get; internal set; }
         public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags) { var was = KeyboardShown; KeyboardShown = false; return was; }
         public bool ShowSoftInput(View view, ShowFlags flags) { KeyboardShown = true; return true; }
         public bool ShowSoftInput(View view, ShowSoftInputFlags flags) { KeyboardShown = true; return true; }
