@@ -256,6 +256,12 @@ namespace Android.Widget
             SetCheckedId(-1);
         }
 
+        public override void OnViewAdded(View child)
+        {
+            base.OnViewAdded(child);
+            if (child is RadioButton rb && rb.Checked) ChildChecked(rb);
+        }
+
         internal void ChildChecked(RadioButton button)
         {
             foreach (var v in Descendants()) if (v is RadioButton rb && rb != button && rb.Checked) rb.Checked = false;
