@@ -21,15 +21,9 @@ namespace Android.Support.V4.App
         private readonly List<Fragment> _active = new List<Fragment>();
         private readonly List<FragmentTransaction> _backStack = new List<FragmentTransaction>();
         private readonly List<Action> _pending = new List<Action>();
-        private readonly List<IOnBackStackChangedListener> _backStackListeners = new List<IOnBackStackChangedListener>();
         private int _state = Fragment.Initializing;
         private bool _executing;
         private bool _posted;
-
-        public interface IOnBackStackChangedListener
-        {
-            void OnBackStackChanged();
-        }
 
         internal FragmentManager(FragmentActivity host)
         {
@@ -46,8 +40,6 @@ namespace Android.Support.V4.App
         internal Fragment ParentFragment { get; }
 
         internal bool IsStateSaved { get; set; }
-
-        public bool IsDestroyed { get; private set; }
 
         public IList<Fragment> Fragments => _added.ToList();
 
@@ -89,16 +81,6 @@ namespace Android.Support.V4.App
         {
             ExecPendingActions();
             return PopBackStackState();
-        }
-
-        public void AddOnBackStackChangedListener(IOnBackStackChangedListener listener)
-        {
-            _backStackListeners.Add(listener);
-        }
-
-        public void RemoveOnBackStackChangedListener(IOnBackStackChangedListener listener)
-        {
-            _backStackListeners.Remove(listener);
         }
 
         // ------------------------------------------------ host-facing
@@ -175,10 +157,6 @@ namespace Android.Support.V4.App
         internal void DispatchState(int state)
         {
             _state = state;
-            if (state == Fragment.Initializing)
-            {
-                IsDestroyed = true;
-            }
 
             var fragments = state > Fragment.Initializing ? _added.ToList() : _active.ToList();
             if (state < Fragment.Resumed)
@@ -325,7 +303,6 @@ namespace Android.Support.V4.App
         internal void AddBackStackState(FragmentTransaction transaction)
         {
             _backStack.Add(transaction);
-            ReportBackStackChanged();
         }
 
         private bool PopBackStackState()
@@ -338,16 +315,7 @@ namespace Android.Support.V4.App
             var transaction = _backStack[_backStack.Count - 1];
             _backStack.RemoveAt(_backStack.Count - 1);
             transaction.Undo();
-            ReportBackStackChanged();
             return true;
-        }
-
-        private void ReportBackStackChanged()
-        {
-            foreach (var listener in _backStackListeners.ToList())
-            {
-                listener.OnBackStackChanged();
-            }
         }
 
         private void MakeActive(Fragment fragment)
@@ -471,7 +439,7 @@ namespace Android.Support.V4.App
             if (fragment.Id != 0)
             {
                 container = FindContainer(fragment.Id);
-                if (container == null && !fragment.InLayout)
+                if (container == null)
                 {
                     throw new Java.Lang.IllegalArgumentException("No view found for id 0x" + fragment.Id.ToString("x") + " for fragment " + fragment);
                 }
