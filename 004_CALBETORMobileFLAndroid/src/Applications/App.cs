@@ -5,7 +5,6 @@ using CALBETOR.Mobile.FL.Android.Services.AppPlatform;
 using CALBETOR.Mobile.FL.Android.Services.Preferences;
 using CALBETOR.Mobile.FL.Android.Services.Sync;
 using CALBETOR.Mobile.FL.Android.IoC;
-using CALBETOR.Mobile.FL.Android.Attributes;
 using CALBETOR.Mobile.FL.Android.Services.Network;
 using CALBETOR.Mobile.FL.Android.Utils;
 using System.Threading.Tasks;

@@ -5,7 +5,6 @@ using Android.Widget;
 using CALBETOR.Mobile.FL.Android.Activities.Common;
 using CALBETOR.Mobile.FL.Android.Enumerations;
 using CALBETOR.Mobile.FL.Android.Extensions;
-using CALBETOR.Mobile.FL.Android.Interfaces.Common;
 using CALBETOR.Mobile.FL.Android.IoC;
 using CALBETOR.Mobile.FL.Android.Views.Common;
 using CALBETOR.Mobile.FL.Android.Views.Common.AbstractViews;

@@ -2,7 +2,6 @@ using Android.OS;
 using Android.Support.V4.App;
 using Android.Views;
 using Android.Widget;
-using CALBETOR.Mobile.Common.Shared.Library;
 using CALBETOR.Mobile.FL.Android.Enumerations;
 using CALBETOR.Mobile.FL.Android.IoC;
 using CALBETOR.Mobile.FL.Android.Views.Common;

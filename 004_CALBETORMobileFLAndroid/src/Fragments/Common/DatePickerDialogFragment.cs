@@ -1,6 +1,5 @@
 using Android.App;
 using Android.OS;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Diagnostics;
 using CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments;
 using System;
 using Android.Support.V7.App;

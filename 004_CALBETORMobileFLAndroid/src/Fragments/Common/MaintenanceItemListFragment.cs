@@ -6,21 +6,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using CALBETOR.Mobile.CrossPlatform.Common.Library.Security;
 using CALBETOR.Mobile.FL.Android.Adapters.Common;
 using CALBETOR.Mobile.FL.Android.Enumerations;
 using CALBETOR.Mobile.FL.Android.Extensions;
 using CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments;
 using CALBETOR.Mobile.FL.Android.Services.Expense;
 using CALBETOR.Mobile.FL.Android.Services.Maintenance;
-using CALBETOR.Mobile.FL.Android.Utilities;
 using CALBETOR.Mobile.FL.Android.ViewModels.Common;
 using CALBETOR.Mobile.FL.Android.ViewModels.Weather;
 using CALBETOR.Mobile.FL.Android.Views.Common;
 using CALBETOR.Mobile.FL.CrossPlatform.Library;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Service;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.Common
 {

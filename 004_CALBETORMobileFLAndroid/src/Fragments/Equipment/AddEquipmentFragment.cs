@@ -24,7 +24,6 @@ using CALBETOR.Mobile.FL.Android.Views.Common.AbstractViews;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Utility.Constants;
-using CALBETOR.Mobile.FL.Domain.Library.Base;
 using CALBETOR.Mobile.FL.Domain.Library.Enums;
 using Newtonsoft.Json;
 using System;

@@ -32,7 +32,6 @@ using CALBETOR.Mobile.FL.Android.Activities.Expense;
 using CALBETOR.Mobile.FL.Android.Views.Common.AbstractViews;
 using Newtonsoft.Json;
 using CALBETOR.Mobile.FL.Android.Enumerations;
-using CALBETOR.Mobile.FL.Android.Attributes;
 using CALBETOR.Mobile.FL.Domain.Library.Enums;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.Expense

@@ -32,7 +32,6 @@ using Newtonsoft.Json;
 using System.Drawing;
 using CALBETOR.Mobile.FL.Android.Activities.Expense;
 using CALBETOR.Mobile.FL.Android.ViewModels.Common;
-using CALBETOR.Mobile.Common.Domain.Library.CloudStorage;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.Expense

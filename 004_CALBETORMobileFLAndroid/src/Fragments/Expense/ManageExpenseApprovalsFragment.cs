@@ -11,7 +11,6 @@ using CALBETOR.Mobile.FL.Android.Fragments.Common;
 using CALBETOR.Mobile.FL.Android.Fragments.TimeCard;
 using CALBETOR.Mobile.FL.Android.Services.Approvals;
 using CALBETOR.Mobile.FL.Android.Services.Expense;
-using CALBETOR.Mobile.FL.Android.Shared.Common;
 using CALBETOR.Mobile.FL.Android.Shared.Models.Expenses;
 using CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;

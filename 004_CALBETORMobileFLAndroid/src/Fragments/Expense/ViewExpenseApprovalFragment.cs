@@ -20,7 +20,6 @@ using CALBETOR.Mobile.FL.Android.Services.Expense;
 using CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals;
 using CALBETOR.Mobile.FL.Android.Views.Common;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
-using CALBETOR.Mobile.Utilities.ServiceLocatorReflection;
 using Newtonsoft.Json;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.Expense

@@ -21,7 +21,6 @@ using CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals;
 using CALBETOR.Mobile.FL.Android.Views.Common;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using Newtonsoft.Json;
-using Xamarin.Android.DebugServices;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 {

@@ -7,7 +7,6 @@ using CALBETOR.Mobile.FL.Android.Enumerations;
 using CALBETOR.Mobile.FL.Android.Extensions;
 using CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments;
 using CALBETOR.Mobile.FL.Android.Fragments.Common;
-using CALBETOR.Mobile.FL.Android.Infrastructure;
 using CALBETOR.Mobile.FL.Android.Services.Expense;
 using CALBETOR.Mobile.FL.Android.Services.Sync;
 using CALBETOR.Mobile.FL.Android.Shared.ViewModels.Expense;

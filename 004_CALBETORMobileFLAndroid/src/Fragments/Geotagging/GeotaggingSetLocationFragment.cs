@@ -24,7 +24,6 @@ using Android.Support.V4.Content;
 using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
-using Android.Text.Style;
 using CALBETOR.Mobile.FL.Android.Services.Locations;
 using Newtonsoft.Json;
 using System.Windows.Input;

@@ -8,7 +8,6 @@ using CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments;
 using CALBETOR.Mobile.FL.Android.Fragments.Common;
 using CALBETOR.Mobile.FL.Android.IoC;
 using CALBETOR.Mobile.FL.Android.Services.Maintenance;
-using CALBETOR.Mobile.FL.Android.Shared.Extensions;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
 using Newtonsoft.Json;
 using System;

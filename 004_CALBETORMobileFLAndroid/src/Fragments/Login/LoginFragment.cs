@@ -2,16 +2,13 @@ using Android.OS;
 using Android.Support.Design.Widget;
 using Android.Views;
 using Android.Widget;
-using CALBETOR.Mobile.FL.Android.Attributes;
 using System;
 using CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments;
-using CALBETOR.Mobile.FL.Android.ServiceSelector;
 using CALBETOR.Mobile.FL.Android.Services.AppPlatform;
 using CALBETOR.Mobile.FL.Android.Services.Authentication;
 using CALBETOR.Mobile.FL.Android.Services.Preferences;
 using CALBETOR.Mobile.FL.Android.Services.Sync;
 using CALBETOR.Mobile.FL.Android.Services.Navigation;
-using CALBETOR.Mobile.FL.Android.UI.App;
 using CALBETOR.Mobile.FL.Android.Fragments.Common;
 using CALBETOR.Mobile.FL.Android.ViewModels.Authentication;
 

@@ -7,8 +7,6 @@ using CALBETOR.Mobile.FL.Android.Adapters;
 using CALBETOR.Mobile.FL.Android.Enumerations;
 using CALBETOR.Mobile.FL.Android.Extensions;
 using CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments;
-using CALBETOR.Mobile.FL.Android.Services.Material;
-using CALBETOR.Mobile.FL.Domain.Library.Model;
 using static Android.Support.Design.Widget.TabLayout;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.Material

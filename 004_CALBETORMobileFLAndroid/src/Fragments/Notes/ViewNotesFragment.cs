@@ -7,7 +7,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using CALBETOR.Mobile.FL.Android.Fragments.Common;
-using CALBETOR.Mobile.FL.Android.Provisioning;
 using CALBETOR.Mobile.FL.Android.Services.Notes;
 using CALBETOR.Mobile.FL.Android.Views.Common;
 using CALBETOR.Mobile.FL.Android.Adapters.Notes;

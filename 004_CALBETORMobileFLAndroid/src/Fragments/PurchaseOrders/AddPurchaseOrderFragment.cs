@@ -14,7 +14,6 @@ using Android.Support.Design.Widget;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using CALBETOR.Mobile.Common.Services.Service;
 using CALBETOR.Mobile.FL.Android.Activities.Common;
 using CALBETOR.Mobile.FL.Android.Activities.PurchaseOrders;
 using CALBETOR.Mobile.FL.Android.Enumerations;

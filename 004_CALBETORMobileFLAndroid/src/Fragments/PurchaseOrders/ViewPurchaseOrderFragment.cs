@@ -6,9 +6,7 @@ using System.Threading.Tasks;
 using Android.Widget;
 using Android.Support.V7.Widget;
 
-using CALBETOR.Mobile.CrossPlatform.Common.Library.Configuration;
 using CALBETOR.Mobile.FL.Android.Adapters.PurchaseOrders;
-using CALBETOR.Mobile.FL.Android.Attributes;
 using CALBETOR.Mobile.FL.Android.Enumerations;
 using CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments;
 using CALBETOR.Mobile.FL.Android.Fragments.Common;

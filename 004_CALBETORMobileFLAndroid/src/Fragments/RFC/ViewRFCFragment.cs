@@ -10,7 +10,6 @@ using Android.Views;
 using Android.Widget;
 using CALBETOR.Mobile.FL.Android.Adapters.RFC;
 using CALBETOR.Mobile.FL.Android.Enumerations;
-using CALBETOR.Mobile.FL.Android.Factories.ServiceHandleratorFactory;
 using CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments;
 using CALBETOR.Mobile.FL.Android.Fragments.Common;
 using CALBETOR.Mobile.FL.Android.Services.RFCService;

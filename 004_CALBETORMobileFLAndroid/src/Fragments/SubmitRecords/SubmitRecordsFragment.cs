@@ -7,7 +7,6 @@ using Android.Runtime;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using CALBETOR.Mobile.Common.Domain.Library.Services.Utilities.DependencyInjection;
 using CALBETOR.Mobile.FL.Android.Adapters.SubmitMenu;
 using CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments;
 using CALBETOR.Mobile.FL.Android.Fragments.Common;

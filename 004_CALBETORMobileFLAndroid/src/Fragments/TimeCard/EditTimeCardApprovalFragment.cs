@@ -22,7 +22,6 @@ using CALBETOR.Mobile.FL.Android.Views.Common;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Services.ApiService;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 

@@ -10,7 +10,6 @@ using Android.Widget;
 using CALBETOR.Mobile.FL.Android.Adapters.TimeCard;
 using CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments;
 using CALBETOR.Mobile.FL.Android.Fragments.Common;
-using CALBETOR.Mobile.FL.Android.Resources;
 using CALBETOR.Mobile.FL.Android.Services.Approvals;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using Newtonsoft.Json;

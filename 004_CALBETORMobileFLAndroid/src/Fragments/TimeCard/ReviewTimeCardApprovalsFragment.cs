@@ -14,7 +14,7 @@ using CALBETOR.Mobile.FL.Android.Services.Approvals;
 using CALBETOR.Mobile.FL.Android.Services.Sync;
 using CALBETOR.Mobile.FL.Android.Views.Common;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
-using ApprovalStatus = CALBETOR.Mobile.FL.Domain.Library.CloudStorage.ApprovalStatus;
+using ApprovalStatus = CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 {

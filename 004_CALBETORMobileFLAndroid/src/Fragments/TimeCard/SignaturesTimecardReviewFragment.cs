@@ -11,7 +11,6 @@ using Android.OS;
 using Android.Support.V7.App;
 using Android.Views;
 using Android.Widget;
-using CALBETOR.Mobile.FL.Android.Dependencies;
 using CALBETOR.Mobile.FL.Android.Adapters.TimeCard.Signatures;
 using CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments;
 using CALBETOR.Mobile.FL.Android.Services.Settings;

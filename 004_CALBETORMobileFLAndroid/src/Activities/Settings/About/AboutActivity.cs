@@ -12,7 +12,7 @@ using CALBETOR.Mobile.FL.Android.Services.AppInformation;
 using CALBETOR.Mobile.FL.Android.ViewModels.About;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 
-namespace CALBETOR.Mobile.FL.Android.Activities.Settings
+namespace CALBETOR.Mobile.FL.Android.Activities.Settings.About
 {
     /// <summary>
     /// The app's version and its release notes, one text file per release in the app's assets;

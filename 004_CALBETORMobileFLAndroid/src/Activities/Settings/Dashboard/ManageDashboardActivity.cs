@@ -11,7 +11,7 @@ using CALBETOR.Mobile.FL.Android.ViewModels.Settings.Dashboard;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 
-namespace CALBETOR.Mobile.FL.Android.Activities.Settings
+namespace CALBETOR.Mobile.FL.Android.Activities.Settings.Dashboard
 {
     /// <summary>
     /// Turns dashboard tiles on and off: one row per area, an area with several tiles opens its

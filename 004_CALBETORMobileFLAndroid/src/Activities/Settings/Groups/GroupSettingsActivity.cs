@@ -1,7 +1,7 @@
 using Android.App;
 using CALBETOR.Mobile.FL.Android.Enumerations;
 
-namespace CALBETOR.Mobile.FL.Android.Activities.Settings
+namespace CALBETOR.Mobile.FL.Android.Activities.Settings.Groups
 {
     /// <summary>
     /// The settings screen for the user's employee groups (crews); equipment groups are managed

@@ -14,7 +14,7 @@ using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings
 using Newtonsoft.Json;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 
-namespace CALBETOR.Mobile.FL.Android.Activities.Settings
+namespace CALBETOR.Mobile.FL.Android.Activities.Settings.Groups
 {
     /// <summary>
     /// Lists the groups of one type; adds a group (name, then members) or changes a group's

@@ -9,7 +9,7 @@ using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings
 using Newtonsoft.Json;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 
-namespace CALBETOR.Mobile.FL.Android.Activities.Settings
+namespace CALBETOR.Mobile.FL.Android.Activities.Settings.Groups
 {
     /// <summary>
     /// Ticks which members of a group take part; returns the group with its members' selection.

@@ -8,7 +8,7 @@ using CALBETOR.Mobile.FL.Android.Services.Sync;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 
-namespace CALBETOR.Mobile.FL.Android.Activities.Settings
+namespace CALBETOR.Mobile.FL.Android.Activities.Settings.Other
 {
     /// <summary>
     /// The user's own settings (whether the app may use the device's location) and sending the
