@@ -37,6 +37,7 @@ namespace CALBETOR.Mobile.FL.Domain.Library.Enums
         /// are explicit, and new members should be given explicit values instead of relying on
         /// position.
         /// </summary>
+        Global = 0,
         SingleTimecard = 1,
         CICO,
         Dashboard,

@@ -78,7 +78,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.PurchaseOrders
         public override void OnBackPressed()
         {
             _selectedPOItems = _fragment.GetSelectedItems();
-            var intent = new Android.Content.Intent();
+            var intent = new global::Android.Content.Intent();
             intent.PutExtra(IntentExtra.SelectedItems.ToString(), JsonConvert.SerializeObject(_selectedPOItems));
             SetResult(Result.FirstUser /*Back Button*/, intent);
 
@@ -99,7 +99,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.PurchaseOrders
         /// </summary>
         private void Fragment_OnDoneClick(object sender, List<PurchaseOrderItemListModel> e)
         {
-            var intent = new Android.Content.Intent();
+            var intent = new global::Android.Content.Intent();
             intent.PutExtra(IntentExtra.SelectedItems.ToString(), JsonConvert.SerializeObject(e));
             SetResult(Result.Ok, intent);
             Finish();

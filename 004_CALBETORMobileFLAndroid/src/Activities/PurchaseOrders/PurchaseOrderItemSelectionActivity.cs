@@ -102,7 +102,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.PurchaseOrders
             }
         }
 
-        protected override async void OnActivityResult(int requestCode, Result resultCode, Android.Content.Intent data)
+        protected override async void OnActivityResult(int requestCode, Result resultCode, global::Android.Content.Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
 
@@ -181,13 +181,13 @@ namespace CALBETOR.Mobile.FL.Android.Activities.PurchaseOrders
             // asks the user to select one.
             if (selectedItems.Any())
             {
-                var intent = new Android.Content.Intent(this, typeof(PurchaseOrderItemDetailsActivity));
+                var intent = new global::Android.Content.Intent(this, typeof(PurchaseOrderItemDetailsActivity));
                 intent.PutExtra(PurchaseOrderItemDetailsActivity.IntentExtra.SelectedItems.ToString(), JsonConvert.SerializeObject(selectedItems));
                 StartActivityForResult(intent, (int)RequestCode.POItems);
             }
             else
             {
-                Toast.MakeText(Android.App.Application.Context, Resource.String.PurchaseOrder_ItemSelection_Message_SelectItem, ToastLength.Short).Show();
+                Toast.MakeText(global::Android.App.Application.Context, Resource.String.PurchaseOrder_ItemSelection_Message_SelectItem, ToastLength.Short).Show();
             }
         }
 

@@ -84,7 +84,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         Timecard _editedExpense;
         AddExpenseViewModel _expenseViewModel;
         bool _loadingEditExpense;
-        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.TimeCard;        
+        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.ExpenseTracking;        
 
         #endregion
 

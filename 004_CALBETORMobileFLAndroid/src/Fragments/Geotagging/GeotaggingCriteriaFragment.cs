@@ -49,7 +49,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             JobLocation,
             LocationSettings
         }
-        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.GeotaggingMap;
+        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.Geotagging;
 
         // When it comes down to saving some of this stuff in the Activity.Intent, it's too costly for real time
         // databse cost thrashing.  So we're going to keep it in the fragment.

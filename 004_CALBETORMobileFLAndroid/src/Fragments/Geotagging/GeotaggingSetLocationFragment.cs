@@ -18,6 +18,7 @@ using CALBETOR.Mobile.FL.Android.Shared;
 using CALBETOR.Mobile.FL.Android.Utils;
 using CALBETOR.Mobile.FL.Android.Views.Common;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
+using JobLocation = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.JobLocation;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using Android.Support.V4.App;
 using Android.Support.V4.Content;

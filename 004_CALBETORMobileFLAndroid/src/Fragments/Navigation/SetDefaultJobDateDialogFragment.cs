@@ -45,7 +45,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Navigation
         /// Every read, save and delete works on this one UI function, so clearing removes both the
         /// job and the date together.
         /// </summary>
-        private const UIFunction UI_FUNCTION = UIFunction.DefaultJobDate;
+        private const UIFunction UI_FUNCTION = UIFunction.SetDefaultJobDate;
 
         public static SetDefaultJobDateDialogFragment NewInstance()
         {

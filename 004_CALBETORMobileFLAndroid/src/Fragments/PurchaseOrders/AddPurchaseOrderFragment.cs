@@ -84,7 +84,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
         #endregion
 
         #region dialog state
-        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.PurchaseOrders;
+        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.PurchaseOrder;
         #endregion
 
         #region views

@@ -56,7 +56,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.QuantityComplete
         private IUserDefaultsService _userDefaultsService;
         private QuantityComplete _editQuantityComplete;
         private CrossPlatform.Library.DomainModel.CloudStorage.Settings.CompanySetting _companySetting = new CrossPlatform.Library.DomainModel.CloudStorage.Settings.CompanySetting();
-        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.AddQuantityComplete;
+        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.QuantityComplete;
         private const string JOB_BUDGETED_COST_CODE_METHOD = "2";
 
         public new static AddQuantityCompleteFragment NewInstance()

@@ -77,7 +77,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.RFC
         /// instance. It is cleared by OnCreate and ResetEditedRFC.
         /// </summary>
         private Rfc _editRFC;
-        private const Domain.Library.Enums.UIFunction UI_FUNCTION_LOCAL = Domain.Library.Enums.UIFunction.RFC_Mobile;
+        private const Domain.Library.Enums.UIFunction UI_FUNCTION_LOCAL = Domain.Library.Enums.UIFunction.RFC;
 
         #endregion fields
 

@@ -145,7 +145,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         /// <summary>
         /// Key under which this form's user defaults are saved, read and deleted.
         /// </summary>
-        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.AddClockedInEmployee;
+        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.CICO;
 
         #endregion Constants
 

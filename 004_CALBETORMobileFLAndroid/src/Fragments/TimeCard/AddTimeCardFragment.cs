@@ -103,7 +103,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         private Timecard _editedTimeCard;
 
         // This is only being used for User Defaults atm.
-        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.AddTimecard;
+        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.SingleTimecard;
         #endregion
 
         #region Lifecycle

@@ -8,6 +8,7 @@ using Android.Support.Design.Widget;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
+using SearchView = Android.Widget.SearchView;
 using CALBETOR.Mobile.FL.Android.Activities.TimeCard;
 using CALBETOR.Mobile.FL.Android.Adapters.TimeCard.Signatures;
 using CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments;
