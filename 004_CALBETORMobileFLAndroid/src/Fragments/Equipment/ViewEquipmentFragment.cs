@@ -307,13 +307,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Equipment
             switch (e.Position)
             {
                 case 0:
-                    _expandableListAdapter.SortBy = SortBy.ByEquipmentNumber;
+                    _expandableListAdapter.SortBy = SortBy.Equipment;
                     break;
                 case 1:
-                    _expandableListAdapter.SortBy = SortBy.ByDescription;
+                    _expandableListAdapter.SortBy = SortBy.Date;
                     break;
                 case 2:
-                    _expandableListAdapter.SortBy = SortBy.ByMake;
+                    _expandableListAdapter.SortBy = SortBy.Job;
                     break;
             }
             _expandableListAdapter.NotifyDataSetChanged();

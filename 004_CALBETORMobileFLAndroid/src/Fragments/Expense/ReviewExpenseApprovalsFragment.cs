@@ -31,6 +31,16 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             SortType
         }
 
+        /// <summary>
+        /// Sort spinner positions, in the order of the sort string array.
+        /// </summary>
+        private enum ExpenseApprovalSortTypes
+        {
+            Label,
+            Date,
+            TotalHours
+        }
+
         #endregion
 
         #region Events
@@ -317,13 +327,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             switch (e.Position)
             {
                 case (int)ExpenseApprovalSortTypes.Label:
-                    _viewModel.SortBy = SortBy.EmployeeName;
+                    _viewModel.SortBy = SortBy.Employee;
                     break;
                 case (int)ExpenseApprovalSortTypes.Date:
-                    _viewModel.SortBy = SortBy.Date;
+                    _viewModel.SortBy = SortBy.Job;
                     break;
                 case (int)ExpenseApprovalSortTypes.TotalHours:
-                    _viewModel.SortBy = SortBy.Duration;
+                    _viewModel.SortBy = SortBy.ExpenseCategory;
                     break;
                 default:
                     break;

@@ -53,6 +53,19 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             IsMenuOpen
         }
 
+        /// <summary>
+        /// Sort spinner positions, in the order of the sort string array.
+        /// </summary>
+        private static class SortTypes
+        {
+            public enum Options
+            {
+                WeekDateSort,
+                GroupingSort,
+                StatusSort
+            }
+        }
+
         private enum RequestCode
         {
             ManageApprovals,
@@ -427,15 +440,15 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             switch (e.Position)
             {
                 case (int)SortTypes.Options.WeekDateSort:
-                    _adapter.SortBy = SortBy.ExpenseWeekDate;
+                    _adapter.SortBy = SortBy.Job;
                     break;
 
                 case (int)SortTypes.Options.GroupingSort:
-                    _adapter.SortBy = SortBy.ExpenseWeekHourType;
+                    _adapter.SortBy = SortBy.Employee;
                     break;
 
                 case (int)SortTypes.Options.StatusSort:
-                    _adapter.SortBy = SortBy.ExpenseApprovalStatus;
+                    _adapter.SortBy = SortBy.ExpenseCategory;
                     break;
 
                 default:

@@ -363,13 +363,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             switch (e.Position)
             {
                 case 0:
-                    _adapter.SortBy = SortBy.PayPeriodAscending;
+                    _adapter.SortBy = SortBy.Date;
                     break;
                 case 1:
-                    _adapter.SortBy = SortBy.PayPeriodDescending;
+                    _adapter.SortBy = SortBy.Employee;
                     break;
                 case 2:
-                    _adapter.SortBy = SortBy.TimecardStatusCode;
+                    _adapter.SortBy = SortBy.ExpenseCategory;
                     break;
             }
 

@@ -162,13 +162,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             switch (e.Position)
             {
                 case 0:
-                    _expandableListAdapter.SortBy = SortBy.UploadDate;
+                    _expandableListAdapter.SortBy = SortBy.Date;
                     break;
                 case 1:
-                    _expandableListAdapter.SortBy = SortBy.ApproveDate;
+                    _expandableListAdapter.SortBy = SortBy.Job;
                     break;
                 case 2:
-                    _expandableListAdapter.SortBy = SortBy.ForDate;
+                    _expandableListAdapter.SortBy = SortBy.ExpenseCategory;
                     break;
                 case 3:
                     _expandableListAdapter.SortBy = SortBy.Employee;

@@ -365,13 +365,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
             switch (e.Position)
             {
                 case 0:
-                    _expandableListAdapter.SortBy = SortBy.CreationDate;
+                    _expandableListAdapter.SortBy = SortBy.Job;
                     break;
                 case 1:
-                    _expandableListAdapter.SortBy = SortBy.ModifiedDate;
+                    _expandableListAdapter.SortBy = SortBy.Date;
                     break;
                 case 2:
-                    _expandableListAdapter.SortBy = SortBy.TicketNumber;
+                    _expandableListAdapter.SortBy = SortBy.Item;
                     break;
             }
             _expandableListAdapter.NotifyDataSetChanged();

@@ -316,10 +316,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Notes
                 // Positions follow the order of note_sortby_spinner_values: 0 is oldest and 1 is
                 // newest. Any other position leaves SortBy unchanged but still refreshes the list.
                 case 0:
-                    _expandableListAdapter.SortBy = Android.Enumerations.SortBy.Oldest;
+                    _expandableListAdapter.SortBy = Android.Enumerations.SortBy.Date;
                     break;
                 case 1:
-                    _expandableListAdapter.SortBy = Android.Enumerations.SortBy.Newest;
+                    _expandableListAdapter.SortBy = Android.Enumerations.SortBy.Job;
                     break;
             }
             // This refreshes the list even when the sort order is unchanged, so the adapter

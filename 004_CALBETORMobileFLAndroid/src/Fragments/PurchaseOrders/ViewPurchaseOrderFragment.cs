@@ -231,10 +231,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
             // was but still refreshes the list.
             switch (e.Position)
             {
-                case 0: _viewModel.SortBy = SortBy.RecentlyCreated; break;
-                case 1: _viewModel.SortBy = SortBy.Oldest; break;
-                case 2: _viewModel.SortBy = SortBy.RecentlyModified; break;
-                case 3: _viewModel.SortBy = SortBy.LeastRecentlySModified; break;
+                case 0: _viewModel.SortBy = SortBy.PONumber; break;
+                case 1: _viewModel.SortBy = SortBy.Date; break;
+                case 2: _viewModel.SortBy = SortBy.Job; break;
+                case 3: _viewModel.SortBy = SortBy.Vendor; break;
             }
             _expandableAdapter.NotifyDataSetChanged();
         }

@@ -286,10 +286,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.QuantityComplete
                 // Positions outside 0 and 1 keep the current sort order but still notify the
                 // adapter.
                 case 0:
-                    _expandableListAdapter.SortBy = Enumerations.SortBy.AZ;
+                    _expandableListAdapter.SortBy = Enumerations.SortBy.Job;
                     break;
                 case 1:
-                    _expandableListAdapter.SortBy = Enumerations.SortBy.ZA;
+                    _expandableListAdapter.SortBy = Enumerations.SortBy.Date;
                     break;
             }
             _expandableListAdapter.NotifyDataSetChanged();

@@ -293,10 +293,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.RFC
             switch (e.Position)
             {
                 case 0:
-                    _expandableListAdapter.SortBy = SortBy.DateDesc;
+                    _expandableListAdapter.SortBy = SortBy.Job;
                     break;
                 case 1:
-                    _expandableListAdapter.SortBy = SortBy.DateAsc;
+                    _expandableListAdapter.SortBy = SortBy.Date;
                     break;
             }
 

@@ -269,7 +269,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 
                 // Sort By Group Rule
                 case 1:
-                    _adapter.SortBy = SortBy.GroupRule;
+                    _adapter.SortBy = SortBy.Job;
                     break;
             }
 

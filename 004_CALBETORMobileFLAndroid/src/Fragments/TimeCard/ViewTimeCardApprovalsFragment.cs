@@ -363,7 +363,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             switch (e.Position)
             {
                 case (int)ReviewTimeCardApprovalsActivity.SortType.ByDateThenName:
-                    _adapter.SortBy = SortBy.Day;
+                    _adapter.SortBy = SortBy.Job;
                     break;
                 case (int)ReviewTimeCardApprovalsActivity.SortType.ByNameThenDate:
                     _adapter.SortBy = SortBy.Employee;

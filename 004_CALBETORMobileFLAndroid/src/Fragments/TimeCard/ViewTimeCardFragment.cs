@@ -376,13 +376,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             switch (e.Position)
             {
                 case 0:
-                    _expandableListAdapter.SortBy = SortBy.Status;
+                    _expandableListAdapter.SortBy = SortBy.Job;
                     break;
                 case 1:
                     _expandableListAdapter.SortBy = SortBy.Date;
                     break;
                 case 2:
-                    _expandableListAdapter.SortBy = SortBy.TaskOrder;
+                    _expandableListAdapter.SortBy = SortBy.Employee;
                     break;
             }
 

@@ -359,10 +359,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             switch (e.Position)
             {
                 case 0:
-                    _adapter.SortBy = Enumerations.SortBy.Model;
+                    _adapter.SortBy = Enumerations.SortBy.Job;
                     break;
                 case 1:
-                    _adapter.SortBy = Enumerations.SortBy.Division;
+                    _adapter.SortBy = Enumerations.SortBy.Employee;
                     break;
             }
 

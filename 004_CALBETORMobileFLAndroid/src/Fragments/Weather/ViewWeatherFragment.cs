@@ -362,8 +362,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Weather
             // list is still refreshed.
             switch (e.Position)
             {
-                case 0: _expandableListAdapter.SortBy = SortBy.DATE; break;
-                case 1: _expandableListAdapter.SortBy = SortBy.NAME; break;
+                case 0: _expandableListAdapter.SortBy = SortBy.Date; break;
+                case 1: _expandableListAdapter.SortBy = SortBy.Job; break;
             }
             _expandableListAdapter.NotifyDataSetChanged();
         }
