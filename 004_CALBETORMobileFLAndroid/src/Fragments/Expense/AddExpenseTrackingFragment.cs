@@ -32,7 +32,6 @@ using CALBETOR.Mobile.FL.Android.Activities.Expense;
 using CALBETOR.Mobile.FL.Android.Views.Common.AbstractViews;
 using Newtonsoft.Json;
 using CALBETOR.Mobile.FL.Android.Enumerations;
-using CALBETOR.Mobile.FL.Android.Attributes;
 using CALBETOR.Mobile.FL.Domain.Library.Enums;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
@@ -85,7 +84,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         Timecard _editedExpense;
         AddExpenseViewModel _expenseViewModel;
         bool _loadingEditExpense;
-        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.TimeCard;        
+        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.ExpenseTracking;        
 
         #endregion
 

@@ -4,22 +4,17 @@ using Android.Views;
 using Android.Widget;
 using CALBETOR.Mobile.CrossPlatform.Common.Library;
 using CALBETOR.Mobile.FL.Android.Adapters.Expense;
-using CALBETOR.Mobile.FL.Android.Adapters.Panel;
 using CALBETOR.Mobile.FL.Android.Enumerations;
 using CALBETOR.Mobile.FL.Android.Extensions;
 using CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments;
 using CALBETOR.Mobile.FL.Android.Fragments.Common;
-using CALBETOR.Mobile.FL.Android.Fragments.Panel;
 using CALBETOR.Mobile.FL.Android.Fragments.Settings;
 using CALBETOR.Mobile.FL.Android.Services.Approvals;
 using CALBETOR.Mobile.FL.Android.Services.Expense;
 using CALBETOR.Mobile.FL.Android.Services.Sync;
-using CALBETOR.Mobile.FL.Android.Shared.Constants;
 using CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals;
 using CALBETOR.Mobile.FL.Android.Views.Common;
-using CALBETOR.Mobile.FL.Android.Views.Panel;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.Managers.Mobility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +29,16 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         private enum ArgumentKey
         {
             SortType
+        }
+
+        /// <summary>
+        /// Sort spinner positions, in the order of the sort string array.
+        /// </summary>
+        private enum ExpenseApprovalSortTypes
+        {
+            Label,
+            Date,
+            TotalHours
         }
 
         #endregion
@@ -322,13 +327,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             switch (e.Position)
             {
                 case (int)ExpenseApprovalSortTypes.Label:
-                    _viewModel.SortBy = SortBy.EmployeeName;
+                    _viewModel.SortBy = SortBy.Employee;
                     break;
                 case (int)ExpenseApprovalSortTypes.Date:
-                    _viewModel.SortBy = SortBy.Date;
+                    _viewModel.SortBy = SortBy.Job;
                     break;
                 case (int)ExpenseApprovalSortTypes.TotalHours:
-                    _viewModel.SortBy = SortBy.Duration;
+                    _viewModel.SortBy = SortBy.ExpenseCategory;
                     break;
                 default:
                     break;

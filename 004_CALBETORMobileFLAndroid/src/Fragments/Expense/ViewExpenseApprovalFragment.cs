@@ -20,7 +20,6 @@ using CALBETOR.Mobile.FL.Android.Services.Expense;
 using CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals;
 using CALBETOR.Mobile.FL.Android.Views.Common;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
-using CALBETOR.Mobile.Utilities.ServiceLocatorReflection;
 using Newtonsoft.Json;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
@@ -52,6 +51,19 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         private enum SavedInstanceState
         {
             IsMenuOpen
+        }
+
+        /// <summary>
+        /// Sort spinner positions, in the order of the sort string array.
+        /// </summary>
+        private static class SortTypes
+        {
+            public enum Options
+            {
+                WeekDateSort,
+                GroupingSort,
+                StatusSort
+            }
         }
 
         private enum RequestCode
@@ -428,15 +440,15 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             switch (e.Position)
             {
                 case (int)SortTypes.Options.WeekDateSort:
-                    _adapter.SortBy = SortBy.ExpenseWeekDate;
+                    _adapter.SortBy = SortBy.Job;
                     break;
 
                 case (int)SortTypes.Options.GroupingSort:
-                    _adapter.SortBy = SortBy.ExpenseWeekHourType;
+                    _adapter.SortBy = SortBy.Employee;
                     break;
 
                 case (int)SortTypes.Options.StatusSort:
-                    _adapter.SortBy = SortBy.ExpenseApprovalStatus;
+                    _adapter.SortBy = SortBy.ExpenseCategory;
                     break;
 
                 default:

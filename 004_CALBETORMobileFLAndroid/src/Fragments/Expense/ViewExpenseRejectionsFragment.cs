@@ -21,7 +21,6 @@ using CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals;
 using CALBETOR.Mobile.FL.Android.Views.Common;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using Newtonsoft.Json;
-using Xamarin.Android.DebugServices;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 {
@@ -364,13 +363,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             switch (e.Position)
             {
                 case 0:
-                    _adapter.SortBy = SortBy.PayPeriodAscending;
+                    _adapter.SortBy = SortBy.Date;
                     break;
                 case 1:
-                    _adapter.SortBy = SortBy.PayPeriodDescending;
+                    _adapter.SortBy = SortBy.Employee;
                     break;
                 case 2:
-                    _adapter.SortBy = SortBy.TimecardStatusCode;
+                    _adapter.SortBy = SortBy.ExpenseCategory;
                     break;
             }
 

@@ -3,15 +3,12 @@ using Android.OS;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using CALBETOR.Mobile.CrossPlatform.Common.Library.Oms.Consts;
 using CALBETOR.Mobile.FL.Android.Adapters.Common;
 using CALBETOR.Mobile.FL.Android.Adapters.Materials;
 using CALBETOR.Mobile.FL.Android.Enumerations;
 using CALBETOR.Mobile.FL.Android.Extensions;
 using CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments;
 using CALBETOR.Mobile.FL.Android.Fragments.Common;
-using CALBETOR.Mobile.FL.Android.Fragments.Projects;
-using CALBETOR.Mobile.FL.Android.Services.Attributes;
 using CALBETOR.Mobile.FL.Android.Services.Materials;
 using CALBETOR.Mobile.FL.Android.Utils;
 using CALBETOR.Mobile.FL.Android.Views.Common;
@@ -368,13 +365,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
             switch (e.Position)
             {
                 case 0:
-                    _expandableListAdapter.SortBy = SortBy.CreationDate;
+                    _expandableListAdapter.SortBy = SortBy.Job;
                     break;
                 case 1:
-                    _expandableListAdapter.SortBy = SortBy.ModifiedDate;
+                    _expandableListAdapter.SortBy = SortBy.Date;
                     break;
                 case 2:
-                    _expandableListAdapter.SortBy = SortBy.TicketNumber;
+                    _expandableListAdapter.SortBy = SortBy.Item;
                     break;
             }
             _expandableListAdapter.NotifyDataSetChanged();

@@ -14,7 +14,6 @@ using Android.Support.Design.Widget;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using CALBETOR.Mobile.Common.Services.Service;
 using CALBETOR.Mobile.FL.Android.Activities.Common;
 using CALBETOR.Mobile.FL.Android.Activities.PurchaseOrders;
 using CALBETOR.Mobile.FL.Android.Enumerations;
@@ -85,7 +84,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
         #endregion
 
         #region dialog state
-        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.PurchaseOrders;
+        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.PurchaseOrder;
         #endregion
 
         #region views

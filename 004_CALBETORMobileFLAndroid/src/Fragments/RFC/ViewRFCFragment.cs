@@ -10,7 +10,6 @@ using Android.Views;
 using Android.Widget;
 using CALBETOR.Mobile.FL.Android.Adapters.RFC;
 using CALBETOR.Mobile.FL.Android.Enumerations;
-using CALBETOR.Mobile.FL.Android.Factories.ServiceHandleratorFactory;
 using CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments;
 using CALBETOR.Mobile.FL.Android.Fragments.Common;
 using CALBETOR.Mobile.FL.Android.Services.RFCService;
@@ -294,10 +293,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.RFC
             switch (e.Position)
             {
                 case 0:
-                    _expandableListAdapter.SortBy = SortBy.DateDesc;
+                    _expandableListAdapter.SortBy = SortBy.Job;
                     break;
                 case 1:
-                    _expandableListAdapter.SortBy = SortBy.DateAsc;
+                    _expandableListAdapter.SortBy = SortBy.Date;
                     break;
             }
 

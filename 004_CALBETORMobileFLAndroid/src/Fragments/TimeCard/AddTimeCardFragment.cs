@@ -11,7 +11,6 @@ using Android.Support.Design.Widget;
 using Android.Text;
 using Newtonsoft.Json;
 using CALBETOR.Mobile.FL.Android.Activities.Common;
-using CALBETOR.Mobile.FL.Android.Activities.Settings.Employee;
 using CALBETOR.Mobile.FL.Android.Activities.Settings.Groups;
 using CALBETOR.Mobile.FL.Android.Activities.TimeCard;
 using CALBETOR.Mobile.FL.Android.Enumerations;
@@ -27,7 +26,6 @@ using CALBETOR.Mobile.FL.Android.Shared.InputFilters.TimeCards;
 using CALBETOR.Mobile.FL.Android.ViewModels.Common;
 using CALBETOR.Mobile.FL.Android.ViewModels.TimeCard;
 using CALBETOR.Mobile.FL.Android.Views.Common;
-using CALBETORCommon.PlatformDependencyInjection;
 using R = CALBETOR.Mobile.FL.Android.Resource;
 using CALBETOR.Mobile.FL.Domain.Library.Enums;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
@@ -105,7 +103,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         private Timecard _editedTimeCard;
 
         // This is only being used for User Defaults atm.
-        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.AddTimecard;
+        private const UIFunction UI_FUNCTION_LOCAL = UIFunction.SingleTimecard;
         #endregion
 
         #region Lifecycle

@@ -4,29 +4,16 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using CALBETOR.Mobile.FL.Android.Activities.Base;
 using CALBETOR.Mobile.FL.Android.Activities.Common;
-using CALBETOR.Mobile.FL.Android.Activities.Manager;
-using CALBETOR.Mobile.FL.Android.Activities.Signature;
 using CALBETOR.Mobile.FL.Android.Activities.TimeCard;
-using CALBETOR.Mobile.FL.Android.Activities.WorkTicket;
-using CALBETOR.Mobile.FL.Android.Adapters.Base;
-using CALBETOR.Mobile.FL.Android.Adapters.Manager;
 using CALBETOR.Mobile.FL.Android.Adapters.TimeCard;
-using CALBETOR.Mobile.FL.Android.Adapters.WorkTicket;
-using CALBETOR.Mobile.FL.Android.Constants;
-using CALBETOR.Mobile.FL.Android.Controls.Timecard;
 using CALBETOR.Mobile.FL.Android.Enumerations;
 using CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments;
 using CALBETOR.Mobile.FL.Android.Fragments.Common;
-using CALBETOR.Mobile.FL.Android.Helpers.Common;
-using CALBETOR.Mobile.FL.Android.Models.Common;
 using CALBETOR.Mobile.FL.Android.Services.Approvals;
 using CALBETOR.Mobile.FL.Android.Services.Sync;
-using CALBETOR.Mobile.FL.Android.Services.WorkTicket;
 using CALBETOR.Mobile.FL.Android.Views.Common;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
-using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Settings;
 using Java.Lang;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
@@ -372,10 +359,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             switch (e.Position)
             {
                 case 0:
-                    _adapter.SortBy = Enumerations.SortBy.Model;
+                    _adapter.SortBy = Enumerations.SortBy.Job;
                     break;
                 case 1:
-                    _adapter.SortBy = Enumerations.SortBy.Division;
+                    _adapter.SortBy = Enumerations.SortBy.Employee;
                     break;
             }
 
