@@ -151,13 +151,21 @@ namespace Android.App
             if (!buttonViews.TryGetValue(whichButton, out var b))
             {
                 b = new Button(Context) { Text = buttons[whichButton].Text };
-                b.Click += (s, e) => Invoke(whichButton, whichButton, dismiss: true);
+                // The dialog's own listener: a Click handler the app adds replaces it (and so the dismissal), as on a device.
+                b.SetOnClickListener(new ButtonHandler(() => Invoke(whichButton, whichButton, dismiss: true)));
                 buttonViews[whichButton] = b;
             }
             return b;
         }
 
         public ListView ListView => null;
+
+        sealed class ButtonHandler : Java.Lang.Object, View.IOnClickListener
+        {
+            readonly Action action;
+            public ButtonHandler(Action action) { this.action = action; }
+            public void OnClick(View v) => action();
+        }
 
         void Invoke(int which, int key, bool dismiss)
         {

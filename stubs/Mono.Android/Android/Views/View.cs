@@ -259,8 +259,54 @@ namespace Android.Views
 
         // ------------------------------------------------ events
 
-        public event EventHandler Click;
-        public event EventHandler<LongClickEventArgs> LongClick;
+        /// <summary>
+        /// As in Mono.Android, the Click event and SetOnClickListener share the view's one click listener: handlers added
+        /// to Click join one listener, and SetOnClickListener (or a Click handler added after it) replaces what was there.
+        /// </summary>
+        public event EventHandler Click
+        {
+            add
+            {
+                if (!(clickListener is ClickImplementor impl)) { impl = new ClickImplementor(); clickListener = impl; }
+                impl.Handler += value;
+                Clickable = true;
+            }
+            remove
+            {
+                if (clickListener is ClickImplementor impl) { impl.Handler -= value; if (impl.Handler == null) clickListener = null; }
+            }
+        }
+
+        public event EventHandler<LongClickEventArgs> LongClick
+        {
+            add
+            {
+                if (!(longClickListener is LongClickImplementor impl)) { impl = new LongClickImplementor(); longClickListener = impl; }
+                impl.Handler += value;
+                LongClickable = true;
+            }
+            remove
+            {
+                if (longClickListener is LongClickImplementor impl) { impl.Handler -= value; if (impl.Handler == null) longClickListener = null; }
+            }
+        }
+
+        sealed class ClickImplementor : Java.Lang.Object, IOnClickListener
+        {
+            public EventHandler Handler;
+            public void OnClick(View v) => Handler?.Invoke(v, EventArgs.Empty);
+        }
+
+        sealed class LongClickImplementor : Java.Lang.Object, IOnLongClickListener
+        {
+            public EventHandler<LongClickEventArgs> Handler;
+            public bool OnLongClick(View v)
+            {
+                var e = new LongClickEventArgs(true);
+                Handler?.Invoke(v, e);
+                return e.Handled;
+            }
+        }
         public event EventHandler<TouchEventArgs> Touch;
         public event EventHandler<FocusChangeEventArgs> FocusChange;
         public event EventHandler<KeyEventArgs> KeyPress;
@@ -273,7 +319,7 @@ namespace Android.Views
         public void SetOnFocusChangeListener(IOnFocusChangeListener l) { focusChangeListener = l; }
 
         /// <summary>Host-facing: whether a tap on this view does anything.</summary>
-        public bool HasClickHandler => Click != null || clickListener != null;
+        public bool HasClickHandler => clickListener != null;
         public bool HasOnClickListeners => HasClickHandler;
 
         public virtual bool PerformClick()
@@ -281,17 +327,15 @@ namespace Android.Views
             if (!Enabled) return false;
             var handled = false;
             if (clickListener != null) { clickListener.OnClick(this); handled = true; }
-            if (Click != null) { Click(this, EventArgs.Empty); handled = true; }
             return handled;
         }
 
         /// <summary>Calls the click listeners without the tap's side effects.</summary>
         public bool CallOnClick()
         {
-            var handled = false;
-            if (clickListener != null) { clickListener.OnClick(this); handled = true; }
-            if (Click != null) { Click(this, EventArgs.Empty); handled = true; }
-            return handled;
+            if (clickListener == null) return false;
+            clickListener.OnClick(this);
+            return true;
         }
 
         public virtual bool PerformLongClick()
@@ -299,12 +343,6 @@ namespace Android.Views
             if (!Enabled) return false;
             var handled = false;
             if (longClickListener != null) handled |= longClickListener.OnLongClick(this);
-            if (LongClick != null)
-            {
-                var e = new LongClickEventArgs(true);
-                LongClick(this, e);
-                handled |= e.Handled;
-            }
             return handled;
         }
 
