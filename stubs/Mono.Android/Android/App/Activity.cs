@@ -130,7 +130,6 @@ namespace Android.App
         public virtual LayoutInflater LayoutInflater => LayoutInflater.From(this);
         public virtual MenuInflater MenuInflater => new MenuInflater(this);
         public virtual ActionBar ActionBar => null;
-        public virtual WindowManagerImpl WindowManager => new WindowManagerImpl();
         public virtual View CurrentFocus => contentView?.FindFocus();
         public virtual bool IsChangingConfigurations => false;
         public virtual Android.Content.PM.ScreenOrientation RequestedOrientation { get; set; }

@@ -359,13 +359,9 @@ namespace Android.App
             switch (name)
             {
                 case Context.ConnectivityService: return new Android.Net.ConnectivityManager();
-                case Context.LocationService: return new Android.Locations.LocationManager();
                 case Context.InputMethodService: return new Android.Views.InputMethods.InputMethodManager();
                 case Context.LayoutInflaterService: return Android.Views.LayoutInflater.From(context);
-                case Context.NotificationService: return new NotificationManager();
-                case Context.AlarmService: return new AlarmManager();
                 case Context.AccountService: return Android.Accounts.AccountManager.Get(context);
-                case Context.WindowService: return new Android.Views.WindowManagerImpl();
                 default: return null;
             }
         }

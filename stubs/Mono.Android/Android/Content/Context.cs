@@ -20,19 +20,9 @@ namespace Android.Content
     public class Context : Java.Lang.Object
     {
         public const string ConnectivityService = "connectivity";
-        public const string LocationService = "location";
         public const string InputMethodService = "input_method";
         public const string LayoutInflaterService = "layout_inflater";
-        public const string NotificationService = "notification";
-        public const string AlarmService = "alarm";
-        public const string WindowService = "window";
         public const string AccountService = "account";
-        public const string ClipboardService = "clipboard";
-        public const string VibratorService = "vibrator";
-        public const string TelephonyService = "phone";
-        public const string DownloadService = "download";
-        public const string AudioService = "audio";
-        public const string PowerService = "power";
 
         public Context() { }
         public Context(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }

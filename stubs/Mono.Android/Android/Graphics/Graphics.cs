@@ -1,4 +1,4 @@
-// Stand-in for Android.Graphics (PorterDuff, Canvas, Paint, Rect, Bitmap, BitmapFactory) of Mono.Android, written from the app's callers.
+// Stand-in for Android.Graphics (PorterDuff, Canvas, Rect, Bitmap, BitmapFactory) of Mono.Android, written from the app's callers.
 using System;
 using System.IO;
 
@@ -25,28 +25,11 @@ namespace Android.Graphics
         public float Left; public float Top; public float Right; public float Bottom;
     }
 
-    public class Paint : Java.Lang.Object
-    {
-        public Color Color { get; set; }
-        public float StrokeWidth { get; set; }
-        public bool AntiAlias { get; set; }
-        public float TextSize { get; set; }
-    }
-
     public class Canvas : Java.Lang.Object
     {
         public Canvas() { }
         public Canvas(Bitmap bitmap) { Bitmap = bitmap; }
         public Bitmap Bitmap { get; }
-        public virtual void DrawColor(Color color) { }
-        public virtual void DrawRect(RectF rect, Paint paint) { }
-        public virtual void DrawRect(Rect rect, Paint paint) { }
-        public virtual void DrawRect(float left, float top, float right, float bottom, Paint paint) { }
-        public virtual void DrawText(string text, float x, float y, Paint paint) { }
-        public virtual void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) { }
-        public virtual int Save() => 1;
-        public virtual void Restore() { }
-        public virtual void ClipRect(float left, float top, float right, float bottom) { }
     }
 
     /// <summary>A bitmap keeps its encoded bytes (when it came from a file or stream) and its size; nothing is decoded or drawn.</summary>

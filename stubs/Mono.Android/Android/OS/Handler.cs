@@ -1,4 +1,4 @@
-// Stand-in for Android.OS.Handler / Looper / Build / IBinder / SystemClock of Mono.Android: handlers post to the host's UI thread.
+// Stand-in for Android.OS.Handler / Looper / Build / IBinder / Environment / Process of Mono.Android: handlers post to the host's UI thread.
 using System;
 using Android.App;
 using Android.Runtime;
@@ -85,13 +85,6 @@ namespace Android.OS
         }
     }
 
-    public static class SystemClock
-    {
-        public static long ElapsedRealtime() => AndroidHost.UptimeMillis;
-        public static long UptimeMillis() => AndroidHost.UptimeMillis;
-        public static void Sleep(long ms) => System.Threading.Thread.Sleep((int)ms);
-    }
-
     public class Environment : Java.Lang.Object
     {
         public const string DirectoryPictures = "Pictures";
@@ -114,8 +107,6 @@ namespace Android.OS
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) => AndroidHost.DataFile(System.IO.Path.Combine("sdcard", type ?? ""));
         public static Java.IO.File DataDirectory => AndroidHost.DataFile("data");
     }
-
-    public class AsyncTask : Java.Lang.Object { }
 
     public class Process : Java.Lang.Object
     {

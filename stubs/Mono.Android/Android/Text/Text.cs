@@ -17,7 +17,7 @@ namespace Android.Text
         TextFlagAutoComplete = 65536, TextFlagMultiLine = 131072, TextFlagImeMultiLine = 262144, TextFlagNoSuggestions = 524288,
         TextVariationUri = 16, TextVariationEmailAddress = 32, TextVariationEmailSubject = 48, TextVariationShortMessage = 64,
         TextVariationLongMessage = 80, TextVariationPersonName = 96, TextVariationPostalAddress = 112, TextVariationPassword = 128,
-        TextVariationVisiblePassword = 144, TextVariationWebEditText = 160, TextVariationFilter = 176, TextVariationPhonetic = 192,
+        TextVariationVisiblePassword = 144, TextVariationWebEditText = 160, TextVariationWebPassword = 224, TextVariationFilter = 176, TextVariationPhonetic = 192,
         NumberFlagSigned = 4096, NumberFlagDecimal = 8192, NumberVariationPassword = 16,
         DatetimeVariationDate = 16, DatetimeVariationTime = 32,
     }
@@ -138,15 +138,6 @@ namespace Android.Text
         }
     }
 
-    public class InputFilterAllCaps : Java.Lang.Object, IInputFilter
-    {
-        public ICharSequence FilterFormatted(ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend)
-        {
-            var s = source.ToString().Substring(start, end - start);
-            return s.Any(char.IsLower) ? new Java.Lang.String(s.ToUpperInvariant()) : null;
-        }
-    }
-
     public interface ITextWatcher : IJavaObject
     {
         void AfterTextChanged(IEditable s);
@@ -172,12 +163,5 @@ namespace Android.Text
         public IEditable Editable { get; }
     }
 
-    public static class TextUtils
-    {
-        public static bool IsEmpty(string str) => string.IsNullOrEmpty(str);
-        public static bool IsEmpty(ICharSequence str) => str == null || str.Length() == 0;
-        public static string Join(string delimiter, IEnumerable<object> tokens) => string.Join(delimiter, tokens);
-        public static bool Equals(string a, string b) => a == b;
-        public enum TruncateAt { Start, Middle, End, Marquee }
-    }
+
 }

@@ -98,16 +98,5 @@ namespace Android.Util
         public Java.Lang.Object ValueAt(int index) => map[KeyAt(index)];
     }
 
-    public class SparseBooleanArray : Java.Lang.Object
-    {
-        readonly SortedDictionary<int, bool> map = new SortedDictionary<int, bool>();
-        public void Put(int key, bool value) => map[key] = value;
-        public bool Get(int key) => map.TryGetValue(key, out var v) && v;
-        public bool Get(int key, bool valueIfKeyNotFound) => map.TryGetValue(key, out var v) ? v : valueIfKeyNotFound;
-        public void Delete(int key) => map.Remove(key);
-        public int Size() => map.Count;
-        public void Clear() => map.Clear();
-        public int KeyAt(int index) { int i = 0; foreach (var k in map.Keys) if (i++ == index) return k; throw new IndexOutOfRangeException(); }
-        public bool ValueAt(int index) => map[KeyAt(index)];
-    }
+
 }

@@ -20,22 +20,6 @@ namespace Android.Views
         Start = 8388611, End = 8388613, FillHorizontal = 7, FillVertical = 112, Fill = 119,
     }
 
-    public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, Outside = 4 }
-
-    public class MotionEvent : Java.Lang.Object
-    {
-        public MotionEvent(MotionEventActions action, float x, float y) { Action = action; ActionMasked = action; X = x; Y = y; }
-        public MotionEventActions Action { get; }
-        public MotionEventActions ActionMasked { get; }
-        public float X { get; }
-        public float Y { get; }
-        public float RawX => X;
-        public float RawY => Y;
-        public float GetX() => X;
-        public float GetY() => Y;
-        public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, x, y);
-    }
-
     public interface IViewParent : IJavaObject
     {
         IViewParent Parent { get; }
@@ -51,7 +35,6 @@ namespace Android.Views
         bool focused;
         IOnClickListener clickListener;
         IOnLongClickListener longClickListener;
-        IOnTouchListener touchListener;
         IOnFocusChangeListener focusChangeListener;
 
         public View(Context context) { this.context = context; }
@@ -164,11 +147,6 @@ namespace Android.Views
         public virtual void RequestLayout() { }
         public virtual void ForceLayout() { }
         public virtual void BringToFront() { }
-        public ViewTreeObserver ViewTreeObserver => viewTreeObserver ??= new ViewTreeObserver();
-        ViewTreeObserver viewTreeObserver;
-        public ViewPropertyAnimator Animate() => new ViewPropertyAnimator(this);
-        public virtual void StartAnimation(Android.Views.Animations.Animation animation) { }
-        public virtual void ClearAnimation() { }
 
         public static class MeasureSpec
         {
@@ -307,14 +285,12 @@ namespace Android.Views
                 return e.Handled;
             }
         }
-        public event EventHandler<TouchEventArgs> Touch;
         public event EventHandler<FocusChangeEventArgs> FocusChange;
         public event EventHandler<KeyEventArgs> KeyPress;
         public event EventHandler<LayoutChangeEventArgs> LayoutChange;
 
         public void SetOnClickListener(IOnClickListener l) { clickListener = l; Clickable = true; }
         public void SetOnLongClickListener(IOnLongClickListener l) { longClickListener = l; LongClickable = true; }
-        public void SetOnTouchListener(IOnTouchListener l) { touchListener = l; }
         public IOnFocusChangeListener OnFocusChangeListener { get => focusChangeListener; set => focusChangeListener = value; }
         public void SetOnFocusChangeListener(IOnFocusChangeListener l) { focusChangeListener = l; }
 
@@ -346,20 +322,6 @@ namespace Android.Views
             return handled;
         }
 
-        public virtual bool DispatchTouchEvent(MotionEvent e)
-        {
-            if (touchListener != null && touchListener.OnTouch(this, e)) return true;
-            if (Touch != null)
-            {
-                var args = new TouchEventArgs(true, e);
-                Touch(this, args);
-                if (args.Handled) return true;
-            }
-            return OnTouchEvent(e);
-        }
-
-        public virtual bool OnTouchEvent(MotionEvent e) => false;
-
         public virtual bool DispatchKeyEvent(KeyEvent e)
         {
             if (KeyPress != null)
@@ -381,7 +343,6 @@ namespace Android.Views
 
         public interface IOnClickListener : IJavaObject { void OnClick(View v); }
         public interface IOnLongClickListener : IJavaObject { bool OnLongClick(View v); }
-        public interface IOnTouchListener : IJavaObject { bool OnTouch(View v, MotionEvent e); }
         public interface IOnFocusChangeListener : IJavaObject { void OnFocusChange(View v, bool hasFocus); }
         public interface IOnKeyListener : IJavaObject { bool OnKey(View v, Keycode keyCode, KeyEvent e); }
 
@@ -389,13 +350,6 @@ namespace Android.Views
         {
             public LongClickEventArgs(bool handled) { Handled = handled; }
             public bool Handled { get; set; }
-        }
-
-        public class TouchEventArgs : EventArgs
-        {
-            public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; }
-            public bool Handled { get; set; }
-            public MotionEvent Event { get; }
         }
 
         public class FocusChangeEventArgs : EventArgs
@@ -428,53 +382,11 @@ namespace Android.Views
         public IParcelable SuperState { get; }
         sealed class EmptyAbsSavedState : AbsSavedState { }
     }
-
-    public class ViewTreeObserver : Java.Lang.Object
-    {
-        public event EventHandler GlobalLayout;
-        public bool IsAlive => true;
-        public void AddOnGlobalLayoutListener(IOnGlobalLayoutListener l) { }
-        public void RemoveOnGlobalLayoutListener(IOnGlobalLayoutListener l) { }
-        public void RemoveGlobalOnLayoutListener(IOnGlobalLayoutListener l) { }
-        public interface IOnGlobalLayoutListener : IJavaObject { void OnGlobalLayout(); }
-    }
-
-    public class ViewPropertyAnimator : Java.Lang.Object
-    {
-        readonly View view;
-        internal ViewPropertyAnimator(View view) { this.view = view; }
-        public ViewPropertyAnimator Alpha(float value) { view.Alpha = value; return this; }
-        public ViewPropertyAnimator TranslationX(float value) { view.TranslationX = value; return this; }
-        public ViewPropertyAnimator TranslationY(float value) { view.TranslationY = value; return this; }
-        public ViewPropertyAnimator Rotation(float value) { view.Rotation = value; return this; }
-        public ViewPropertyAnimator ScaleX(float value) { view.ScaleX = value; return this; }
-        public ViewPropertyAnimator ScaleY(float value) { view.ScaleY = value; return this; }
-        public ViewPropertyAnimator SetDuration(long duration) => this;
-        public ViewPropertyAnimator SetStartDelay(long delay) => this;
-        public ViewPropertyAnimator WithEndAction(Java.Lang.IRunnable runnable) { AndroidHost.Post(runnable.Run); return this; }
-        public ViewPropertyAnimator WithEndAction(Action action) { AndroidHost.Post(action); return this; }
-        public void Start() { }
-        public void Cancel() { }
-    }
 }
 
 namespace Android.OS
 {
     public sealed class Parcel : Java.Lang.Object { }
-}
-
-namespace Android.Views.Animations
-{
-    public class Animation : Java.Lang.Object
-    {
-        public long Duration { get; set; }
-        public bool FillAfter { get; set; }
-    }
-
-    public static class AnimationUtils
-    {
-        public static Animation LoadAnimation(Android.Content.Context context, int id) => new Animation();
-    }
 }
 
 namespace Android.Views

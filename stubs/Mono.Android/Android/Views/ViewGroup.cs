@@ -97,7 +97,6 @@ namespace Android.Views
             foreach (var c in children) c.RestoreHierarchyState(container);
         }
 
-        public virtual bool OnInterceptTouchEvent(MotionEvent ev) => false;
         public virtual void RequestDisallowInterceptTouchEvent(bool disallowIntercept) { }
         public virtual bool ShouldDelayChildPressedState() => false;
 
@@ -139,41 +138,10 @@ namespace Android.Views
         void RemoveView(View view);
         void UpdateViewLayout(View view, ViewGroup.LayoutParams @params);
     }
-
-    public interface IWindowManager : IViewManager { }
-
-    public class WindowManagerImpl : Java.Lang.Object, IWindowManager
-    {
-        public Display DefaultDisplay => new Display();
-        public void AddView(View view, ViewGroup.LayoutParams @params) { }
-        public void RemoveView(View view) { }
-        public void UpdateViewLayout(View view, ViewGroup.LayoutParams @params) { }
-    }
-
-    public class Display : Java.Lang.Object
-    {
-        public void GetMetrics(DisplayMetrics outMetrics)
-        {
-            var m = Android.App.AndroidHost.Device.DisplayMetrics;
-            outMetrics.Density = m.Density; outMetrics.WidthPixels = m.WidthPixels; outMetrics.HeightPixels = m.HeightPixels;
-            outMetrics.ScaledDensity = m.ScaledDensity; outMetrics.DensityDpi = m.DensityDpi; outMetrics.Xdpi = m.Xdpi; outMetrics.Ydpi = m.Ydpi;
-        }
-        public void GetSize(Android.Graphics.Point outSize) { var m = Android.App.AndroidHost.Device.DisplayMetrics; outSize.X = m.WidthPixels; outSize.Y = m.HeightPixels; }
-        public int Width => Android.App.AndroidHost.Device.DisplayMetrics.WidthPixels;
-        public int Height => Android.App.AndroidHost.Device.DisplayMetrics.HeightPixels;
-    }
 }
 
 namespace Android.Graphics
 {
-    public class Point : Java.Lang.Object
-    {
-        public Point() { }
-        public Point(int x, int y) { X = x; Y = y; }
-        public int X;
-        public int Y;
-    }
-
     public class PointF : Java.Lang.Object
     {
         public PointF() { }

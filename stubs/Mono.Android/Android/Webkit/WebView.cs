@@ -70,16 +70,10 @@ namespace Android.Webkit
         public string ReasonPhrase { get; internal set; }
     }
 
-    public class WebChromeClient : Java.Lang.Object
-    {
-        public virtual void OnProgressChanged(WebView view, int newProgress) { }
-    }
-
     public class WebView : ViewGroup
     {
         static readonly HttpClient http = new HttpClient();
         WebViewClient client;
-        WebChromeClient chromeClient;
         int loadGeneration;
 
         public WebView(Context context) : base(context) { }
@@ -97,7 +91,6 @@ namespace Android.Webkit
         public string LoadError { get; private set; }
 
         public void SetWebViewClient(WebViewClient value) => client = value;
-        public void SetWebChromeClient(WebChromeClient value) => chromeClient = value;
         public WebViewClient WebViewClient => client;
 
         public void LoadUrl(string url) => LoadUrl(url, null);
@@ -143,7 +136,6 @@ namespace Android.Webkit
                         client?.OnReceivedError(this, ClientError.Connect, error, url);
                     else if (status >= 400)
                         client?.OnReceivedHttpError(this, null, new WebResourceResponse("text/html", "utf-8", null) { StatusCode = status });
-                    chromeClient?.OnProgressChanged(this, 100);
                     client?.OnPageFinished(this, url);
                     AndroidHost.OnScreenChanged();
                 });
@@ -189,12 +181,4 @@ namespace Android.Webkit
 
     public class WebBackForwardList : Java.Lang.Object { }
 
-    public class CookieManager : Java.Lang.Object
-    {
-        public static CookieManager Instance { get; } = new CookieManager();
-        public void SetAcceptCookie(bool accept) { }
-        public void RemoveAllCookies(IValueCallback callback) { }
-    }
-
-    public interface IValueCallback : IJavaObject { void OnReceiveValue(Java.Lang.Object value); }
 }

@@ -390,14 +390,6 @@ namespace Android.Widget
         public void SetFooterDividersEnabled(bool footerDividersEnabled) => FooterDividersEnabled = footerDividersEnabled;
     }
 
-    public class GridView : AbsListView
-    {
-        public GridView(Context context) : base(context) { }
-        public GridView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int NumColumns { get; set; }
-        public void SetNumColumns(int numColumns) => NumColumns = numColumns;
-    }
-
     /// <summary>
     /// As on a device, a selection change (a new adapter selects its first item; SetSelection) is reported to the listeners
     /// once, on the UI thread right after the change, and only if it differs from the last one reported.

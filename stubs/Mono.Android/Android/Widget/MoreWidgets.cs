@@ -97,8 +97,6 @@ namespace Android.Widget
         public View CurrentView => GetChildAt(displayed);
         public virtual void ShowNext() => DisplayedChild = displayed + 1;
         public virtual void ShowPrevious() => DisplayedChild = displayed - 1;
-        public Android.Views.Animations.Animation InAnimation { get; set; }
-        public Android.Views.Animations.Animation OutAnimation { get; set; }
 
         public override void AddView(View child, int index, ViewGroup.LayoutParams @params)
         {

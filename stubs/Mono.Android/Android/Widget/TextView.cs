@@ -15,9 +15,6 @@ using Java.Lang;
 
 namespace Android.Widget
 {
-    [Flags]
-    public enum PaintFlags { UnderlineText = 8, StrikeThruText = 16, FakeBoldText = 32, AntiAlias = 1 }
-
     public class TextView : View
     {
         readonly SpannableStringBuilder editable = new SpannableStringBuilder();
@@ -102,52 +99,42 @@ namespace Android.Widget
         public void SetHint(int resid) => Hint = Context.GetString(resid);
 
         public virtual string Error { get; set; }
-        public ICharSequence ErrorFormatted { get => Error == null ? null : new Java.Lang.String(Error); set => Error = value?.ToString(); }
         public void SetError(string error, Drawable icon) => Error = error;
         public void SetError(ICharSequence error, Drawable icon) => Error = error?.ToString();
 
-        public virtual InputTypes InputType { get; set; } = InputTypes.ClassText;
+        InputTypes inputType = InputTypes.ClassText;
+
+        /// <summary>As on a device, a password variation shows the text as dots (TransformationMethod).</summary>
+        public virtual InputTypes InputType
+        {
+            get => inputType;
+            set
+            {
+                inputType = value;
+                var variation = (int)value & 0xff0;
+                var isClass = (int)value & 0xf;
+                var password = isClass == (int)InputTypes.ClassText && (variation == (int)InputTypes.TextVariationPassword || variation == (int)InputTypes.TextVariationWebPassword) ||
+                               isClass == (int)InputTypes.ClassNumber && variation == (int)InputTypes.NumberVariationPassword;
+                TransformationMethod = password ? Android.Text.Method.PasswordTransformationMethod.Instance : null;
+            }
+        }
         public virtual ImeAction ImeOptions { get; set; }
         public virtual GravityFlags Gravity { get; set; }
-        public virtual float TextSize { get; set; } = 14f;
-        public void SetTextSize(ComplexUnitType unit, float size) => TextSize = size;
         public int CurrentTextColor { get; private set; } = unchecked((int)0xFF000000);
         public ColorStateList TextColors { get; private set; }
         public void SetTextColor(Color color) { CurrentTextColor = color.ToArgb(); TextColors = ColorStateList.ValueOf(color); }
         public void SetTextColor(ColorStateList colors) { TextColors = colors; CurrentTextColor = colors?.DefaultColor ?? CurrentTextColor; }
-        public void SetHintTextColor(Color color) { }
-        public Typeface Typeface { get; set; }
-        public void SetTypeface(Typeface tf, TypefaceStyle style) { Typeface = tf; TypefaceStyle = style; }
-        public void SetTypeface(Typeface tf) { Typeface = tf; }
-        public TypefaceStyle TypefaceStyle { get; private set; }
-        public void SetTextAppearance(int resId) { }
-        public void SetTextAppearance(Context context, int resId) { }
-        public virtual PaintFlags PaintFlags { get; set; }
         public virtual int MaxLines { get; set; } = int.MaxValue;
         public void SetMaxLines(int maxLines) => MaxLines = maxLines;
-        public void SetLines(int lines) { }
-        public void SetMinLines(int lines) { }
         public void SetSingleLine() { MaxLines = 1; }
         public void SetSingleLine(bool singleLine) { if (singleLine) MaxLines = 1; }
         public void SetHorizontallyScrolling(bool whether) { }
-        public TextUtils.TruncateAt Ellipsize { get; set; }
-        public void SetEllipsize(TextUtils.TruncateAt where) => Ellipsize = where;
-        public bool AllCaps { get; set; }
-        public void SetAllCaps(bool allCaps) => AllCaps = allCaps;
-        public Android.Text.Method.IMovementMethod MovementMethod { get; set; }
         public Android.Text.Method.ITransformationMethod TransformationMethod { get; set; }
-        public virtual bool CursorVisible { get; set; } = true;
-        public virtual int LineCount => Text.Split('\n').Length;
         public void SetCompoundDrawablesWithIntrinsicBounds(int left, int top, int right, int bottom) { CompoundDrawables = new[] { left, top, right, bottom }; }
         public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom) { }
-        public void SetCompoundDrawables(Drawable left, Drawable top, Drawable right, Drawable bottom) { }
         public int[] CompoundDrawables { get; private set; } = new int[4];
-        public int CompoundDrawablePadding { get; set; }
-        public int[] GetCompoundDrawablesResources() => CompoundDrawables;
         /// <summary>Host-facing: the links Linkify found in the text.</summary>
         public System.Collections.Generic.IList<string> Links { get; set; } = new System.Collections.Generic.List<string>();
-        public bool TextIsSelectable { get; set; }
-        public void SetTextIsSelectable(bool selectable) => TextIsSelectable = selectable;
 
         /// <summary>Host-facing: the keyboard's action key (done/next/go …): raises EditorAction.</summary>
         public bool OnEditorAction(ImeAction actionCode)
@@ -241,7 +228,6 @@ namespace Android.Widget
         public void SetSelection(int index) { SelectionStart = SelectionEnd = Math.Max(0, Math.Min(index, Length())); }
         public void SetSelection(int start, int stop) { SelectionStart = start; SelectionEnd = stop; }
         public void SelectAll() { SelectionStart = 0; SelectionEnd = Length(); }
-        public void ExtendSelection(int index) { SelectionEnd = index; }
 
         /// <summary>Host-facing: types text as a keyboard does, one character at a time at the cursor (filters see each keystroke).</summary>
         public void Type(string text)
@@ -272,38 +258,14 @@ namespace Android.Widget
     }
 }
 
-namespace Android.Graphics
-{
-    public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
-
-    public sealed class Typeface : Java.Lang.Object
-    {
-        Typeface(string family, TypefaceStyle style) { Family = family; Style = style; }
-        public string Family { get; }
-        public TypefaceStyle Style { get; }
-        public bool IsBold => (Style & TypefaceStyle.Bold) != 0;
-        public static Typeface Default => new Typeface("sans-serif", TypefaceStyle.Normal);
-        public static Typeface DefaultBold => new Typeface("sans-serif", TypefaceStyle.Bold);
-        public static Typeface SansSerif => new Typeface("sans-serif", TypefaceStyle.Normal);
-        public static Typeface Monospace => new Typeface("monospace", TypefaceStyle.Normal);
-        public static Typeface Create(string familyName, TypefaceStyle style) => new Typeface(familyName, style);
-        public static Typeface Create(Typeface family, TypefaceStyle style) => new Typeface(family?.Family, style);
-        public static Typeface CreateFromAsset(Android.Content.Res.AssetManager mgr, string path) => new Typeface(path, TypefaceStyle.Normal);
-    }
-}
-
 namespace Android.Text.Method
 {
-    public interface IMovementMethod : Android.Runtime.IJavaObject { }
     public interface ITransformationMethod : Android.Runtime.IJavaObject { }
-    public class LinkMovementMethod : Java.Lang.Object, IMovementMethod { public static IMovementMethod Instance => new LinkMovementMethod(); }
-    public class ScrollingMovementMethod : Java.Lang.Object, IMovementMethod { }
-    public class PasswordTransformationMethod : Java.Lang.Object, ITransformationMethod { public static PasswordTransformationMethod Instance => new PasswordTransformationMethod(); }
-    public class HideReturnsTransformationMethod : Java.Lang.Object, ITransformationMethod { public static HideReturnsTransformationMethod Instance => new HideReturnsTransformationMethod(); }
-    public class DigitsKeyListener : Java.Lang.Object
+
+    /// <summary>Shows a field's text as dots (a password input type sets it).</summary>
+    public class PasswordTransformationMethod : Java.Lang.Object, ITransformationMethod
     {
-        public static DigitsKeyListener GetInstance(string accepted) => new DigitsKeyListener();
-        public static DigitsKeyListener GetInstance(bool sign, bool @decimal) => new DigitsKeyListener();
+        public static PasswordTransformationMethod Instance { get; } = new PasswordTransformationMethod();
     }
 }
 

@@ -150,23 +150,6 @@ namespace Android.Widget
         public string TextOff { get; set; }
     }
 
-    public class ToggleButton : CompoundButton
-    {
-        public ToggleButton(Context context) : base(context) { }
-        public ToggleButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected ToggleButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public string TextOn { get; set; }
-        public string TextOff { get; set; }
-    }
-
-    public class CheckedTextView : TextView, ICheckable
-    {
-        public CheckedTextView(Context context) : base(context) { }
-        public CheckedTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public bool Checked { get; set; }
-        public void Toggle() => Checked = !Checked;
-    }
-
     public class LinearLayout : ViewGroup
     {
         public LinearLayout(Context context) : base(context) { }
@@ -342,9 +325,5 @@ namespace Android.Widget
         public void SetProgress(int value, bool animate) => Progress = value;
     }
 
-    public class Space : View
-    {
-        public Space(Context context) : base(context) { }
-        public Space(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
+
 }

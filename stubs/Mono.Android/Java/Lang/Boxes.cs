@@ -71,14 +71,6 @@ namespace Java.Lang
         void Run();
     }
 
-    public class Runnable : Object, IRunnable
-    {
-        readonly Action action;
-        public Runnable() { }
-        public Runnable(Action handler) { action = handler; }
-        public virtual void Run() => action?.Invoke();
-    }
-
     public class Throwable : System.Exception
     {
         public Throwable() { }

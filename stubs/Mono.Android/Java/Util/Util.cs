@@ -1,4 +1,4 @@
-// Stand-in for Java.Util of Mono.Android (Locale, ArrayList, Date, UUID as used), written from the app's callers.
+// Stand-in for Java.Util of Mono.Android (ArrayList as used), written from the app's callers.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -6,21 +6,6 @@ using System.Globalization;
 
 namespace Java.Util
 {
-    public sealed class Locale : Java.Lang.Object
-    {
-        readonly CultureInfo culture;
-        public Locale(string language) { culture = CultureInfo.GetCultureInfo(language); }
-        public Locale(string language, string country) { culture = CultureInfo.GetCultureInfo(language + "-" + country); }
-        Locale(CultureInfo culture) { this.culture = culture; }
-        public static Locale Default => new Locale(CultureInfo.CurrentCulture);
-        public static Locale Us => new Locale(CultureInfo.GetCultureInfo("en-US"));
-        public static Locale English => new Locale(CultureInfo.GetCultureInfo("en"));
-        public string Language => culture.TwoLetterISOLanguageName;
-        public string Country => culture.Name.Contains("-") ? culture.Name.Substring(culture.Name.IndexOf('-') + 1) : string.Empty;
-        public string DisplayName => culture.DisplayName;
-        public override string ToString() => culture.Name.Replace('-', '_');
-    }
-
     public class ArrayList : Java.Lang.Object, IList, Java.Lang.IIterable
     {
         readonly List<object> items = new List<object>();
@@ -49,19 +34,5 @@ namespace Java.Util
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
-    public class Date : Java.Lang.Object
-    {
-        public Date() { Time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); }
-        public Date(long time) { Time = time; }
-        public long Time { get; set; }
-    }
 
-    public sealed class UUID : Java.Lang.Object
-    {
-        readonly Guid guid;
-        UUID(Guid g) { guid = g; }
-        public static UUID RandomUUID() => new UUID(Guid.NewGuid());
-        public static UUID FromString(string name) => new UUID(Guid.Parse(name));
-        public override string ToString() => guid.ToString();
-    }
 }

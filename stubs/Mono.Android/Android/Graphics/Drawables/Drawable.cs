@@ -22,6 +22,9 @@ namespace Android.Graphics.Drawables
     {
         public ResourceDrawable(int resourceId) { ResourceId = resourceId; }
         public int ResourceId { get; }
+        /// <summary>An icon's size: 24dp on the device's screen.</summary>
+        public override int IntrinsicWidth => (int)(24 * Android.App.AndroidHost.Device.DisplayMetrics.Density);
+        public override int IntrinsicHeight => IntrinsicWidth;
         public override string ToString() => Android.Content.Res.ResourceTable.EntryName(ResourceId);
     }
 
@@ -30,17 +33,6 @@ namespace Android.Graphics.Drawables
         public ColorDrawable() { }
         public ColorDrawable(Color color) { Color = color; }
         public Color Color { get; set; }
-    }
-
-    public class GradientDrawable : Drawable
-    {
-        public void SetColor(int argb) { Color = new Color(argb); }
-        public void SetStroke(int width, Color color) { StrokeWidth = width; StrokeColor = color; }
-        public void SetCornerRadius(float radius) { CornerRadius = radius; }
-        public Color Color { get; private set; }
-        public int StrokeWidth { get; private set; }
-        public Color StrokeColor { get; private set; }
-        public float CornerRadius { get; private set; }
     }
 
     public class BitmapDrawable : Drawable
