@@ -10,38 +10,18 @@ namespace Android.Content
     public enum ActivityFlags
     {
         NoHistory = 0x40000000,
-        SingleTop = 0x20000000,
         NewTask = 0x10000000,
-        MultipleTask = 0x08000000,
         ClearTop = 0x04000000,
-        ForwardResult = 0x02000000,
-        NoAnimation = 0x00010000,
-        ReorderToFront = 0x00020000,
         ClearTask = 0x00008000,
         GrantReadUriPermission = 0x00000001,
-        GrantWriteUriPermission = 0x00000002,
     }
 
     public class Intent : Java.Lang.Object, IParcelable
     {
         public const string ActionView = "android.intent.action.VIEW";
-        public const string ActionSend = "android.intent.action.SEND";
         public const string ActionGetContent = "android.intent.action.GET_CONTENT";
-        public const string ActionPick = "android.intent.action.PICK";
-        public const string ActionOpenDocument = "android.intent.action.OPEN_DOCUMENT";
         public const string ActionMain = "android.intent.action.MAIN";
-        public const string ActionDial = "android.intent.action.DIAL";
-        public const string ActionCall = "android.intent.action.CALL";
-        public const string ActionSendto = "android.intent.action.SENDTO";
-        public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
-        public const string CategoryLauncher = "android.intent.category.LAUNCHER";
-        public const string CategoryDefault = "android.intent.category.DEFAULT";
-        public const string CategoryOpenable = "android.intent.category.OPENABLE";
-        public const string CategoryHome = "android.intent.category.HOME";
         public const string ExtraStream = "android.intent.extra.STREAM";
-        public const string ExtraText = "android.intent.extra.TEXT";
-        public const string ExtraSubject = "android.intent.extra.SUBJECT";
-        public const string ExtraEmail = "android.intent.extra.EMAIL";
         public const string ExtraAllowMultiple = "android.intent.extra.ALLOW_MULTIPLE";
         public const string ExtraMimeTypes = "android.intent.extra.MIME_TYPES";
         public const string ExtraTitle = "android.intent.extra.TITLE";
