@@ -64,24 +64,16 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
-        Base = 1, IceCreamSandwich = 14, JellyBean = 16, JellyBeanMr1 = 17, JellyBeanMr2 = 18, Kitkat = 19, Lollipop = 21, LollipopMr1 = 22,
-        M = 23, N = 24, NMr1 = 25, O = 26, OMr1 = 27, P = 28, Q = 29, R = 30, S = 31, SV2 = 32, Tiramisu = 33,
+        Base = 1, Lollipop = 21, M = 23, N = 24, O = 26, P = 28,
     }
 
+    /// <summary>The device's Android version.</summary>
     public static class Build
     {
-        public static string Manufacturer => "Device";
-        public static string Model => "Stand-in";
-        public static string Brand => "Device";
-        public static string Device => "standin";
-        public static string Product => "standin";
-        public static string Serial => "0";
-        public static string Id => "0";
         public static class VERSION
         {
             public static BuildVersionCodes SdkInt => BuildVersionCodes.P;
             public static string Release => "9";
-            public static string Sdk => "28";
         }
     }
 
