@@ -32,6 +32,7 @@ namespace Android.Accounts
         static readonly List<Account> accounts = new List<Account>();
         static readonly AccountManager instance = new AccountManager();
         public static AccountManager Get(Context context) => instance;
+        internal static void Reset() { lock (accounts) accounts.Clear(); }
         public bool AddAccountExplicitly(Account account, string password, Bundle userdata)
         {
             lock (accounts) { if (accounts.Contains(account)) return false; accounts.Add(account); return true; }

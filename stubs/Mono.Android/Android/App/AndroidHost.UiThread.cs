@@ -21,7 +21,6 @@ namespace Android.App
         static readonly List<Message> queue = new List<Message>();
         static long seq;
         static int running;
-        static int outstanding;
         static readonly List<Task> tracked = new List<Task>();
         static Thread uiThread;
         static UiSynchronizationContext uiContext;
@@ -119,6 +118,21 @@ namespace Android.App
             }
         }
 
+        /// <summary>Drops every queued action (a new session starts with an empty queue).</summary>
+        static void ClearQueue()
+        {
+            lock (queueGate)
+            {
+                queue.Clear();
+                tracked.Clear();
+                Monitor.PulseAll(queueGate);
+            }
+            // Async work the last session left running counts against its own context, not the new one's.
+            var fresh = new UiSynchronizationContext();
+            Run(() => SynchronizationContext.SetSynchronizationContext(fresh));
+            uiContext = fresh;
+        }
+
         /// <summary>Removes queued actions posted with this token (or this action).</summary>
         public static void RemoveCallbacks(object token)
         {
@@ -178,7 +192,7 @@ namespace Android.App
                 while (true)
                 {
                     var now = clock.ElapsedMilliseconds;
-                    var busy = running > 0 || outstanding > 0 || tracked.Count > 0 ||
+                    var busy = running > 0 || uiContext.Outstanding > 0 || tracked.Count > 0 ||
                                queue.Any(m => m.Due <= now + delayedHorizonMillis);
                     if (!busy)
                     {
@@ -196,6 +210,11 @@ namespace Android.App
 
         sealed class UiSynchronizationContext : SynchronizationContext
         {
+            int outstanding;
+
+            /// <summary>Async void methods started on the UI thread that have not ended.</summary>
+            public int Outstanding { get { lock (queueGate) return outstanding; } }
+
             public override void Post(SendOrPostCallback d, object state) => AndroidHost.Post(() => d(state));
 
             public override void Send(SendOrPostCallback d, object state) => Run(() => d(state));

@@ -50,6 +50,7 @@ namespace Android.App
         /// </summary>
         public static void Initialize(Assembly appAssembly, string dataDirectory)
         {
+            ResetSession();
             AppAssembly = appAssembly;
             dataDir = Path.GetFullPath(dataDirectory ?? "device-data");
             Directory.CreateDirectory(dataDir);
@@ -59,6 +60,39 @@ namespace Android.App
             ResourceTable.Load(ResourceClass, Path.Combine(assemblyDir, "Resources"));
             Manifest.Load(appAssembly, Path.Combine(assemblyDir, "Properties", "AndroidManifest.xml"));
             EnsureUiThread();
+        }
+
+        /// <summary>
+        /// A new device session starts from a switched-off device: what the last app left (activities, dialogs, popups,
+        /// services, receivers, queued UI work) is ended and the device's settings are back to their defaults.
+        /// </summary>
+        static void ResetSession()
+        {
+            if (uiThread != null)
+            {
+                Run(() =>
+                {
+                    foreach (var d in ShowingDialogs) { d.Dismiss(); }
+                    foreach (var a in Stack.AsEnumerable().Reverse()) Destroy(a, true);
+                    foreach (var s in RunningServices) { try { s.OnDestroy(); } catch (Exception e) { ReportCrash(e); } }
+                });
+                ClearQueue();
+            }
+            lock (gate)
+            {
+                dialogs.Clear();
+                popups.Clear();
+                stack.Clear();
+                services.Clear();
+                receivers.Clear();
+            }
+            ApplicationInstance = null;
+            Device.Reset();
+            Android.Views.InputMethods.InputMethodManager.KeyboardShown = false;
+            Java.Lang.Thread.DefaultUncaughtExceptionHandler = Java.Lang.Thread.HostCrashHandler;
+            Android.Accounts.AccountManager.Reset();
+            ContentResolver.ResetSyncSettings();
+            DownloadManager.Reset();
         }
 
         static Type FindResourceClass(Assembly asm)

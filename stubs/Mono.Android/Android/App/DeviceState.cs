@@ -22,6 +22,26 @@ namespace Android.App
 
         public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics();
 
+        /// <summary>Back to a fresh device's settings (network on, no location, every permission granted, nothing pending); listeners stay.</summary>
+        internal void Reset()
+        {
+            lock (gate)
+            {
+                networkOn = true;
+                denied.Clear();
+                missingFeatures.Clear();
+                toasts.Clear();
+                logLines.Clear();
+                pending.Clear();
+                ExternalIntents.Clear();
+                log?.Dispose();
+                log = null;
+            }
+            Location = null;
+            locationMode = null;
+            Use24HourFormat = false;
+        }
+
         /// <summary>The device's id (Settings.Secure.AndroidId), kept in the data folder so it stays the same across runs.</summary>
         public string AndroidId
         {

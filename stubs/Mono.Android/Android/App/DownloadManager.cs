@@ -10,6 +10,7 @@ namespace Android.App
         static long nextId = 1;
 
         public static DownloadManager FromContext(Context context) => new DownloadManager();
+        internal static void Reset() { lock (downloads) downloads.Clear(); }
 
         public long AddCompletedDownload(string title, string description, bool isMediaScannerScannable, string mimeType, string path, long length, bool showNotification)
         {

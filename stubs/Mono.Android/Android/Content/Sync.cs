@@ -65,6 +65,11 @@ namespace Android.Content
         static readonly Dictionary<(Account, string), bool> automatic = new Dictionary<(Account, string), bool>();
         static readonly List<SyncRequest> requests = new List<SyncRequest>();
 
+        internal static void ResetSyncSettings()
+        {
+            lock (syncGate) { syncable.Clear(); automatic.Clear(); requests.Clear(); }
+        }
+
         public static void SetIsSyncable(Account account, string authority, int syncable) { lock (syncGate) ContentResolver.syncable[(account, authority)] = syncable; }
         public static int GetIsSyncable(Account account, string authority) { lock (syncGate) return syncable.TryGetValue((account, authority), out var v) ? v : -1; }
         public static void SetSyncAutomatically(Account account, string authority, bool sync) { lock (syncGate) automatic[(account, authority)] = sync; }

@@ -17,14 +17,16 @@ namespace Java.Lang
         public static void Sleep(long millis) => System.Threading.Thread.Sleep((int)millis);
 
         /// <summary>The handler for exceptions nothing caught; the host's own one reports the crash (AndroidHost.UnhandledException).</summary>
-        public static IUncaughtExceptionHandler DefaultUncaughtExceptionHandler { get; set; } = new HostCrashHandler();
+        public static IUncaughtExceptionHandler DefaultUncaughtExceptionHandler { get; set; } = HostCrashHandler;
+
+        internal static readonly IUncaughtExceptionHandler HostCrashHandler = new HostHandler();
 
         public interface IUncaughtExceptionHandler : Android.Runtime.IJavaObject
         {
             void UncaughtException(Thread t, Throwable e);
         }
 
-        sealed class HostCrashHandler : Object, IUncaughtExceptionHandler
+        sealed class HostHandler : Object, IUncaughtExceptionHandler
         {
             public void UncaughtException(Thread t, Throwable e) => Android.App.AndroidHost.ReportCrash(e.InnerException ?? e);
         }
