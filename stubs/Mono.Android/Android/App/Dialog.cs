@@ -234,7 +234,6 @@ namespace Android.App
             readonly List<Action<AlertDialog>> setup = new List<Action<AlertDialog>>();
             IDialogInterfaceOnDismissListener dismissListener;
             IDialogInterfaceOnCancelListener cancelListener;
-            EventHandler<DialogClickEventArgs> dummy;
 
             public Builder(Context context) : this(context, 0) { }
             public Builder(Context context, int themeResId) { this.context = context; theme = themeResId; }

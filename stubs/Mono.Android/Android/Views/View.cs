@@ -287,7 +287,6 @@ namespace Android.Views
         }
         public event EventHandler<FocusChangeEventArgs> FocusChange;
         public event EventHandler<KeyEventArgs> KeyPress;
-        public event EventHandler<LayoutChangeEventArgs> LayoutChange;
 
         public void SetOnClickListener(IOnClickListener l) { clickListener = l; Clickable = true; }
         public void SetOnLongClickListener(IOnLongClickListener l) { longClickListener = l; LongClickable = true; }
@@ -365,8 +364,6 @@ namespace Android.Views
             public Keycode KeyCode { get; }
             public KeyEvent Event { get; }
         }
-
-        public class LayoutChangeEventArgs : EventArgs { }
 
         public override string ToString() => GetType().Name + (Id != -1 ? "(" + Android.Content.Res.ResourceTable.EntryName(Id) + ")" : "");
     }

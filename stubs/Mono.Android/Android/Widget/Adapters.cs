@@ -287,9 +287,6 @@ namespace Android.Widget
         protected AbsListView(Context context, IAttributeSet attrs) : base(context, attrs) { observer = new Observer(this); }
         protected AbsListView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { observer = new Observer(this); }
 
-        public event EventHandler<ScrollEventArgs> Scroll;
-        public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
-
         public override IListAdapter Adapter
         {
             get => adapter;
@@ -363,8 +360,6 @@ namespace Android.Widget
             public override void OnInvalidated() => owner.Rebuild();
         }
 
-        public class ScrollEventArgs : EventArgs { }
-        public class ScrollStateChangedEventArgs : EventArgs { }
     }
 
     public enum ChoiceMode { None = 0, Single = 1, Multiple = 2, MultipleModal = 3 }

@@ -16,7 +16,6 @@ namespace Android.Widget
 
         public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
         public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
-        public event EventHandler Close;
 
         public string Query => query;
         public Java.Lang.ICharSequence QueryFormatted => new Java.Lang.String(query);
