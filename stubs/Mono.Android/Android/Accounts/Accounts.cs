@@ -37,8 +37,6 @@ namespace Android.Accounts
         {
             lock (accounts) { if (accounts.Contains(account)) return false; accounts.Add(account); return true; }
         }
-        public Account[] GetAccountsByType(string type) { lock (accounts) return accounts.Where(a => a.Type == type).ToArray(); }
-        public Account[] GetAccounts() { lock (accounts) return accounts.ToArray(); }
         public bool RemoveAccountExplicitly(Account account) { lock (accounts) return accounts.Remove(account); }
         public IAccountManagerFuture RemoveAccount(Account account, IAccountManagerCallback callback, Handler handler)
         {
@@ -82,7 +80,5 @@ namespace Android.Accounts
     public class AccountAuthenticatorResponse : Java.Lang.Object
     {
         public Android.OS.Bundle Result { get; private set; }
-        public void OnResult(Android.OS.Bundle value) => Result = value;
-        public void OnError(int errorCode, string errorMessage) { }
     }
 }

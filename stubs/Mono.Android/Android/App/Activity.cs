@@ -21,8 +21,6 @@ namespace Android.App
         public ContextThemeWrapper() { }
         public ContextThemeWrapper(Context @base, int themeResId) : base(@base) { }
         public ContextThemeWrapper(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
-        public virtual void SetTheme(int resid) { ThemeId = resid; }
-        internal int ThemeId;
     }
 
     public class Activity : ContextThemeWrapper
@@ -114,10 +112,6 @@ namespace Android.App
         public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
         public virtual void InvalidateOptionsMenu() { optionsMenu = null; AndroidHost.OnScreenChanged(); }
-        public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
-        public virtual void OnUserInteraction() { }
-        public virtual void OnWindowFocusChanged(bool hasFocus) { }
-        public virtual bool OnKeyDown([GeneratedEnum] Keycode keyCode, KeyEvent e) => false;
 
         // ------------------------------------------------ state
 
@@ -130,9 +124,7 @@ namespace Android.App
         public virtual LayoutInflater LayoutInflater => LayoutInflater.From(this);
         public virtual MenuInflater MenuInflater => new MenuInflater(this);
         public virtual ActionBar ActionBar => null;
-        public virtual View CurrentFocus => contentView?.FindFocus();
         public virtual bool IsChangingConfigurations => false;
-        public virtual Android.Content.PM.ScreenOrientation RequestedOrientation { get; set; }
 
         /// <summary>Host-facing: the content view set by SetContentView.</summary>
         public View ContentView => contentView;
@@ -184,11 +176,9 @@ namespace Android.App
             foreach (var a in AndroidHost.Stack) a.Finish();
         }
 
-        public virtual void FinishAndRemoveTask() => FinishAffinity();
 
         public virtual void OverridePendingTransition(int enterAnim, int exitAnim) { }
 
-        public virtual bool MoveTaskToBack(bool nonRoot) => true;
 
         public void RequestPermissions(string[] permissions, int requestCode)
         {

@@ -17,14 +17,11 @@ namespace Android.App
         static readonly Context Fallback = new ContextWrapper();
 
         public virtual void OnCreate() { }
-        public virtual void OnTerminate() { }
-        public virtual void OnLowMemory() { }
         public override Context ApplicationContext => this;
 
         internal readonly System.Collections.Generic.List<IActivityLifecycleCallbacks> LifecycleCallbacks = new System.Collections.Generic.List<IActivityLifecycleCallbacks>();
 
         public virtual void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { if (callback != null) LifecycleCallbacks.Add(callback); }
-        public virtual void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => LifecycleCallbacks.Remove(callback);
 
         public interface IActivityLifecycleCallbacks : IJavaObject
         {
@@ -37,7 +34,6 @@ namespace Android.App
             void OnActivityStopped(Activity activity);
         }
 
-        public static Android.OS.Handler SynchronizationContextHandler => new Android.OS.Handler(Looper.MainLooper);
     }
 
     public enum StartCommandResult { StickyCompatibility = 0, Sticky = 1, NotSticky = 2, RedeliverIntent = 3 }
@@ -53,9 +49,7 @@ namespace Android.App
         public virtual void OnCreate() { }
         public virtual StartCommandResult OnStartCommand(Intent intent, [GeneratedEnum] StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
         public abstract IBinder OnBind(Intent intent);
-        public virtual bool OnUnbind(Intent intent) => false;
         public virtual void OnDestroy() { }
-        public virtual void OnTaskRemoved(Intent rootIntent) { }
         public void StopSelf() => AndroidHost.StopService(this);
         public void StopSelf(int startId) => AndroidHost.StopService(this);
     }
@@ -75,8 +69,6 @@ namespace Android.App
     {
         PendingIntent(Intent intent) { Intent = intent; }
         public Intent Intent { get; }
-        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
-        public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
         public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
         public void Cancel() { }
     }

@@ -13,22 +13,12 @@ namespace Android.App
         public string RoundIcon { get; set; }
         public string Theme { get; set; }
         public string Name { get; set; }
-        public string ParentActivity { get; set; }
-        public Type ParentActivityType { get; set; }
         public bool NoHistory { get; set; }
         public bool Exported { get; set; }
         public bool Enabled { get; set; } = true;
-        public bool AlwaysRetainTaskState { get; set; }
-        public bool ClearTaskOnLaunch { get; set; }
-        public bool ExcludeFromRecents { get; set; }
-        public bool FinishOnTaskLaunch { get; set; }
         public bool HardwareAccelerated { get; set; }
-        public bool ResizeableActivity { get; set; }
-        public string TaskAffinity { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
-        public ConfigChanges ConfigurationChanges { get; set; }
         public LaunchMode LaunchMode { get; set; }
-        public Android.Views.SoftInput WindowSoftInputMode { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = false, Inherited = false)]
@@ -39,13 +29,7 @@ namespace Android.App
         public string RoundIcon { get; set; }
         public string Theme { get; set; }
         public string Name { get; set; }
-        public bool AllowBackup { get; set; }
-        public bool Debuggable { get; set; }
-        public bool LargeHeap { get; set; }
         public bool HardwareAccelerated { get; set; }
-        public bool UsesCleartextTraffic { get; set; }
-        public string NetworkSecurityConfig { get; set; }
-        public bool SupportsRtl { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
@@ -57,8 +41,6 @@ namespace Android.App
         public bool Enabled { get; set; } = true;
         public string Permission { get; set; }
         public string Process { get; set; }
-        public bool IsolatedProcess { get; set; }
-        public Android.Content.PM.ForegroundService ForegroundServiceType { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
@@ -67,11 +49,6 @@ namespace Android.App
         public IntentFilterAttribute(string[] actions) { Actions = actions; }
         public string[] Actions { get; }
         public string[] Categories { get; set; }
-        public string DataScheme { get; set; }
-        public string DataHost { get; set; }
-        public string DataMimeType { get; set; }
-        public string DataPath { get; set; }
-        public string DataPathPrefix { get; set; }
         public string Label { get; set; }
         public string Icon { get; set; }
         public int Priority { get; set; }
@@ -92,7 +69,6 @@ namespace Android.App
         public UsesPermissionAttribute() { }
         public UsesPermissionAttribute(string name) { Name = name; }
         public string Name { get; set; }
-        public int MaxSdkVersion { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
@@ -124,8 +100,6 @@ namespace Android.Content
         public string[] Authorities { get; }
         public string Name { get; set; }
         public bool Exported { get; set; }
-        public bool GrantUriPermissions { get; set; }
-        public bool Syncable { get; set; }
     }
 }
 

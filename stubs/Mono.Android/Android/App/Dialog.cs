@@ -55,7 +55,6 @@ namespace Android.App
         public virtual void SetTitle(int titleId) => Title = Context.GetString(titleId);
         public virtual void SetTitle(string title) => Title = title;
         public void SetCancelable(bool flag) => Cancelable = flag;
-        public void SetCanceledOnTouchOutside(bool cancel) => CanceledOnTouchOutside = cancel;
         public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => dismissListener = listener;
         public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => cancelListener = listener;
         public void SetOnShowListener(IDialogInterfaceOnShowListener listener) => showListener = listener;

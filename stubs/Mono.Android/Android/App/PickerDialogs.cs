@@ -170,8 +170,6 @@ namespace Android.Widget
         public int Month => date.Month - 1;
         public int DayOfMonth => date.Day;
         public DateTime DateTime => date;
-        public bool CalendarViewShown { get; set; }
-        public bool SpinnersShown { get; set; }
 
         public void UpdateDate(int year, int month, int dayOfMonth)
         {
@@ -214,8 +212,6 @@ namespace Android.Widget
 
         public int Hour { get => hour; set { hour = value; TimeChanged?.Invoke(this, new TimeChangedEventArgs(hour, minute)); } }
         public int Minute { get => minute; set { minute = value; TimeChanged?.Invoke(this, new TimeChangedEventArgs(hour, minute)); } }
-        public Java.Lang.Integer CurrentHour { get => Java.Lang.Integer.ValueOf(hour); set => Hour = value.IntValue(); }
-        public Java.Lang.Integer CurrentMinute { get => Java.Lang.Integer.ValueOf(minute); set => Minute = value.IntValue(); }
         public bool Is24HourView { get; private set; }
         public void SetIs24HourView(Java.Lang.Boolean is24HourView) => Is24HourView = is24HourView.BooleanValue();
 

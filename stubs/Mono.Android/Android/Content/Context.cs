@@ -31,11 +31,7 @@ namespace Android.Content
         public virtual Resources Resources => Resources.System;
         public virtual string PackageName => AndroidHost.PackageName;
         public virtual Java.IO.File FilesDir => AndroidHost.DataFile("files");
-        public virtual Java.IO.File CacheDir => AndroidHost.DataFile("cache");
-        public virtual Java.IO.File GetExternalFilesDir(string type) => AndroidHost.DataFile(type == null ? "external" : Path.Combine("external", type));
-        public virtual Java.IO.File ExternalCacheDir => AndroidHost.DataFile("external-cache");
         public virtual Java.IO.File GetDatabasePath(string name) { var d = AndroidHost.DataFile("databases"); return new Java.IO.File(Path.Combine(d.Path, name)); }
-        public virtual Java.IO.File GetDir(string name, FileCreationMode mode) => AndroidHost.DataFile("app_" + name);
 
         public string GetString(int resId) => Resources.GetString(resId);
         public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
@@ -49,7 +45,6 @@ namespace Android.Content
         public TypedArray ObtainStyledAttributes(Android.Util.IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => Resources.StyledAttributes(set, attrs);
         public TypedArray ObtainStyledAttributes(int[] attrs) => Resources.StyledAttributes(null, attrs);
 
-        public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
 
         public virtual object GetSystemService(string name) => AndroidHost.GetSystemService(this, name);
 
@@ -71,7 +66,6 @@ namespace Android.Content
         public ContextWrapper() { }
         public ContextWrapper(Context @base) { baseContext = @base; }
         public ContextWrapper(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
-        public Context BaseContext => baseContext;
         protected virtual void AttachBaseContext(Context @base) { baseContext = @base; }
     }
 

@@ -56,8 +56,6 @@ namespace Android.Content
         public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
-        public Intent AddCategory(string category) { categories.Add(category); return this; }
-        public Intent SetClass(Context context, Type type) { Component = new ComponentName(context, type); return this; }
         public Intent SetPackage(string packageName) { Package = packageName; return this; }
         public string Package { get; set; }
 
@@ -73,23 +71,12 @@ namespace Android.Content
         public Intent PutExtra(string name, Bundle value) { extras.PutBundle(name, value); return this; }
         public Intent PutExtra(string name, IParcelable value) { extras.PutParcelable(name, value); return this; }
         public Intent PutExtra(string name, Java.IO.ISerializable value) { extras.PutSerializable(name, value); return this; }
-        public Intent PutExtras(Bundle bundle) { if (bundle != null) extras.PutAll(bundle); return this; }
-        public Intent PutStringArrayListExtra(string name, IList<string> value) { extras.PutStringArrayList(name, value); return this; }
 
-        public bool HasExtra(string name) => extras.ContainsKey(name);
-        public void RemoveExtra(string name) => extras.Remove(name);
         public string GetStringExtra(string name) => extras.GetString(name);
         public int GetIntExtra(string name, int defaultValue) => extras.GetInt(name, defaultValue);
-        public long GetLongExtra(string name, long defaultValue) => extras.GetLong(name, defaultValue);
         public bool GetBooleanExtra(string name, bool defaultValue) => extras.GetBoolean(name, defaultValue);
-        public double GetDoubleExtra(string name, double defaultValue) => extras.GetDouble(name, defaultValue);
-        public string[] GetStringArrayExtra(string name) => extras.GetStringArray(name);
-        public int[] GetIntArrayExtra(string name) => extras.GetIntArray(name);
         public byte[] GetByteArrayExtra(string name) => extras.GetByteArray(name);
-        public IList<string> GetStringArrayListExtra(string name) => extras.GetStringArrayList(name);
-        public Bundle GetBundleExtra(string name) => extras.GetBundle(name);
         public Java.Lang.Object GetParcelableExtra(string name) => extras.GetParcelable(name);
-        public Java.IO.ISerializable GetSerializableExtra(string name) => extras.GetSerializable(name);
 
         public static Intent CreateChooser(Intent target, string title)
         {
@@ -100,7 +87,6 @@ namespace Android.Content
         }
 
         public Intent GetChooserTarget() => extras.GetParcelable("android.intent.extra.INTENT") as Intent;
-        public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm) => Component ?? new ComponentName("device", Action ?? "");
     }
 
     public class ClipData : Java.Lang.Object
@@ -122,7 +108,6 @@ namespace Android.Content
         readonly List<string> actions = new List<string>();
         public IntentFilter() { }
         public IntentFilter(string action) { actions.Add(action); }
-        public void AddAction(string action) => actions.Add(action);
         public bool HasAction(string action) => actions.Contains(action);
     }
 

@@ -27,9 +27,7 @@ namespace Android.Content
     public class SyncResult : Java.Lang.Object
     {
         public bool DatabaseError;
-        public bool TooManyDeletions;
         public bool TooManyRetries;
-        public bool FullSyncRequested;
         public bool HasError => DatabaseError || TooManyRetries;
     }
 
@@ -47,7 +45,6 @@ namespace Android.Content
         {
             readonly SyncRequest request = new SyncRequest();
             public Builder SyncPeriodic(long pollFrequency, long beforeSeconds) { request.IsPeriodic = true; request.PeriodSeconds = pollFrequency; request.FlexSeconds = beforeSeconds; return this; }
-            public Builder SyncOnce() { request.IsPeriodic = false; return this; }
             public Builder SetSyncAdapter(Account account, string authority) { request.Account = account; request.Authority = authority; return this; }
             public Builder SetExtras(Bundle extras) { request.Extras = extras; return this; }
             public SyncRequest Build()
@@ -71,9 +68,7 @@ namespace Android.Content
         }
 
         public static void SetIsSyncable(Account account, string authority, int syncable) { lock (syncGate) ContentResolver.syncable[(account, authority)] = syncable; }
-        public static int GetIsSyncable(Account account, string authority) { lock (syncGate) return syncable.TryGetValue((account, authority), out var v) ? v : -1; }
         public static void SetSyncAutomatically(Account account, string authority, bool sync) { lock (syncGate) automatic[(account, authority)] = sync; }
-        public static bool GetSyncAutomatically(Account account, string authority) { lock (syncGate) return automatic.TryGetValue((account, authority), out var v) && v; }
 
         /// <summary>Host-facing: the sync requests the app has scheduled and not cancelled.</summary>
         public static IReadOnlyList<SyncRequest> ScheduledSyncs { get { lock (syncGate) return requests.ToArray(); } }

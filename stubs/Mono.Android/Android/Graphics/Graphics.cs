@@ -43,7 +43,6 @@ namespace Android.Graphics
             public string Name { get; }
             public static readonly CompressFormat Jpeg = new CompressFormat("JPEG");
             public static readonly CompressFormat Png = new CompressFormat("PNG");
-            public static readonly CompressFormat Webp = new CompressFormat("WEBP");
         }
 
         internal Bitmap(int width, int height, byte[] encoded) { Width = width; Height = height; Encoded = encoded; }
@@ -52,7 +51,6 @@ namespace Android.Graphics
         public int Height { get; }
         public byte[] Encoded { get; }
         public bool IsRecycled { get; private set; }
-        public int ByteCount => Width * Height * 4;
 
         public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap(width, height, null);
         public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) => new Bitmap(dstWidth, dstHeight, src.Encoded);
@@ -74,9 +72,7 @@ namespace Android.Graphics
     public class Matrix : Java.Lang.Object
     {
         public float Rotation { get; private set; }
-        public bool PostRotate(float degrees) { Rotation += degrees; return true; }
         public bool PreRotate(float degrees) { Rotation += degrees; return true; }
-        public void SetRotate(float degrees) { Rotation = degrees; }
     }
 
     public static class BitmapFactory
@@ -88,7 +84,6 @@ namespace Android.Graphics
             public int OutWidth;
             public int OutHeight;
             public string OutMimeType;
-            public Bitmap.Config InPreferredConfig;
         }
 
         public static Bitmap DecodeFile(string pathName) => DecodeFile(pathName, null);
@@ -116,7 +111,6 @@ namespace Android.Graphics
         public static System.Threading.Tasks.Task<Bitmap> DecodeByteArrayAsync(byte[] data, int offset, int length, Options opts) => System.Threading.Tasks.Task.Run(() => DecodeByteArray(data, offset, length, opts));
         public static System.Threading.Tasks.Task<Bitmap> DecodeStreamAsync(Stream stream) => System.Threading.Tasks.Task.Run(() => DecodeStream(stream, null, null));
         public static System.Threading.Tasks.Task<Bitmap> DecodeStreamAsync(Stream stream, Rect outPadding, Options opts) => System.Threading.Tasks.Task.Run(() => DecodeStream(stream, outPadding, opts));
-        public static System.Threading.Tasks.Task<Bitmap> DecodeFileAsync(string pathName, Options opts) => System.Threading.Tasks.Task.Run(() => DecodeFile(pathName, opts));
 
         public static Bitmap DecodeByteArray(byte[] data, int offset, int length, Options opts)
         {

@@ -10,13 +10,9 @@ namespace Android.Locations
         public string Provider { get; set; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public double Altitude { get; set; }
         public float Accuracy { get; set; }
         public float Bearing { get; set; }
-        public float Speed { get; set; }
         public long Time { get; set; }
-        public bool HasAccuracy => true;
-        public bool HasAltitude => false;
 
         public float DistanceTo(Location dest)
         {

@@ -25,7 +25,6 @@ namespace Android.Media
 
         public int GetAttributeInt(string tag, int defaultValue) => tags.TryGetValue(tag, out var v) ? v : defaultValue;
 
-        public string GetAttribute(string tag) => tags.TryGetValue(tag, out var v) ? v.ToString() : null;
 
         void Read(Stream stream)
         {

@@ -26,9 +26,7 @@ namespace Android.Net
                 return Parsed?.AbsolutePath ?? text;
             }
         }
-        public string EncodedPath => Parsed?.AbsolutePath ?? text;
         public string Host => Parsed?.Host;
-        public string LastPathSegment { get { var p = Path?.TrimEnd('/'); return p == null ? null : p.Substring(p.LastIndexOf('/') + 1); } }
         public string Authority => Parsed?.Authority;
         public string Query => Parsed?.Query.TrimStart('?');
         public override string ToString() => text;
@@ -47,16 +45,11 @@ namespace Android.Net
     {
         internal NetworkInfo(bool connected) { IsConnected = connected; }
         public bool IsConnected { get; }
-        public bool IsConnectedOrConnecting => IsConnected;
-        public bool IsAvailable => IsConnected;
         public ConnectivityType Type => ConnectivityType.Wifi;
-        public string TypeName => "WIFI";
     }
 
     public class ConnectivityManager : Java.Lang.Object
     {
         public const string ConnectivityAction = "android.net.conn.CONNECTIVITY_CHANGE";
-        public NetworkInfo ActiveNetworkInfo => AndroidHost.Device.NetworkOn ? new NetworkInfo(true) : null;
-        public NetworkInfo GetNetworkInfo(ConnectivityType type) => new NetworkInfo(AndroidHost.Device.NetworkOn);
     }
 }

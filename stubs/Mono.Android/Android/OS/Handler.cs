@@ -9,8 +9,6 @@ namespace Android.OS
     {
         Looper() { }
         public static Looper MainLooper { get; } = new Looper();
-        public static Looper MyLooper() => AndroidHost.IsUiThread ? MainLooper : null;
-        public static void Prepare() { }
         public Java.Lang.Thread Thread => null;
     }
 
@@ -36,12 +34,9 @@ namespace Android.OS
         public bool PostDelayed(Java.Lang.IRunnable r, long delayMillis) { AndroidHost.Post(r.Run, delayMillis, r); return true; }
         public void RemoveCallbacks(Action action) => AndroidHost.RemoveCallbacks(action);
         public void RemoveCallbacks(Java.Lang.IRunnable r) => AndroidHost.RemoveCallbacks(r);
-        public void RemoveCallbacksAndMessages(Java.Lang.Object token) => AndroidHost.RemoveCallbacks(this);
 
         public virtual void HandleMessage(Message msg) => callback?.Invoke(msg);
         public bool SendMessage(Message msg) { AndroidHost.Post(() => HandleMessage(msg), 0, this); return true; }
-        public bool SendEmptyMessage(int what) => SendMessage(new Message { What = what });
-        public bool SendEmptyMessageDelayed(int what, long delayMillis) { var m = new Message { What = what }; AndroidHost.Post(() => HandleMessage(m), delayMillis, this); return true; }
         public Message ObtainMessage(int what) => new Message { What = what, Target = this };
         public Message ObtainMessage(int what, Java.Lang.Object obj) => new Message { What = what, Obj = obj, Target = this };
     }
@@ -49,8 +44,6 @@ namespace Android.OS
     public sealed class Message : Java.Lang.Object
     {
         public int What;
-        public int Arg1;
-        public int Arg2;
         public Java.Lang.Object Obj;
         public Handler Target;
         public Bundle Data { get; set; }
@@ -84,7 +77,6 @@ namespace Android.OS
         public const string DirectoryDocuments = "Documents";
         public const string DirectoryDcim = "DCIM";
         public const string MediaMounted = "mounted";
-        public static string ExternalStorageState => MediaMounted;
         /// <summary>The device's shared storage (in its data folder), with the standard folders a device has.</summary>
         public static Java.IO.File ExternalStorageDirectory
         {
@@ -97,7 +89,6 @@ namespace Android.OS
             }
         }
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) => AndroidHost.DataFile(System.IO.Path.Combine("sdcard", type ?? ""));
-        public static Java.IO.File DataDirectory => AndroidHost.DataFile("data");
     }
 
     public class Process : Java.Lang.Object

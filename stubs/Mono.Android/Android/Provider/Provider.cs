@@ -44,8 +44,6 @@ namespace Android.Provider
     {
         public const string ActionLocationSourceSettings = "android.settings.LOCATION_SOURCE_SETTINGS";
         public const string ActionApplicationDetailsSettings = "android.settings.APPLICATION_DETAILS_SETTINGS";
-        public const string ActionWirelessSettings = "android.settings.WIRELESS_SETTINGS";
-        public const string ActionSettings = "android.settings.SETTINGS";
 
         public sealed class Secure : Java.Lang.Object
         {

@@ -24,14 +24,11 @@ namespace Android.Runtime
         public string Name { get; }
         public string Signature { get; set; }
         public string Connector { get; set; }
-        public bool DoNotGenerateAcw { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.All)]
     public sealed class PreserveAttribute : Attribute
     {
-        public bool AllMembers;
-        public bool Conditional;
     }
 
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]

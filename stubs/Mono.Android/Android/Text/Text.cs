@@ -70,7 +70,6 @@ namespace Android.Text
         public int Length() => text.Length;
         public char CharAt(int index) => text[index];
         public ICharSequence SubSequenceFormatted(int start, int end) => new Java.Lang.String(text.ToString(start, end - start));
-        public string SubSequence(int start, int end) => text.ToString(start, end - start);
         public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags) { RemoveSpan(what); spans.Add((what, start, end)); }
         public void RemoveSpan(Java.Lang.Object what) => spans.RemoveAll(s => s.What == what);
         public Java.Lang.Object[] GetSpans(int start, int end, Java.Lang.Class type) =>

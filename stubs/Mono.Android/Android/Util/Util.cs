@@ -30,7 +30,6 @@ namespace Android.Util
         public static int Info(string tag, string msg) => Write(LogPriority.Info, tag, msg);
         public static int Warn(string tag, string msg) => Write(LogPriority.Warn, tag, msg);
         public static int Error(string tag, string msg) => Write(LogPriority.Error, tag, msg);
-        public static int Wtf(string tag, string msg) => Write(LogPriority.Assert, tag, msg);
         public static int Verbose(string tag, string format, params object[] args) => Write(LogPriority.Verbose, tag, string.Format(format, args));
         public static int Debug(string tag, string format, params object[] args) => Write(LogPriority.Debug, tag, string.Format(format, args));
         public static int Info(string tag, string format, params object[] args) => Write(LogPriority.Info, tag, string.Format(format, args));
@@ -40,8 +39,6 @@ namespace Android.Util
         public static int Error(string tag, Java.Lang.Throwable tr, string msg) => Write(LogPriority.Error, tag, msg, tr);
         public static int Warn(string tag, Java.Lang.Throwable tr, string msg) => Write(LogPriority.Warn, tag, msg, tr);
         public static int Info(string tag, Java.Lang.Throwable tr, string msg) => Write(LogPriority.Info, tag, msg, tr);
-        public static string GetStackTraceString(Java.Lang.Throwable tr) => tr?.ToString() ?? string.Empty;
-        public static bool IsLoggable(string tag, LogPriority level) => true;
     }
 
     public class DisplayMetrics : Java.Lang.Object
@@ -50,9 +47,7 @@ namespace Android.Util
         public DisplayMetricsDensity DensityDpi { get; set; } = (DisplayMetricsDensity)420;
         public float ScaledDensity { get; set; } = 2.625f;
         public int WidthPixels { get; set; } = 1080;
-        public int HeightPixels { get; set; } = 1920;
         public float Xdpi { get; set; } = 420;
-        public float Ydpi { get; set; } = 420;
     }
 
     public enum DisplayMetricsDensity { Low = 120, Medium = 160, High = 240, Xhigh = 320, Xxhigh = 480, Xxxhigh = 640, Default = 160 }
@@ -79,7 +74,6 @@ namespace Android.Util
             }
         }
 
-        public static int ComplexToDimensionPixelSize(int data, DisplayMetrics metrics) => data;
     }
 
     public class SparseArray : Java.Lang.Object
@@ -95,7 +89,6 @@ namespace Android.Util
         public int Size() => map.Count;
         public void Clear() => map.Clear();
         public int KeyAt(int index) { int i = 0; foreach (var k in map.Keys) if (i++ == index) return k; throw new IndexOutOfRangeException(); }
-        public Java.Lang.Object ValueAt(int index) => map[KeyAt(index)];
     }
 
 

@@ -32,7 +32,6 @@ namespace Android.Views
 
         public virtual Context Context => context;
 
-        public virtual LayoutInflater CloneInContext(Context newContext) => new LayoutInflater(newContext);
 
         public virtual View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 

@@ -35,7 +35,6 @@ namespace Android.Views
         bool focused;
         IOnClickListener clickListener;
         IOnLongClickListener longClickListener;
-        IOnFocusChangeListener focusChangeListener;
 
         public View(Context context) { this.context = context; }
         public View(Context context, IAttributeSet attrs) : this(context) { }
@@ -76,39 +75,24 @@ namespace Android.Views
         public virtual bool Focusable { get; set; }
         public virtual bool FocusableInTouchMode { get; set; }
         public virtual bool Selected { get; set; }
-        public virtual bool Activated { get; set; }
-        public virtual bool Pressed { get; set; }
         public virtual float Alpha { get; set; } = 1f;
-        public virtual float Elevation { get; set; }
         public virtual float TranslationX { get; set; }
         public virtual float TranslationY { get; set; }
         public virtual float Rotation { get; set; }
-        public virtual float ScaleX { get; set; } = 1f;
-        public virtual float ScaleY { get; set; } = 1f;
-        public virtual bool HapticFeedbackEnabled { get; set; }
-        public virtual bool SoundEffectsEnabled { get; set; }
-        public virtual bool NestedScrollingEnabled { get; set; }
-        public virtual bool VerticalScrollBarEnabled { get; set; }
         public virtual bool HorizontalScrollBarEnabled { get; set; }
         public virtual int ScrollX { get; set; }
         public virtual int ScrollY { get; set; }
         public virtual Drawable Background { get; set; }
         public Color? BackgroundColor { get; private set; }
         public int BackgroundResource { get; private set; }
-        public Android.Content.Res.ColorStateList BackgroundTintList { get; set; }
         public virtual void SetBackgroundColor(Color color) { BackgroundColor = color; Background = new ColorDrawable(color); }
         public virtual void SetBackgroundResource(int resid) { BackgroundResource = resid; Background = resid == 0 ? null : new ResourceDrawable(resid); }
-        public virtual void SetBackgroundDrawable(Drawable d) { Background = d; }
-        public void SetBackground(Drawable background) { Background = background; }
 
         public int PaddingLeft { get; private set; }
         public int PaddingTop { get; private set; }
         public int PaddingRight { get; private set; }
         public int PaddingBottom { get; private set; }
-        public int PaddingStart => PaddingLeft;
-        public int PaddingEnd => PaddingRight;
         public virtual void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
-        public virtual void SetPaddingRelative(int start, int top, int end, int bottom) => SetPadding(start, top, end, bottom);
 
         public virtual ViewGroup.LayoutParams LayoutParameters { get; set; }
         public IViewParent Parent { get; internal set; }
@@ -130,8 +114,6 @@ namespace Android.Views
         public int Bottom => Height;
         public int MinimumHeight { get; set; }
         public int MinimumWidth { get; set; }
-        public void SetMinimumHeight(int h) => MinimumHeight = h;
-        public void SetMinimumWidth(int w) => MinimumWidth = w;
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { this.measuredWidth = measuredWidth; this.measuredHeight = measuredHeight; }
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) => SetMeasuredDimension(MeasureSpec.GetSize(widthMeasureSpec), MeasureSpec.GetSize(heightMeasureSpec));
         public void Measure(int widthMeasureSpec, int heightMeasureSpec) => OnMeasure(widthMeasureSpec, heightMeasureSpec);
@@ -140,22 +122,12 @@ namespace Android.Views
         protected virtual void OnDraw(Canvas canvas) { }
         public virtual void Draw(Canvas canvas) => OnDraw(canvas);
         public virtual void Layout(int l, int t, int r, int b) => OnLayout(true, l, t, r, b);
-        public void GetLocationOnScreen(int[] location) { location[0] = 0; location[1] = 0; }
-        public void GetLocationInWindow(int[] location) { location[0] = 0; location[1] = 0; }
-        public virtual void Invalidate() { }
-        public virtual void PostInvalidate() { }
         public virtual void RequestLayout() { }
-        public virtual void ForceLayout() { }
-        public virtual void BringToFront() { }
 
         public static class MeasureSpec
         {
             public const int Unspecified = 0;
-            public const int Exactly = 1 << 30;
-            public const int AtMost = 2 << 30;
             public static int GetSize(int measureSpec) => measureSpec & 0x3fffffff;
-            public static int GetMode(int measureSpec) => measureSpec & unchecked((int)0xc0000000);
-            public static int MakeMeasureSpec(int size, int mode) => (size & 0x3fffffff) | mode;
         }
 
         // ------------------------------------------------ drawable state
@@ -169,7 +141,6 @@ namespace Android.Views
             return baseState;
         }
         public virtual void RefreshDrawableState() { }
-        public int[] GetDrawableState() => OnCreateDrawableState(0);
 
         // ------------------------------------------------ saved state
 
@@ -206,7 +177,6 @@ namespace Android.Views
 
         protected internal virtual View FindViewTraversal(int id) => Id == id ? this : null;
 
-        public View FindViewWithTag(Java.Lang.Object tag) => Descendants().FirstOrDefault(v => Equals(v.Tag, tag));
 
         /// <summary>Host-facing: this view and every view below it, depth first.</summary>
         public virtual IEnumerable<View> Descendants()
@@ -216,7 +186,6 @@ namespace Android.Views
 
         // ------------------------------------------------ focus
 
-        public bool IsFocused => focused;
         public bool HasFocus => focused || Descendants().Any(v => v.focused);
         public virtual bool RequestFocus()
         {
@@ -232,7 +201,6 @@ namespace Android.Views
             if (focused == value) return;
             focused = value;
             FocusChange?.Invoke(this, new FocusChangeEventArgs(value));
-            focusChangeListener?.OnFocusChange(this, value);
         }
 
         // ------------------------------------------------ events
@@ -289,9 +257,6 @@ namespace Android.Views
         public event EventHandler<KeyEventArgs> KeyPress;
 
         public void SetOnClickListener(IOnClickListener l) { clickListener = l; Clickable = true; }
-        public void SetOnLongClickListener(IOnLongClickListener l) { longClickListener = l; LongClickable = true; }
-        public IOnFocusChangeListener OnFocusChangeListener { get => focusChangeListener; set => focusChangeListener = value; }
-        public void SetOnFocusChangeListener(IOnFocusChangeListener l) { focusChangeListener = l; }
 
         /// <summary>Host-facing: whether a tap on this view does anything.</summary>
         public bool HasClickHandler => clickListener != null;
@@ -338,11 +303,9 @@ namespace Android.Views
         public bool PostDelayed(Java.Lang.IRunnable action, long delayMillis) { AndroidHost.Post(action.Run, delayMillis, action); return true; }
         public bool RemoveCallbacks(Action action) { AndroidHost.RemoveCallbacks(action); return true; }
         public bool RemoveCallbacks(Java.Lang.IRunnable action) { AndroidHost.RemoveCallbacks(action); return true; }
-        public bool PerformHapticFeedback(FeedbackConstants feedbackConstant) => true;
 
         public interface IOnClickListener : IJavaObject { void OnClick(View v); }
         public interface IOnLongClickListener : IJavaObject { bool OnLongClick(View v); }
-        public interface IOnFocusChangeListener : IJavaObject { void OnFocusChange(View v, bool hasFocus); }
         public interface IOnKeyListener : IJavaObject { bool OnKey(View v, Keycode keyCode, KeyEvent e); }
 
         public class LongClickEventArgs : EventArgs

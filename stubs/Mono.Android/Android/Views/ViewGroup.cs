@@ -25,8 +25,6 @@ namespace Android.Views
         public IReadOnlyList<View> Children => children.ToList();
 
         public virtual DescendantFocusability DescendantFocusability { get; set; }
-        public virtual bool ClipToPadding { get; set; }
-        public virtual bool ClipChildren { get; set; }
 
         public virtual void AddView(View child) => AddView(child, -1, child.LayoutParameters ?? GenerateDefaultLayoutParams());
         public virtual void AddView(View child, int index) => AddView(child, index, child.LayoutParameters ?? GenerateDefaultLayoutParams());
@@ -49,14 +47,12 @@ namespace Android.Views
             if (children.Remove(view)) { view.Parent = null; OnViewRemoved(view); Android.App.AndroidHost.OnScreenChanged(); }
         }
 
-        public virtual void RemoveViewAt(int index) => RemoveView(children[index]);
 
         public virtual void RemoveAllViews()
         {
             foreach (var c in children.ToList()) RemoveView(c);
         }
 
-        public virtual void RemoveAllViewsInLayout() => RemoveAllViews();
 
         public virtual void UpdateViewLayout(View view, LayoutParams @params) { view.LayoutParameters = @params; }
 
@@ -97,13 +93,10 @@ namespace Android.Views
             foreach (var c in children) c.RestoreHierarchyState(container);
         }
 
-        public virtual void RequestDisallowInterceptTouchEvent(bool disallowIntercept) { }
-        public virtual bool ShouldDelayChildPressedState() => false;
 
         public class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
-            public const int FillParent = -1;
             public const int WrapContent = -2;
 
             public LayoutParams(int width, int height) { Width = width; Height = height; }
@@ -124,9 +117,6 @@ namespace Android.Views
             public int TopMargin { get; set; }
             public int RightMargin { get; set; }
             public int BottomMargin { get; set; }
-            public int MarginStart { get => LeftMargin; set => LeftMargin = value; }
-            public int MarginEnd { get => RightMargin; set => RightMargin = value; }
-            public void SetMargins(int left, int top, int right, int bottom) { LeftMargin = left; TopMargin = top; RightMargin = right; BottomMargin = bottom; }
         }
     }
 

@@ -37,8 +37,6 @@ namespace Android.Webkit
         public string GetExtensionFromMimeType(string mimeType) =>
             types.Where(kv => kv.Value == mimeType).Select(kv => kv.Key).FirstOrDefault();
 
-        public bool HasExtension(string extension) => extension != null && types.ContainsKey(extension.ToLowerInvariant());
 
-        public bool HasMimeType(string mimeType) => types.ContainsValue(mimeType);
     }
 }

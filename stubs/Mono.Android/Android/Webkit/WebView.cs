@@ -23,11 +23,7 @@ namespace Android.Webkit
         public bool UseWideViewPort { get; set; }
         public bool BuiltInZoomControls { get; set; }
         public bool DisplayZoomControls { get; set; }
-        public bool AllowFileAccess { get; set; } = true;
-        public bool AllowContentAccess { get; set; } = true;
-        public bool LoadsImagesAutomatically { get; set; } = true;
         public string UserAgentString { get; set; } = "Mozilla/5.0 (Linux; Android 9; Stand-in) AppleWebKit/537.36";
-        public void SetSupportZoom(bool support) { }
     }
 
     public class WebViewClient : Java.Lang.Object
@@ -67,7 +63,6 @@ namespace Android.Webkit
         public string Encoding { get; }
         public Stream Data { get; }
         public int StatusCode { get; internal set; } = 200;
-        public string ReasonPhrase { get; internal set; }
     }
 
     public class WebView : ViewGroup
@@ -158,11 +153,6 @@ namespace Android.Webkit
         }
 
         public void Reload() { if (Url != null) LoadUrl(Url); }
-        public void StopLoading() { loadGeneration++; }
-        public bool CanGoBack() => false;
-        public void GoBack() { }
-        public void ClearCache(bool includeDiskFiles) { }
-        public void ClearHistory() { }
         public void Destroy() { loadGeneration++; }
 
         public WebBackForwardList SaveState(Bundle outState)

@@ -171,20 +171,10 @@ namespace Android.Widget
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
         public event EventHandler<NothingSelectedEventArgs> NothingSelected;
 
-        IOnItemClickListener itemClickListener;
-        IOnItemSelectedListener itemSelectedListener;
-        IOnItemLongClickListener itemLongClickListener;
 
-        public IOnItemClickListener OnItemClickListener { get => itemClickListener; set => itemClickListener = value; }
-        public IOnItemSelectedListener OnItemSelectedListener { get => itemSelectedListener; set => itemSelectedListener = value; }
-        public IOnItemLongClickListener OnItemLongClickListener { get => itemLongClickListener; set => itemLongClickListener = value; }
-        public void SetOnItemClickListener(IOnItemClickListener l) => itemClickListener = l;
-        public void SetOnItemSelectedListener(IOnItemSelectedListener l) => itemSelectedListener = l;
-        public void SetOnItemLongClickListener(IOnItemLongClickListener l) => itemLongClickListener = l;
 
         public View EmptyView { get; set; }
         public virtual int Count => RawAdapter?.Count ?? 0;
-        public virtual Java.Lang.Object GetItemAtPosition(int position) => RawAdapter?.GetItem(position);
         public virtual long GetItemIdAtPosition(int position) => RawAdapter?.GetItemId(position) ?? InvalidRowId;
         internal abstract IAdapter RawAdapter { get; }
 
@@ -194,7 +184,6 @@ namespace Android.Widget
         public virtual bool PerformItemClick(View view, int position, long id)
         {
             var handled = false;
-            if (itemClickListener != null) { itemClickListener.OnItemClick(this, view, position, id); handled = true; }
             if (ItemClick != null) { ItemClick(this, new ItemClickEventArgs(this, view, position, id)); handled = true; }
             return handled;
         }
@@ -202,7 +191,6 @@ namespace Android.Widget
         public bool PerformItemLongClick(View view, int position, long id)
         {
             var handled = false;
-            if (itemLongClickListener != null) handled |= itemLongClickListener.OnItemLongClick(this, view, position, id);
             if (ItemLongClick != null)
             {
                 var e = new ItemLongClickEventArgs(true, this, view, position, id);
@@ -216,20 +204,10 @@ namespace Android.Widget
         {
             if (position < 0)
             {
-                itemSelectedListener?.OnNothingSelected(this);
                 NothingSelected?.Invoke(this, new NothingSelectedEventArgs(this));
                 return;
             }
-            itemSelectedListener?.OnItemSelected(this, view, position, id);
             ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, view, position, id));
-        }
-
-        public interface IOnItemClickListener : IJavaObject { void OnItemClick(AdapterView parent, View view, int position, long id); }
-        public interface IOnItemLongClickListener : IJavaObject { bool OnItemLongClick(AdapterView parent, View view, int position, long id); }
-        public interface IOnItemSelectedListener : IJavaObject
-        {
-            void OnItemSelected(AdapterView parent, View view, int position, long id);
-            void OnNothingSelected(AdapterView parent);
         }
 
         public class ItemClickEventArgs : EventArgs
@@ -301,17 +279,8 @@ namespace Android.Widget
 
         public ChoiceMode ChoiceMode { get; set; }
         public int CheckedItemPosition { get; private set; } = InvalidPosition;
-        public void SetItemChecked(int position, bool value) { if (value) CheckedItemPosition = position; else if (CheckedItemPosition == position) CheckedItemPosition = InvalidPosition; }
-        public bool IsItemChecked(int position) => CheckedItemPosition == position;
         public void SmoothScrollToPosition(int position) { }
         public void SetSelection(int position) { }
-        public int FirstVisiblePosition => 0;
-        public int LastVisiblePosition => Count - 1;
-        public bool FastScrollEnabled { get; set; }
-        public bool TextFilterEnabled { get; set; }
-        public bool StackFromBottom { get; set; }
-        public Android.Graphics.Drawables.Drawable Selector { get; set; }
-        public void SetSelector(int resID) { }
 
         void Rebuild()
         {
@@ -373,12 +342,6 @@ namespace Android.Widget
         public int DividerHeight { get; set; }
         readonly List<View> headers = new List<View>();
         readonly List<View> footers = new List<View>();
-        public void AddHeaderView(View v) => headers.Add(v);
-        public void AddFooterView(View v) => footers.Add(v);
-        public bool RemoveFooterView(View v) => footers.Remove(v);
-        public bool RemoveHeaderView(View v) => headers.Remove(v);
-        public int HeaderViewsCount => headers.Count;
-        public int FooterViewsCount => footers.Count;
         public bool HeaderDividersEnabled { get; private set; } = true;
         public bool FooterDividersEnabled { get; private set; } = true;
         public void SetHeaderDividersEnabled(bool headerDividersEnabled) => HeaderDividersEnabled = headerDividersEnabled;
@@ -473,9 +436,6 @@ namespace Android.Widget
         public Spinner(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
         protected Spinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public string Prompt { get; set; }
-        public void SetPromptId(int promptId) => Prompt = Context.GetString(promptId);
-        public int DropDownWidth { get; set; }
-        public Android.Graphics.Drawables.Drawable PopupBackground { get; set; }
 
         public override void ApplyAttributes(XmlAttributeSet attrs)
         {

@@ -47,7 +47,5 @@ namespace Android.Widget
             return true;
         }
 
-        public void ShowDropDown() { }
-        public void DismissDropDown() { }
     }
 }

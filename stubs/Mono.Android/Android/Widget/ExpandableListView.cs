@@ -50,10 +50,6 @@ namespace Android.Widget
         public abstract bool IsChildSelectable(int groupPosition, int childPosition);
         public virtual bool AreAllItemsEnabled() => true;
         public virtual bool IsEmpty => GroupCount == 0;
-        public virtual int GetChildType(int groupPosition, int childPosition) => 0;
-        public virtual int ChildTypeCount => 1;
-        public virtual int GetGroupType(int groupPosition) => 0;
-        public virtual int GroupTypeCount => 1;
         public virtual long GetCombinedChildId(long groupId, long childId) => unchecked((long)0x8000000000000000UL) | ((groupId & 0x7FFFFFFF) << 32) | (childId & 0xFFFFFFFF);
         public virtual long GetCombinedGroupId(long groupId) => (groupId & 0x7FFFFFFF) << 32;
         public virtual void OnGroupExpanded(int groupPosition) { }
@@ -73,8 +69,6 @@ namespace Android.Widget
         readonly Observer observer;
         IOnChildClickListener childClickListener;
         IOnGroupClickListener groupClickListener;
-        IOnGroupExpandListener groupExpandListener;
-        IOnGroupCollapseListener groupCollapseListener;
 
         public ExpandableListView(Context context) : base(context) { observer = new Observer(this); }
         public ExpandableListView(Context context, IAttributeSet attrs) : base(context, attrs) { observer = new Observer(this); }
@@ -97,10 +91,7 @@ namespace Android.Widget
 
         public void SetOnChildClickListener(IOnChildClickListener l) => childClickListener = l;
         public void SetOnGroupClickListener(IOnGroupClickListener l) => groupClickListener = l;
-        public void SetOnGroupExpandListener(IOnGroupExpandListener l) => groupExpandListener = l;
-        public void SetOnGroupCollapseListener(IOnGroupCollapseListener l) => groupCollapseListener = l;
         public void SetGroupIndicator(Android.Graphics.Drawables.Drawable groupIndicator) { }
-        public void SetChildIndicator(Android.Graphics.Drawables.Drawable childIndicator) { }
         public void SetChildDivider(Android.Graphics.Drawables.Drawable childDivider) { }
 
         public bool IsGroupExpanded(int groupPosition) => expanded.Contains(groupPosition);
@@ -112,7 +103,6 @@ namespace Android.Widget
             if (adapter == null || groupPosition < 0 || groupPosition >= adapter.GroupCount) return false;
             if (!expanded.Add(groupPosition)) return false;
             adapter.OnGroupExpanded(groupPosition);
-            groupExpandListener?.OnGroupExpand(groupPosition);
             GroupExpand?.Invoke(this, new GroupExpandEventArgs(groupPosition));
             Rebuild();
             return true;
@@ -122,14 +112,11 @@ namespace Android.Widget
         {
             if (!expanded.Remove(groupPosition)) return false;
             adapter?.OnGroupCollapsed(groupPosition);
-            groupCollapseListener?.OnGroupCollapse(groupPosition);
             GroupCollapse?.Invoke(this, new GroupCollapseEventArgs(groupPosition));
             Rebuild();
             return true;
         }
 
-        public void SetSelectedGroup(int groupPosition) { }
-        public bool SetSelectedChild(int groupPosition, int childPosition, bool shouldExpandGroup) { if (shouldExpandGroup) ExpandGroup(groupPosition); return true; }
 
         /// <summary>Host-facing: a tap on group N. The group listeners may take it; otherwise the group expands or collapses.</summary>
         public bool PerformGroupClick(int groupPosition)
@@ -225,8 +212,6 @@ namespace Android.Widget
             bool OnGroupClick(ExpandableListView parent, View clickedView, int groupPosition, long id);
         }
 
-        public interface IOnGroupExpandListener : IJavaObject { void OnGroupExpand(int groupPosition); }
-        public interface IOnGroupCollapseListener : IJavaObject { void OnGroupCollapse(int groupPosition); }
 
         public class ChildClickEventArgs : EventArgs
         {

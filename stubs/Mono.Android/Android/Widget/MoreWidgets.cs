@@ -17,7 +17,6 @@ namespace Android.Widget
 
     public class SeekBar : AbsSeekBar
     {
-        IOnSeekBarChangeListener listener;
         public SeekBar(Context context) : base(context) { }
         public SeekBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected SeekBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
@@ -26,32 +25,21 @@ namespace Android.Widget
         public event EventHandler<StartTrackingTouchEventArgs> StartTrackingTouch;
         public event EventHandler<StopTrackingTouchEventArgs> StopTrackingTouch;
 
-        public void SetOnSeekBarChangeListener(IOnSeekBarChangeListener l) => listener = l;
 
         bool fromUser;
 
         internal override void OnProgressSet(bool ignored)
         {
-            listener?.OnProgressChanged(this, Progress, fromUser);
             ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, Progress, fromUser));
         }
 
         /// <summary>Host-facing: the user drags the thumb to a value.</summary>
         public void Drag(int progress)
         {
-            listener?.OnStartTrackingTouch(this);
             StartTrackingTouch?.Invoke(this, new StartTrackingTouchEventArgs(this));
             fromUser = true;
             try { Progress = progress; } finally { fromUser = false; }
-            listener?.OnStopTrackingTouch(this);
             StopTrackingTouch?.Invoke(this, new StopTrackingTouchEventArgs(this));
-        }
-
-        public interface IOnSeekBarChangeListener : IJavaObject
-        {
-            void OnProgressChanged(SeekBar seekBar, int progress, bool fromUser);
-            void OnStartTrackingTouch(SeekBar seekBar);
-            void OnStopTrackingTouch(SeekBar seekBar);
         }
 
         public class ProgressChangedEventArgs : EventArgs
@@ -96,7 +84,6 @@ namespace Android.Widget
 
         public View CurrentView => GetChildAt(displayed);
         public virtual void ShowNext() => DisplayedChild = displayed + 1;
-        public virtual void ShowPrevious() => DisplayedChild = displayed - 1;
 
         public override void AddView(View child, int index, ViewGroup.LayoutParams @params)
         {
@@ -118,7 +105,6 @@ namespace Android.Widget
             base.AddView(child, index, @params);
         }
 
-        public View NextView => GetChildAt(DisplayedChild == 0 ? 1 : 0);
         public void Reset() { foreach (var c in Children) c.Visibility = ViewStates.Gone; }
     }
 

@@ -18,11 +18,8 @@ namespace Android.Widget
         public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
 
         public string Query => query;
-        public Java.Lang.ICharSequence QueryFormatted => new Java.Lang.String(query);
         public string QueryHint { get; set; }
         public bool Iconified { get; set; }
-        public bool SubmitButtonEnabled { get; set; }
-        public void SetIconifiedByDefault(bool iconified) => Iconified = iconified;
 
         /// <summary>Sets the query text (QueryTextChange is raised when it changes) and, if asked, submits it.</summary>
         public void SetQuery(string value, bool submit)

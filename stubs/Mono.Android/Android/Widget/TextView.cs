@@ -89,13 +89,11 @@ namespace Android.Widget
         protected virtual void OnTextChanged(ICharSequence text, int start, int lengthBefore, int lengthAfter) { }
 
         public void AddTextChangedListener(ITextWatcher watcher) { if (watcher != null) watchers.Add(watcher); }
-        public void RemoveTextChangedListener(ITextWatcher watcher) => watchers.Remove(watcher);
 
         public virtual IInputFilter[] GetFilters() => editable.GetFilters();
         public virtual void SetFilters(IInputFilter[] filters) => editable.SetFilters(filters);
 
         public virtual string Hint { get => hint; set => hint = value; }
-        public ICharSequence HintFormatted { get => hint == null ? null : new Java.Lang.String(hint); set => hint = value?.ToString(); }
         public void SetHint(int resid) => Hint = Context.GetString(resid);
 
         public virtual string Error { get; set; }

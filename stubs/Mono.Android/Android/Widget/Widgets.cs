@@ -29,13 +29,9 @@ namespace Android.Widget
         public Color? ColorFilter { get; private set; }
         public virtual void SetImageResource(int resId) { ImageResource = resId; ImageBitmap = null; ImageUri = null; Drawable = resId == 0 ? null : new ResourceDrawable(resId); }
         public virtual void SetImageBitmap(Bitmap bm) { ImageBitmap = bm; ImageResource = 0; ImageUri = null; Drawable = bm == null ? null : new BitmapDrawable(null, bm); }
-        public virtual void SetImageDrawable(Drawable drawable) { Drawable = drawable; ImageResource = (drawable as ResourceDrawable)?.ResourceId ?? 0; }
-        public virtual void SetImageURI(Android.Net.Uri uri) { ImageUri = uri; ImageResource = 0; ImageBitmap = null; }
-        public void SetScaleType(ScaleType scaleType) { ScaleTypeValue = scaleType; }
         public void SetColorFilter(Color color) { ColorFilter = color; }
         public void SetColorFilter(Color color, PorterDuff.Mode mode) { ColorFilter = color; }
         public void ClearColorFilter() { ColorFilter = null; }
-        public bool AdjustViewBounds { get; set; }
         public Android.Content.Res.ColorStateList ImageTintList { get; set; }
 
         public override void ApplyAttributes(XmlAttributeSet attrs)
@@ -98,8 +94,6 @@ namespace Android.Widget
         }
 
         public void SetOnCheckedChangeListener(IOnCheckedChangeListener l) => listener = l;
-        public Android.Content.Res.ColorStateList ButtonTintList { get; set; }
-        public void SetButtonDrawable(int resId) { }
 
         public override void ApplyAttributes(XmlAttributeSet attrs)
         {
@@ -146,8 +140,6 @@ namespace Android.Widget
         public Switch(Context context) : base(context) { }
         public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected Switch(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public string TextOn { get; set; }
-        public string TextOff { get; set; }
     }
 
     public class LinearLayout : ViewGroup
@@ -160,8 +152,6 @@ namespace Android.Widget
         public virtual Orientation Orientation { get; set; }
         public virtual GravityFlags Gravity { get; set; }
         public void SetGravity(GravityFlags gravity) => Gravity = gravity;
-        public virtual float WeightSum { get; set; }
-        public bool BaselineAligned { get; set; }
 
         protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
 
@@ -224,7 +214,6 @@ namespace Android.Widget
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
-        public int CheckedRadioButtonId => checkedId;
 
         public void Check(int id)
         {
@@ -280,7 +269,6 @@ namespace Android.Widget
             public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
             public void AddRule(LayoutRules verb) { }
             public void AddRule(LayoutRules verb, int subject) { }
-            public void RemoveRule(LayoutRules verb) { }
         }
     }
 
@@ -294,7 +282,6 @@ namespace Android.Widget
         public bool FullScroll(FocusSearchDirection direction) => true;
         public void ScrollTo(int x, int y) { ScrollX = x; ScrollY = y; }
         public void SmoothScrollTo(int x, int y) { ScrollX = x; ScrollY = y; }
-        public bool FillViewport { get; set; }
     }
 
     public class HorizontalScrollView : FrameLayout
@@ -318,11 +305,7 @@ namespace Android.Widget
         public virtual int Progress { get => progress; set { progress = Math.Max(0, Math.Min(value, Max)); OnProgressSet(fromUser: false); } }
         public virtual int Max { get; set; } = 100;
         public virtual bool Indeterminate { get; set; }
-        public Android.Content.Res.ColorStateList ProgressTintList { get; set; }
-        public Drawable IndeterminateDrawable { get; set; }
-        public Drawable ProgressDrawable { get; set; }
         internal virtual void OnProgressSet(bool fromUser) { }
-        public void SetProgress(int value, bool animate) => Progress = value;
     }
 
 

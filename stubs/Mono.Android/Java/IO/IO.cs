@@ -19,16 +19,11 @@ namespace Java.IO
         public File(File dir, string name) { path = System.IO.Path.Combine(dir.path, name); }
         public string Path => path;
         public string AbsolutePath => System.IO.Path.GetFullPath(path);
-        public string CanonicalPath => AbsolutePath;
         public string Name => System.IO.Path.GetFileName(path);
         public string Parent => System.IO.Path.GetDirectoryName(AbsolutePath);
-        public File ParentFile => Parent == null ? null : new File(Parent);
         public bool Exists() => System.IO.File.Exists(path) || System.IO.Directory.Exists(path);
-        public bool IsDirectory => System.IO.Directory.Exists(path);
-        public bool IsFile => System.IO.File.Exists(path);
         public long Length() => System.IO.File.Exists(path) ? new System.IO.FileInfo(path).Length : 0;
         public bool Mkdirs() { if (System.IO.Directory.Exists(path)) return false; System.IO.Directory.CreateDirectory(path); return true; }
-        public bool Mkdir() => Mkdirs();
         public bool Delete()
         {
             if (System.IO.File.Exists(path)) { System.IO.File.Delete(path); return true; }

@@ -76,7 +76,6 @@ namespace Java.Lang
         public Throwable() { }
         public Throwable(string message) : base(message) { }
         public Throwable(string message, System.Exception inner) : base(message, inner) { }
-        public virtual string LocalizedMessage => Message;
         public static Throwable FromException(System.Exception e) => e as Throwable ?? new Throwable(e.Message, e);
     }
 

@@ -53,7 +53,6 @@ namespace Java.Lang
         public Class(Type type) { Type = type; }
         public Type Type { get; }
         public string Name => Type.FullName;
-        public string SimpleName => Type.Name;
         public static Class FromType(Type type) => new Class(type);
         public override string ToString() => "class " + Type.FullName;
     }

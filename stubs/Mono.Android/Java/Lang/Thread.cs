@@ -35,9 +35,7 @@ namespace Java.Lang
     public static class JavaSystem
     {
         public static long CurrentTimeMillis() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-        public static long NanoTime() => System.Diagnostics.Stopwatch.GetTimestamp() * (1000000000L / System.Diagnostics.Stopwatch.Frequency);
         public static string GetProperty(string key) => key == "line.separator" ? "\n" : null;
-        public static void Gc() => GC.Collect();
         /// <summary>Ends the app: the host is told (AndroidHost.ExitRequested); with nobody listening the process ends.</summary>
         public static void Exit(int status) => Android.App.AndroidHost.RequestExit(status);
     }

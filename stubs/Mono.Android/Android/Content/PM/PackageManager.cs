@@ -24,7 +24,6 @@ namespace Android.Content.PM
     public class ResolveInfo : Java.Lang.Object
     {
         public ActivityInfo ActivityInfo { get; set; }
-        public string LoadLabel(PackageManager pm) => ActivityInfo?.Name;
     }
 
     public class ActivityInfo : Java.Lang.Object
@@ -81,8 +80,6 @@ namespace Android.Content.PM
         public string VersionName { get; set; }
         public int VersionCode { get; set; }
         public long LongVersionCode { get; set; }
-        public long FirstInstallTime { get; set; }
-        public long LastUpdateTime { get; set; }
     }
 
     public class PackageManager : Java.Lang.Object
@@ -112,7 +109,6 @@ namespace Android.Content.PM
             };
         }
 
-        public virtual bool HasSystemFeature(string name) => AndroidHost.Device.HasFeature(name);
 
         /// <summary>The activities that handle the intent: the app's own (by component) or the device's (camera, pickers, viewers).</summary>
         public virtual System.Collections.Generic.IList<ResolveInfo> QueryIntentActivities(Android.Content.Intent intent, PackageInfoFlags flags)
@@ -126,7 +122,5 @@ namespace Android.Content.PM
         }
 
         public const string FeatureCamera = "android.hardware.camera";
-        public const string FeatureCameraAny = "android.hardware.camera.any";
-        public const string FeatureLocationGps = "android.hardware.location.gps";
     }
 }

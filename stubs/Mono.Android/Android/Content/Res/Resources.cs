@@ -19,7 +19,6 @@ namespace Android.Content.Res
 
         public class Theme : Java.Lang.Object
         {
-            public void ApplyStyle(int resId, bool force) { }
             public bool ResolveAttribute(int resid, TypedValue outValue, bool resolveRefs) { return false; }
         }
 
@@ -40,7 +39,6 @@ namespace Android.Content.Res
 
         public virtual TypedArray ObtainTypedArray(int id) => new TypedArray(ResourceTable.GetRawArray(id));
 
-        public virtual TypedArray ObtainAttributes(Android.Util.IAttributeSet set, int[] attrs) => StyledAttributes(set, attrs);
 
         /// <summary>The values a layout element gives to the attributes of a styleable (app namespace by name, android:NAME in the android namespace).</summary>
         internal static TypedArray StyledAttributes(Android.Util.IAttributeSet set, int[] attrs)
@@ -65,7 +63,6 @@ namespace Android.Content.Res
 
         public virtual Java.Lang.ICharSequence GetText(int id) => new Java.Lang.String(GetString(id));
 
-        public virtual string GetQuantityString(int id, int quantity, params Java.Lang.Object[] formatArgs) => GetString(id, formatArgs);
 
         public virtual Color GetColor(int id) => Color.ParseColor(ResourceTable.GetColorText(id));
 
@@ -89,11 +86,8 @@ namespace Android.Content.Res
 
         public virtual Android.Graphics.Drawables.Drawable GetDrawable(int id, Theme theme) => GetDrawable(id);
 
-        public virtual string GetResourceEntryName(int id) => ResourceTable.TryGetName(id, out _, out var n) ? n : throw new NotFoundException("0x" + id.ToString("x"));
 
-        public virtual string GetResourceName(int id) => Android.App.AndroidHost.PackageName + ":" + ResourceTable.EntryName(id);
 
-        public virtual int GetIdentifier(string name, string defType, string defPackage) => ResourceTable.FindId(defType, name);
 
         /// <summary>Formats like java.lang.String.format: %s, %d, %1$s, %.2f, %%, %n.</summary>
         public static string JavaFormat(string format, object[] args)
@@ -151,8 +145,6 @@ namespace Android.Content.Res
     {
         public Orientation Orientation { get; set; } = Orientation.Portrait;
         public float FontScale { get; set; } = 1f;
-        public int ScreenWidthDp { get; set; } = 411;
-        public int ScreenHeightDp { get; set; } = 731;
     }
 
     public class ColorStateList : Java.Lang.Object

@@ -14,7 +14,6 @@ namespace Android.Content.Res
         internal TypedArray(string[] values) { this.values = values ?? new string[0]; }
 
         public int Length() => values.Length;
-        public int IndexCount => System.Linq.Enumerable.Count(values, v => v != null);
         public bool HasValue(int index) => Raw(index) != null;
         public void Recycle() { }
 
@@ -28,7 +27,6 @@ namespace Android.Content.Res
 
         public Java.Lang.ICharSequence GetText(int index) { var s = GetString(index); return s == null ? null : new Java.Lang.String(s); }
 
-        public string GetNonResourceString(int index) => Raw(index);
 
         public int GetResourceId(int index, int defValue)
         {
@@ -73,7 +71,6 @@ namespace Android.Content.Res
 
         public int GetDimensionPixelOffset(int index, int defValue) => HasValue(index) ? (int)GetDimension(index, defValue) : defValue;
 
-        public int GetLayoutDimension(int index, int defValue) => HasValue(index) ? Android.Views.XmlAttributeSet.ParseSize(Raw(index)) : defValue;
 
         public Color GetColor(int index, Color defValue)
         {
