@@ -32,12 +32,11 @@ namespace Android.Accounts
         static readonly List<Account> accounts = new List<Account>();
         static readonly AccountManager instance = new AccountManager();
         public static AccountManager Get(Context context) => instance;
+        internal static void Reset() { lock (accounts) accounts.Clear(); }
         public bool AddAccountExplicitly(Account account, string password, Bundle userdata)
         {
             lock (accounts) { if (accounts.Contains(account)) return false; accounts.Add(account); return true; }
         }
-        public Account[] GetAccountsByType(string type) { lock (accounts) return accounts.Where(a => a.Type == type).ToArray(); }
-        public Account[] GetAccounts() { lock (accounts) return accounts.ToArray(); }
         public bool RemoveAccountExplicitly(Account account) { lock (accounts) return accounts.Remove(account); }
         public IAccountManagerFuture RemoveAccount(Account account, IAccountManagerCallback callback, Handler handler)
         {
@@ -81,7 +80,5 @@ namespace Android.Accounts
     public class AccountAuthenticatorResponse : Java.Lang.Object
     {
         public Android.OS.Bundle Result { get; private set; }
-        public void OnResult(Android.OS.Bundle value) => Result = value;
-        public void OnError(int errorCode, string errorMessage) { }
     }
 }

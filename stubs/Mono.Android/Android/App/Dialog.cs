@@ -55,7 +55,6 @@ namespace Android.App
         public virtual void SetTitle(int titleId) => Title = Context.GetString(titleId);
         public virtual void SetTitle(string title) => Title = title;
         public void SetCancelable(bool flag) => Cancelable = flag;
-        public void SetCanceledOnTouchOutside(bool cancel) => CanceledOnTouchOutside = cancel;
         public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => dismissListener = listener;
         public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => cancelListener = listener;
         public void SetOnShowListener(IDialogInterfaceOnShowListener listener) => showListener = listener;
@@ -151,13 +150,21 @@ namespace Android.App
             if (!buttonViews.TryGetValue(whichButton, out var b))
             {
                 b = new Button(Context) { Text = buttons[whichButton].Text };
-                b.Click += (s, e) => Invoke(whichButton, whichButton, dismiss: true);
+                // The dialog's own listener: a Click handler the app adds replaces it (and so the dismissal), as on a device.
+                b.SetOnClickListener(new ButtonHandler(() => Invoke(whichButton, whichButton, dismiss: true)));
                 buttonViews[whichButton] = b;
             }
             return b;
         }
 
         public ListView ListView => null;
+
+        sealed class ButtonHandler : Java.Lang.Object, View.IOnClickListener
+        {
+            readonly Action action;
+            public ButtonHandler(Action action) { this.action = action; }
+            public void OnClick(View v) => action();
+        }
 
         void Invoke(int which, int key, bool dismiss)
         {
@@ -226,7 +233,6 @@ namespace Android.App
             readonly List<Action<AlertDialog>> setup = new List<Action<AlertDialog>>();
             IDialogInterfaceOnDismissListener dismissListener;
             IDialogInterfaceOnCancelListener cancelListener;
-            EventHandler<DialogClickEventArgs> dummy;
 
             public Builder(Context context) : this(context, 0) { }
             public Builder(Context context, int themeResId) { this.context = context; theme = themeResId; }

@@ -25,8 +25,6 @@ namespace Android.Views
         public IReadOnlyList<View> Children => children.ToList();
 
         public virtual DescendantFocusability DescendantFocusability { get; set; }
-        public virtual bool ClipToPadding { get; set; }
-        public virtual bool ClipChildren { get; set; }
 
         public virtual void AddView(View child) => AddView(child, -1, child.LayoutParameters ?? GenerateDefaultLayoutParams());
         public virtual void AddView(View child, int index) => AddView(child, index, child.LayoutParameters ?? GenerateDefaultLayoutParams());
@@ -49,14 +47,12 @@ namespace Android.Views
             if (children.Remove(view)) { view.Parent = null; OnViewRemoved(view); Android.App.AndroidHost.OnScreenChanged(); }
         }
 
-        public virtual void RemoveViewAt(int index) => RemoveView(children[index]);
 
         public virtual void RemoveAllViews()
         {
             foreach (var c in children.ToList()) RemoveView(c);
         }
 
-        public virtual void RemoveAllViewsInLayout() => RemoveAllViews();
 
         public virtual void UpdateViewLayout(View view, LayoutParams @params) { view.LayoutParameters = @params; }
 
@@ -97,14 +93,10 @@ namespace Android.Views
             foreach (var c in children) c.RestoreHierarchyState(container);
         }
 
-        public virtual bool OnInterceptTouchEvent(MotionEvent ev) => false;
-        public virtual void RequestDisallowInterceptTouchEvent(bool disallowIntercept) { }
-        public virtual bool ShouldDelayChildPressedState() => false;
 
         public class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
-            public const int FillParent = -1;
             public const int WrapContent = -2;
 
             public LayoutParams(int width, int height) { Width = width; Height = height; }
@@ -125,9 +117,6 @@ namespace Android.Views
             public int TopMargin { get; set; }
             public int RightMargin { get; set; }
             public int BottomMargin { get; set; }
-            public int MarginStart { get => LeftMargin; set => LeftMargin = value; }
-            public int MarginEnd { get => RightMargin; set => RightMargin = value; }
-            public void SetMargins(int left, int top, int right, int bottom) { LeftMargin = left; TopMargin = top; RightMargin = right; BottomMargin = bottom; }
         }
     }
 
@@ -139,41 +128,10 @@ namespace Android.Views
         void RemoveView(View view);
         void UpdateViewLayout(View view, ViewGroup.LayoutParams @params);
     }
-
-    public interface IWindowManager : IViewManager { }
-
-    public class WindowManagerImpl : Java.Lang.Object, IWindowManager
-    {
-        public Display DefaultDisplay => new Display();
-        public void AddView(View view, ViewGroup.LayoutParams @params) { }
-        public void RemoveView(View view) { }
-        public void UpdateViewLayout(View view, ViewGroup.LayoutParams @params) { }
-    }
-
-    public class Display : Java.Lang.Object
-    {
-        public void GetMetrics(DisplayMetrics outMetrics)
-        {
-            var m = Android.App.AndroidHost.Device.DisplayMetrics;
-            outMetrics.Density = m.Density; outMetrics.WidthPixels = m.WidthPixels; outMetrics.HeightPixels = m.HeightPixels;
-            outMetrics.ScaledDensity = m.ScaledDensity; outMetrics.DensityDpi = m.DensityDpi; outMetrics.Xdpi = m.Xdpi; outMetrics.Ydpi = m.Ydpi;
-        }
-        public void GetSize(Android.Graphics.Point outSize) { var m = Android.App.AndroidHost.Device.DisplayMetrics; outSize.X = m.WidthPixels; outSize.Y = m.HeightPixels; }
-        public int Width => Android.App.AndroidHost.Device.DisplayMetrics.WidthPixels;
-        public int Height => Android.App.AndroidHost.Device.DisplayMetrics.HeightPixels;
-    }
 }
 
 namespace Android.Graphics
 {
-    public class Point : Java.Lang.Object
-    {
-        public Point() { }
-        public Point(int x, int y) { X = x; Y = y; }
-        public int X;
-        public int Y;
-    }
-
     public class PointF : Java.Lang.Object
     {
         public PointF() { }

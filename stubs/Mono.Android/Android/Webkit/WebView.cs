@@ -23,11 +23,7 @@ namespace Android.Webkit
         public bool UseWideViewPort { get; set; }
         public bool BuiltInZoomControls { get; set; }
         public bool DisplayZoomControls { get; set; }
-        public bool AllowFileAccess { get; set; } = true;
-        public bool AllowContentAccess { get; set; } = true;
-        public bool LoadsImagesAutomatically { get; set; } = true;
         public string UserAgentString { get; set; } = "Mozilla/5.0 (Linux; Android 9; Stand-in) AppleWebKit/537.36";
-        public void SetSupportZoom(bool support) { }
     }
 
     public class WebViewClient : Java.Lang.Object
@@ -67,19 +63,12 @@ namespace Android.Webkit
         public string Encoding { get; }
         public Stream Data { get; }
         public int StatusCode { get; internal set; } = 200;
-        public string ReasonPhrase { get; internal set; }
-    }
-
-    public class WebChromeClient : Java.Lang.Object
-    {
-        public virtual void OnProgressChanged(WebView view, int newProgress) { }
     }
 
     public class WebView : ViewGroup
     {
         static readonly HttpClient http = new HttpClient();
         WebViewClient client;
-        WebChromeClient chromeClient;
         int loadGeneration;
 
         public WebView(Context context) : base(context) { }
@@ -97,7 +86,6 @@ namespace Android.Webkit
         public string LoadError { get; private set; }
 
         public void SetWebViewClient(WebViewClient value) => client = value;
-        public void SetWebChromeClient(WebChromeClient value) => chromeClient = value;
         public WebViewClient WebViewClient => client;
 
         public void LoadUrl(string url) => LoadUrl(url, null);
@@ -143,7 +131,6 @@ namespace Android.Webkit
                         client?.OnReceivedError(this, ClientError.Connect, error, url);
                     else if (status >= 400)
                         client?.OnReceivedHttpError(this, null, new WebResourceResponse("text/html", "utf-8", null) { StatusCode = status });
-                    chromeClient?.OnProgressChanged(this, 100);
                     client?.OnPageFinished(this, url);
                     AndroidHost.OnScreenChanged();
                 });
@@ -166,11 +153,6 @@ namespace Android.Webkit
         }
 
         public void Reload() { if (Url != null) LoadUrl(Url); }
-        public void StopLoading() { loadGeneration++; }
-        public bool CanGoBack() => false;
-        public void GoBack() { }
-        public void ClearCache(bool includeDiskFiles) { }
-        public void ClearHistory() { }
         public void Destroy() { loadGeneration++; }
 
         public WebBackForwardList SaveState(Bundle outState)
@@ -189,12 +171,4 @@ namespace Android.Webkit
 
     public class WebBackForwardList : Java.Lang.Object { }
 
-    public class CookieManager : Java.Lang.Object
-    {
-        public static CookieManager Instance { get; } = new CookieManager();
-        public void SetAcceptCookie(bool accept) { }
-        public void RemoveAllCookies(IValueCallback callback) { }
-    }
-
-    public interface IValueCallback : IJavaObject { void OnReceiveValue(Java.Lang.Object value); }
 }

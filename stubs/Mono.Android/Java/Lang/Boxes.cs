@@ -71,20 +71,11 @@ namespace Java.Lang
         void Run();
     }
 
-    public class Runnable : Object, IRunnable
-    {
-        readonly Action action;
-        public Runnable() { }
-        public Runnable(Action handler) { action = handler; }
-        public virtual void Run() => action?.Invoke();
-    }
-
     public class Throwable : System.Exception
     {
         public Throwable() { }
         public Throwable(string message) : base(message) { }
         public Throwable(string message, System.Exception inner) : base(message, inner) { }
-        public virtual string LocalizedMessage => Message;
         public static Throwable FromException(System.Exception e) => e as Throwable ?? new Throwable(e.Message, e);
     }
 
