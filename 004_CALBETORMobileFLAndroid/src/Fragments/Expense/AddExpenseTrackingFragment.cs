@@ -33,6 +33,7 @@ using CALBETOR.Mobile.FL.Android.Views.Common.AbstractViews;
 using Newtonsoft.Json;
 using CALBETOR.Mobile.FL.Android.Enumerations;
 using CALBETOR.Mobile.FL.Domain.Library.Enums;
+using ExpenseCategoryTypeEnum = CALBETOR.Mobile.FL.Domain.Library.CloudStorage.ExpenseCategoryType.Value;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 {
@@ -413,7 +414,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                     ClearAndHideMiles();
                     ClearAndHideVariable();
                     break;
-                case (int)ExpenseCategoryTypeEnum.Variable:
+                case (int)ExpenseCategoryTypeEnum.VariableAmount:
                     ShowDisplayForVariable();
                     ClearAndHideMiles();
                     ClearandHideFixedRate();
@@ -608,7 +609,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
                     switch (category.ExpenseCategoryTypeID)
                     {
-                        case (int)ExpenseCategoryTypeEnum.Variable:
+                        case (int)ExpenseCategoryTypeEnum.VariableAmount:
                             // A payment type default applies only to variable categories, because
                             // only they show that field.
                             ExpensePaymentType paymentType = await _expenseService.GetExpensePaymentTypeByIDAsync(defaultExpense.ExpensePaymentTypeID?.ToString());
@@ -1014,7 +1015,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                         case (int)ExpenseCategoryTypeEnum.FixedRate:
                             _fixedRateQuantityFormField.Text = _editedExpense.RateQuantity?.ToString();
                             break;
-                        case (int)ExpenseCategoryTypeEnum.Variable:
+                        case (int)ExpenseCategoryTypeEnum.VariableAmount:
                             if (_editedExpense.ExpensePaymentTypeID != null)
                             {
                                 _paymentTypeFormField.Text = await _expenseViewModel.GetPaymentTypeByIDAsync(_editedExpense.ExpensePaymentTypeID?.ToString());

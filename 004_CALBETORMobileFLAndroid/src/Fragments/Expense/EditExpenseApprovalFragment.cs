@@ -33,6 +33,8 @@ using System.Drawing;
 using CALBETOR.Mobile.FL.Android.Activities.Expense;
 using CALBETOR.Mobile.FL.Android.ViewModels.Common;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
+using ApprovalStatus = CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord;
+using ExpenseCategoryTypeEnum = CALBETOR.Mobile.FL.Domain.Library.CloudStorage.ExpenseCategoryType.Value;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 {
@@ -702,7 +704,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
                 switch (_viewModel.ExpenseCategoryTypeID) 
 			    {
-				    case (byte)ExpenseCategoryType.Mileage:
+				    case (byte)ExpenseCategoryTypeEnum.Mileage:
 						_milesAccessoryCheckBox.Checked = _viewModel.RateQuantityFlag;
 						if(_viewModel.StartOdometerValue != null && _viewModel.EndOdometerValue != null) {
 						    // When both odometer readings exist, miles shown are their difference,
@@ -713,11 +715,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 						    _milesFormField.Text = _viewModel.RateQuantity;
 						}
 						break;
-				    case (byte)ExpenseCategoryType.FixedRate:
+				    case (byte)ExpenseCategoryTypeEnum.FixedRate:
 						_fixedRateQuantityAccessoryCheckBox.Checked = _viewModel.RateQuantityFlag;
 						_fixedRateQuantityFormField.Text = _viewModel.RateQuantity;
 						break;
-				    case (byte)ExpenseCategoryType.Variable:
+				    case (byte)ExpenseCategoryTypeEnum.VariableAmount:
 						_paymentTypeFormField.Text = _viewModel.PaymentTypeDescription;
 				        _paymentTypeFormField.Value = _viewModel.PaymentTypeID;
 						break;
@@ -804,13 +806,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             var backgroundId = global::Android.Resource.Color.Transparent;
             switch (_viewModel.Status)
             {
-                case (int)ApprovalStatus.APPROVER_APPROVED:
+                case (int)ApprovalStatus.PendingApproval:
                     backgroundId = Resource.Color.approved;
                     break;
-                case (int)ApprovalStatus.APPROVER_REJECTED:
+                case (int)ApprovalStatus.PendingRejected:
                     backgroundId = Resource.Color.denied;
                     break;
-                case (int)ApprovalStatus.AWAITING_APPROVER:
+                case (int)ApprovalStatus.Unreviewed:
                     backgroundId = Resource.Color.pending;
                     break;
             }
@@ -863,7 +865,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                 currentExpenseApproval.ApprovalVote.Amount = 0;
             }
 
-            if(_viewModel.ExpenseCategoryTypeID == (int)ExpenseCategoryType.Mileage)
+            if(_viewModel.ExpenseCategoryTypeID == (int)ExpenseCategoryTypeEnum.Mileage)
             {
                 currentExpenseApproval.ApprovalVote.RateQuantityFlag = _milesAccessoryCheckBox.Checked;
                 // Mileage uses decimal.Parse, not TryParse, so an empty or non-numeric miles value
@@ -883,7 +885,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                     currentExpenseApproval.ApprovalVote.StartOdometer = null;
                     currentExpenseApproval.ApprovalVote.EndOdometer = null;
                 }
-            } else if(_viewModel.ExpenseCategoryTypeID == (int)ExpenseCategoryType.FixedRate && decimal.TryParse(_fixedRateQuantityFormField.Value, out decimal fixedRate))
+            } else if(_viewModel.ExpenseCategoryTypeID == (int)ExpenseCategoryTypeEnum.FixedRate && decimal.TryParse(_fixedRateQuantityFormField.Value, out decimal fixedRate))
             {
                 currentExpenseApproval.ApprovalVote.RateQuantity = fixedRate;
                 currentExpenseApproval.ApprovalVote.RateQuantityFlag = _fixedRateQuantityAccessoryCheckBox.Checked;

@@ -28,6 +28,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using ExpenseCategoryTypeEnum = CALBETOR.Mobile.FL.Domain.Library.CloudStorage.ExpenseCategoryType.Value;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 {
@@ -391,7 +392,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
                 switch (_viewModel.ExpenseCategoryTypeID)
                 {
-                    case (int)ExpenseCategoryType.Mileage:
+                    case (int)ExpenseCategoryTypeEnum.Mileage:
                         // The rate quantity flag belongs to whichever quantity field the category
                         // type shows, miles here and fixed-rate quantity below.
                         _milesAccessoryCheckBox.Checked = _viewModel.RateQuantityFlag;
@@ -408,12 +409,12 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                         }
                         break;
 
-                    case (int)ExpenseCategoryType.FixedRate:
+                    case (int)ExpenseCategoryTypeEnum.FixedRate:
                         _fixedRateQuantityAccessoryCheckBox.Checked = _viewModel.RateQuantityFlag;
                         _fixedRateQuantityFormField.Text = _viewModel.RateQuantity;
                         break;
 
-                    case (int)ExpenseCategoryType.Variable:
+                    case (int)ExpenseCategoryTypeEnum.VariableAmount:
                         _paymentTypeFormField.Text = _viewModel.PaymentTypeDescription;
                         _paymentTypeFormField.Value = _viewModel.PaymentTypeID;
                         break;
@@ -489,19 +490,19 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             ResetDisplaysForCategoryType();
             switch (_viewModel.ExpenseCategoryTypeID)
             {
-                case (int)ExpenseCategoryType.Mileage:
+                case (int)ExpenseCategoryTypeEnum.Mileage:
                     ClearandHideFixedRate();
                     ClearAndHideVariable();
                     ShowDisplayForMileage();
                     break;
 
-                case (int)ExpenseCategoryType.FixedRate:
+                case (int)ExpenseCategoryTypeEnum.FixedRate:
                     ClearAndHideMiles();
                     ClearAndHideVariable();
                     ShowDisplayForFixedRate();
                     break;
 
-                case (int)ExpenseCategoryType.Variable:
+                case (int)ExpenseCategoryTypeEnum.VariableAmount:
                     ClearAndHideMiles();
                     ClearandHideFixedRate();
                     ShowDisplayForVariable();
@@ -887,7 +888,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                 activeExpenseRejection.Amount = 0;
             }
 
-            if (_viewModel.ExpenseCategoryTypeID == (int)ExpenseCategoryType.Mileage)
+            if (_viewModel.ExpenseCategoryTypeID == (int)ExpenseCategoryTypeEnum.Mileage)
             {
                 // Only the mileage branch parses miles with decimal.Parse, so an empty or
                 // non-numeric miles value throws here; the fixed-rate branch below uses TryParse
@@ -908,7 +909,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                     activeExpenseRejection.EndOdometer = null;
                 }
             }
-            else if (_viewModel.ExpenseCategoryTypeID == (int)ExpenseCategoryType.FixedRate)
+            else if (_viewModel.ExpenseCategoryTypeID == (int)ExpenseCategoryTypeEnum.FixedRate)
             {
                 if (decimal.TryParse(_fixedRateQuantityFormField.Value, out decimal fixedRateResult))
                 {

@@ -24,6 +24,8 @@ using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
+using ApprovalVoteMethod = CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.ApprovalVoteMethod;
+using TimecardApprovalStatus = CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 {
@@ -777,7 +779,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             _voteDetailsRelativeLayout.SetBackgroundResource(GetStatusColor(_approval.Status));
 
             //Vote count
-            if (_approval.ApprovalVoteMethod == ApprovalVoteMethod.Group.GetCodeValue() && _approval.TotalRequiredApprovers > 1)
+            if (_approval.ApprovalVoteMethod == (int)ApprovalVoteMethod.AllMustApprove && _approval.TotalRequiredApprovers > 1)
             {
                 _voteCountTextView.Visibility = ViewStates.Visible;
                 _voteCountTextView.Text = GetVoteCount(_approval);
@@ -791,7 +793,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             _submittedByTextView.Text = "Submitted By: " + _approval.CreatedBy;
 
             //Rejection note
-            if (_approval.CurrentUserStatus == (byte) TimecardApprovalStatus.Rejected)
+            if (_approval.CurrentUserStatus == (byte) TimecardApprovalStatus.PendingRejected)
                 _rejectionNoteTextView.Text = "Note: " + _approval.EditNote;
             else
                 _rejectionNoteTextView.Text = string.Empty;
@@ -948,12 +950,12 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         {
             bool returnValue = true;
             //If it is not user based then return false
-            if (approvalVoteMethod == ApprovalVoteMethod.Group.GetCodeValue())
+            if (approvalVoteMethod == (int)ApprovalVoteMethod.AllMustApprove)
             {
                 return false;
             }
 
-            if (status == (byte)TimecardApprovalStatus.Approved || status == (byte)TimecardApprovalStatus.Rejected)
+            if (status == (byte)TimecardApprovalStatus.PendingApproval || status == (byte)TimecardApprovalStatus.PendingRejected)
             {
                 returnValue = false;
             }
@@ -966,13 +968,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             // An unknown status gives an empty label.
             switch (status)
             {
-                case (byte)TimecardApprovalStatus.Pending:
+                case (byte)TimecardApprovalStatus.Unreviewed:
                     returnValue = GetString(Resource.String.Approval_StatusPending);
                     break;
-                case (byte) TimecardApprovalStatus.Rejected:
+                case (byte) TimecardApprovalStatus.PendingRejected:
                     returnValue = GetString(Resource.String.Approval_StatusRejected);
                     break;
-                case (byte) TimecardApprovalStatus.Approved:
+                case (byte) TimecardApprovalStatus.PendingApproval:
                     returnValue = GetString(Resource.String.Approval_StatusApproved);
                     break;
             }
@@ -985,13 +987,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             int returnValue;
             switch (status)
             {
-                case (byte)TimecardApprovalStatus.Pending:
+                case (byte)TimecardApprovalStatus.Unreviewed:
                     returnValue = Resource.Color.azure_radiance;
                     break;
-                case (byte)TimecardApprovalStatus.Rejected:
+                case (byte)TimecardApprovalStatus.PendingRejected:
                     returnValue = Resource.Color.pomegranate;
                     break;
-                case (byte)TimecardApprovalStatus.Approved:
+                case (byte)TimecardApprovalStatus.PendingApproval:
                     returnValue = Resource.Color.emerald;
                     break;
                 default: 

@@ -243,12 +243,12 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                     case Resource.Id.approved:
                         // Selecting approved votes adds to the current selection and never clears
                         // rejected ones, and the same holds for the rejected option.
-                        _approvals.Where(x => x.Status == ApprovalStatus.Approved).ToList().ForEach(x => x.IsSelected = true);
+                        _approvals.Where(x => x.Status == (byte)ApprovalStatus.PendingApproval).ToList().ForEach(x => x.IsSelected = true);
                         break;
 
                     // Select Rejected
                     case Resource.Id.rejected:
-                        _approvals.Where(x => x.Status == ApprovalStatus.Rejected).ToList().ForEach(x => x.IsSelected = true);
+                        _approvals.Where(x => x.Status == (byte)ApprovalStatus.PendingRejected).ToList().ForEach(x => x.IsSelected = true);
                         break;
                 }
                 _adapter.NotifyDataSetChanged();

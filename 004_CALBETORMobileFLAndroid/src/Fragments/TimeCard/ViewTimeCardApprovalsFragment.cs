@@ -16,6 +16,7 @@ using CALBETOR.Mobile.FL.Android.Views.Common;
 using CALBETOR.Mobile.FL.Android.Enumerations;
 using CALBETOR.Mobile.FL.Android.Fragments.Common;
 using Newtonsoft.Json;
+using ApprovalStatus = CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 {
@@ -340,13 +341,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                         // The status options add to the current selection and do not clear other
                         // items. For example, choosing "unreviewed" and then "pending approved"
                         // leaves both groups selected.
-                        _approvals.Where(x => x.Status == ApprovalStatus.Unreviewed).ToList().ForEach(x => x.IsSelected = true);
+                        _approvals.Where(x => x.Status == (byte)ApprovalStatus.Unreviewed).ToList().ForEach(x => x.IsSelected = true);
                         break;
                     case Resource.Id.action_selectPopUp_pendingApproved:
-                        _approvals.Where(x => x.Status == ApprovalStatus.PendingApproved).ToList().ForEach(x => x.IsSelected = true);
+                        _approvals.Where(x => x.Status == (byte)ApprovalStatus.PendingApproval).ToList().ForEach(x => x.IsSelected = true);
                         break;
                     case Resource.Id.action_selectPopUp_pendingRejected:
-                        _approvals.Where(x => x.Status == ApprovalStatus.PendingRejected).ToList().ForEach(x => x.IsSelected = true);
+                        _approvals.Where(x => x.Status == (byte)ApprovalStatus.PendingRejected).ToList().ForEach(x => x.IsSelected = true);
                         break;
                 }
 
