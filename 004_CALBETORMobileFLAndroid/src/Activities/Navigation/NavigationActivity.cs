@@ -491,7 +491,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
             {
                 // Data is synced before signing out. The confirm dialog closes only once the sync
                 // has finished, whatever the result.
-                SyncRequestEventArgs result = await _syncService.RequestSyncAsync(showWarningMessageWhenModuleIsNotUpToDate: false);
+                SyncRequestEventArgs result = await _syncService.RequestSyncAsync();
 
                 fragment.Dismiss();
 
@@ -516,9 +516,8 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
             // forced sync and is dismissed afterwards.
             fragment.OnDialogCreated += async (s, args) =>
             {
-                // force requests a sync even when one would not otherwise run, and modules that
-                // are not up to date produce a warning.
-                SyncRequestEventArgs result = await _syncService.RequestSyncAsync(force: true, showWarningMessageWhenModuleIsNotUpToDate: true);
+                // A forced sync drops the cached API answers and fetches everything again.
+                SyncRequestEventArgs result = await _syncService.RequestSyncAsync(invalidateApiCache: true);
 
                 if (result.IsSuccessfulSync)
                 {

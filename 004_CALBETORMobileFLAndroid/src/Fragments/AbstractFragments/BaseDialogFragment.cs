@@ -184,7 +184,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments
         {
             switch (animation)
             {
-                case StartActivityAnimation.SlideUp:
+                case StartActivityAnimation.SlideInBottom:
                     Activity.OverridePendingTransition(Resource.Animation.slide_up, Resource.Animation.not_move);
                     break;
             }

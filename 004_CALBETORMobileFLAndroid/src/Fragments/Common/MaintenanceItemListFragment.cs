@@ -246,10 +246,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Common
 
                 case MaintenanceItemType.ItemUnitOfMeasure:
                 
-                    // Units of measure for a single item are fetched for the AP transaction
+                    // Units of measure for a single item are fetched for the vendor transaction
                     // source, unlike the general UnitOfMeasure case below which takes no
                     // arguments.
-                    var itemUnitsOfMeasures = await _maintenanceService.GetUnitsOfMeasureAsync(_itemNo, AppConfigurationFL.TransactionSource.AP);
+                    var itemUnitsOfMeasures = await _maintenanceService.GetUnitsOfMeasureAsync(_itemNo, AppConfigurationFL.TransactionSource.Vendor);
 
                     _allItems.AddRange(itemUnitsOfMeasures.ToItemList());
 

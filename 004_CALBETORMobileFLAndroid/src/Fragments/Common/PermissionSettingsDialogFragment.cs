@@ -77,7 +77,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Common
                 .SetMessage(messageId)
                 .SetPositiveButton(Resource.String.permissionPositive, (sender, args) =>
                     {
-                        var intent = new Intent(Settings.ActionApplicationDetailsSettings);
+                        var intent = new Intent(global::Android.Provider.Settings.ActionApplicationDetailsSettings);
 
                         // NewTask opens the settings screen in its own task, separate from this
                         // app's back stack.

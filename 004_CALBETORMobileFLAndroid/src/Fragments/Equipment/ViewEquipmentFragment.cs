@@ -171,8 +171,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Equipment
                     alertDialog = GenericDialogFragment.NewInstance(
                     title: Resources.GetString(Resource.String.submit_equipment_title),
                     message: Resources.GetString(Resource.String.submit_supply_message),
-                    positiveButton: Resources.GetString(Resource.String.submit_equipment_button),
-                    negativeButton: Resources.GetString(Resource.String.dismiss_button_text));
+                    positiveButtonText: Resources.GetString(Resource.String.submit_equipment_button),
+                    negativeButtonText: Resources.GetString(Resource.String.dismiss_button_text));
 
                 alertDialog.OnPositiveButtonClick += async (s, args) =>
                 {
@@ -221,8 +221,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Equipment
             GenericDialogFragment alertDialog = GenericDialogFragment.NewInstance(
                     title: Resources.GetString(Resource.String.delete_saved_equipment_title),
                     message: Resources.GetString(Resource.String.submit_equipment_message),
-                    positiveButton: Resources.GetString(Resource.String.delete_button),
-                    negativeButton: Resources.GetString(Resource.String.dismiss_button_text));
+                    positiveButtonText: Resources.GetString(Resource.String.delete_button),
+                    negativeButtonText: Resources.GetString(Resource.String.dismiss_button_text));
             
             alertDialog.OnPositiveButtonClick += async (s, args) =>
             {

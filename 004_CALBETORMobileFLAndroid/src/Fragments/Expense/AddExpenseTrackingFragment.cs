@@ -565,7 +565,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         private async Task ResetFormAsync()
         {
             ClearEditedExpense();
-            ClearFields(View);
+            ClearFields((ViewGroup)View);
             ResetDisplaysForCategoryType();
             ClearImageList();
             await ReloadScreenData();
@@ -658,7 +658,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             // Saving needs a connection, and the form is validated before anything is sent.
             if (_networkService.IsConnected())
             {
-                if (!HasInvalidFields(View))
+                if (!HasInvalidFields((ViewGroup)View))
                 {
                     await LoadAsync(async () =>
                     {
@@ -967,7 +967,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         {
             // Fields are cleared before the new expense is assigned. When null is passed, the form
             // ends up empty, but the save button label and the images are left as they were.
-            ClearFields(View);
+            ClearFields((ViewGroup)View);
             _editedExpense = expenseTimecard;
 
             if (_editedExpense != null)
@@ -1077,7 +1077,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                 string fixedRateTag = Context.Resources.GetString(Resource.String.tag_expensetracking_fixedrate);
                 string amountTag = Context.Resources.GetString(Resource.String.tag_expensetracking_amount);
 
-                LoopFields(View, (formField) =>
+                LoopFields((ViewGroup)View, (formField) =>
                 {
                     string tag = formField.FieldTag.ToString();
 

@@ -114,7 +114,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            return CreateViewSwitcher(inflater.Inflate(Resource.Layout.RecyclerViewWithRefresh, container, shouldAttachToParent: false));
+            return CreateViewSwitcher(inflater.Inflate(Resource.Layout.RecyclerViewWithRefresh, container, attachToRoot: false));
         }
 
         public override async void OnViewCreated(View view, Bundle savedInstanceState)

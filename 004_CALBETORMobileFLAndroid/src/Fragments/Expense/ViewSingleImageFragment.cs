@@ -107,9 +107,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                     _webview.Settings.BuiltInZoomControls = true;
                     _webview.Settings.DisplayZoomControls = false;
 
-                    // A Sent image is read from the server; otherwise ImageUrl is taken as a local
+                    // An image on the server is read from there; otherwise ImageUrl is taken as a local
                     // file path.
-                    if (_timecardImage.Status == (int)TimecardImage.StatusType.Sent)
+                    if (_timecardImage.Status == (int)CALBETOR.Mobile.FL.Domain.Library.Enums.TimecardImageStatus.Server)
                     {
                         var url = string.Format("{0}/{1}{2}", _timecardImage.ImageUrl, _timecardImage.TimecardImageGuid, _sasToken);
 

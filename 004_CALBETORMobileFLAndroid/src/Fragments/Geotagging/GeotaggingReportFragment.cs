@@ -668,7 +668,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             circleOptions.InvokeCenter(_jobLocation);
             // JobRadius is treated as feet and the map circle radius takes meters. For example,
             // 500 ft * 0.3048 = 152.4 m.
-            circleOptions.InvokeRadius(_job.jobLocation.JobRadius * _metersPerFoot);
+            circleOptions.InvokeRadius((double)_job.jobLocation.JobRadius * _metersPerFoot);
             circleOptions.InvokeFillColor(ContextCompat.GetColor(global::Android.App.Application.Context, Resource.Color.fsiandroidlib_geotagging_map_job_radius_fill));
             circleOptions.InvokeStrokeWidth(1);
             _map.AddCircle(circleOptions);

@@ -518,7 +518,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
                     {
                         // Both new and edited records go through this call. An edited record keeps
                         // its identity because CreateMaterialFromFields reuses _editMaterial.
-                        var saved = await _materialService.SaveMaterialAsync(material, isMaterialSaveAndPost: true);
+                        var saved = await _materialService.SaveMaterialAsync(material, saveRecentlyUsedMaintenanceItems: true);
                         if (saved)
                         {
                             OnSaveClick?.Invoke(this, EventArgs.Empty);

@@ -128,7 +128,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
                     }
                     else
                     {
-                        List<UnitsOfMeasure> unitsOfMeasure = await _maintenanceService.GetUnitsOfMeasureAsync(item.No, AppConfigurationFL.TransactionSource.JobWorkSheet);
+                        List<UnitsOfMeasure> unitsOfMeasure = await _maintenanceService.GetUnitsOfMeasureAsync(item.No, AppConfigurationFL.TransactionSource.Vendor);
                         units.Add(unitsOfMeasure);
                     }
                 }

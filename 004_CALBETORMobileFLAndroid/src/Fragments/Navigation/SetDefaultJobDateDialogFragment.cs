@@ -165,9 +165,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Navigation
         {
             StartItemListActivity(
                 requestCode: (int)RequestCode.JobField,
-                type: MaintenanceItemType.Job,
-                searchHint: null,
-                onlyClocked: null);
+                itemType: MaintenanceItemType.Job);
         }
 
         private async Task ReloadUserDefaultsAsync()
@@ -177,7 +175,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Navigation
             // If the stored job is not found, both the text and the default become null.
             if (savedUserDefaults.FindUserDefault(_jobFormField.FieldTag, out string jobNo))
             {
-                var job = await _maintenanceService.GetJobByNoAsync(value: jobNo, includeGroups: true);
+                var job = await _maintenanceService.GetJobByNoAsync(jobNo);
                 _jobFormField.Text = job?.job_full_description;
                 _jobFormField.UserDefault = job?.job_no;
             }

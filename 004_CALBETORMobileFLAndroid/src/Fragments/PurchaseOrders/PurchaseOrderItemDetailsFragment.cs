@@ -106,7 +106,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
             };
 
             StartItemListActivity((int)RequestCode.UomField, MaintenanceItemType.ItemUnitOfMeasure, 
-                                  excludeLocal: false, itemNo: currentSelectedUnitOfMeasureNo);
+                                  itemNo: currentSelectedUnitOfMeasureNo);
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -166,7 +166,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
 
             // Cancelled results are ignored, and a result counts only for the unit-of-measure
             // request.
-            if (resultCode == (int)ResultCode.Ok && requestCode == (int)RequestCode.UomField)
+            if (resultCode == (int)global::Android.App.Result.Ok && requestCode == (int)RequestCode.UomField)
             {
                 var selectedItem = JsonConvert.DeserializeObject<ItemListViewModel>(data.GetStringExtra(MaintenanceItemListActivity.IntentExtra.SelectedItem.ToString()));
                 _onUnitOfMeasureSelected?.Invoke(selectedItem);

@@ -542,7 +542,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             // All cards go to the service in one call. Fields are cleared and listeners told only
             // when it reports success; on failure the form keeps its values so the user can try
             // again.
-            bool isSuccessful = await _timeCardService.SaveTimeCardsAsync(timeCards, true);
+            bool isSuccessful = await _timeCardService.SaveTimeCardsAsync(timeCards, true, true);
 
             if (isSuccessful)
             {
@@ -606,7 +606,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             {
                 EmployeeNo = employeeNo,
                 GroupID = groupID,
-                TimecardType = (byte)TimeCardType.Regular,
+                TimecardType = (byte)TimecardType.Timecard,
                 CostCodeNo = _costCodeFormField.IsVisible && !string.IsNullOrEmpty(_costCodeFormField.Value) ? _costCodeFormField.Value : null,
                 EarnTypeNo = _earnCodeFormField.IsVisible && !string.IsNullOrEmpty(_earnCodeFormField.Value) ? _earnCodeFormField.Value : null,
                 EquipmentNo = _equipmentFormField.IsVisible && !string.IsNullOrEmpty(_equipmentFormField.Value) ? _equipmentFormField.Value : null,

@@ -125,8 +125,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             base.OnCreate(savedInstanceState);
 
             _timeCardTypes = Resources.GetStringArray(R.Array.timecard_types)?.ToList();
-            _timeInFormFieldTag = Resources.GetString(Resource.UserDefaults.TimeIn);
-            _timeOutFormFieldTag = Resources.GetString(Resource.UserDefaults.TimeOut);
+            _timeInFormFieldTag = CALBETOR.Mobile.FL.CrossPlatform.Library.Utility.Constants.UserDefaultConstants.TIMECARD_TIMEIN_UIFIELDTAG;
+            _timeOutFormFieldTag = CALBETOR.Mobile.FL.CrossPlatform.Library.Utility.Constants.UserDefaultConstants.TIMECARD_TIMEOUT_UIFIELDTAG;
             _editedTimeCard = null;
         }
 
@@ -276,7 +276,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         {
             // Fields are cleared before the await, so if the card is not found the form is left
             // empty and stays in save mode, not update mode.
-            ClearFields(View);
+            ClearFields((ViewGroup)View);
 
             _editedTimeCard = await _timeCardService.GetTimeCardByIdAsync(timeCardModel.ID);
 
@@ -840,7 +840,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 
             timeCard.EmployeeNo = employeeNo;
             timeCard.GroupID = groupID;
-            timeCard.TimecardType = (int)TimeCardType.Employee;
+            timeCard.TimecardType = (int)TimecardType.Timecard;
             // Only fields that are visible and hold a value are copied; hidden or empty fields
             // become null. A value left behind in a hidden field is never saved.
             timeCard.CostCodeNo = _costCodeFormField.IsVisible && !string.IsNullOrEmpty(_costCodeFormField.Value) ? _costCodeFormField.Value : null;
@@ -931,7 +931,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         {
             // Validation runs before any work; when a required field is missing, nothing is built
             // or saved.
-            if (!HasInvalidFields(View))
+            if (!HasInvalidFields((ViewGroup)View))
             {
                 await LoadAsync(async () =>
                 {
@@ -1068,7 +1068,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             // The edited card is dropped first so the next save creates new cards instead of
             // updating the one that was being edited.
             ResetEditedTimeCard();
-            ClearFields(View);
+            ClearFields((ViewGroup)View);
             // Defaults are reloaded after clearing, so a reset shows the user's saved defaults,
             // not a blank form.
             await ReloadUserDefaultsAsync();
@@ -1162,7 +1162,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 
                 // Only visible fields with a value become defaults; hidden and empty fields are
                 // skipped.
-                LoopFields(View, formField =>
+                LoopFields((ViewGroup)View, formField =>
                 {
                     if (formField.IsVisible && !string.IsNullOrEmpty(formField.Value))
                     {

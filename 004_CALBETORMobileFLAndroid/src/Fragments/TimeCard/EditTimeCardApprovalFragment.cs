@@ -803,7 +803,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 
             // LoopFields reaches the form fields only. The swap buttons are not form fields, so
             // they are set separately below.
-            LoopFields(View, (formfield =>
+            LoopFields((ViewGroup)View, (formfield =>
             {
                 formfield.IsEnabled = isFieldEnabled;
             }));

@@ -15,6 +15,7 @@ using CALBETOR.Mobile.FL.Android.Services.Sync;
 using CALBETOR.Mobile.FL.Android.Views.Common;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using ApprovalStatus = CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord;
+using CALBETOR.Mobile.FL.Android.Extensions;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 {

@@ -7,6 +7,7 @@ using CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments;
 using CALBETOR.Mobile.FL.Android.Services.TimeCard;
 using CALBETOR.Mobile.FL.Android.ViewModels.TimeCard;
 using Newtonsoft.Json;
+using CALBETOR.Mobile.FL.Android.Extensions;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 {

@@ -225,7 +225,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Weather
             var fragment = GenericDialogFragment.NewInstance(title, message, Resources.GetString(Resource.String.dialog_positive_button), Resources.GetString(Resource.String.dialog_negative_button), null);
             fragment.OnPositiveButtonClick += (sender, args) =>
             {
-                StartActivityForResult(new Intent(Settings.ActionLocationSourceSettings), (int)RequestCode.LocationSettings);
+                StartActivityForResult(new Intent(global::Android.Provider.Settings.ActionLocationSourceSettings), (int)RequestCode.LocationSettings);
             };
 
             // Declining in the low-accuracy case still loads with the approximate position;
