@@ -33,6 +33,7 @@ using CALBETOR.Mobile.FL.Android.Views.Common.AbstractViews;
 using Newtonsoft.Json;
 using CALBETOR.Mobile.FL.Android.Enumerations;
 using CALBETOR.Mobile.FL.Domain.Library.Enums;
+using ExpenseCategoryTypeEnum = CALBETOR.Mobile.FL.Domain.Library.CloudStorage.ExpenseCategoryType.Value;
 
 namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 {
@@ -413,7 +414,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                     ClearAndHideMiles();
                     ClearAndHideVariable();
                     break;
-                case (int)ExpenseCategoryTypeEnum.Variable:
+                case (int)ExpenseCategoryTypeEnum.VariableAmount:
                     ShowDisplayForVariable();
                     ClearAndHideMiles();
                     ClearandHideFixedRate();
@@ -564,7 +565,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         private async Task ResetFormAsync()
         {
             ClearEditedExpense();
-            ClearFields(View);
+            ClearFields((ViewGroup)View);
             ResetDisplaysForCategoryType();
             ClearImageList();
             await ReloadScreenData();
@@ -608,7 +609,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
                     switch (category.ExpenseCategoryTypeID)
                     {
-                        case (int)ExpenseCategoryTypeEnum.Variable:
+                        case (int)ExpenseCategoryTypeEnum.VariableAmount:
                             // A payment type default applies only to variable categories, because
                             // only they show that field.
                             ExpensePaymentType paymentType = await _expenseService.GetExpensePaymentTypeByIDAsync(defaultExpense.ExpensePaymentTypeID?.ToString());
@@ -657,7 +658,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             // Saving needs a connection, and the form is validated before anything is sent.
             if (_networkService.IsConnected())
             {
-                if (!HasInvalidFields(View))
+                if (!HasInvalidFields((ViewGroup)View))
                 {
                     await LoadAsync(async () =>
                     {
@@ -966,7 +967,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         {
             // Fields are cleared before the new expense is assigned. When null is passed, the form
             // ends up empty, but the save button label and the images are left as they were.
-            ClearFields(View);
+            ClearFields((ViewGroup)View);
             _editedExpense = expenseTimecard;
 
             if (_editedExpense != null)
@@ -1014,7 +1015,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                         case (int)ExpenseCategoryTypeEnum.FixedRate:
                             _fixedRateQuantityFormField.Text = _editedExpense.RateQuantity?.ToString();
                             break;
-                        case (int)ExpenseCategoryTypeEnum.Variable:
+                        case (int)ExpenseCategoryTypeEnum.VariableAmount:
                             if (_editedExpense.ExpensePaymentTypeID != null)
                             {
                                 _paymentTypeFormField.Text = await _expenseViewModel.GetPaymentTypeByIDAsync(_editedExpense.ExpensePaymentTypeID?.ToString());
@@ -1076,7 +1077,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                 string fixedRateTag = Context.Resources.GetString(Resource.String.tag_expensetracking_fixedrate);
                 string amountTag = Context.Resources.GetString(Resource.String.tag_expensetracking_amount);
 
-                LoopFields(View, (formField) =>
+                LoopFields((ViewGroup)View, (formField) =>
                 {
                     string tag = formField.FieldTag.ToString();
 
