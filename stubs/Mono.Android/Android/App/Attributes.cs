@@ -105,11 +105,4 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
-    [Flags]
-    public enum ForegroundService
-    {
-        TypeNone = 0,
-        TypeDataSync = 1,
-        TypeLocation = 8,
-    }
 }

@@ -32,7 +32,6 @@ namespace Android.App
         public Activity OwnerActivity { get; set; }
         public bool IsShowing { get; private set; }
         public bool Cancelable { get; private set; } = true;
-        public bool CanceledOnTouchOutside { get; private set; } = true;
         public virtual string Title { get; protected set; }
         public virtual Window Window => window ??= new Window(Context) { Dialog = this };
         public LayoutInflater LayoutInflater => LayoutInflater.From(Context);
@@ -122,12 +121,10 @@ namespace Android.App
         readonly Dictionary<int, Button> buttonViews = new Dictionary<int, Button>();
         string message;
         string[] items;
-        bool[] checkedItems;
         int checkedItem = -1;
         int mode;
         EventHandler<DialogClickEventArgs> itemHandler;
         IDialogInterfaceOnClickListener itemListener;
-        EventHandler<DialogMultiChoiceClickEventArgs> multiHandler;
         View customView;
 
         protected AlertDialog(Context context) : base(context) { }
@@ -203,10 +200,6 @@ namespace Android.App
                         itemHandler?.Invoke(this, new DialogClickEventArgs(index));
                         itemListener?.OnClick(this, index);
                         break;
-                    case 3:
-                        checkedItems[index] = !checkedItems[index];
-                        multiHandler?.Invoke(this, new DialogMultiChoiceClickEventArgs(index, checkedItems[index]));
-                        break;
                 }
             });
             return true;
@@ -218,7 +211,7 @@ namespace Android.App
             if (message != null) yield return "message: " + message;
             if (items != null)
                 for (int i = 0; i < items.Length; i++)
-                    yield return "item " + i + ": " + items[i] + (mode == 2 && checkedItem == i ? " (selected)" : mode == 3 && checkedItems[i] ? " (checked)" : "");
+                    yield return "item " + i + ": " + items[i] + (mode == 2 && checkedItem == i ? " (selected)" : "");
             foreach (var kv in buttons)
                 yield return (kv.Key == DialogButtons.Positive ? "positive" : kv.Key == DialogButtons.Negative ? "negative" : "neutral") + ": " + kv.Value.Text;
         }
@@ -292,11 +285,6 @@ namespace Android.App
                 return this;
             }
             public Builder SetSingleChoiceItems(int itemsId, int checkedItem, EventHandler<DialogClickEventArgs> handler) => SetSingleChoiceItems(context.Resources.GetStringArray(itemsId), checkedItem, handler);
-            public Builder SetMultiChoiceItems(string[] items, bool[] checkedItems, EventHandler<DialogMultiChoiceClickEventArgs> handler)
-            {
-                setup.Add(d => { d.items = items; d.mode = 3; d.checkedItems = checkedItems ?? new bool[items.Length]; d.multiHandler = handler; });
-                return this;
-            }
             public Builder SetAdapter(IListAdapter adapter, EventHandler<DialogClickEventArgs> handler)
             {
                 setup.Add(d =>
@@ -328,12 +316,5 @@ namespace Android.App
                 return d;
             }
         }
-    }
-
-    public class DialogMultiChoiceClickEventArgs : EventArgs
-    {
-        public DialogMultiChoiceClickEventArgs(int which, bool isChecked) { Which = which; IsChecked = isChecked; }
-        public int Which { get; }
-        public bool IsChecked { get; }
     }
 }

@@ -27,11 +27,6 @@ namespace Android.App
             lock (downloads) return downloads.TryGetValue(id, out var d) ? Android.Net.Uri.FromFile(new Java.IO.File(d.Path)) : null;
         }
 
-        public string GetMimeTypeForDownloadedFile(long id)
-        {
-            lock (downloads) return downloads.TryGetValue(id, out var d) ? d.MimeType : null;
-        }
-
         public int Remove(params long[] ids)
         {
             var n = 0;

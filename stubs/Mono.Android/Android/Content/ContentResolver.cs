@@ -18,12 +18,6 @@ namespace Android.Content
 
         public Stream OpenInputStream(Android.Net.Uri uri) => File.OpenRead(PathOf(uri));
 
-        public Stream OpenOutputStream(Android.Net.Uri uri)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(uri.Path));
-            return File.Create(uri.Path);
-        }
-
         public string GetType(Android.Net.Uri uri)
         {
             switch (Path.GetExtension(uri?.Path ?? "").ToLowerInvariant())

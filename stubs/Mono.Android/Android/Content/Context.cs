@@ -8,14 +8,6 @@ using Android.Runtime;
 
 namespace Android.Content
 {
-    public enum FileCreationMode
-    {
-        Private = 0,
-        WorldReadable = 1,
-        WorldWriteable = 2,
-        Append = 32768,
-        MultiProcess = 4,
-    }
 
     public class Context : Java.Lang.Object
     {

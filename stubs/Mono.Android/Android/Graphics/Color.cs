@@ -45,8 +45,6 @@ namespace Android.Graphics
             throw new ArgumentException("Unknown color");
         }
 
-        public static int Argb(int alpha, int red, int green, int blue) => alpha << 24 | red << 16 | green << 8 | blue;
-
         public static Color Black => new Color(unchecked((int)0xFF000000));
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
         public static Color Red => new Color(unchecked((int)0xFFFF0000));

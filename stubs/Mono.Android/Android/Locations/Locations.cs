@@ -14,13 +14,6 @@ namespace Android.Locations
         public float Bearing { get; set; }
         public long Time { get; set; }
 
-        public float DistanceTo(Location dest)
-        {
-            var r = new float[1];
-            DistanceBetween(Latitude, Longitude, dest.Latitude, dest.Longitude, r);
-            return r[0];
-        }
-
         public static void DistanceBetween(double startLatitude, double startLongitude, double endLatitude, double endLongitude, float[] results)
         {
             const double R = 6371008.8;

@@ -48,13 +48,9 @@ namespace Android.OS
         public void PutByteArray(string key, byte[] value) => map[key] = value;
         public byte[] GetByteArray(string key) => Read<byte[]>(key, null);
         public int[] GetIntArray(string key) => Read<int[]>(key, null);
-        public void PutStringArrayList(string key, IList<string> value) => map[key] = value;
-        public IList<string> GetStringArrayList(string key) => Read<IList<string>>(key, null);
         public void PutBundle(string key, Bundle value) => map[key] = value;
-        public Bundle GetBundle(string key) => Read<Bundle>(key, null);
         public void PutParcelable(string key, IParcelable value) => map[key] = value;
         public Java.Lang.Object GetParcelable(string key) => Read<Java.Lang.Object>(key, null);
         public void PutSerializable(string key, Java.IO.ISerializable value) => map[key] = value;
-        public Java.IO.ISerializable GetSerializable(string key) => Read<Java.IO.ISerializable>(key, null);
     }
 }

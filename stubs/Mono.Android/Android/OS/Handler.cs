@@ -76,7 +76,6 @@ namespace Android.OS
         public const string DirectoryDownloads = "Download";
         public const string DirectoryDocuments = "Documents";
         public const string DirectoryDcim = "DCIM";
-        public const string MediaMounted = "mounted";
         /// <summary>The device's shared storage (in its data folder), with the standard folders a device has.</summary>
         public static Java.IO.File ExternalStorageDirectory
         {

@@ -60,20 +60,6 @@ namespace Android.Util
         public int ResourceId;
         public int Type;
 
-        public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics)
-        {
-            switch (unit)
-            {
-                case ComplexUnitType.Px: return value;
-                case ComplexUnitType.Dip: return value * metrics.Density;
-                case ComplexUnitType.Sp: return value * metrics.ScaledDensity;
-                case ComplexUnitType.Pt: return value * metrics.Xdpi / 72f;
-                case ComplexUnitType.In: return value * metrics.Xdpi;
-                case ComplexUnitType.Mm: return value * metrics.Xdpi / 25.4f;
-                default: return 0;
-            }
-        }
-
     }
 
     public class SparseArray : Java.Lang.Object
@@ -88,7 +74,6 @@ namespace Android.Util
         public void Delete(int key) => map.Remove(key);
         public int Size() => map.Count;
         public void Clear() => map.Clear();
-        public int KeyAt(int index) { int i = 0; foreach (var k in map.Keys) if (i++ == index) return k; throw new IndexOutOfRangeException(); }
     }
 
 

@@ -112,8 +112,6 @@ namespace Android.Views
         public int Top => 0;
         public int Right => Width;
         public int Bottom => Height;
-        public int MinimumHeight { get; set; }
-        public int MinimumWidth { get; set; }
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { this.measuredWidth = measuredWidth; this.measuredHeight = measuredHeight; }
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) => SetMeasuredDimension(MeasureSpec.GetSize(widthMeasureSpec), MeasureSpec.GetSize(heightMeasureSpec));
         public void Measure(int widthMeasureSpec, int heightMeasureSpec) => OnMeasure(widthMeasureSpec, heightMeasureSpec);
@@ -254,7 +252,6 @@ namespace Android.Views
             }
         }
         public event EventHandler<FocusChangeEventArgs> FocusChange;
-        public event EventHandler<KeyEventArgs> KeyPress;
 
         public void SetOnClickListener(IOnClickListener l) { clickListener = l; Clickable = true; }
 
@@ -286,17 +283,6 @@ namespace Android.Views
             return handled;
         }
 
-        public virtual bool DispatchKeyEvent(KeyEvent e)
-        {
-            if (KeyPress != null)
-            {
-                var args = new KeyEventArgs(true, e.KeyCode, e);
-                KeyPress(this, args);
-                return args.Handled;
-            }
-            return false;
-        }
-
         public bool Post(Action action) { AndroidHost.Post(action, 0, action); return true; }
         public bool Post(Java.Lang.IRunnable action) { AndroidHost.Post(action.Run, 0, action); return true; }
         public bool PostDelayed(Action action, long delayMillis) { AndroidHost.Post(action, delayMillis, action); return true; }
@@ -320,18 +306,8 @@ namespace Android.Views
             public bool HasFocus { get; }
         }
 
-        public class KeyEventArgs : EventArgs
-        {
-            public KeyEventArgs(bool handled, Keycode keyCode, KeyEvent e) { Handled = handled; KeyCode = keyCode; Event = e; }
-            public bool Handled { get; set; }
-            public Keycode KeyCode { get; }
-            public KeyEvent Event { get; }
-        }
-
         public override string ToString() => GetType().Name + (Id != -1 ? "(" + Android.Content.Res.ResourceTable.EntryName(Id) + ")" : "");
     }
-
-    public enum FeedbackConstants { LongPress = 0, VirtualKey = 1, KeyboardTap = 3, ContextClick = 6 }
 
     public abstract class AbsSavedState : Java.Lang.Object, IParcelable
     {

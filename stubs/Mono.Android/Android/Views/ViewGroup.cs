@@ -113,10 +113,6 @@ namespace Android.Views
             public MarginLayoutParams(LayoutParams source) : base(source) { }
             public MarginLayoutParams(Context c, IAttributeSet attrs) : base(c, attrs) { }
 
-            public int LeftMargin { get; set; }
-            public int TopMargin { get; set; }
-            public int RightMargin { get; set; }
-            public int BottomMargin { get; set; }
         }
     }
 

@@ -138,20 +138,6 @@ namespace Android.Webkit
             AndroidHost.Track(task);
         }
 
-        public void LoadData(string data, string mimeType, string encoding)
-        {
-            Content = data;
-            Url = "data:" + mimeType;
-            client?.OnPageFinished(this, Url);
-        }
-
-        public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)
-        {
-            Content = data;
-            Url = baseUrl ?? "about:blank";
-            client?.OnPageFinished(this, Url);
-        }
-
         public void Reload() { if (Url != null) LoadUrl(Url); }
         public void Destroy() { loadGeneration++; }
 
@@ -161,12 +147,6 @@ namespace Android.Webkit
             return new WebBackForwardList();
         }
 
-        public WebBackForwardList RestoreState(Bundle inState)
-        {
-            var url = inState?.GetString("webview:url");
-            if (url != null) LoadUrl(url);
-            return new WebBackForwardList();
-        }
     }
 
     public class WebBackForwardList : Java.Lang.Object { }

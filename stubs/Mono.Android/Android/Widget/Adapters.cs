@@ -102,9 +102,6 @@ namespace Android.Widget
         public ArrayAdapter(Context context, int textViewResourceId, System.Collections.IList objects) : this(context, textViewResourceId, 0, objects) { }
         public ArrayAdapter(Context context, int textViewResourceId, Java.Lang.Object[] objects) : this(context, textViewResourceId, 0, objects) { }
 
-        public static ArrayAdapter CreateFromResource(Context context, int textArrayResId, int textViewResId) =>
-            new ArrayAdapter(context, textViewResId, context.Resources.GetStringArray(textArrayResId));
-
         public Context Context => context;
         protected IList<object> Objects => items;
         public override int Count => items.Count;

@@ -19,7 +19,6 @@ namespace Android.Widget
 
         public string Query => query;
         public string QueryHint { get; set; }
-        public bool Iconified { get; set; }
 
         /// <summary>Sets the query text (QueryTextChange is raised when it changes) and, if asked, submits it.</summary>
         public void SetQuery(string value, bool submit)

@@ -159,11 +159,6 @@ namespace Android.Widget
             bool OnEditorAction(TextView v, ImeAction actionId, KeyEvent e);
         }
 
-        public void SetOnEditorActionListener(IOnEditorActionListener l)
-        {
-            EditorAction += (s, e) => e.Handled = l.OnEditorAction(this, e.ActionId, e.Event);
-        }
-
         public override void ApplyAttributes(XmlAttributeSet attrs)
         {
             base.ApplyAttributes(attrs);

@@ -25,7 +25,6 @@ namespace Android.Widget
         public int ImageResource { get; private set; }
         public Bitmap ImageBitmap { get; private set; }
         public Android.Net.Uri ImageUri { get; private set; }
-        public ScaleType ScaleTypeValue { get; private set; }
         public Color? ColorFilter { get; private set; }
         public virtual void SetImageResource(int resId) { ImageResource = resId; ImageBitmap = null; ImageUri = null; Drawable = resId == 0 ? null : new ResourceDrawable(resId); }
         public virtual void SetImageBitmap(Bitmap bm) { ImageBitmap = bm; ImageResource = 0; ImageUri = null; Drawable = bm == null ? null : new BitmapDrawable(null, bm); }

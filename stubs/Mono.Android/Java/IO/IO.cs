@@ -23,26 +23,12 @@ namespace Java.IO
         public string Parent => System.IO.Path.GetDirectoryName(AbsolutePath);
         public bool Exists() => System.IO.File.Exists(path) || System.IO.Directory.Exists(path);
         public long Length() => System.IO.File.Exists(path) ? new System.IO.FileInfo(path).Length : 0;
-        public bool Mkdirs() { if (System.IO.Directory.Exists(path)) return false; System.IO.Directory.CreateDirectory(path); return true; }
         public bool Delete()
         {
             if (System.IO.File.Exists(path)) { System.IO.File.Delete(path); return true; }
             if (System.IO.Directory.Exists(path)) { System.IO.Directory.Delete(path); return true; }
             return false;
         }
-        public File[] ListFiles()
-        {
-            if (!System.IO.Directory.Exists(path)) return null;
-            return Array.ConvertAll(System.IO.Directory.GetFileSystemEntries(path), p => new File(p));
-        }
         public override string ToString() => path;
-        public static File CreateTempFile(string prefix, string suffix, File dir)
-        {
-            var d = dir?.path ?? System.IO.Path.GetTempPath();
-            System.IO.Directory.CreateDirectory(d);
-            var p = System.IO.Path.Combine(d, prefix + Guid.NewGuid().ToString("N").Substring(0, 8) + (suffix ?? ".tmp"));
-            System.IO.File.WriteAllBytes(p, new byte[0]);
-            return new File(p);
-        }
     }
 }

@@ -90,10 +90,5 @@ namespace Android.Content.Res
             try { return new ColorDrawable(Color.ParseColor(v)); } catch (ArgumentException) { return null; }
         }
 
-        public string[] GetTextArray(int index)
-        {
-            var id = GetResourceId(index, 0);
-            return id == 0 ? null : Resources.System.GetStringArray(id);
-        }
     }
 }

@@ -15,7 +15,6 @@ namespace Android.Views.InputMethods
         public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags) { var was = KeyboardShown; KeyboardShown = false; return was; }
         public bool ShowSoftInput(View view, ShowFlags flags) { KeyboardShown = true; return true; }
         public bool ShowSoftInput(View view, ShowSoftInputFlags flags) { KeyboardShown = true; return true; }
-        public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags) { KeyboardShown = !KeyboardShown; }
         public bool IsActive => KeyboardShown;
         public bool IsAcceptingText => KeyboardShown;
     }
