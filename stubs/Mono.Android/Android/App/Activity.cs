@@ -176,9 +176,7 @@ namespace Android.App
             foreach (var a in AndroidHost.Stack) a.Finish();
         }
 
-
         public virtual void OverridePendingTransition(int enterAnim, int exitAnim) { }
-
 
         public void RequestPermissions(string[] permissions, int requestCode)
         {

@@ -33,7 +33,6 @@ namespace Android.App
             void OnActivityStarted(Activity activity);
             void OnActivityStopped(Activity activity);
         }
-
     }
 
     public enum StartCommandResult { StickyCompatibility = 0, Sticky = 1, NotSticky = 2, RedeliverIntent = 3 }
@@ -75,5 +74,4 @@ namespace Android.App
 
     [Flags]
     public enum PendingIntentFlags { OneShot = 0x40000000, NoCreate = 0x20000000, CancelCurrent = 0x10000000, UpdateCurrent = 0x08000000, Immutable = 0x04000000 }
-
 }

@@ -50,7 +50,6 @@ namespace Android.Content
             return Android.Net.Uri.FromFile(new Java.IO.File(Path.Combine(dir, name)));
         }
 
-
         /// <summary>One row describing a file (display name, size, data path).</summary>
         sealed class FileCursor : Java.Lang.Object, ICursor
         {

@@ -8,7 +8,6 @@ using Android.Runtime;
 
 namespace Android.Content
 {
-
     public class Context : Java.Lang.Object
     {
         public const string ConnectivityService = "connectivity";
@@ -36,7 +35,6 @@ namespace Android.Content
         public TypedArray ObtainStyledAttributes(Android.Util.IAttributeSet set, int[] attrs) => Resources.StyledAttributes(set, attrs);
         public TypedArray ObtainStyledAttributes(Android.Util.IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => Resources.StyledAttributes(set, attrs);
         public TypedArray ObtainStyledAttributes(int[] attrs) => Resources.StyledAttributes(null, attrs);
-
 
         public virtual object GetSystemService(string name) => AndroidHost.GetSystemService(this, name);
 

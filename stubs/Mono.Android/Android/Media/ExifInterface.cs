@@ -25,7 +25,6 @@ namespace Android.Media
 
         public int GetAttributeInt(string tag, int defaultValue) => tags.TryGetValue(tag, out var v) ? v : defaultValue;
 
-
         void Read(Stream stream)
         {
             var ms = new MemoryStream();

@@ -161,6 +161,4 @@ namespace Android.Text
         public AfterTextChangedEventArgs(IEditable editable) { Editable = editable; }
         public IEditable Editable { get; }
     }
-
-
 }

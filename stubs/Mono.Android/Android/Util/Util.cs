@@ -59,7 +59,6 @@ namespace Android.Util
         public int Data;
         public int ResourceId;
         public int Type;
-
     }
 
     public class SparseArray : Java.Lang.Object
@@ -75,6 +74,4 @@ namespace Android.Util
         public int Size() => map.Count;
         public void Clear() => map.Clear();
     }
-
-
 }

@@ -32,7 +32,6 @@ namespace Android.Views
 
         public virtual Context Context => context;
 
-
         public virtual View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 
         public virtual View Inflate(int resource, ViewGroup root, bool attachToRoot)

@@ -175,7 +175,6 @@ namespace Android.Views
 
         protected internal virtual View FindViewTraversal(int id) => Id == id ? this : null;
 
-
         /// <summary>Host-facing: this view and every view below it, depth first.</summary>
         public virtual IEnumerable<View> Descendants()
         {

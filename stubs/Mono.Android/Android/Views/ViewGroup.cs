@@ -47,12 +47,10 @@ namespace Android.Views
             if (children.Remove(view)) { view.Parent = null; OnViewRemoved(view); Android.App.AndroidHost.OnScreenChanged(); }
         }
 
-
         public virtual void RemoveAllViews()
         {
             foreach (var c in children.ToList()) RemoveView(c);
         }
-
 
         public virtual void UpdateViewLayout(View view, LayoutParams @params) { view.LayoutParameters = @params; }
 
@@ -93,7 +91,6 @@ namespace Android.Views
             foreach (var c in children) c.RestoreHierarchyState(container);
         }
 
-
         public class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
@@ -112,7 +109,6 @@ namespace Android.Views
             public MarginLayoutParams(int width, int height) : base(width, height) { }
             public MarginLayoutParams(LayoutParams source) : base(source) { }
             public MarginLayoutParams(Context c, IAttributeSet attrs) : base(c, attrs) { }
-
         }
     }
 

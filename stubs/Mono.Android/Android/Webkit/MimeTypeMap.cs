@@ -36,7 +36,5 @@ namespace Android.Webkit
 
         public string GetExtensionFromMimeType(string mimeType) =>
             types.Where(kv => kv.Value == mimeType).Select(kv => kv.Key).FirstOrDefault();
-
-
     }
 }

@@ -146,9 +146,7 @@ namespace Android.Webkit
             outState?.PutString("webview:url", Url);
             return new WebBackForwardList();
         }
-
     }
 
     public class WebBackForwardList : Java.Lang.Object { }
-
 }

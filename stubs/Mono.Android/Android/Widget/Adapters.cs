@@ -168,8 +168,6 @@ namespace Android.Widget
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
         public event EventHandler<NothingSelectedEventArgs> NothingSelected;
 
-
-
         public View EmptyView { get; set; }
         public virtual int Count => RawAdapter?.Count ?? 0;
         public virtual long GetItemIdAtPosition(int position) => RawAdapter?.GetItemId(position) ?? InvalidRowId;
@@ -325,7 +323,6 @@ namespace Android.Widget
             public override void OnChanged() => owner.Rebuild();
             public override void OnInvalidated() => owner.Rebuild();
         }
-
     }
 
     public enum ChoiceMode { None = 0, Single = 1, Multiple = 2, MultipleModal = 3 }

@@ -46,6 +46,5 @@ namespace Android.Widget
             ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, view, position, adapter.GetItemId(position)));
             return true;
         }
-
     }
 }

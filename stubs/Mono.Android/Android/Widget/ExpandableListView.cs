@@ -117,7 +117,6 @@ namespace Android.Widget
             return true;
         }
 
-
         /// <summary>Host-facing: a tap on group N. The group listeners may take it; otherwise the group expands or collapses.</summary>
         public bool PerformGroupClick(int groupPosition)
         {
@@ -211,7 +210,6 @@ namespace Android.Widget
         {
             bool OnGroupClick(ExpandableListView parent, View clickedView, int groupPosition, long id);
         }
-
 
         public class ChildClickEventArgs : EventArgs
         {

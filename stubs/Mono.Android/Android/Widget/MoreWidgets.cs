@@ -25,7 +25,6 @@ namespace Android.Widget
         public event EventHandler<StartTrackingTouchEventArgs> StartTrackingTouch;
         public event EventHandler<StopTrackingTouchEventArgs> StopTrackingTouch;
 
-
         bool fromUser;
 
         internal override void OnProgressSet(bool ignored)

@@ -213,7 +213,6 @@ namespace Android.Widget
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
-
         public void Check(int id)
         {
             if (id == -1) { ClearCheck(); return; }
@@ -306,6 +305,4 @@ namespace Android.Widget
         public virtual bool Indeterminate { get; set; }
         internal virtual void OnProgressSet(bool fromUser) { }
     }
-
-
 }

@@ -33,6 +33,4 @@ namespace Java.Util
         public void CopyTo(Array array, int index) => ((ICollection)items).CopyTo(array, index);
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
-
-
 }

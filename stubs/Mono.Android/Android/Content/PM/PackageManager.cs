@@ -90,7 +90,6 @@ namespace Android.Content.PM
             };
         }
 
-
         /// <summary>The activities that handle the intent: the app's own (by component) or the device's (camera, pickers, viewers).</summary>
         public virtual System.Collections.Generic.IList<ResolveInfo> QueryIntentActivities(Android.Content.Intent intent, PackageInfoFlags flags)
         {

@@ -39,7 +39,6 @@ namespace Android.Content.Res
 
         public virtual TypedArray ObtainTypedArray(int id) => new TypedArray(ResourceTable.GetRawArray(id));
 
-
         /// <summary>The values a layout element gives to the attributes of a styleable (app namespace by name, android:NAME in the android namespace).</summary>
         internal static TypedArray StyledAttributes(Android.Util.IAttributeSet set, int[] attrs)
         {
@@ -63,7 +62,6 @@ namespace Android.Content.Res
 
         public virtual Java.Lang.ICharSequence GetText(int id) => new Java.Lang.String(GetString(id));
 
-
         public virtual Color GetColor(int id) => Color.ParseColor(ResourceTable.GetColorText(id));
 
         public virtual Color GetColor(int id, Theme theme) => GetColor(id);
@@ -85,9 +83,6 @@ namespace Android.Content.Res
         public virtual Android.Graphics.Drawables.Drawable GetDrawable(int id) => new Android.Graphics.Drawables.ResourceDrawable(id);
 
         public virtual Android.Graphics.Drawables.Drawable GetDrawable(int id, Theme theme) => GetDrawable(id);
-
-
-
 
         /// <summary>Formats like java.lang.String.format: %s, %d, %1$s, %.2f, %%, %n.</summary>
         public static string JavaFormat(string format, object[] args)

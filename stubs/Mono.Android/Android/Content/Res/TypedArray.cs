@@ -27,7 +27,6 @@ namespace Android.Content.Res
 
         public Java.Lang.ICharSequence GetText(int index) { var s = GetString(index); return s == null ? null : new Java.Lang.String(s); }
 
-
         public int GetResourceId(int index, int defValue)
         {
             var v = Raw(index);
@@ -71,7 +70,6 @@ namespace Android.Content.Res
 
         public int GetDimensionPixelOffset(int index, int defValue) => HasValue(index) ? (int)GetDimension(index, defValue) : defValue;
 
-
         public Color GetColor(int index, Color defValue)
         {
             var v = Raw(index);
@@ -89,6 +87,5 @@ namespace Android.Content.Res
             if (v.StartsWith("@")) return new ResourceDrawable(ResourceTable.ResolveReference(v));
             try { return new ColorDrawable(Color.ParseColor(v)); } catch (ArgumentException) { return null; }
         }
-
     }
 }
