@@ -29,7 +29,7 @@ namespace Device
     {
         static readonly object startGate = new object();
         static DeviceSession current;
-        static AssemblyDependencyResolver resolver;
+        static AppDependencies dependencies;
 
         readonly object gate = new object();
         readonly List<string> crashes = new List<string>();
@@ -78,17 +78,21 @@ namespace Device
         {
             var full = Path.GetFullPath(path);
             if (!File.Exists(full)) throw new FileNotFoundException("No app assembly at " + full + " (build the app first)", full);
-            resolver = new AssemblyDependencyResolver(full);
-            AssemblyLoadContext.Default.Resolving += (context, name) =>
+            var first = dependencies == null;
+            dependencies = new AppDependencies(full);
+            if (first)
             {
-                var p = resolver.ResolveAssemblyToPath(name);
-                return p == null ? null : context.LoadFromAssemblyPath(p);
-            };
-            AssemblyLoadContext.Default.ResolvingUnmanagedDll += (assembly, name) =>
-            {
-                var p = resolver.ResolveUnmanagedDllToPath(name);
-                return p == null ? IntPtr.Zero : NativeLibrary.Load(p);
-            };
+                AssemblyLoadContext.Default.Resolving += (context, name) =>
+                {
+                    var p = dependencies.ResolveAssembly(name);
+                    return p == null ? null : context.LoadFromAssemblyPath(p);
+                };
+                AssemblyLoadContext.Default.ResolvingUnmanagedDll += (assembly, name) =>
+                {
+                    var p = dependencies.ResolveNative(name);
+                    return p == null ? IntPtr.Zero : NativeLibrary.Load(p);
+                };
+            }
             var loaded = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => !a.IsDynamic && string.Equals(a.Location, full, StringComparison.Ordinal));
             return loaded ?? AssemblyLoadContext.Default.LoadFromAssemblyPath(full);
         }
