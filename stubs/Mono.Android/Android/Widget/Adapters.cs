@@ -102,9 +102,6 @@ namespace Android.Widget
         public ArrayAdapter(Context context, int textViewResourceId, System.Collections.IList objects) : this(context, textViewResourceId, 0, objects) { }
         public ArrayAdapter(Context context, int textViewResourceId, Java.Lang.Object[] objects) : this(context, textViewResourceId, 0, objects) { }
 
-        public static ArrayAdapter CreateFromResource(Context context, int textArrayResId, int textViewResId) =>
-            new ArrayAdapter(context, textViewResId, context.Resources.GetStringArray(textArrayResId));
-
         public Context Context => context;
         protected IList<object> Objects => items;
         public override int Count => items.Count;
@@ -170,8 +167,6 @@ namespace Android.Widget
         public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
         public event EventHandler<NothingSelectedEventArgs> NothingSelected;
-
-
 
         public View EmptyView { get; set; }
         public virtual int Count => RawAdapter?.Count ?? 0;
@@ -328,7 +323,6 @@ namespace Android.Widget
             public override void OnChanged() => owner.Rebuild();
             public override void OnInvalidated() => owner.Rebuild();
         }
-
     }
 
     public enum ChoiceMode { None = 0, Single = 1, Multiple = 2, MultipleModal = 3 }
