@@ -3,7 +3,7 @@
 // written from the app's callers. A tab layout set up with a view pager shows one tab per page
 // (titled by the adapter), follows the pager and moves it when a tab is tapped; a snackbar shown
 // goes to the device's toasts and stays the current snackbar until dismissed, so the host can press
-// its action; a text input layout keeps its error and hint.
+// its action; a text input layout keeps its error and hint and enables or disables what it holds.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -422,6 +422,21 @@ namespace Android.Support.Design.Widget
 
         /// <summary>The text field inside the layout.</summary>
         public EditText EditText => Descendants().OfType<EditText>().FirstOrDefault();
+
+        /// <summary>Enabling or disabling the layout does the same to the views inside it.</summary>
+        public override bool Enabled
+        {
+            get => base.Enabled;
+            set
+            {
+                foreach (var view in Descendants().Where(v => v != this))
+                {
+                    view.Enabled = value;
+                }
+
+                base.Enabled = value;
+            }
+        }
 
         public string Error
         {
