@@ -101,10 +101,17 @@ namespace Device
         {
             Directory.CreateDirectory(DataDir);
             Directory.CreateDirectory(FilesDir);
-            // On Android SpecialFolder.Personal is the app's files folder; .NET reads it from HOME.
+            // On Android SpecialFolder.Personal is the app's files folder, ApplicationData its .config and
+            // LocalApplicationData its .local/share. .NET on Linux takes them from HOME, the XDG folders and, for
+            // Personal (the documents folder), from user-dirs.dirs in the config folder.
+            var config = Path.Combine(FilesDir, ".config");
+            var share = Path.Combine(FilesDir, ".local", "share");
+            Directory.CreateDirectory(config);
+            Directory.CreateDirectory(share);
+            File.WriteAllText(Path.Combine(config, "user-dirs.dirs"), "XDG_DOCUMENTS_DIR=\"" + FilesDir + "\"\n");
             SetEnvironment("HOME", FilesDir);
-            SetEnvironment("XDG_CONFIG_HOME", Path.Combine(FilesDir, ".config"));
-            SetEnvironment("XDG_DATA_HOME", Path.Combine(FilesDir, ".local", "share"));
+            SetEnvironment("XDG_CONFIG_HOME", config);
+            SetEnvironment("XDG_DATA_HOME", share);
 
             AndroidHost.Initialize(AppAssembly, DataDir);
             AndroidHost.UnhandledException += OnCrash;
