@@ -117,7 +117,7 @@ namespace CALBETOR.Mobile.FL.Android.Applications
             // not launch it again.
             if (_appLifecycleTracker?.CurrentActivity?.GetType() != typeof(UpdateRequiredActivity))
             {
-                var isNetworkConnected = _appPlatformService != null;
+                var isNetworkConnected = _networkService.IsConnected();
 
                 if (isNetworkConnected && await _appPlatformService.IsUpdateRequiredAsync())
                 {
