@@ -367,7 +367,9 @@ namespace Device
 
         void TypeText(string name, string text)
         {
-            if (!(FindView(name) is EditText edit)) throw new DeviceError(name + " is not a text field");
+            // A compound field takes the touch on its text box.
+            var view = FindView(name);
+            var edit = view as EditText ?? Visible(view, true).OfType<EditText>().FirstOrDefault() ?? throw new DeviceError(name + " is not a text field");
             if (!edit.Enabled) throw new DeviceError(name + " is disabled");
             // The user replaces what the field held: select all, delete, then type key by key.
             edit.ClearTyped();
