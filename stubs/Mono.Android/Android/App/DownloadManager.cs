@@ -10,6 +10,7 @@ namespace Android.App
         static long nextId = 1;
 
         public static DownloadManager FromContext(Context context) => new DownloadManager();
+        internal static void Reset() { lock (downloads) downloads.Clear(); }
 
         public long AddCompletedDownload(string title, string description, bool isMediaScannerScannable, string mimeType, string path, long length, bool showNotification)
         {
@@ -24,11 +25,6 @@ namespace Android.App
         public Android.Net.Uri GetUriForDownloadedFile(long id)
         {
             lock (downloads) return downloads.TryGetValue(id, out var d) ? Android.Net.Uri.FromFile(new Java.IO.File(d.Path)) : null;
-        }
-
-        public string GetMimeTypeForDownloadedFile(long id)
-        {
-            lock (downloads) return downloads.TryGetValue(id, out var d) ? d.MimeType : null;
         }
 
         public int Remove(params long[] ids)

@@ -18,12 +18,6 @@ namespace Android.Content
 
         public Stream OpenInputStream(Android.Net.Uri uri) => File.OpenRead(PathOf(uri));
 
-        public Stream OpenOutputStream(Android.Net.Uri uri)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(uri.Path));
-            return File.Create(uri.Path);
-        }
-
         public string GetType(Android.Net.Uri uri)
         {
             switch (Path.GetExtension(uri?.Path ?? "").ToLowerInvariant())
@@ -55,8 +49,6 @@ namespace Android.Content
             var name = (values?.GetAsString("title") is string t && t.Length > 0 ? string.Concat(t.Split(Path.GetInvalidFileNameChars())) + "_" : "IMG_") + System.Guid.NewGuid().ToString("N").Substring(0, 8) + ".jpg";
             return Android.Net.Uri.FromFile(new Java.IO.File(Path.Combine(dir, name)));
         }
-
-        public void TakePersistableUriPermission(Android.Net.Uri uri, ActivityFlags modeFlags) { }
 
         /// <summary>One row describing a file (display name, size, data path).</summary>
         sealed class FileCursor : Java.Lang.Object, ICursor

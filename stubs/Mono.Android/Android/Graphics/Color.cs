@@ -45,23 +45,14 @@ namespace Android.Graphics
             throw new ArgumentException("Unknown color");
         }
 
-        public static int Argb(int alpha, int red, int green, int blue) => alpha << 24 | red << 16 | green << 8 | blue;
-        public static int Rgb(int red, int green, int blue) => Argb(255, red, green, blue);
-        public static int GetAlphaComponent(int color) => (color >> 24) & 0xff;
-        public static int GetRedComponent(int color) => (color >> 16) & 0xff;
-        public static int GetGreenComponent(int color) => (color >> 8) & 0xff;
-        public static int GetBlueComponent(int color) => color & 0xff;
-
         public static Color Black => new Color(unchecked((int)0xFF000000));
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
         public static Color Red => new Color(unchecked((int)0xFFFF0000));
         public static Color Green => new Color(unchecked((int)0xFF00FF00));
         public static Color Blue => new Color(unchecked((int)0xFF0000FF));
         public static Color Gray => new Color(unchecked((int)0xFF888888));
-        public static Color DarkGray => new Color(unchecked((int)0xFF444444));
         public static Color LightGray => new Color(unchecked((int)0xFFCCCCCC));
         public static Color Yellow => new Color(unchecked((int)0xFFFFFF00));
-        public static Color Orange => new Color(unchecked((int)0xFFFFA500));
         public static Color Transparent => new Color(0);
 
         public static implicit operator int(Color c) => c.ToArgb();

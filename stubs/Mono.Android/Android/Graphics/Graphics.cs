@@ -1,4 +1,4 @@
-// Stand-in for Android.Graphics (PorterDuff, Canvas, Paint, Rect, Bitmap, BitmapFactory) of Mono.Android, written from the app's callers.
+// Stand-in for Android.Graphics (PorterDuff, Canvas, Rect, Bitmap, BitmapFactory) of Mono.Android, written from the app's callers.
 using System;
 using System.IO;
 
@@ -25,28 +25,11 @@ namespace Android.Graphics
         public float Left; public float Top; public float Right; public float Bottom;
     }
 
-    public class Paint : Java.Lang.Object
-    {
-        public Color Color { get; set; }
-        public float StrokeWidth { get; set; }
-        public bool AntiAlias { get; set; }
-        public float TextSize { get; set; }
-    }
-
     public class Canvas : Java.Lang.Object
     {
         public Canvas() { }
         public Canvas(Bitmap bitmap) { Bitmap = bitmap; }
         public Bitmap Bitmap { get; }
-        public virtual void DrawColor(Color color) { }
-        public virtual void DrawRect(RectF rect, Paint paint) { }
-        public virtual void DrawRect(Rect rect, Paint paint) { }
-        public virtual void DrawRect(float left, float top, float right, float bottom, Paint paint) { }
-        public virtual void DrawText(string text, float x, float y, Paint paint) { }
-        public virtual void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) { }
-        public virtual int Save() => 1;
-        public virtual void Restore() { }
-        public virtual void ClipRect(float left, float top, float right, float bottom) { }
     }
 
     /// <summary>A bitmap keeps its encoded bytes (when it came from a file or stream) and its size; nothing is decoded or drawn.</summary>
@@ -60,7 +43,6 @@ namespace Android.Graphics
             public string Name { get; }
             public static readonly CompressFormat Jpeg = new CompressFormat("JPEG");
             public static readonly CompressFormat Png = new CompressFormat("PNG");
-            public static readonly CompressFormat Webp = new CompressFormat("WEBP");
         }
 
         internal Bitmap(int width, int height, byte[] encoded) { Width = width; Height = height; Encoded = encoded; }
@@ -69,7 +51,6 @@ namespace Android.Graphics
         public int Height { get; }
         public byte[] Encoded { get; }
         public bool IsRecycled { get; private set; }
-        public int ByteCount => Width * Height * 4;
 
         public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap(width, height, null);
         public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) => new Bitmap(dstWidth, dstHeight, src.Encoded);
@@ -91,9 +72,7 @@ namespace Android.Graphics
     public class Matrix : Java.Lang.Object
     {
         public float Rotation { get; private set; }
-        public bool PostRotate(float degrees) { Rotation += degrees; return true; }
         public bool PreRotate(float degrees) { Rotation += degrees; return true; }
-        public void SetRotate(float degrees) { Rotation = degrees; }
     }
 
     public static class BitmapFactory
@@ -105,7 +84,6 @@ namespace Android.Graphics
             public int OutWidth;
             public int OutHeight;
             public string OutMimeType;
-            public Bitmap.Config InPreferredConfig;
         }
 
         public static Bitmap DecodeFile(string pathName) => DecodeFile(pathName, null);
@@ -133,7 +111,6 @@ namespace Android.Graphics
         public static System.Threading.Tasks.Task<Bitmap> DecodeByteArrayAsync(byte[] data, int offset, int length, Options opts) => System.Threading.Tasks.Task.Run(() => DecodeByteArray(data, offset, length, opts));
         public static System.Threading.Tasks.Task<Bitmap> DecodeStreamAsync(Stream stream) => System.Threading.Tasks.Task.Run(() => DecodeStream(stream, null, null));
         public static System.Threading.Tasks.Task<Bitmap> DecodeStreamAsync(Stream stream, Rect outPadding, Options opts) => System.Threading.Tasks.Task.Run(() => DecodeStream(stream, outPadding, opts));
-        public static System.Threading.Tasks.Task<Bitmap> DecodeFileAsync(string pathName, Options opts) => System.Threading.Tasks.Task.Run(() => DecodeFile(pathName, opts));
 
         public static Bitmap DecodeByteArray(byte[] data, int offset, int length, Options opts)
         {

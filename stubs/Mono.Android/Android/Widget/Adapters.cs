@@ -102,9 +102,6 @@ namespace Android.Widget
         public ArrayAdapter(Context context, int textViewResourceId, System.Collections.IList objects) : this(context, textViewResourceId, 0, objects) { }
         public ArrayAdapter(Context context, int textViewResourceId, Java.Lang.Object[] objects) : this(context, textViewResourceId, 0, objects) { }
 
-        public static ArrayAdapter CreateFromResource(Context context, int textArrayResId, int textViewResId) =>
-            new ArrayAdapter(context, textViewResId, context.Resources.GetStringArray(textArrayResId));
-
         public Context Context => context;
         protected IList<object> Objects => items;
         public override int Count => items.Count;
@@ -171,20 +168,8 @@ namespace Android.Widget
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
         public event EventHandler<NothingSelectedEventArgs> NothingSelected;
 
-        IOnItemClickListener itemClickListener;
-        IOnItemSelectedListener itemSelectedListener;
-        IOnItemLongClickListener itemLongClickListener;
-
-        public IOnItemClickListener OnItemClickListener { get => itemClickListener; set => itemClickListener = value; }
-        public IOnItemSelectedListener OnItemSelectedListener { get => itemSelectedListener; set => itemSelectedListener = value; }
-        public IOnItemLongClickListener OnItemLongClickListener { get => itemLongClickListener; set => itemLongClickListener = value; }
-        public void SetOnItemClickListener(IOnItemClickListener l) => itemClickListener = l;
-        public void SetOnItemSelectedListener(IOnItemSelectedListener l) => itemSelectedListener = l;
-        public void SetOnItemLongClickListener(IOnItemLongClickListener l) => itemLongClickListener = l;
-
         public View EmptyView { get; set; }
         public virtual int Count => RawAdapter?.Count ?? 0;
-        public virtual Java.Lang.Object GetItemAtPosition(int position) => RawAdapter?.GetItem(position);
         public virtual long GetItemIdAtPosition(int position) => RawAdapter?.GetItemId(position) ?? InvalidRowId;
         internal abstract IAdapter RawAdapter { get; }
 
@@ -194,7 +179,6 @@ namespace Android.Widget
         public virtual bool PerformItemClick(View view, int position, long id)
         {
             var handled = false;
-            if (itemClickListener != null) { itemClickListener.OnItemClick(this, view, position, id); handled = true; }
             if (ItemClick != null) { ItemClick(this, new ItemClickEventArgs(this, view, position, id)); handled = true; }
             return handled;
         }
@@ -202,7 +186,6 @@ namespace Android.Widget
         public bool PerformItemLongClick(View view, int position, long id)
         {
             var handled = false;
-            if (itemLongClickListener != null) handled |= itemLongClickListener.OnItemLongClick(this, view, position, id);
             if (ItemLongClick != null)
             {
                 var e = new ItemLongClickEventArgs(true, this, view, position, id);
@@ -216,20 +199,10 @@ namespace Android.Widget
         {
             if (position < 0)
             {
-                itemSelectedListener?.OnNothingSelected(this);
                 NothingSelected?.Invoke(this, new NothingSelectedEventArgs(this));
                 return;
             }
-            itemSelectedListener?.OnItemSelected(this, view, position, id);
             ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, view, position, id));
-        }
-
-        public interface IOnItemClickListener : IJavaObject { void OnItemClick(AdapterView parent, View view, int position, long id); }
-        public interface IOnItemLongClickListener : IJavaObject { bool OnItemLongClick(AdapterView parent, View view, int position, long id); }
-        public interface IOnItemSelectedListener : IJavaObject
-        {
-            void OnItemSelected(AdapterView parent, View view, int position, long id);
-            void OnNothingSelected(AdapterView parent);
         }
 
         public class ItemClickEventArgs : EventArgs
@@ -287,9 +260,6 @@ namespace Android.Widget
         protected AbsListView(Context context, IAttributeSet attrs) : base(context, attrs) { observer = new Observer(this); }
         protected AbsListView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { observer = new Observer(this); }
 
-        public event EventHandler<ScrollEventArgs> Scroll;
-        public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
-
         public override IListAdapter Adapter
         {
             get => adapter;
@@ -304,17 +274,8 @@ namespace Android.Widget
 
         public ChoiceMode ChoiceMode { get; set; }
         public int CheckedItemPosition { get; private set; } = InvalidPosition;
-        public void SetItemChecked(int position, bool value) { if (value) CheckedItemPosition = position; else if (CheckedItemPosition == position) CheckedItemPosition = InvalidPosition; }
-        public bool IsItemChecked(int position) => CheckedItemPosition == position;
         public void SmoothScrollToPosition(int position) { }
         public void SetSelection(int position) { }
-        public int FirstVisiblePosition => 0;
-        public int LastVisiblePosition => Count - 1;
-        public bool FastScrollEnabled { get; set; }
-        public bool TextFilterEnabled { get; set; }
-        public bool StackFromBottom { get; set; }
-        public Android.Graphics.Drawables.Drawable Selector { get; set; }
-        public void SetSelector(int resID) { }
 
         void Rebuild()
         {
@@ -362,9 +323,6 @@ namespace Android.Widget
             public override void OnChanged() => owner.Rebuild();
             public override void OnInvalidated() => owner.Rebuild();
         }
-
-        public class ScrollEventArgs : EventArgs { }
-        public class ScrollStateChangedEventArgs : EventArgs { }
     }
 
     public enum ChoiceMode { None = 0, Single = 1, Multiple = 2, MultipleModal = 3 }
@@ -378,30 +336,22 @@ namespace Android.Widget
         public int DividerHeight { get; set; }
         readonly List<View> headers = new List<View>();
         readonly List<View> footers = new List<View>();
-        public void AddHeaderView(View v) => headers.Add(v);
-        public void AddFooterView(View v) => footers.Add(v);
-        public bool RemoveFooterView(View v) => footers.Remove(v);
-        public bool RemoveHeaderView(View v) => headers.Remove(v);
-        public int HeaderViewsCount => headers.Count;
-        public int FooterViewsCount => footers.Count;
         public bool HeaderDividersEnabled { get; private set; } = true;
         public bool FooterDividersEnabled { get; private set; } = true;
         public void SetHeaderDividersEnabled(bool headerDividersEnabled) => HeaderDividersEnabled = headerDividersEnabled;
         public void SetFooterDividersEnabled(bool footerDividersEnabled) => FooterDividersEnabled = footerDividersEnabled;
     }
 
-    public class GridView : AbsListView
-    {
-        public GridView(Context context) : base(context) { }
-        public GridView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int NumColumns { get; set; }
-        public void SetNumColumns(int numColumns) => NumColumns = numColumns;
-    }
-
+    /// <summary>
+    /// As on a device, a selection change (a new adapter selects its first item; SetSelection) is reported to the listeners
+    /// once, on the UI thread right after the change, and only if it differs from the last one reported.
+    /// </summary>
     public abstract class AbsSpinner : AdapterView<ISpinnerAdapter>
     {
         ISpinnerAdapter adapter;
         int selected = InvalidPosition;
+        int lastNotified = InvalidPosition;
+        bool checkPosted;
         readonly Observer observer;
 
         protected AbsSpinner(Context context) : base(context) { observer = new Observer(this); }
@@ -417,10 +367,8 @@ namespace Android.Widget
                 adapter = value;
                 adapter?.RegisterDataSetObserver(observer);
                 selected = InvalidPosition;
-                var count = adapter?.Count ?? 0;
-                // Like a device, a spinner with items selects the first one, and tells the listener once the layout pass runs.
-                if (count > 0) SetSelectionInternal(0, notifyLater: true);
-                else RebuildSelectedView();
+                lastNotified = InvalidPosition;
+                SetSelectionInternal((adapter?.Count ?? 0) > 0 ? 0 : InvalidPosition);
             }
         }
 
@@ -429,23 +377,25 @@ namespace Android.Widget
         public Java.Lang.Object SelectedItem => selected < 0 || adapter == null ? null : adapter.GetItem(selected);
         public View SelectedView => ChildCount > 0 ? GetChildAt(0) : null;
 
-        public virtual void SetSelection(int position) => SetSelectionInternal(position, notifyLater: false);
+        public virtual void SetSelection(int position) => SetSelectionInternal(position);
         public virtual void SetSelection(int position, bool animate) => SetSelection(position);
 
-        void SetSelectionInternal(int position, bool notifyLater)
+        void SetSelectionInternal(int position)
         {
             var count = adapter?.Count ?? 0;
             if (position >= count) position = count - 1;
             if (position < 0) position = InvalidPosition;
-            var changed = position != selected;
             selected = position;
             RebuildSelectedView();
-            if (!changed) return;
-            var pos = position;
-            if (notifyLater)
-                Android.App.AndroidHost.Post(() => { if (selected == pos) FireSelected(SelectedView, pos, SelectedItemId); });
-            else
-                FireSelected(SelectedView, pos, SelectedItemId);
+            if (checkPosted) return;
+            checkPosted = true;
+            Android.App.AndroidHost.Post(() =>
+            {
+                checkPosted = false;
+                if (selected == lastNotified) return;
+                lastNotified = selected;
+                FireSelected(SelectedView, selected, SelectedItemId);
+            });
         }
 
         void RebuildSelectedView()
@@ -467,8 +417,7 @@ namespace Android.Widget
             public override void OnChanged()
             {
                 var count = owner.adapter?.Count ?? 0;
-                if (owner.selected >= count) owner.SetSelectionInternal(count - 1, false);
-                else if (owner.selected < 0 && count > 0) owner.SetSelectionInternal(0, true);
+                if (owner.selected >= count || owner.selected < 0 && count > 0) owner.SetSelectionInternal(owner.selected < 0 ? 0 : count - 1);
                 else owner.RebuildSelectedView();
             }
         }
@@ -481,9 +430,6 @@ namespace Android.Widget
         public Spinner(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
         protected Spinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public string Prompt { get; set; }
-        public void SetPromptId(int promptId) => Prompt = Context.GetString(promptId);
-        public int DropDownWidth { get; set; }
-        public Android.Graphics.Drawables.Drawable PopupBackground { get; set; }
 
         public override void ApplyAttributes(XmlAttributeSet attrs)
         {

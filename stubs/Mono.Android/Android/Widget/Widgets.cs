@@ -25,17 +25,12 @@ namespace Android.Widget
         public int ImageResource { get; private set; }
         public Bitmap ImageBitmap { get; private set; }
         public Android.Net.Uri ImageUri { get; private set; }
-        public ScaleType ScaleTypeValue { get; private set; }
         public Color? ColorFilter { get; private set; }
         public virtual void SetImageResource(int resId) { ImageResource = resId; ImageBitmap = null; ImageUri = null; Drawable = resId == 0 ? null : new ResourceDrawable(resId); }
         public virtual void SetImageBitmap(Bitmap bm) { ImageBitmap = bm; ImageResource = 0; ImageUri = null; Drawable = bm == null ? null : new BitmapDrawable(null, bm); }
-        public virtual void SetImageDrawable(Drawable drawable) { Drawable = drawable; ImageResource = (drawable as ResourceDrawable)?.ResourceId ?? 0; }
-        public virtual void SetImageURI(Android.Net.Uri uri) { ImageUri = uri; ImageResource = 0; ImageBitmap = null; }
-        public void SetScaleType(ScaleType scaleType) { ScaleTypeValue = scaleType; }
         public void SetColorFilter(Color color) { ColorFilter = color; }
         public void SetColorFilter(Color color, PorterDuff.Mode mode) { ColorFilter = color; }
         public void ClearColorFilter() { ColorFilter = null; }
-        public bool AdjustViewBounds { get; set; }
         public Android.Content.Res.ColorStateList ImageTintList { get; set; }
 
         public override void ApplyAttributes(XmlAttributeSet attrs)
@@ -98,8 +93,6 @@ namespace Android.Widget
         }
 
         public void SetOnCheckedChangeListener(IOnCheckedChangeListener l) => listener = l;
-        public Android.Content.Res.ColorStateList ButtonTintList { get; set; }
-        public void SetButtonDrawable(int resId) { }
 
         public override void ApplyAttributes(XmlAttributeSet attrs)
         {
@@ -146,25 +139,6 @@ namespace Android.Widget
         public Switch(Context context) : base(context) { }
         public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected Switch(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public string TextOn { get; set; }
-        public string TextOff { get; set; }
-    }
-
-    public class ToggleButton : CompoundButton
-    {
-        public ToggleButton(Context context) : base(context) { }
-        public ToggleButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected ToggleButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public string TextOn { get; set; }
-        public string TextOff { get; set; }
-    }
-
-    public class CheckedTextView : TextView, ICheckable
-    {
-        public CheckedTextView(Context context) : base(context) { }
-        public CheckedTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public bool Checked { get; set; }
-        public void Toggle() => Checked = !Checked;
     }
 
     public class LinearLayout : ViewGroup
@@ -177,8 +151,6 @@ namespace Android.Widget
         public virtual Orientation Orientation { get; set; }
         public virtual GravityFlags Gravity { get; set; }
         public void SetGravity(GravityFlags gravity) => Gravity = gravity;
-        public virtual float WeightSum { get; set; }
-        public bool BaselineAligned { get; set; }
 
         protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
 
@@ -241,8 +213,6 @@ namespace Android.Widget
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
-        public int CheckedRadioButtonId => checkedId;
-
         public void Check(int id)
         {
             if (id == -1) { ClearCheck(); return; }
@@ -254,6 +224,12 @@ namespace Android.Widget
         {
             foreach (var v in Descendants()) if (v is RadioButton rb && rb.Checked) rb.Checked = false;
             SetCheckedId(-1);
+        }
+
+        public override void OnViewAdded(View child)
+        {
+            base.OnViewAdded(child);
+            if (child is RadioButton rb && rb.Checked) ChildChecked(rb);
         }
 
         internal void ChildChecked(RadioButton button)
@@ -291,7 +267,6 @@ namespace Android.Widget
             public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
             public void AddRule(LayoutRules verb) { }
             public void AddRule(LayoutRules verb, int subject) { }
-            public void RemoveRule(LayoutRules verb) { }
         }
     }
 
@@ -305,7 +280,6 @@ namespace Android.Widget
         public bool FullScroll(FocusSearchDirection direction) => true;
         public void ScrollTo(int x, int y) { ScrollX = x; ScrollY = y; }
         public void SmoothScrollTo(int x, int y) { ScrollX = x; ScrollY = y; }
-        public bool FillViewport { get; set; }
     }
 
     public class HorizontalScrollView : FrameLayout
@@ -329,16 +303,6 @@ namespace Android.Widget
         public virtual int Progress { get => progress; set { progress = Math.Max(0, Math.Min(value, Max)); OnProgressSet(fromUser: false); } }
         public virtual int Max { get; set; } = 100;
         public virtual bool Indeterminate { get; set; }
-        public Android.Content.Res.ColorStateList ProgressTintList { get; set; }
-        public Drawable IndeterminateDrawable { get; set; }
-        public Drawable ProgressDrawable { get; set; }
         internal virtual void OnProgressSet(bool fromUser) { }
-        public void SetProgress(int value, bool animate) => Progress = value;
-    }
-
-    public class Space : View
-    {
-        public Space(Context context) : base(context) { }
-        public Space(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 }
