@@ -52,6 +52,12 @@ namespace Android.App
         {
             ResetSession();
             AppAssembly = appAssembly;
+            // The assemblies the app references hold view types its layouts name (the signature pad, for one):
+            // load them now, as the runtime would before inflating.
+            foreach (var reference in appAssembly?.GetReferencedAssemblies() ?? new AssemblyName[0])
+            {
+                try { Assembly.Load(reference); } catch (Exception) { }
+            }
             dataDir = Path.GetFullPath(dataDirectory ?? "device-data");
             Directory.CreateDirectory(dataDir);
             Device.OpenLog(Path.Combine(dataDir, "device.log"));
