@@ -180,7 +180,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             _sortTypeSpinner.SetSelection(sortTypeIndex);
 
             //Create and set the empty view
-            TextView emptyView = _expandableListView.SetEmptyView<TextView>(Resource.Id.layout_emptyapprovalsgroupview);
+            TextView emptyView = _expandableListView.SetEmptyView<TextView>(Resource.Layout.list_item_empty_view);
             emptyView.Text = GetString(Resource.String.fragment_approvals_emptydata);
 
             _expandableListView.SetAdapter(_adapter);

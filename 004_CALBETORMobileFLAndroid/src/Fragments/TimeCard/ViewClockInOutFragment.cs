@@ -199,7 +199,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                 StartNewClockInActivity();
             };
 
-            var emptyView = _expandableListView.SetEmptyView<TextView>(Resource.Id.tv_Empty);
+            var emptyView = _expandableListView.SetEmptyView<TextView>(Resource.Layout.list_item_empty_view);
             emptyView.Text = Resources.GetString(Resource.String.card_no_clocked_in_timecards);
             _expandableListView.SetAdapter(_adapter);
             _expandableListView.SetOnChildClickListener(_adapter);
