@@ -50,6 +50,7 @@ namespace Android.App
         /// </summary>
         public static void Initialize(Assembly appAssembly, string dataDirectory)
         {
+            ResetSession();
             AppAssembly = appAssembly;
             dataDir = Path.GetFullPath(dataDirectory ?? "device-data");
             Directory.CreateDirectory(dataDir);
@@ -59,6 +60,39 @@ namespace Android.App
             ResourceTable.Load(ResourceClass, Path.Combine(assemblyDir, "Resources"));
             Manifest.Load(appAssembly, Path.Combine(assemblyDir, "Properties", "AndroidManifest.xml"));
             EnsureUiThread();
+        }
+
+        /// <summary>
+        /// A new device session starts from a switched-off device: what the last app left (activities, dialogs, popups,
+        /// services, receivers, queued UI work) is ended and the device's settings are back to their defaults.
+        /// </summary>
+        static void ResetSession()
+        {
+            if (uiThread != null)
+            {
+                Run(() =>
+                {
+                    foreach (var d in ShowingDialogs) { d.Dismiss(); }
+                    foreach (var a in Stack.AsEnumerable().Reverse()) Destroy(a, true);
+                    foreach (var s in RunningServices) { try { s.OnDestroy(); } catch (Exception e) { ReportCrash(e); } }
+                });
+                ClearQueue();
+            }
+            lock (gate)
+            {
+                dialogs.Clear();
+                popups.Clear();
+                stack.Clear();
+                services.Clear();
+                receivers.Clear();
+            }
+            ApplicationInstance = null;
+            Device.Reset();
+            Android.Views.InputMethods.InputMethodManager.KeyboardShown = false;
+            Java.Lang.Thread.DefaultUncaughtExceptionHandler = Java.Lang.Thread.HostCrashHandler;
+            Android.Accounts.AccountManager.Reset();
+            ContentResolver.ResetSyncSettings();
+            DownloadManager.Reset();
         }
 
         static Type FindResourceClass(Assembly asm)
@@ -162,6 +196,8 @@ namespace Android.App
             {
                 // An activity that finished in OnCreate has already given the screen back to the one below.
                 if (below != null && !activity.IsFinishing && Stack.Contains(below) && below.IsStarted) below.PerformStop();
+                // A no-history activity leaves the stack as soon as another one covers it.
+                if (below != null && !activity.IsFinishing && Stack.Contains(below) && IsNoHistory(below)) Destroy(below, true);
                 OnScreenChanged();
             }
         }
@@ -193,6 +229,10 @@ namespace Android.App
             }
             OnScreenChanged();
         }
+
+        static bool IsNoHistory(Activity activity) =>
+            (activity.Intent != null && (activity.Intent.Flags & ActivityFlags.NoHistory) != 0) ||
+            activity.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true;
 
         static void Destroy(Activity activity, bool cleared)
         {
@@ -353,13 +393,9 @@ namespace Android.App
             switch (name)
             {
                 case Context.ConnectivityService: return new Android.Net.ConnectivityManager();
-                case Context.LocationService: return new Android.Locations.LocationManager();
                 case Context.InputMethodService: return new Android.Views.InputMethods.InputMethodManager();
                 case Context.LayoutInflaterService: return Android.Views.LayoutInflater.From(context);
-                case Context.NotificationService: return new NotificationManager();
-                case Context.AlarmService: return new AlarmManager();
                 case Context.AccountService: return Android.Accounts.AccountManager.Get(context);
-                case Context.WindowService: return new Android.Views.WindowManagerImpl();
                 default: return null;
             }
         }

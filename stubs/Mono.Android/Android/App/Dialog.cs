@@ -32,7 +32,6 @@ namespace Android.App
         public Activity OwnerActivity { get; set; }
         public bool IsShowing { get; private set; }
         public bool Cancelable { get; private set; } = true;
-        public bool CanceledOnTouchOutside { get; private set; } = true;
         public virtual string Title { get; protected set; }
         public virtual Window Window => window ??= new Window(Context) { Dialog = this };
         public LayoutInflater LayoutInflater => LayoutInflater.From(Context);
@@ -55,7 +54,6 @@ namespace Android.App
         public virtual void SetTitle(int titleId) => Title = Context.GetString(titleId);
         public virtual void SetTitle(string title) => Title = title;
         public void SetCancelable(bool flag) => Cancelable = flag;
-        public void SetCanceledOnTouchOutside(bool cancel) => CanceledOnTouchOutside = cancel;
         public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => dismissListener = listener;
         public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => cancelListener = listener;
         public void SetOnShowListener(IDialogInterfaceOnShowListener listener) => showListener = listener;
@@ -123,12 +121,10 @@ namespace Android.App
         readonly Dictionary<int, Button> buttonViews = new Dictionary<int, Button>();
         string message;
         string[] items;
-        bool[] checkedItems;
         int checkedItem = -1;
         int mode;
         EventHandler<DialogClickEventArgs> itemHandler;
         IDialogInterfaceOnClickListener itemListener;
-        EventHandler<DialogMultiChoiceClickEventArgs> multiHandler;
         View customView;
 
         protected AlertDialog(Context context) : base(context) { }
@@ -151,13 +147,21 @@ namespace Android.App
             if (!buttonViews.TryGetValue(whichButton, out var b))
             {
                 b = new Button(Context) { Text = buttons[whichButton].Text };
-                b.Click += (s, e) => Invoke(whichButton, whichButton, dismiss: true);
+                // The dialog's own listener: a Click handler the app adds replaces it (and so the dismissal), as on a device.
+                b.SetOnClickListener(new ButtonHandler(() => Invoke(whichButton, whichButton, dismiss: true)));
                 buttonViews[whichButton] = b;
             }
             return b;
         }
 
         public ListView ListView => null;
+
+        sealed class ButtonHandler : Java.Lang.Object, View.IOnClickListener
+        {
+            readonly Action action;
+            public ButtonHandler(Action action) { this.action = action; }
+            public void OnClick(View v) => action();
+        }
 
         void Invoke(int which, int key, bool dismiss)
         {
@@ -196,10 +200,6 @@ namespace Android.App
                         itemHandler?.Invoke(this, new DialogClickEventArgs(index));
                         itemListener?.OnClick(this, index);
                         break;
-                    case 3:
-                        checkedItems[index] = !checkedItems[index];
-                        multiHandler?.Invoke(this, new DialogMultiChoiceClickEventArgs(index, checkedItems[index]));
-                        break;
                 }
             });
             return true;
@@ -211,7 +211,7 @@ namespace Android.App
             if (message != null) yield return "message: " + message;
             if (items != null)
                 for (int i = 0; i < items.Length; i++)
-                    yield return "item " + i + ": " + items[i] + (mode == 2 && checkedItem == i ? " (selected)" : mode == 3 && checkedItems[i] ? " (checked)" : "");
+                    yield return "item " + i + ": " + items[i] + (mode == 2 && checkedItem == i ? " (selected)" : "");
             foreach (var kv in buttons)
                 yield return (kv.Key == DialogButtons.Positive ? "positive" : kv.Key == DialogButtons.Negative ? "negative" : "neutral") + ": " + kv.Value.Text;
         }
@@ -226,7 +226,6 @@ namespace Android.App
             readonly List<Action<AlertDialog>> setup = new List<Action<AlertDialog>>();
             IDialogInterfaceOnDismissListener dismissListener;
             IDialogInterfaceOnCancelListener cancelListener;
-            EventHandler<DialogClickEventArgs> dummy;
 
             public Builder(Context context) : this(context, 0) { }
             public Builder(Context context, int themeResId) { this.context = context; theme = themeResId; }
@@ -286,11 +285,6 @@ namespace Android.App
                 return this;
             }
             public Builder SetSingleChoiceItems(int itemsId, int checkedItem, EventHandler<DialogClickEventArgs> handler) => SetSingleChoiceItems(context.Resources.GetStringArray(itemsId), checkedItem, handler);
-            public Builder SetMultiChoiceItems(string[] items, bool[] checkedItems, EventHandler<DialogMultiChoiceClickEventArgs> handler)
-            {
-                setup.Add(d => { d.items = items; d.mode = 3; d.checkedItems = checkedItems ?? new bool[items.Length]; d.multiHandler = handler; });
-                return this;
-            }
             public Builder SetAdapter(IListAdapter adapter, EventHandler<DialogClickEventArgs> handler)
             {
                 setup.Add(d =>
@@ -322,12 +316,5 @@ namespace Android.App
                 return d;
             }
         }
-    }
-
-    public class DialogMultiChoiceClickEventArgs : EventArgs
-    {
-        public DialogMultiChoiceClickEventArgs(int which, bool isChecked) { Which = which; IsChecked = isChecked; }
-        public int Which { get; }
-        public bool IsChecked { get; }
     }
 }

@@ -10,38 +10,18 @@ namespace Android.Content
     public enum ActivityFlags
     {
         NoHistory = 0x40000000,
-        SingleTop = 0x20000000,
         NewTask = 0x10000000,
-        MultipleTask = 0x08000000,
         ClearTop = 0x04000000,
-        ForwardResult = 0x02000000,
-        NoAnimation = 0x00010000,
-        ReorderToFront = 0x00020000,
         ClearTask = 0x00008000,
         GrantReadUriPermission = 0x00000001,
-        GrantWriteUriPermission = 0x00000002,
     }
 
     public class Intent : Java.Lang.Object, IParcelable
     {
         public const string ActionView = "android.intent.action.VIEW";
-        public const string ActionSend = "android.intent.action.SEND";
         public const string ActionGetContent = "android.intent.action.GET_CONTENT";
-        public const string ActionPick = "android.intent.action.PICK";
-        public const string ActionOpenDocument = "android.intent.action.OPEN_DOCUMENT";
         public const string ActionMain = "android.intent.action.MAIN";
-        public const string ActionDial = "android.intent.action.DIAL";
-        public const string ActionCall = "android.intent.action.CALL";
-        public const string ActionSendto = "android.intent.action.SENDTO";
-        public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
-        public const string CategoryLauncher = "android.intent.category.LAUNCHER";
-        public const string CategoryDefault = "android.intent.category.DEFAULT";
-        public const string CategoryOpenable = "android.intent.category.OPENABLE";
-        public const string CategoryHome = "android.intent.category.HOME";
         public const string ExtraStream = "android.intent.extra.STREAM";
-        public const string ExtraText = "android.intent.extra.TEXT";
-        public const string ExtraSubject = "android.intent.extra.SUBJECT";
-        public const string ExtraEmail = "android.intent.extra.EMAIL";
         public const string ExtraAllowMultiple = "android.intent.extra.ALLOW_MULTIPLE";
         public const string ExtraMimeTypes = "android.intent.extra.MIME_TYPES";
         public const string ExtraTitle = "android.intent.extra.TITLE";
@@ -76,8 +56,6 @@ namespace Android.Content
         public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
-        public Intent AddCategory(string category) { categories.Add(category); return this; }
-        public Intent SetClass(Context context, Type type) { Component = new ComponentName(context, type); return this; }
         public Intent SetPackage(string packageName) { Package = packageName; return this; }
         public string Package { get; set; }
 
@@ -93,23 +71,12 @@ namespace Android.Content
         public Intent PutExtra(string name, Bundle value) { extras.PutBundle(name, value); return this; }
         public Intent PutExtra(string name, IParcelable value) { extras.PutParcelable(name, value); return this; }
         public Intent PutExtra(string name, Java.IO.ISerializable value) { extras.PutSerializable(name, value); return this; }
-        public Intent PutExtras(Bundle bundle) { if (bundle != null) extras.PutAll(bundle); return this; }
-        public Intent PutStringArrayListExtra(string name, IList<string> value) { extras.PutStringArrayList(name, value); return this; }
 
-        public bool HasExtra(string name) => extras.ContainsKey(name);
-        public void RemoveExtra(string name) => extras.Remove(name);
         public string GetStringExtra(string name) => extras.GetString(name);
         public int GetIntExtra(string name, int defaultValue) => extras.GetInt(name, defaultValue);
-        public long GetLongExtra(string name, long defaultValue) => extras.GetLong(name, defaultValue);
         public bool GetBooleanExtra(string name, bool defaultValue) => extras.GetBoolean(name, defaultValue);
-        public double GetDoubleExtra(string name, double defaultValue) => extras.GetDouble(name, defaultValue);
-        public string[] GetStringArrayExtra(string name) => extras.GetStringArray(name);
-        public int[] GetIntArrayExtra(string name) => extras.GetIntArray(name);
         public byte[] GetByteArrayExtra(string name) => extras.GetByteArray(name);
-        public IList<string> GetStringArrayListExtra(string name) => extras.GetStringArrayList(name);
-        public Bundle GetBundleExtra(string name) => extras.GetBundle(name);
         public Java.Lang.Object GetParcelableExtra(string name) => extras.GetParcelable(name);
-        public Java.IO.ISerializable GetSerializableExtra(string name) => extras.GetSerializable(name);
 
         public static Intent CreateChooser(Intent target, string title)
         {
@@ -120,7 +87,6 @@ namespace Android.Content
         }
 
         public Intent GetChooserTarget() => extras.GetParcelable("android.intent.extra.INTENT") as Intent;
-        public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm) => Component ?? new ComponentName("device", Action ?? "");
     }
 
     public class ClipData : Java.Lang.Object
@@ -142,7 +108,6 @@ namespace Android.Content
         readonly List<string> actions = new List<string>();
         public IntentFilter() { }
         public IntentFilter(string action) { actions.Add(action); }
-        public void AddAction(string action) => actions.Add(action);
         public bool HasAction(string action) => actions.Contains(action);
     }
 
@@ -185,6 +150,14 @@ namespace Android.Content
         public int Which { get; }
     }
 
+    public enum DialogButtonType
+    {
+        Negative = -2,
+        Neutral = -3,
+        Positive = -1,
+    }
+
+    /// <summary>Host-facing: the dialog button numbers (DialogButtonType as int).</summary>
     public static class DialogButtons
     {
         public const int Positive = -1;

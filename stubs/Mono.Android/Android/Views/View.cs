@@ -20,22 +20,6 @@ namespace Android.Views
         Start = 8388611, End = 8388613, FillHorizontal = 7, FillVertical = 112, Fill = 119,
     }
 
-    public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, Outside = 4 }
-
-    public class MotionEvent : Java.Lang.Object
-    {
-        public MotionEvent(MotionEventActions action, float x, float y) { Action = action; ActionMasked = action; X = x; Y = y; }
-        public MotionEventActions Action { get; }
-        public MotionEventActions ActionMasked { get; }
-        public float X { get; }
-        public float Y { get; }
-        public float RawX => X;
-        public float RawY => Y;
-        public float GetX() => X;
-        public float GetY() => Y;
-        public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, x, y);
-    }
-
     public interface IViewParent : IJavaObject
     {
         IViewParent Parent { get; }
@@ -51,8 +35,6 @@ namespace Android.Views
         bool focused;
         IOnClickListener clickListener;
         IOnLongClickListener longClickListener;
-        IOnTouchListener touchListener;
-        IOnFocusChangeListener focusChangeListener;
 
         public View(Context context) { this.context = context; }
         public View(Context context, IAttributeSet attrs) : this(context) { }
@@ -93,39 +75,24 @@ namespace Android.Views
         public virtual bool Focusable { get; set; }
         public virtual bool FocusableInTouchMode { get; set; }
         public virtual bool Selected { get; set; }
-        public virtual bool Activated { get; set; }
-        public virtual bool Pressed { get; set; }
         public virtual float Alpha { get; set; } = 1f;
-        public virtual float Elevation { get; set; }
         public virtual float TranslationX { get; set; }
         public virtual float TranslationY { get; set; }
         public virtual float Rotation { get; set; }
-        public virtual float ScaleX { get; set; } = 1f;
-        public virtual float ScaleY { get; set; } = 1f;
-        public virtual bool HapticFeedbackEnabled { get; set; }
-        public virtual bool SoundEffectsEnabled { get; set; }
-        public virtual bool NestedScrollingEnabled { get; set; }
-        public virtual bool VerticalScrollBarEnabled { get; set; }
         public virtual bool HorizontalScrollBarEnabled { get; set; }
         public virtual int ScrollX { get; set; }
         public virtual int ScrollY { get; set; }
         public virtual Drawable Background { get; set; }
         public Color? BackgroundColor { get; private set; }
         public int BackgroundResource { get; private set; }
-        public Android.Content.Res.ColorStateList BackgroundTintList { get; set; }
         public virtual void SetBackgroundColor(Color color) { BackgroundColor = color; Background = new ColorDrawable(color); }
         public virtual void SetBackgroundResource(int resid) { BackgroundResource = resid; Background = resid == 0 ? null : new ResourceDrawable(resid); }
-        public virtual void SetBackgroundDrawable(Drawable d) { Background = d; }
-        public void SetBackground(Drawable background) { Background = background; }
 
         public int PaddingLeft { get; private set; }
         public int PaddingTop { get; private set; }
         public int PaddingRight { get; private set; }
         public int PaddingBottom { get; private set; }
-        public int PaddingStart => PaddingLeft;
-        public int PaddingEnd => PaddingRight;
         public virtual void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
-        public virtual void SetPaddingRelative(int start, int top, int end, int bottom) => SetPadding(start, top, end, bottom);
 
         public virtual ViewGroup.LayoutParams LayoutParameters { get; set; }
         public IViewParent Parent { get; internal set; }
@@ -145,10 +112,6 @@ namespace Android.Views
         public int Top => 0;
         public int Right => Width;
         public int Bottom => Height;
-        public int MinimumHeight { get; set; }
-        public int MinimumWidth { get; set; }
-        public void SetMinimumHeight(int h) => MinimumHeight = h;
-        public void SetMinimumWidth(int w) => MinimumWidth = w;
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { this.measuredWidth = measuredWidth; this.measuredHeight = measuredHeight; }
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) => SetMeasuredDimension(MeasureSpec.GetSize(widthMeasureSpec), MeasureSpec.GetSize(heightMeasureSpec));
         public void Measure(int widthMeasureSpec, int heightMeasureSpec) => OnMeasure(widthMeasureSpec, heightMeasureSpec);
@@ -157,27 +120,12 @@ namespace Android.Views
         protected virtual void OnDraw(Canvas canvas) { }
         public virtual void Draw(Canvas canvas) => OnDraw(canvas);
         public virtual void Layout(int l, int t, int r, int b) => OnLayout(true, l, t, r, b);
-        public void GetLocationOnScreen(int[] location) { location[0] = 0; location[1] = 0; }
-        public void GetLocationInWindow(int[] location) { location[0] = 0; location[1] = 0; }
-        public virtual void Invalidate() { }
-        public virtual void PostInvalidate() { }
         public virtual void RequestLayout() { }
-        public virtual void ForceLayout() { }
-        public virtual void BringToFront() { }
-        public ViewTreeObserver ViewTreeObserver => viewTreeObserver ??= new ViewTreeObserver();
-        ViewTreeObserver viewTreeObserver;
-        public ViewPropertyAnimator Animate() => new ViewPropertyAnimator(this);
-        public virtual void StartAnimation(Android.Views.Animations.Animation animation) { }
-        public virtual void ClearAnimation() { }
 
         public static class MeasureSpec
         {
             public const int Unspecified = 0;
-            public const int Exactly = 1 << 30;
-            public const int AtMost = 2 << 30;
             public static int GetSize(int measureSpec) => measureSpec & 0x3fffffff;
-            public static int GetMode(int measureSpec) => measureSpec & unchecked((int)0xc0000000);
-            public static int MakeMeasureSpec(int size, int mode) => (size & 0x3fffffff) | mode;
         }
 
         // ------------------------------------------------ drawable state
@@ -191,7 +139,6 @@ namespace Android.Views
             return baseState;
         }
         public virtual void RefreshDrawableState() { }
-        public int[] GetDrawableState() => OnCreateDrawableState(0);
 
         // ------------------------------------------------ saved state
 
@@ -228,8 +175,6 @@ namespace Android.Views
 
         protected internal virtual View FindViewTraversal(int id) => Id == id ? this : null;
 
-        public View FindViewWithTag(Java.Lang.Object tag) => Descendants().FirstOrDefault(v => Equals(v.Tag, tag));
-
         /// <summary>Host-facing: this view and every view below it, depth first.</summary>
         public virtual IEnumerable<View> Descendants()
         {
@@ -238,7 +183,6 @@ namespace Android.Views
 
         // ------------------------------------------------ focus
 
-        public bool IsFocused => focused;
         public bool HasFocus => focused || Descendants().Any(v => v.focused);
         public virtual bool RequestFocus()
         {
@@ -254,26 +198,64 @@ namespace Android.Views
             if (focused == value) return;
             focused = value;
             FocusChange?.Invoke(this, new FocusChangeEventArgs(value));
-            focusChangeListener?.OnFocusChange(this, value);
         }
 
         // ------------------------------------------------ events
 
-        public event EventHandler Click;
-        public event EventHandler<LongClickEventArgs> LongClick;
-        public event EventHandler<TouchEventArgs> Touch;
+        /// <summary>
+        /// As in Mono.Android, the Click event and SetOnClickListener share the view's one click listener: handlers added
+        /// to Click join one listener, and SetOnClickListener (or a Click handler added after it) replaces what was there.
+        /// </summary>
+        public event EventHandler Click
+        {
+            add
+            {
+                if (!(clickListener is ClickImplementor impl)) { impl = new ClickImplementor(); clickListener = impl; }
+                impl.Handler += value;
+                Clickable = true;
+            }
+            remove
+            {
+                if (clickListener is ClickImplementor impl) { impl.Handler -= value; if (impl.Handler == null) clickListener = null; }
+            }
+        }
+
+        public event EventHandler<LongClickEventArgs> LongClick
+        {
+            add
+            {
+                if (!(longClickListener is LongClickImplementor impl)) { impl = new LongClickImplementor(); longClickListener = impl; }
+                impl.Handler += value;
+                LongClickable = true;
+            }
+            remove
+            {
+                if (longClickListener is LongClickImplementor impl) { impl.Handler -= value; if (impl.Handler == null) longClickListener = null; }
+            }
+        }
+
+        sealed class ClickImplementor : Java.Lang.Object, IOnClickListener
+        {
+            public EventHandler Handler;
+            public void OnClick(View v) => Handler?.Invoke(v, EventArgs.Empty);
+        }
+
+        sealed class LongClickImplementor : Java.Lang.Object, IOnLongClickListener
+        {
+            public EventHandler<LongClickEventArgs> Handler;
+            public bool OnLongClick(View v)
+            {
+                var e = new LongClickEventArgs(true);
+                Handler?.Invoke(v, e);
+                return e.Handled;
+            }
+        }
         public event EventHandler<FocusChangeEventArgs> FocusChange;
-        public event EventHandler<KeyEventArgs> KeyPress;
-        public event EventHandler<LayoutChangeEventArgs> LayoutChange;
 
         public void SetOnClickListener(IOnClickListener l) { clickListener = l; Clickable = true; }
-        public void SetOnLongClickListener(IOnLongClickListener l) { longClickListener = l; LongClickable = true; }
-        public void SetOnTouchListener(IOnTouchListener l) { touchListener = l; }
-        public IOnFocusChangeListener OnFocusChangeListener { get => focusChangeListener; set => focusChangeListener = value; }
-        public void SetOnFocusChangeListener(IOnFocusChangeListener l) { focusChangeListener = l; }
 
         /// <summary>Host-facing: whether a tap on this view does anything.</summary>
-        public bool HasClickHandler => Click != null || clickListener != null;
+        public bool HasClickHandler => clickListener != null;
         public bool HasOnClickListeners => HasClickHandler;
 
         public virtual bool PerformClick()
@@ -281,17 +263,15 @@ namespace Android.Views
             if (!Enabled) return false;
             var handled = false;
             if (clickListener != null) { clickListener.OnClick(this); handled = true; }
-            if (Click != null) { Click(this, EventArgs.Empty); handled = true; }
             return handled;
         }
 
         /// <summary>Calls the click listeners without the tap's side effects.</summary>
         public bool CallOnClick()
         {
-            var handled = false;
-            if (clickListener != null) { clickListener.OnClick(this); handled = true; }
-            if (Click != null) { Click(this, EventArgs.Empty); handled = true; }
-            return handled;
+            if (clickListener == null) return false;
+            clickListener.OnClick(this);
+            return true;
         }
 
         public virtual bool PerformLongClick()
@@ -299,38 +279,7 @@ namespace Android.Views
             if (!Enabled) return false;
             var handled = false;
             if (longClickListener != null) handled |= longClickListener.OnLongClick(this);
-            if (LongClick != null)
-            {
-                var e = new LongClickEventArgs(true);
-                LongClick(this, e);
-                handled |= e.Handled;
-            }
             return handled;
-        }
-
-        public virtual bool DispatchTouchEvent(MotionEvent e)
-        {
-            if (touchListener != null && touchListener.OnTouch(this, e)) return true;
-            if (Touch != null)
-            {
-                var args = new TouchEventArgs(true, e);
-                Touch(this, args);
-                if (args.Handled) return true;
-            }
-            return OnTouchEvent(e);
-        }
-
-        public virtual bool OnTouchEvent(MotionEvent e) => false;
-
-        public virtual bool DispatchKeyEvent(KeyEvent e)
-        {
-            if (KeyPress != null)
-            {
-                var args = new KeyEventArgs(true, e.KeyCode, e);
-                KeyPress(this, args);
-                return args.Handled;
-            }
-            return false;
         }
 
         public bool Post(Action action) { AndroidHost.Post(action, 0, action); return true; }
@@ -339,12 +288,9 @@ namespace Android.Views
         public bool PostDelayed(Java.Lang.IRunnable action, long delayMillis) { AndroidHost.Post(action.Run, delayMillis, action); return true; }
         public bool RemoveCallbacks(Action action) { AndroidHost.RemoveCallbacks(action); return true; }
         public bool RemoveCallbacks(Java.Lang.IRunnable action) { AndroidHost.RemoveCallbacks(action); return true; }
-        public bool PerformHapticFeedback(FeedbackConstants feedbackConstant) => true;
 
         public interface IOnClickListener : IJavaObject { void OnClick(View v); }
         public interface IOnLongClickListener : IJavaObject { bool OnLongClick(View v); }
-        public interface IOnTouchListener : IJavaObject { bool OnTouch(View v, MotionEvent e); }
-        public interface IOnFocusChangeListener : IJavaObject { void OnFocusChange(View v, bool hasFocus); }
         public interface IOnKeyListener : IJavaObject { bool OnKey(View v, Keycode keyCode, KeyEvent e); }
 
         public class LongClickEventArgs : EventArgs
@@ -353,33 +299,14 @@ namespace Android.Views
             public bool Handled { get; set; }
         }
 
-        public class TouchEventArgs : EventArgs
-        {
-            public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; }
-            public bool Handled { get; set; }
-            public MotionEvent Event { get; }
-        }
-
         public class FocusChangeEventArgs : EventArgs
         {
             public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; }
             public bool HasFocus { get; }
         }
 
-        public class KeyEventArgs : EventArgs
-        {
-            public KeyEventArgs(bool handled, Keycode keyCode, KeyEvent e) { Handled = handled; KeyCode = keyCode; Event = e; }
-            public bool Handled { get; set; }
-            public Keycode KeyCode { get; }
-            public KeyEvent Event { get; }
-        }
-
-        public class LayoutChangeEventArgs : EventArgs { }
-
         public override string ToString() => GetType().Name + (Id != -1 ? "(" + Android.Content.Res.ResourceTable.EntryName(Id) + ")" : "");
     }
-
-    public enum FeedbackConstants { LongPress = 0, VirtualKey = 1, KeyboardTap = 3, ContextClick = 6 }
 
     public abstract class AbsSavedState : Java.Lang.Object, IParcelable
     {
@@ -390,53 +317,11 @@ namespace Android.Views
         public IParcelable SuperState { get; }
         sealed class EmptyAbsSavedState : AbsSavedState { }
     }
-
-    public class ViewTreeObserver : Java.Lang.Object
-    {
-        public event EventHandler GlobalLayout;
-        public bool IsAlive => true;
-        public void AddOnGlobalLayoutListener(IOnGlobalLayoutListener l) { }
-        public void RemoveOnGlobalLayoutListener(IOnGlobalLayoutListener l) { }
-        public void RemoveGlobalOnLayoutListener(IOnGlobalLayoutListener l) { }
-        public interface IOnGlobalLayoutListener : IJavaObject { void OnGlobalLayout(); }
-    }
-
-    public class ViewPropertyAnimator : Java.Lang.Object
-    {
-        readonly View view;
-        internal ViewPropertyAnimator(View view) { this.view = view; }
-        public ViewPropertyAnimator Alpha(float value) { view.Alpha = value; return this; }
-        public ViewPropertyAnimator TranslationX(float value) { view.TranslationX = value; return this; }
-        public ViewPropertyAnimator TranslationY(float value) { view.TranslationY = value; return this; }
-        public ViewPropertyAnimator Rotation(float value) { view.Rotation = value; return this; }
-        public ViewPropertyAnimator ScaleX(float value) { view.ScaleX = value; return this; }
-        public ViewPropertyAnimator ScaleY(float value) { view.ScaleY = value; return this; }
-        public ViewPropertyAnimator SetDuration(long duration) => this;
-        public ViewPropertyAnimator SetStartDelay(long delay) => this;
-        public ViewPropertyAnimator WithEndAction(Java.Lang.IRunnable runnable) { AndroidHost.Post(runnable.Run); return this; }
-        public ViewPropertyAnimator WithEndAction(Action action) { AndroidHost.Post(action); return this; }
-        public void Start() { }
-        public void Cancel() { }
-    }
 }
 
 namespace Android.OS
 {
     public sealed class Parcel : Java.Lang.Object { }
-}
-
-namespace Android.Views.Animations
-{
-    public class Animation : Java.Lang.Object
-    {
-        public long Duration { get; set; }
-        public bool FillAfter { get; set; }
-    }
-
-    public static class AnimationUtils
-    {
-        public static Animation LoadAnimation(Android.Content.Context context, int id) => new Animation();
-    }
 }
 
 namespace Android.Views
