@@ -344,6 +344,13 @@ namespace Device
             if (!view.PerformClick()) notes.Add("(nothing handles a tap on " + name + ")");
         }
 
+        /// <summary>A tap on a row lands on the row, or on the view that takes clicks spread over it (a card's face).</summary>
+        static View RowTarget(View row)
+        {
+            if (row.HasClickHandler || row.Clickable) return row;
+            return Visible(row, true).FirstOrDefault(v => v.HasClickHandler) ?? row;
+        }
+
         static int RowPosition(AdapterView list, View row)
         {
             for (int i = 0; i < list.Count; i++) if (list.GetRowView(i) == row) return i;
@@ -441,7 +448,7 @@ namespace Device
                     return;
                 case RecyclerView r:
                     var holder = r.FindViewHolderForAdapterPosition(n) ?? throw new DeviceError(name + " has " + (r.GetAdapter()?.ItemCount ?? 0) + " items");
-                    Tap(child != null ? FindIn(holder.ItemView, child, name + " #" + n) : holder.ItemView, child ?? name + " #" + n, notes);
+                    Tap(child != null ? FindIn(holder.ItemView, child, name + " #" + n) : RowTarget(holder.ItemView), child ?? name + " #" + n, notes);
                     return;
                 case TabLayout _:
                 case ViewPager _:
@@ -450,7 +457,7 @@ namespace Device
                 case ViewGroup g:
                     var shown = g.Children.Where(x => x.Visibility == ViewStates.Visible).ToList();
                     if (n < 0 || n >= shown.Count) throw new DeviceError(name + " shows " + shown.Count + " items");
-                    Tap(child != null ? FindIn(shown[n], child, name + " #" + n) : shown[n], child ?? name + " #" + n, notes);
+                    Tap(child != null ? FindIn(shown[n], child, name + " #" + n) : RowTarget(shown[n]), child ?? name + " #" + n, notes);
                     return;
                 default:
                     throw new DeviceError(name + " has no items (" + view.GetType().Name + ")");
@@ -602,11 +609,17 @@ namespace Device
             }
             else
             {
-                root = AndroidHost.CurrentActivity?.ContentView ?? throw new DeviceError("no activity is showing");
+                var activity = AndroidHost.CurrentActivity ?? throw new DeviceError("no activity is showing");
+                root = activity.ContentView ?? throw new DeviceError(activity.GetType().Name + " shows no content");
                 where = AndroidHost.CurrentActivity.GetType().Name;
             }
-            var found = Visible(root, false).FirstOrDefault(v => v.Id == id) ?? Visible(root, true).FirstOrDefault(v => v.Id == id);
+            // An open drawer covers the content: touches reach the drawer only.
+            var drawer = Visible(root, false).OfType<DrawerLayout>().FirstOrDefault(d => OpenDrawerGravity(d) != 0);
+            var reachable = drawer == null ? new[] { root } : drawer.Children.Skip(1).ToArray();
+            var found = reachable.SelectMany(r => Visible(r, false)).FirstOrDefault(v => v.Id == id) ??
+                        reachable.SelectMany(r => Visible(r, true)).FirstOrDefault(v => v.Id == id);
             if (found != null) return found;
+            if (drawer != null && Visible(root, true).Any(v => v.Id == id)) throw new DeviceError(name + " is under the open drawer (back closes it)");
             if (root != null && root.FindViewById(id) != null) throw new DeviceError(name + " is not visible on " + where);
             throw new DeviceError(name + " is not on " + where);
         }
