@@ -293,17 +293,17 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
                     ShowSetDefaultJobDateDialog();
                     break;
 
-                case Resource.Id.gridTimeCard:
+                case Resource.Id.nav_menu_geolocation:
 
                     ShowGridTimecardDialog();
                     break;
 
-                case Resource.Id.syncData:
+                case Resource.Id.nav_menu_sync:
 
                     ShowSyncDataDialog();
                     break;
 
-                case Resource.Id.signOut:
+                case Resource.Id.nav_menu_logout:
 
                     ShowSignOutDialog();
                     break;
@@ -359,91 +359,91 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
                         transaction.Replace(_frameLayout.Id, _dashboardFragment, ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.clockInOut:
+                    case Resource.Id.nav_menu_clockinout:
                         transaction.Replace(_frameLayout.Id, ViewClockInOutFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.timeCard:
+                    case Resource.Id.nav_menu_single_timecard:
                         transaction.Replace(_frameLayout.Id, SingleTimeCardFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.signaturesEmployeeQueue:
+                    case Resource.Id.nav_menu_timecard_signature:
                         transaction.Replace(_frameLayout.Id, SignaturesEmployeeQueueFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.timeCardApprovals:
+                    case Resource.Id.nav_menu_approvals:
                         transaction.Replace(_frameLayout.Id, ViewTimeCardApprovalsFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.timeCardRejections:
+                    case Resource.Id.nav_menu_submitted_timecard:
                         transaction.Replace(_frameLayout.Id, ViewTimeCardRejectionsFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.expense:
+                    case Resource.Id.nav_menu_add_expense:
                         transaction.Replace(_frameLayout.Id, ExpenseTrackingFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.expenseApproval:
+                    case Resource.Id.nav_menu_expense_approvals:
                         transaction.Replace(_frameLayout.Id, ViewExpenseApprovalFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.expenseRejection:
+                    case Resource.Id.nav_menu_submitted_expense:
                         transaction.Replace(_frameLayout.Id, ViewExpenseRejectionsFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.geotagging:
+                    case Resource.Id.nav_menu_geotag_report:
                         transaction.Replace(_frameLayout.Id, GeotaggingCriteriaFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.jobFiles:
+                    case Resource.Id.nav_menu_jobPhotos:
                         transaction.Replace(_frameLayout.Id, JobFilesFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.equipment:
+                    case Resource.Id.nav_menu_new_equipment:
                         transaction.Replace(_frameLayout.Id, EquipmentFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.material:
+                    case Resource.Id.nav_menu_new_material:
                         transaction.Replace(_frameLayout.Id, MaterialFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.purchaseOrder:
+                    case Resource.Id.nav_menu_new_po:
                         transaction.Replace(_frameLayout.Id, PurchaseOrderFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.note:
+                    case Resource.Id.nav_menu_new_jobnote:
                         transaction.Replace(_frameLayout.Id, NotesFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.quantityComplete:
+                    case Resource.Id.nav_menu_new_quantity:
                         transaction.Replace(_frameLayout.Id, QuantityCompleteFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.weather:
+                    case Resource.Id.nav_menu_new_weather:
                         transaction.Replace(_frameLayout.Id, WeatherFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.rfc:
+                    case Resource.Id.nav_menu_new_rfc:
                         transaction.Replace(_frameLayout.Id, RFCFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.dailyLogReports:
+                    case Resource.Id.nav_menu_daily_log_report:
                         transaction.Replace(_frameLayout.Id, ReportFragment.NewInstance(ReportType.DailyLog), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.submittedTimeReports:
+                    case Resource.Id.nav_menu_how_you_been_spending:
                         transaction.Replace(_frameLayout.Id, ReportFragment.NewInstance(ReportType.SubmittedTime), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.submittedExpenseReports:
+                    case Resource.Id.nav_menu_expense_report:
                         transaction.Replace(_frameLayout.Id, ReportFragment.NewInstance(ReportType.SubmittedTime), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.purchaseOrderReports:
+                    case Resource.Id.nav_menu_purchase_order_report:
                         transaction.Replace(_frameLayout.Id, ReportFragment.NewInstance(ReportType.SubmittedPurchaseOrders), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.settings:
+                    case Resource.Id.nav_menu_settings:
                         transaction.Replace(_frameLayout.Id, SettingsFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
@@ -451,7 +451,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
                         transaction.Replace(_frameLayout.Id, ViewSystemLogFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.submitRecords:
+                    case Resource.Id.nav_menu_sent_box:
                         transaction.Replace(_frameLayout.Id, SubmitRecordsFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
                 }
@@ -733,7 +733,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
             {
                 case "TimecardSingle":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.timeCard, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_single_timecard, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -742,7 +742,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "TimecardReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.timeCard, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_single_timecard, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -753,27 +753,27 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                     // If no menu item matches, menuItem comes back null and the final check skips
                     // navigation.
-                    _menuItems.FindMenuItem(Resource.Id.signaturesEmployeeQueue, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.nav_menu_timecard_signature, out menuItem);
                     break;
 
                 case "TimecardClock":
 
-                    _menuItems.FindMenuItem(Resource.Id.clockInOut, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.nav_menu_clockinout, out menuItem);
                     break;
 
                 case "TimecardApprovals":
 
-                    _menuItems.FindMenuItem(Resource.Id.timeCardApprovals, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.nav_menu_approvals, out menuItem);
                     break;
 
                 case "TimecardRejected":
 
-                    _menuItems.FindMenuItem(Resource.Id.timeCardRejections, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.nav_menu_submitted_timecard, out menuItem);
                     break;
 
                 case "ExpenseTrackingEnter":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.expense, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_add_expense, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -782,7 +782,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "ExpenseTrackingReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.expense, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_add_expense, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -791,43 +791,43 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "ExpenseTrackingApprovals":
 
-                    _menuItems.FindMenuItem(Resource.Id.expenseApproval, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.nav_menu_expense_approvals, out menuItem);
                     break;
 
                 case "ExpenseTrackingRejected":
 
-                    _menuItems.FindMenuItem(Resource.Id.expenseRejection, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.nav_menu_submitted_expense, out menuItem);
                     break;
 
                 case "Geotagging":
 
-                    _menuItems.FindMenuItem(Resource.Id.geotagging, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.nav_menu_geotag_report, out menuItem);
                     menuItem.Action = MenuAction.Add;
                     break;
 
                 case "ReportsDailyLog":
 
-                    _menuItems.FindMenuItem(Resource.Id.dailyLogReports, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.nav_menu_daily_log_report, out menuItem);
                     break;
 
                 case "ReportsSubmittedTime":
 
-                    _menuItems.FindMenuItem(Resource.Id.submittedTimeReports, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.nav_menu_how_you_been_spending, out menuItem);
                     break;
 
                 case "ReportsSubmittedExpense":
 
-                    _menuItems.FindMenuItem(Resource.Id.submittedTimeReports, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.nav_menu_how_you_been_spending, out menuItem);
                     break;
 
                 case "ReportsPurchaseOrder":
 
-                    _menuItems.FindMenuItem(Resource.Id.purchaseOrderReports, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.nav_menu_purchase_order_report, out menuItem);
                     break;
 
                 case "EquipmentEnter":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.equipment, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_equipment, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -836,7 +836,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "MaterialEnter":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.material, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_material, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -845,7 +845,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "NoteEnter":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.note, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_jobnote, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -854,7 +854,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "PurchaseOrderEnter":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.purchaseOrder, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_po, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -863,7 +863,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "QuantityEnter":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.quantityComplete, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_quantity, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -872,7 +872,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "RFCEnter":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.rfc, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_rfc, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -881,7 +881,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "WeatherEnter":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.weather, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_weather, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -897,7 +897,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "EquipmentReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.equipment, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_equipment, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -906,7 +906,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "MaterialReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.material, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_material, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -915,7 +915,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "NoteReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.note, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_jobnote, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -924,7 +924,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "PurchaseOrderReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.purchaseOrder, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_po, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -933,7 +933,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "QuantityReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.quantityComplete, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_quantity, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -942,7 +942,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "RFCReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.rfc, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_rfc, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -951,7 +951,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "WeatherReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.weather, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_weather, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -960,12 +960,12 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "JobFiles":
 
-                    _menuItems.FindMenuItem(Resource.Id.jobFiles, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.nav_menu_jobPhotos, out menuItem);
                     break;
 
                 case "SubmitRecords":
 
-                    _menuItems.FindMenuItem(Resource.Id.submitRecords, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.nav_menu_sent_box, out menuItem);
                     break;
 
                 // Dialog tiles leave menuItem null, so no screen is replaced.
@@ -976,7 +976,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "Settings":
 
-                    _menuItems.FindMenuItem(Resource.Id.settings, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.nav_menu_settings, out menuItem);
                     break;
 
                 case "SignOut":

@@ -78,7 +78,13 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Settings.Dashboard
 
             _adapter = new ManageDashboardAdapter(_dashboardItems);
             _adapter.OnItemClick += Adapter_OnItemClick;
-            _adapter.OnItemChecked += async (sender, item) => await SaveDashboardSettingsAsync();
+            _adapter.OnItemChecked += async (sender, item) =>
+            {
+                // A tap on the row changes the setting without touching its switch, so the row is
+                // drawn again.
+                _adapter.NotifyDataSetChanged();
+                await SaveDashboardSettingsAsync();
+            };
 
             _recyclerView.SetLayoutManager(new LinearLayoutManager(this));
             _recyclerView.AddItemDecoration(new DividerItemDecoration(this, DividerItemDecoration.Vertical));
@@ -103,7 +109,11 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Settings.Dashboard
             SupportActionBar.Title = GetString(item.TitleResourceID);
 
             var itemAdapter = new ManageDashboardItemAdapter(item);
-            itemAdapter.OnItemChecked += async (s, setting) => await SaveDashboardSettingsAsync();
+            itemAdapter.OnItemChecked += async (s, setting) =>
+            {
+                itemAdapter.NotifyDataSetChanged();
+                await SaveDashboardSettingsAsync();
+            };
             _recyclerView.SetAdapter(itemAdapter);
         }
 
