@@ -293,17 +293,17 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
                     ShowSetDefaultJobDateDialog();
                     break;
 
-                case Resource.Id.nav_menu_geolocation:
+                case Resource.Id.gridTimeCard:
 
                     ShowGridTimecardDialog();
                     break;
 
-                case Resource.Id.nav_menu_sync:
+                case Resource.Id.syncData:
 
                     ShowSyncDataDialog();
                     break;
 
-                case Resource.Id.nav_menu_logout:
+                case Resource.Id.signOut:
 
                     ShowSignOutDialog();
                     break;
@@ -359,91 +359,91 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
                         transaction.Replace(_frameLayout.Id, _dashboardFragment, ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_clockinout:
+                    case Resource.Id.clockInOut:
                         transaction.Replace(_frameLayout.Id, ViewClockInOutFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_single_timecard:
+                    case Resource.Id.timeCard:
                         transaction.Replace(_frameLayout.Id, SingleTimeCardFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_timecard_signature:
+                    case Resource.Id.signaturesEmployeeQueue:
                         transaction.Replace(_frameLayout.Id, SignaturesEmployeeQueueFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_approvals:
+                    case Resource.Id.timeCardApprovals:
                         transaction.Replace(_frameLayout.Id, ViewTimeCardApprovalsFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_submitted_timecard:
+                    case Resource.Id.timeCardRejections:
                         transaction.Replace(_frameLayout.Id, ViewTimeCardRejectionsFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_add_expense:
+                    case Resource.Id.expense:
                         transaction.Replace(_frameLayout.Id, ExpenseTrackingFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_expense_approvals:
+                    case Resource.Id.expenseApproval:
                         transaction.Replace(_frameLayout.Id, ViewExpenseApprovalFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_submitted_expense:
+                    case Resource.Id.expenseRejection:
                         transaction.Replace(_frameLayout.Id, ViewExpenseRejectionsFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_geotag_report:
+                    case Resource.Id.geotagging:
                         transaction.Replace(_frameLayout.Id, GeotaggingCriteriaFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_jobPhotos:
+                    case Resource.Id.jobFiles:
                         transaction.Replace(_frameLayout.Id, JobFilesFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_new_equipment:
+                    case Resource.Id.equipment:
                         transaction.Replace(_frameLayout.Id, EquipmentFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_new_material:
+                    case Resource.Id.material:
                         transaction.Replace(_frameLayout.Id, MaterialFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_new_po:
+                    case Resource.Id.purchaseOrder:
                         transaction.Replace(_frameLayout.Id, PurchaseOrderFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_new_jobnote:
+                    case Resource.Id.note:
                         transaction.Replace(_frameLayout.Id, NotesFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_new_quantity:
+                    case Resource.Id.quantityComplete:
                         transaction.Replace(_frameLayout.Id, QuantityCompleteFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_new_weather:
+                    case Resource.Id.weather:
                         transaction.Replace(_frameLayout.Id, WeatherFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_new_rfc:
+                    case Resource.Id.rfc:
                         transaction.Replace(_frameLayout.Id, RFCFragment.NewInstance(menuItem.Action), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_daily_log_report:
+                    case Resource.Id.dailyLogReports:
                         transaction.Replace(_frameLayout.Id, ReportFragment.NewInstance(ReportType.DailyLog), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_how_you_been_spending:
+                    case Resource.Id.submittedTimeReports:
                         transaction.Replace(_frameLayout.Id, ReportFragment.NewInstance(ReportType.SubmittedTime), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_expense_report:
+                    case Resource.Id.submittedExpenseReports:
                         transaction.Replace(_frameLayout.Id, ReportFragment.NewInstance(ReportType.SubmittedTime), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_purchase_order_report:
+                    case Resource.Id.purchaseOrderReports:
                         transaction.Replace(_frameLayout.Id, ReportFragment.NewInstance(ReportType.SubmittedPurchaseOrders), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_settings:
+                    case Resource.Id.settings:
                         transaction.Replace(_frameLayout.Id, SettingsFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
@@ -451,7 +451,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
                         transaction.Replace(_frameLayout.Id, ViewSystemLogFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
 
-                    case Resource.Id.nav_menu_sent_box:
+                    case Resource.Id.submitRecords:
                         transaction.Replace(_frameLayout.Id, SubmitRecordsFragment.NewInstance(), ROOT_FRAGMENT_TAG);
                         break;
                 }
@@ -733,7 +733,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
             {
                 case "TimecardSingle":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_single_timecard, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.timeCard, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -742,7 +742,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "TimecardReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_single_timecard, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.timeCard, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -753,27 +753,27 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                     // If no menu item matches, menuItem comes back null and the final check skips
                     // navigation.
-                    _menuItems.FindMenuItem(Resource.Id.nav_menu_timecard_signature, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.signaturesEmployeeQueue, out menuItem);
                     break;
 
                 case "TimecardClock":
 
-                    _menuItems.FindMenuItem(Resource.Id.nav_menu_clockinout, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.clockInOut, out menuItem);
                     break;
 
                 case "TimecardApprovals":
 
-                    _menuItems.FindMenuItem(Resource.Id.nav_menu_approvals, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.timeCardApprovals, out menuItem);
                     break;
 
                 case "TimecardRejected":
 
-                    _menuItems.FindMenuItem(Resource.Id.nav_menu_submitted_timecard, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.timeCardRejections, out menuItem);
                     break;
 
                 case "ExpenseTrackingEnter":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_add_expense, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.expense, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -782,7 +782,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "ExpenseTrackingReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_add_expense, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.expense, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -791,43 +791,43 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "ExpenseTrackingApprovals":
 
-                    _menuItems.FindMenuItem(Resource.Id.nav_menu_expense_approvals, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.expenseApproval, out menuItem);
                     break;
 
                 case "ExpenseTrackingRejected":
 
-                    _menuItems.FindMenuItem(Resource.Id.nav_menu_submitted_expense, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.expenseRejection, out menuItem);
                     break;
 
                 case "Geotagging":
 
-                    _menuItems.FindMenuItem(Resource.Id.nav_menu_geotag_report, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.geotagging, out menuItem);
                     menuItem.Action = MenuAction.Add;
                     break;
 
                 case "ReportsDailyLog":
 
-                    _menuItems.FindMenuItem(Resource.Id.nav_menu_daily_log_report, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.dailyLogReports, out menuItem);
                     break;
 
                 case "ReportsSubmittedTime":
 
-                    _menuItems.FindMenuItem(Resource.Id.nav_menu_how_you_been_spending, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.submittedTimeReports, out menuItem);
                     break;
 
                 case "ReportsSubmittedExpense":
 
-                    _menuItems.FindMenuItem(Resource.Id.nav_menu_how_you_been_spending, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.submittedTimeReports, out menuItem);
                     break;
 
                 case "ReportsPurchaseOrder":
 
-                    _menuItems.FindMenuItem(Resource.Id.nav_menu_purchase_order_report, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.purchaseOrderReports, out menuItem);
                     break;
 
                 case "EquipmentEnter":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_equipment, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.equipment, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -836,7 +836,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "MaterialEnter":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_material, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.material, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -845,7 +845,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "NoteEnter":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_jobnote, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.note, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -854,7 +854,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "PurchaseOrderEnter":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_po, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.purchaseOrder, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -863,7 +863,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "QuantityEnter":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_quantity, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.quantityComplete, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -872,7 +872,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "RFCEnter":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_rfc, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.rfc, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -881,7 +881,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "WeatherEnter":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_weather, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.weather, out menuItem))
                     {
                         menuItem.Action = MenuAction.Add;
                     }
@@ -897,7 +897,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "EquipmentReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_equipment, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.equipment, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -906,7 +906,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "MaterialReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_material, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.material, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -915,7 +915,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "NoteReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_jobnote, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.note, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -924,7 +924,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "PurchaseOrderReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_po, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.purchaseOrder, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -933,7 +933,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "QuantityReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_quantity, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.quantityComplete, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -942,7 +942,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "RFCReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_rfc, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.rfc, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -951,7 +951,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "WeatherReview":
 
-                    if (_menuItems.FindMenuItem(Resource.Id.nav_menu_new_weather, out menuItem))
+                    if (_menuItems.FindMenuItem(Resource.Id.weather, out menuItem))
                     {
                         menuItem.Action = MenuAction.View;
                     }
@@ -960,12 +960,12 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "JobFiles":
 
-                    _menuItems.FindMenuItem(Resource.Id.nav_menu_jobPhotos, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.jobFiles, out menuItem);
                     break;
 
                 case "SubmitRecords":
 
-                    _menuItems.FindMenuItem(Resource.Id.nav_menu_sent_box, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.submitRecords, out menuItem);
                     break;
 
                 // Dialog tiles leave menuItem null, so no screen is replaced.
@@ -976,7 +976,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "Settings":
 
-                    _menuItems.FindMenuItem(Resource.Id.nav_menu_settings, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.settings, out menuItem);
                     break;
 
                 case "SignOut":
