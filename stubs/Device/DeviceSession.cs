@@ -288,13 +288,16 @@ namespace Device
                     var lat = Double(a[0]);
                     var lon = Double(a[1]);
                     return () => AndroidHost.Device.SetLocation(lat, lon);
+                case "draw":
+                    Need(a, 1, "draw ID");
+                    return () => Draw(a[0]);
                 case "network":
                     Need(a, 1, "network on|off");
                     if (a[0] != "on" && a[0] != "off") throw new DeviceError("network on|off");
                     var on = a[0] == "on";
                     return () => AndroidHost.Device.NetworkOn = on;
                 default:
-                    throw new DeviceError("unknown command '" + verb + "' (screen, tap, type, check, select, item, longtap, menu, back, dialog, date, time, pick, location, network, wait, quit)");
+                    throw new DeviceError("unknown command '" + verb + "' (screen, tap, type, check, select, item, longtap, menu, back, dialog, date, time, pick, location, draw, network, wait, quit)");
             }
         }
 
@@ -313,6 +316,13 @@ namespace Device
         {
             if (!double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out var n)) throw new DeviceError("'" + s + "' is not a number");
             return n;
+        }
+
+        /// <summary>A finger drawing one stroke across a signature pad.</summary>
+        static void Draw(string name)
+        {
+            if (!(FindView(name) is Xamarin.Controls.SignaturePadView pad)) throw new DeviceError(name + " is not a signature pad");
+            pad.AddStroke(new[] { new System.Drawing.PointF(10, 40), new System.Drawing.PointF(30, 10), new System.Drawing.PointF(50, 40), new System.Drawing.PointF(70, 10) });
         }
 
         void Tap(View view, string name, List<string> notes)
