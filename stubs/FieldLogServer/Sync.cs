@@ -176,6 +176,11 @@ namespace FieldLogServer
         /// </summary>
         private void OnStored(string table, JObject row, UserContext user)
         {
+            if (string.Equals(table, "ApprovalGroupApprovalVote", StringComparison.OrdinalIgnoreCase))
+            {
+                OnVoteStored(row);
+                return;
+            }
             if (!string.Equals(table, "Timecard", StringComparison.OrdinalIgnoreCase) ||
                 !((bool?)row["IsApproval"] ?? false) || UserContext.IsDeleted(row) || (int?)row["ApprovalGroupID"] == null)
             {
@@ -241,8 +246,28 @@ namespace FieldLogServer
         }
 
         /// <summary>
-        /// Time cards and votes that belong to approval groups where the user is an approver, and
-        /// the locations and images of those time cards and of the user's own.
+        /// A rejected vote sends its time card back to the field user as a rejection, with the
+        /// approver's note.
+        /// </summary>
+        private void OnVoteStored(JObject vote)
+        {
+            const int rejected = 4;
+            var timecard = _store.Rows("Timecard").FirstOrDefault(t => string.Equals((string)t["RecordID"], (string)vote["TimecardRecordID"], StringComparison.OrdinalIgnoreCase));
+            if ((int?)vote["Status"] != rejected || UserContext.IsDeleted(vote) || timecard == null || ((bool?)timecard["IsRejection"] ?? false))
+            {
+                return;
+            }
+            timecard["IsRejection"] = true;
+            timecard["EditNote"] = vote["EditNote"];
+            timecard["RejectedByUser"] = vote["RejectedByUser"] ?? vote["UpdatedBy"];
+            timecard["UpdateDate"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
+            _store.Upsert("Timecard", timecard);
+        }
+
+        /// <summary>
+        /// Time cards and votes that belong to approval groups where the user is an approver, the
+        /// user's own rejected time cards, and the locations and images of those time cards and of
+        /// the user's own.
         /// </summary>
         public Func<string, JObject, bool> ApprovalFilter(UserContext user)
         {
@@ -258,7 +283,8 @@ namespace FieldLogServer
                 switch (table.ToLowerInvariant())
                 {
                     case "timecard":
-                        return ((bool?)row["IsApproval"] ?? false) && groupIds.Contains((int?)row["ApprovalGroupID"] ?? 0);
+                        return (((bool?)row["IsApproval"] ?? false) && groupIds.Contains((int?)row["ApprovalGroupID"] ?? 0)) ||
+                               (((bool?)row["IsRejection"] ?? false) && (string)row["UserNo"] == user.UserName);
                     case "approvalgroupapprovalvote":
                         return groupIds.Contains((int?)row["ApprovalGroupID"] ?? 0);
                     default:
