@@ -8,6 +8,7 @@ using CALBETOR.Mobile.FL.Android.Services.Authentication;
 using CALBETOR.Mobile.FL.Android.Services.Configuration;
 using CALBETOR.Mobile.FL.Android.Services.Navigation;
 using CALBETOR.Mobile.FL.Android.Services.Preferences;
+using CALBETOR.Mobile.FL.Android.Services.Sync;
 
 namespace CALBETOR.Mobile.FL.Android.Activities.Login
 {
@@ -32,6 +33,9 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Login
         [ServiceDependency]
         private INavigationService _navigationService;
 
+        [ServiceDependency]
+        private ISyncService _syncService;
+
         #endregion
 
         #region Public Override Methods
@@ -46,7 +50,9 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Login
 
             if (await _authenticationService.ReauthenticateUserAsync())
             {
-                // The navigation menu is built from the synced settings before the drawer reads it.
+                // As after a sign-in: the sync opens the user's database for the services, then the
+                // navigation menu is built from the synced settings before the drawer reads it.
+                await _syncService.RequestSyncAsync(true, false);
                 await _navigationService.InitializeAsync();
                 StartNextActivity(typeof(NavigationActivity));
             }
