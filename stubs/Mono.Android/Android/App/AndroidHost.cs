@@ -208,9 +208,15 @@ namespace Android.App
             }
         }
 
-        internal static void FinishActivity(Activity activity)
+        /// <summary>
+        /// Finish() as Android does it: the activity is only marked finishing; it is paused, stopped and destroyed and
+        /// its result delivered after the UI message now running, so code after Finish() in the same handler still
+        /// works on a live activity.
+        /// </summary>
+        internal static void FinishActivity(Activity activity) => Post(() => CompleteFinish(activity));
+
+        static void CompleteFinish(Activity activity)
         {
-            if (!IsUiThread) { Run(() => FinishActivity(activity)); return; }
             bool wasTop;
             lock (gate)
             {
