@@ -53,6 +53,7 @@ namespace Android.App
             ResultCaller = resultCaller;
             RequestCode = requestCode;
             AttachBaseContext(AndroidHost.ApplicationInstance);
+            title = AndroidHost.Manifest.LabelOf(GetType());
         }
 
         void Callbacks(Action<Application.IActivityLifecycleCallbacks> call)
