@@ -19,6 +19,7 @@ namespace Android.App
         IDialogInterfaceOnCancelListener cancelListener;
         IDialogInterfaceOnShowListener showListener;
         bool created;
+        bool hidden;
 
         public Dialog(Context context) : this(context, 0) { }
         public Dialog(Context context, int themeResId)
@@ -72,7 +73,7 @@ namespace Android.App
         {
             if (!AndroidHost.IsUiThread) { AndroidHost.Run(Show); return; }
             Create();
-            if (IsShowing) return;
+            if (IsShowing) { if (hidden) { hidden = false; AndroidHost.ShowDialog(this); } return; }
             IsShowing = true;
             OnStart();
             AndroidHost.ShowDialog(this);
@@ -80,13 +81,15 @@ namespace Android.App
             ShowEvent?.Invoke(this, EventArgs.Empty);
         }
 
-        public virtual void Hide() { IsShowing = false; AndroidHost.HideDialog(this); }
+        /// <summary>Hides the window, as Android does, without dismissing: the dialog still counts as showing, Show brings it back and Dismiss ends it.</summary>
+        public virtual void Hide() { if (!IsShowing) return; hidden = true; AndroidHost.HideDialog(this); }
 
         public virtual void Dismiss()
         {
             if (!AndroidHost.IsUiThread) { AndroidHost.Run(Dismiss); return; }
             if (!IsShowing) return;
             IsShowing = false;
+            hidden = false;
             AndroidHost.HideDialog(this);
             OnStop();
             dismissListener?.OnDismiss(this);
