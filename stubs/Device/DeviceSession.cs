@@ -102,16 +102,17 @@ namespace Device
             Directory.CreateDirectory(DataDir);
             Directory.CreateDirectory(FilesDir);
             // On Android SpecialFolder.Personal is the app's files folder, ApplicationData its .config and
-            // LocalApplicationData its .local/share. .NET on Linux takes them from HOME, the XDG folders and, for
-            // Personal (the documents folder), from user-dirs.dirs in the config folder.
+            // LocalApplicationData its .local/share. .NET on Linux takes them from HOME and the XDG folders; Personal
+            // (the documents folder) from XDG_DOCUMENTS_DIR, named in the environment rather than in a user-dirs.dirs
+            // file, since the app empties its .config folder of files (temp images).
             var config = Path.Combine(FilesDir, ".config");
             var share = Path.Combine(FilesDir, ".local", "share");
             Directory.CreateDirectory(config);
             Directory.CreateDirectory(share);
-            File.WriteAllText(Path.Combine(config, "user-dirs.dirs"), "XDG_DOCUMENTS_DIR=\"" + FilesDir + "\"\n");
             SetEnvironment("HOME", FilesDir);
             SetEnvironment("XDG_CONFIG_HOME", config);
             SetEnvironment("XDG_DATA_HOME", share);
+            SetEnvironment("XDG_DOCUMENTS_DIR", FilesDir);
 
             AndroidHost.Initialize(AppAssembly, DataDir);
             AndroidHost.UnhandledException += OnCrash;
