@@ -433,7 +433,10 @@ namespace Device
                     if (int.TryParse(child, out var c))
                     {
                         if (!e.IsGroupExpanded(n)) throw new DeviceError("group " + n + " of " + name + " is not open");
-                        if (!e.PerformChildClick(n, c)) throw new DeviceError("group " + n + " of " + name + " has no child " + c + " that takes a tap");
+                        var children = e.ExpandableListAdapter.GetChildrenCount(n);
+                        if (c < 0 || c >= children) throw new DeviceError("group " + n + " of " + name + " has " + children + " children");
+                        // The listener's answer (handled or not) is the app's business: the tap was made.
+                        e.PerformChildClick(n, c);
                         return;
                     }
                     Tap(FindIn(e.GetGroupRowView(n), child, name + " #" + n), child, notes);
