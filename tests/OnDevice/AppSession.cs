@@ -54,6 +54,21 @@ namespace CALBETOR.Tests.OnDevice
 
         public virtual async Task DisposeAsync()
         {
+            // The app keeps its database and services in statics for the life of the process, as on a phone; a
+            // signed-in session is signed out through the app's own menu so that the next test's sign-in starts clean.
+            if (Device != null && Android.App.AndroidHost.Stack.Any(activity => activity.GetType().Name == "NavigationActivity"))
+            {
+                for (int i = 0; i < 5 && !Device.Screen().StartsWith("activity: NavigationActivity"); i++)
+                {
+                    Device.Execute("back");
+                }
+                if (!Device.Screen().Contains("drawer (open)"))
+                {
+                    Device.Execute("menu home");
+                }
+                Device.Execute("item expandableListView 0");
+                Device.Execute("dialog positive");
+            }
             Device?.Stop();
             await Server.StopAsync();
             await Server.DisposeAsync();
