@@ -784,7 +784,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 {
                     timecard.TimecardDate = now.Date;
                 }
-                if (timecard.TimecardDate == null)
+                if (timecard.TimecardTime == null)
                 {
                     timecard.TimecardTime = timecard.TimecardDate;
                 }
