@@ -89,7 +89,7 @@ namespace CALBETOR.Tests.OnDevice
                 ["ClientNo"] = "DEMO", ["UserNo"] = FieldUser, ["CompanyRowID"] = 1, ["EmployeeNo"] = "200", ["JobNo"] = jobNo,
                 ["PhaseNo"] = "01", ["CostCodeNo"] = "100", ["EarnTypeNo"] = "REG", ["Hours"] = 8m, ["Amount"] = 0m, ["TimecardType"] = 1,
                 ["TimecardDate"] = DateTime.Today.ToString("yyyy-MM-ddT00:00:00", CultureInfo.InvariantCulture),
-                ["TimecardTime"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture),
+                ["TimecardTime"] = DateTime.Today.ToString("yyyy-MM-ddT00:00:00", CultureInfo.InvariantCulture),
                 ["IsApproval"] = true, ["ApprovalGroupID"] = 1, ["IsDeleted"] = false
             };
             new Sync(Store).SyncTable("Timecard", new JObject { ["Data"] = new JArray(timecard) }, UserContext.Load(Store, 2), null);
