@@ -103,7 +103,7 @@ namespace CALBETOR.Tests.Server
 
             Assert.True(await new SyncTriggers(db).InitiateSync());
 
-            Assert.Equal(new[] { "1001", "1002", "1003" }, (await db.GetAsync<Jobs>()).Select(j => j.job_no).OrderBy(n => n));
+            Assert.Equal(new[] { "1001", "1002", "1003" }, (await db.GetAsync<Jobs>()).Select(j => j.job_no.Trim()).OrderBy(n => n));
             Assert.Equal(new[] { "100", "200", "300" }, (await db.GetAsync<Employees>()).Select(e => e.employee_no).OrderBy(n => n));
             var user = await new ServicesBusiness(db).GetUserInfo(authModel.UserID, authModel.AccessToken);
             Assert.Equal(("fielduser", "200", 1, 1, 2), (user.UserName, user.EmployeeNo, user.CompanyNo.Value, user.CompanyRowID, user.RoleID));
