@@ -1,0 +1,50 @@
+using System.Linq;
+using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
+using Xunit;
+
+namespace CALBETOR.Tests.OnDevice
+{
+    /// <summary>
+    /// The field user logs equipment use from the dashboard's Equipment tile, submits it and syncs.
+    /// </summary>
+    public class EquipmentTests : AppSession
+    {
+        [Fact]
+        public void Equipment_use_is_saved_on_the_device_and_reaches_the_server_after_submit_and_sync()
+        {
+            SignInToDashboard(FieldUser, FieldUserPassword);
+            Assert.Contains("fragments: EquipmentFragment", Device.Execute("item frag_dashboard_rv 4"));
+
+            Device.Execute("tap dateField");
+            Device.Execute("date 2026-12-10");
+            // Each picker lists the recently used entries first, then all of them (group 1).
+            foreach (var (field, row) in new[] { ("jobField", 0), ("equipmentField", 0), ("phaseField", 0), ("costCodeField", 2), ("unitTypeField", 0) })
+            {
+                Assert.Contains("activity: MaintenanceItemListActivity", Device.Execute("tap " + field));
+                Device.Execute("item view_expandable_progressable_list_exl 1 " + row);
+            }
+            Device.Execute("type hoursField 4");
+            var screen = Device.Execute("tap ok_button");
+            Assert.Contains("toast: Equipment saved.", screen);
+            Assert.DoesNotContain("crash:", screen);
+
+            using (var db = DeviceDatabase())
+            {
+                var saved = db.Table<Equipment>().Single();
+                Assert.Equal(("EQ-01", "1001", "01", "300", "H", 4m, false), (saved.EquipmentNo, saved.JobNo.Trim(), saved.PhaseNo, saved.CostCodeNo.Trim(), saved.UnitType, saved.Units, saved.IsSubmitted));
+                Assert.Equal(new System.DateTime(2026, 12, 10), saved.EquipmentDate);
+            }
+
+            // The View tab lists it; review selects it, submit sends it with the next sync.
+            Assert.Contains("Used 4 Hours", Device.Execute("select mTabLayout 1"));
+            Device.Execute("tap mReviewAndSubmitButton");
+            Device.Execute("tap mSubmitButton");
+            Assert.Contains("toast: Equipment submitted.", Device.Execute("dialog positive"));
+            Device.Execute("menu home");
+            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView 15"));
+
+            var onServer = Store.Rows("Equipment").Single();
+            Assert.Equal(("EQ-01", "1001", "300", 4m, true, "fielduser"), ((string)onServer["EquipmentNo"], ((string)onServer["JobNo"]).Trim(), ((string)onServer["CostCodeNo"]).Trim(), (decimal)onServer["Units"], (bool)onServer["IsSubmitted"], (string)onServer["UserNo"]));
+        }
+    }
+}
