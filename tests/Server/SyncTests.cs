@@ -132,7 +132,7 @@ namespace CALBETOR.Tests.Server
             var timecards = await TimecardsBusiness.Factory(fieldDb);
             var saved = await timecards.SaveTimecards(new List<Timecard>
             {
-                new Timecard { TimecardType = (byte)TimecardType.Timecard, EmployeeNo = "200", JobNo = "1002", PhaseNo = "02", CostCodeNo = "200", EarnTypeNo = "REG", Hours = 6, TimecardDate = DateTime.Today }
+                new Timecard { TimecardType = (byte)TimecardType.Timecard, EmployeeNo = "200", JobNo = "1002".PadLeft(10), PhaseNo = "02", CostCodeNo = "200".PadLeft(10), EarnTypeNo = "REG", Hours = 6, TimecardDate = DateTime.Today }
             }, false, false);
             // The field user's employee is a member of the seeded approval group, so the time card
             // goes for approval.
@@ -144,7 +144,7 @@ namespace CALBETOR.Tests.Server
             await new SyncTriggers(approverDb).InitiateSync();
 
             var approval = Assert.Single(await (await ApprovalsBusiness.Factory(approverDb)).GetApprovalsListAsync());
-            Assert.Equal(("200", "1002", 6m, "approver"), (approval.EmployeeNo, approval.JobNo, approval.Hours, approval.UserName));
+            Assert.Equal(("200", "1002", 6m, "approver"), (approval.EmployeeNo, approval.JobNo.Trim(), approval.Hours, approval.UserName));
         }
 
         [Fact]
