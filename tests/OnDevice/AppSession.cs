@@ -3,13 +3,11 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using CALBETOR.Mobile.FL.Android.Applications;
-using CALBETOR.Mobile.FL.Android.Services.Sync;
 using Device;
 using FieldLogServer;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using SQLite;
-using TinyIoC;
 using Xunit;
 
 namespace CALBETOR.Tests.OnDevice
@@ -56,11 +54,22 @@ namespace CALBETOR.Tests.OnDevice
 
         public virtual async Task DisposeAsync()
         {
-            // The app's process ends with its session: its sync timer, services and database instance go with it, and
-            // the next session's app registers its services afresh.
-            TinyIoCContainer.Current.Resolve<ISyncService>().Terminate();
+            // The app keeps its database and services in statics for the life of the process, as on a phone; a
+            // signed-in session is signed out through the app's own menu so that the next test's sign-in starts clean.
+            if (Device != null && Android.App.AndroidHost.Stack.Any(activity => activity.GetType().Name == "NavigationActivity"))
+            {
+                for (int i = 0; i < 5 && !Device.Screen().StartsWith("activity: NavigationActivity"); i++)
+                {
+                    Device.Execute("back");
+                }
+                if (!Device.Screen().Contains("drawer (open)"))
+                {
+                    Device.Execute("menu home");
+                }
+                Device.Execute("item expandableListView 0");
+                Device.Execute("dialog positive");
+            }
             Device?.Stop();
-            TinyIoCContainer.Current.Dispose();
             await Server.StopAsync();
             await Server.DisposeAsync();
             Directory.Delete(_serverData, true);
