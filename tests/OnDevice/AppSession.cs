@@ -3,11 +3,13 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using CALBETOR.Mobile.FL.Android.Applications;
+using CALBETOR.Mobile.FL.Android.Services.Sync;
 using Device;
 using FieldLogServer;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using SQLite;
+using TinyIoC;
 using Xunit;
 
 namespace CALBETOR.Tests.OnDevice
@@ -54,7 +56,11 @@ namespace CALBETOR.Tests.OnDevice
 
         public virtual async Task DisposeAsync()
         {
+            // The app's process ends with its session: its sync timer, services and database instance go with it, and
+            // the next session's app registers its services afresh.
+            TinyIoCContainer.Current.Resolve<ISyncService>().Terminate();
             Device?.Stop();
+            TinyIoCContainer.Current.Dispose();
             await Server.StopAsync();
             await Server.DisposeAsync();
             Directory.Delete(_serverData, true);
