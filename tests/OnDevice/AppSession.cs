@@ -58,8 +58,11 @@ namespace CALBETOR.Tests.OnDevice
         {
             // The app's process ends with its session: its sync timer, services and database instance go with it, and
             // the next session's app registers its services afresh.
-            TinyIoCContainer.Current.Resolve<ISyncService>().Terminate();
-            Device?.Stop();
+            if (Device != null)
+            {
+                TinyIoCContainer.Current.Resolve<ISyncService>().Terminate();
+                Device.Stop();
+            }
             TinyIoCContainer.Current.Dispose();
             await Server.StopAsync();
             await Server.DisposeAsync();
