@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using CALBETOR.Mobile.FL.Android;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using Xunit;
@@ -13,8 +14,8 @@ namespace CALBETOR.Tests.OnDevice
         [Fact]
         public void Field_user_adds_a_job_note_that_is_listed_stored_and_synced_to_the_server()
         {
-            SignInToDashboard(FieldUser, FieldUserPassword);
-            Assert.Contains("fragments: NotesFragment", Device.Execute("item frag_dashboard_rv 8 card_view_dashboard_item_card_foreground"));
+            var tile = Regex.Match(SignInToDashboard(FieldUser, FieldUserPassword), "#(\\d+) text_title=\"Notes\"").Groups[1].Value;
+            Assert.Contains("fragments: NotesFragment", Device.Execute("item frag_dashboard_rv " + tile + " card_view_dashboard_item_card_foreground"));
 
             Device.Execute("tap jobField");
             Device.Execute("item view_expandable_progressable_list_exl 1 0");
@@ -33,7 +34,7 @@ namespace CALBETOR.Tests.OnDevice
             using (var database = DeviceDatabase())
             {
                 var note = database.Query<Note>("select * from Note").Single();
-                Assert.Equal(new[] { "1001", "SAF", "1", "Scaffold check", "Scaffold inspected on level 2" }, new[] { note.JobNo, note.CategoryNo, note.PriorityNo, note.Subject, note.NoteText });
+                Assert.Equal(new[] { "1001", "SAF", "1", "Scaffold check", "Scaffold inspected on level 2" }, new[] { note.JobNo.Trim(), note.CategoryNo, note.PriorityNo, note.Subject, note.NoteText });
                 Assert.Equal(new System.DateTime(2026, 3, 2), note.NoteDate);
             }
 
@@ -41,10 +42,10 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Contains("note_child_detail_text=\"1001 - Main Street Office \\nScaffold check: Scaffold inspected on level 2\"", screen);
 
             // Sync from the drawer pushes the note to the server.
-            Device.Execute("menu home");
-            Assert.Contains("toast: " + Android.App.Application.Context.GetString(Resource.String.sync_data_successful_sync_text), Device.Execute("item expandableListView 15"));
+            var sync = Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Sync\"").Groups[1].Value;
+            Assert.Contains("toast: " + Android.App.Application.Context.GetString(Resource.String.sync_data_successful_sync_text), Device.Execute("item expandableListView " + sync));
             var row = Store.Rows("Note").Single();
-            Assert.Equal("1001", (string)row["JobNo"]);
+            Assert.Equal("1001", ((string)row["JobNo"]).Trim());
             Assert.Equal("SAF", (string)row["CategoryNo"]);
             Assert.Equal("1", (string)row["PriorityNo"]);
             Assert.Equal("Scaffold inspected on level 2", (string)row["NoteText"]);

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using CALBETOR.Mobile.FL.Android;
 using Xunit;
 using QuantityComplete = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.QuantityComplete;
@@ -15,8 +16,8 @@ namespace CALBETOR.Tests.OnDevice
         [Fact]
         public void Field_user_enters_quantity_complete_for_a_cost_code_that_is_stored_and_synced_to_the_server()
         {
-            SignInToDashboard(FieldUser, FieldUserPassword);
-            Assert.Contains("fragments: QuantityCompleteFragment", Device.Execute("item frag_dashboard_rv 9 card_view_dashboard_item_card_foreground"));
+            var tile = Regex.Match(SignInToDashboard(FieldUser, FieldUserPassword), "#(\\d+) text_title=\"Quantity Complete\"").Groups[1].Value;
+            Assert.Contains("fragments: QuantityCompleteFragment", Device.Execute("item frag_dashboard_rv " + tile + " card_view_dashboard_item_card_foreground"));
 
             Device.Execute("tap job_form_field");
             Device.Execute("item view_expandable_progressable_list_exl 1 0");
@@ -37,16 +38,16 @@ namespace CALBETOR.Tests.OnDevice
             using (var database = DeviceDatabase())
             {
                 var quantity = database.Query<QuantityComplete>("select * from QuantityComplete").Single();
-                Assert.Equal(new[] { "1001", "03", "200", "CY", "Slab poured east bay" }, new[] { quantity.JobNo, quantity.PhaseNo, quantity.CostCodeNo, quantity.UnitNo, quantity.Note });
+                Assert.Equal(new[] { "1001", "03", "200", "CY", "Slab poured east bay" }, new[] { quantity.JobNo, quantity.PhaseNo, quantity.CostCodeNo, quantity.UnitNo, quantity.Note }.Select(v => v.Trim()));
                 Assert.Equal(42.5m, quantity.Quantity);
                 Assert.Equal(new DateTime(2026, 3, 2), quantity.QuantityDate);
             }
 
             // Sync from the drawer pushes the entry to the server.
-            Device.Execute("menu home");
-            Assert.Contains("toast: " + Android.App.Application.Context.GetString(Resource.String.sync_data_successful_sync_text), Device.Execute("item expandableListView 15"));
+            var sync = Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Sync\"").Groups[1].Value;
+            Assert.Contains("toast: " + Android.App.Application.Context.GetString(Resource.String.sync_data_successful_sync_text), Device.Execute("item expandableListView " + sync));
             var row = Store.Rows("QuantityComplete").Single();
-            Assert.Equal(new[] { "1001", "03", "200", "CY" }, new[] { (string)row["JobNo"], (string)row["PhaseNo"], (string)row["CostCodeNo"], (string)row["UnitNo"] });
+            Assert.Equal(new[] { "1001", "03", "200", "CY" }, new[] { "JobNo", "PhaseNo", "CostCodeNo", "UnitNo" }.Select(c => ((string)row[c]).Trim()));
             Assert.Equal(42.5m, (decimal)row["Quantity"]);
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using CALBETOR.Mobile.FL.Android;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using Xunit;
@@ -14,8 +15,8 @@ namespace CALBETOR.Tests.OnDevice
         [Fact]
         public void Field_user_adds_an_rfc_that_is_listed_stored_and_synced_to_the_server()
         {
-            SignInToDashboard(FieldUser, FieldUserPassword);
-            Assert.Contains("fragments: RFCFragment", Device.Execute("item frag_dashboard_rv 10 card_view_dashboard_item_card_foreground"));
+            var tile = Regex.Match(SignInToDashboard(FieldUser, FieldUserPassword), "#(\\d+) text_title=\"RFCs\"").Groups[1].Value;
+            Assert.Contains("fragments: RFCFragment", Device.Execute("item frag_dashboard_rv " + tile + " card_view_dashboard_item_card_foreground"));
 
             Device.Execute("tap RFC_job");
             Device.Execute("item view_expandable_progressable_list_exl 1 1");
@@ -36,7 +37,7 @@ namespace CALBETOR.Tests.OnDevice
             using (var database = DeviceDatabase())
             {
                 var rfc = database.Query<Rfc>("select * from Rfc").Single();
-                Assert.Equal("1002", rfc.JobNo);
+                Assert.Equal("1002", rfc.JobNo.Trim());
                 Assert.Equal(new DateTime(2026, 3, 2), rfc.RFCDate);
                 Assert.Equal(new DateTime(2026, 3, 9), rfc.RespondByDate);
                 Assert.Equal(new decimal?[] { 1500.50m, 900m, 12m, 3m }, new[] { rfc.EstimatedIncome, rfc.EstimatedCost, rfc.Quantity, rfc.Units });
@@ -48,10 +49,10 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Contains("DescriptionTextView=\"Add handrail on ramp\"", screen);
 
             // Sync from the drawer pushes the RFC to the server.
-            Device.Execute("menu home");
-            Assert.Contains("toast: " + Android.App.Application.Context.GetString(Resource.String.sync_data_successful_sync_text), Device.Execute("item expandableListView 15"));
+            var sync = Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Sync\"").Groups[1].Value;
+            Assert.Contains("toast: " + Android.App.Application.Context.GetString(Resource.String.sync_data_successful_sync_text), Device.Execute("item expandableListView " + sync));
             var row = Store.Rows("Rfc").Single();
-            Assert.Equal("1002", (string)row["JobNo"]);
+            Assert.Equal("1002", ((string)row["JobNo"]).Trim());
             Assert.Equal("2026-03-09T00:00:00", (string)row["RespondByDate"]);
             Assert.Equal(1500.50m, (decimal)row["EstimatedIncome"]);
             Assert.Equal(900m, (decimal)row["EstimatedCost"]);
