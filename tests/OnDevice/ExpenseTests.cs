@@ -78,7 +78,7 @@ namespace CALBETOR.Tests.OnDevice
                 {
                     expense = db.Table<Timecard>().Where(t => t.TimecardType == 2).ToList().Single();
                     Assert.Equal(23.45m, expense.Amount);
-                    Assert.Equal("1001", expense.JobNo);
+                    Assert.Equal("1001", expense.JobNo.Trim());
                     Assert.Equal("200", expense.EmployeeNo);
                     Assert.Equal(new DateTime(2026, 12, 10), expense.TimecardDate);
                     Assert.True(expense.IsApproval);

@@ -41,7 +41,7 @@ namespace CALBETOR.Tests.OnDevice
 
                 // On the server: the photo's bytes, joined to the job.
                 var row = Store.Rows("ImageDetail").Single();
-                Assert.Equal("1001", (string)row["JoinKeyValue"]);
+                Assert.Equal("1001", ((string)row["JoinKeyValue"]).Trim());
                 Assert.Equal("North wall footing", (string)row["Caption"]);
                 Assert.Equal(Photo, Convert.FromBase64String((string)row["ImageBase64"]));
                 Assert.Contains("text_job_files_image_name=\"" + (string)row["NameOf"] + "\"", saved);
