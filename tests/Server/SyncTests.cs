@@ -103,7 +103,7 @@ namespace CALBETOR.Tests.Server
 
             Assert.True(await new SyncTriggers(db).InitiateSync());
 
-            Assert.Equal(new[] { "1001", "1002", "1003" }, (await db.GetAsync<Jobs>()).Select(j => j.job_no).OrderBy(n => n));
+            Assert.Equal(new[] { "1001", "1002", "1003" }, (await db.GetAsync<Jobs>()).Select(j => j.job_no.Trim()).OrderBy(n => n));
             Assert.Equal(new[] { "100", "200", "300" }, (await db.GetAsync<Employees>()).Select(e => e.employee_no).OrderBy(n => n));
             var user = await new ServicesBusiness(db).GetUserInfo(authModel.UserID, authModel.AccessToken);
             Assert.Equal(("fielduser", "200", 1, 1, 2), (user.UserName, user.EmployeeNo, user.CompanyNo.Value, user.CompanyRowID, user.RoleID));
@@ -132,7 +132,7 @@ namespace CALBETOR.Tests.Server
             var timecards = await TimecardsBusiness.Factory(fieldDb);
             var saved = await timecards.SaveTimecards(new List<Timecard>
             {
-                new Timecard { TimecardType = (byte)TimecardType.Timecard, EmployeeNo = "200", JobNo = "1002", PhaseNo = "02", CostCodeNo = "200", EarnTypeNo = "REG", Hours = 6, TimecardDate = DateTime.Today }
+                new Timecard { TimecardType = (byte)TimecardType.Timecard, EmployeeNo = "200", JobNo = "1002".PadLeft(10), PhaseNo = "02", CostCodeNo = "200".PadLeft(10), EarnTypeNo = "REG", Hours = 6, TimecardDate = DateTime.Today }
             }, false, false);
             // The field user's employee is a member of the seeded approval group, so the time card
             // goes for approval.
@@ -144,7 +144,7 @@ namespace CALBETOR.Tests.Server
             await new SyncTriggers(approverDb).InitiateSync();
 
             var approval = Assert.Single(await (await ApprovalsBusiness.Factory(approverDb)).GetApprovalsListAsync());
-            Assert.Equal(("200", "1002", 6m, "approver"), (approval.EmployeeNo, approval.JobNo, approval.Hours, approval.UserName));
+            Assert.Equal(("200", "1002", 6m, "approver"), (approval.EmployeeNo, approval.JobNo.Trim(), approval.Hours, approval.UserName));
         }
 
         [Fact]
