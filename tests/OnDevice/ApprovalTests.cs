@@ -86,8 +86,8 @@ namespace CALBETOR.Tests.OnDevice
             var timecard = new JObject
             {
                 ["ID"] = recordId, ["RecordID"] = recordId, ["TimecardVersionGUID"] = Guid.NewGuid().ToString(),
-                ["ClientNo"] = "DEMO", ["UserNo"] = FieldUser, ["CompanyRowID"] = 1, ["EmployeeNo"] = "200", ["JobNo"] = jobNo,
-                ["PhaseNo"] = "01", ["CostCodeNo"] = "100", ["EarnTypeNo"] = "REG", ["Hours"] = 8m, ["Amount"] = 0m, ["TimecardType"] = 1,
+                ["ClientNo"] = "DEMO", ["UserNo"] = FieldUser, ["CompanyRowID"] = 1, ["EmployeeNo"] = "200", ["JobNo"] = Seeded("Jobs", "job_no", jobNo),
+                ["PhaseNo"] = "01", ["CostCodeNo"] = Seeded("CostCodes", "cost_code_no", "100"), ["EarnTypeNo"] = "REG", ["Hours"] = 8m, ["Amount"] = 0m, ["TimecardType"] = 1,
                 ["TimecardDate"] = DateTime.Today.ToString("yyyy-MM-ddT00:00:00", CultureInfo.InvariantCulture),
                 ["TimecardTime"] = DateTime.Today.ToString("yyyy-MM-ddT00:00:00", CultureInfo.InvariantCulture),
                 ["IsApproval"] = true, ["ApprovalGroupID"] = 1, ["IsDeleted"] = false
@@ -100,6 +100,12 @@ namespace CALBETOR.Tests.OnDevice
         private static int Row(string screen, string title)
         {
             return int.Parse(Regex.Match(screen, "#(\\d+) checkBox=\\[.\\] titleTextView=\"" + Regex.Escape(title) + "\"").Groups[1].Value);
+        }
+
+        /// <summary>A number as the server's seed writes it (job and cost code numbers in the app's fixed widths).</summary>
+        private string Seeded(string table, string column, string number)
+        {
+            return (string)Store.Rows(table).Single(r => ((string)r[column]).Trim() == number)[column];
         }
     }
 }

@@ -27,8 +27,8 @@ namespace CALBETOR.Tests.OnDevice
             var timecard = new JObject
             {
                 ["ID"] = recordId, ["RecordID"] = recordId, ["TimecardVersionGUID"] = Guid.NewGuid().ToString(),
-                ["ClientNo"] = "DEMO", ["UserNo"] = FieldUser, ["CompanyRowID"] = 1, ["EmployeeNo"] = "200", ["JobNo"] = "1001",
-                ["PhaseNo"] = "01", ["CostCodeNo"] = "100", ["EarnTypeNo"] = "REG", ["Hours"] = 8m, ["Amount"] = 0m, ["TimecardType"] = 1,
+                ["ClientNo"] = "DEMO", ["UserNo"] = FieldUser, ["CompanyRowID"] = 1, ["EmployeeNo"] = "200", ["JobNo"] = Seeded("Jobs", "job_no", "1001"),
+                ["PhaseNo"] = "01", ["CostCodeNo"] = Seeded("CostCodes", "cost_code_no", "100"), ["EarnTypeNo"] = "REG", ["Hours"] = 8m, ["Amount"] = 0m, ["TimecardType"] = 1,
                 ["TimecardDate"] = DateTime.Today.ToString("yyyy-MM-ddT00:00:00", CultureInfo.InvariantCulture), ["IsDeleted"] = false
             };
             new Sync(Store).SyncTable("Timecard", new JObject { ["Data"] = new JArray(timecard) }, UserContext.Load(Store, 2), null);
@@ -58,6 +58,12 @@ namespace CALBETOR.Tests.OnDevice
             {
                 Assert.Equal(0, database.ExecuteScalar<int>("select count(*) from SignedTimecard"));
             }
+        }
+
+        /// <summary>A number as the server's seed writes it (job and cost code numbers in the app's fixed widths).</summary>
+        private string Seeded(string table, string column, string number)
+        {
+            return (string)Store.Rows(table).Single(r => ((string)r[column]).Trim() == number)[column];
         }
     }
 }
