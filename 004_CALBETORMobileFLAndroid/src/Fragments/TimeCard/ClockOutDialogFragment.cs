@@ -69,9 +69,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                 ArgumentKey.IsQuantityRequired.ToString(), false);
 
             var alertDialog = new ClockOutAlertDialog(Context, 
+                Resources.GetString(Resource.String.label_clock_out_dialog_title),
                 Resources.GetString(Resource.String.label_clock_out_dialog_positive_btn_text),
                 Resources.GetString(Resource.String.label_cancel),
-                Resources.GetString(Resource.String.label_clock_out_dialog_title),
                 isDescriptionRequired,
                 isQuantityRequired,
                 clockedInTimeCard);
