@@ -48,51 +48,49 @@ namespace CALBETOR.Mobile.FL.Android.Services.SubmitMenu
             // Throws if either settings object is null, as neither is checked.
             if (clientModule.Timecard && roleSetting.IsTimecardEnabled)
             {
-                _itemList.Add(new SubmitItemViewModel(Resource.Drawable.selector_submitmenu_timecard, Resource.String.timecard_title));
+                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvTimeCard, Resource.String.timecard_title));
             }
 
             if (clientModule.ExpenseTracking && roleSetting.IsExpenseTrackingEnabled)
             {
-                _itemList.Add(new SubmitItemViewModel(Resource.Drawable.selector_submitmenu_expense, Resource.String.submitrecord_expensetracking_title));
+                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvExpense, Resource.String.submitrecord_expensetracking_title));
             }
 
             if (clientModule.Equipment && roleSetting.IsEquipmentEnabled)
             {
-                _itemList.Add(new SubmitItemViewModel(Resource.Drawable.selector_submitmenu_equipment, Resource.String.equipment_title));
+                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvEquipment, Resource.String.equipment_title));
             }
 
             if (clientModule.Material && roleSetting.IsMaterialEnabled)
             {
-                _itemList.Add(new SubmitItemViewModel(Resource.Drawable.selector_submitmenu_material, Resource.String.material_title));
+                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvMaterial, Resource.String.material_title));
             }
 
             // Purchase orders depend on the Timecard module; there is no module flag of their own
             // here.
             if (clientModule.Timecard && roleSetting.IsPurchaseOrderEnabled)
             {
-                _itemList.Add(new SubmitItemViewModel(Resource.Drawable.selector_submitmenu_purchaseorder, Resource.String.purchase_order_title));
+                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvPurchaseOrder, Resource.String.purchase_order_title));
             }
 
             if (clientModule.Notes && roleSetting.IsJobNoteEnabled)
             {
-                _itemList.Add(new SubmitItemViewModel(Resource.Drawable.selector_submitmenu_notes, Resource.String.note_title));
+                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvNote, Resource.String.note_title));
             }
 
             if (clientModule.Weather && roleSetting.IsWeatherEnabled)
             {
-                _itemList.Add(new SubmitItemViewModel(Resource.Drawable.selector_submitmenu_weather, Resource.String.weather_title));
+                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvWeather, Resource.String.weather_title));
             }
 
             if (clientModule.Quantity && roleSetting.IsQuantityEnabled)
             {
-                _itemList.Add(new SubmitItemViewModel(Resource.Drawable.selector_submitmenu_quantity_complete, Resource.String.quantity_title));
+                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvQuantityComplete, Resource.String.quantity_title));
             }
 
             if (clientModule.Rfc && roleSetting.IsRFCEnabled)
             {
-                // Both arguments are the title string resource, while every other item passes a
-                // drawable first.
-                _itemList.Add(new SubmitItemViewModel(Resource.String.rfc_title, Resource.String.rfc_title));
+                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvRFC, Resource.String.rfc_title));
             }
 
             return _itemList;
