@@ -6,7 +6,7 @@ namespace CALBETOR.Tests.OnDevice
 {
     /// <summary>
     /// The "Time Card" tile: the field user enters one time card (employee, job, phase, cost code, earn code, date,
-    /// hours), saves it, and submits it from the screen's View tab; the submit syncs it to the server.
+    /// hours) and saves it, submits it on the Submit Records screen and syncs it to the server from the drawer.
     /// </summary>
     public class TimeCardTests : AppSession
     {
@@ -38,16 +38,21 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Equal(("100", "1001", "01", "100", "REG", 7.5m, false), (saved.EmployeeNo, saved.JobNo, saved.PhaseNo, saved.CostCodeNo, saved.EarnTypeNo, saved.Hours, saved.IsSubmitted));
             Assert.Equal(new System.DateTime(2026, 12, 11), saved.TimecardDate);
 
-            // The View tab lists it; Review and Submit selects it, Submit asks, and the answer sends it.
-            Assert.Contains("HoursTextView=\"7.50 hrs\"", Device.Execute("select time_card_tab_layout 1"));
-            Assert.Contains("ChildCheckBox=[x]", Device.Execute("tap review_and_submit_btn"));
-            Assert.Contains("message: Submit the selected time cards?", Device.Execute("tap submit_btn"));
-            Assert.Contains("toast: Time cards submitted.", Device.Execute("dialog positive"));
-
+            // Submit Records: Time Cards ticked, submitted after the question; the drawer's Sync sends it.
+            Device.Execute("menu home");
+            Device.Execute("item expandableListView 1");
+            Device.Execute("item frag_dashboard_rv 11");
+            Assert.Contains("submitItemCheckBox=\"Time Cards\"[x]", Device.Execute("item rvSubmitMenu 0 submitItemCheckBox"));
+            Assert.Contains("message: Submit all selected records?", Device.Execute("tap btnSubmit"));
+            Assert.Contains("toast: Records submitted.", Device.Execute("dialog positive"));
             using (var db = DeviceDatabase())
             {
                 Assert.True(db.Find<Timecard>(saved.ID).IsSubmitted);
             }
+
+            Device.Execute("menu home");
+            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView 15"));
+
             var row = Store.Find("Timecard", saved.ID);
             Assert.NotNull(row);
             Assert.Equal(("100", "1001", 7.5m, true), ((string)row["EmployeeNo"], (string)row["JobNo"], (decimal)row["Hours"], (bool)row["IsSubmitted"]));
