@@ -34,7 +34,7 @@ namespace CALBETOR.Tests.OnDevice
             {
                 clockedIn = db.Table<Timecard>().Single();
             }
-            Assert.Equal(("100", "1001", "REG"), (clockedIn.EmployeeNo, clockedIn.JobNo, clockedIn.EarnTypeNo));
+            Assert.Equal(("100", "1001", "REG"), (clockedIn.EmployeeNo, clockedIn.JobNo.Trim(), clockedIn.EarnTypeNo));
             Assert.NotNull(clockedIn.StartTime);
             Assert.Null(clockedIn.StopTime);
 
@@ -60,7 +60,7 @@ namespace CALBETOR.Tests.OnDevice
 
             var row = Store.Find("Timecard", clockedIn.ID);
             Assert.NotNull(row);
-            Assert.Equal(("100", "1001", "Framing done", true), ((string)row["EmployeeNo"], (string)row["JobNo"], (string)row["TCDescription"], (bool)row["IsSubmitted"]));
+            Assert.Equal(("100", "1001", "Framing done", true), ((string)row["EmployeeNo"], ((string)row["JobNo"]).Trim(), (string)row["TCDescription"], (bool)row["IsSubmitted"]));
             Assert.NotNull((string)row["StartTime"]);
             Assert.NotNull((string)row["StopTime"]);
             Assert.Contains(Store.Rows("TimecardLocation"), l => (string)l["TimecardRecordID"] == clockedIn.ID && (string)l["ClockInLatitude"] == "41.88");

@@ -16,9 +16,11 @@ namespace CALBETOR.Tests.OnDevice
         {
             SignInToDashboard(FieldUser, FieldUserPassword);
 
-            var job = Store.Rows("Jobs").First(j => (string)j["job_no"] == "1001");
+            // A copy of job 1001 (numbers in the seed's own width) as job 1004.
+            var job = Store.Rows("Jobs").First(j => ((string)j["job_no"]).Trim() == "1001");
             job["ID"] = Store.NextIntId("Jobs").ToString();
-            job["job_no"] = job["job_id"] = "1004";
+            job["job_no"] = ((string)job["job_no"]).Replace("1001", "1004");
+            job["job_id"] = ((string)job["job_id"]).Replace("1001", "1004");
             job["description"] = "Harbor Pump Station";
             job["job_full_description"] = "1004 - Harbor Pump Station";
             Store.Upsert("Jobs", job);
@@ -42,7 +44,7 @@ namespace CALBETOR.Tests.OnDevice
             using (var db = DeviceDatabase())
             {
                 Assert.True(db.Table<DashboardSetting>().Single(d => d.UserNo == FieldUser && d.TileName == "EquipmentEnter").IsSynced);
-                Assert.Equal("Harbor Pump Station", db.ExecuteScalar<string>("select description from Jobs where job_no = ?", "1004"));
+                Assert.Equal("Harbor Pump Station", db.ExecuteScalar<string>("select description from Jobs where job_no = ?", (string)job["job_no"]));
             }
         }
     }

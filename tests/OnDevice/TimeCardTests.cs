@@ -35,7 +35,7 @@ namespace CALBETOR.Tests.OnDevice
             {
                 saved = db.Table<Timecard>().Single();
             }
-            Assert.Equal(("100", "1001", "01", "100", "REG", 7.5m, false), (saved.EmployeeNo, saved.JobNo, saved.PhaseNo, saved.CostCodeNo, saved.EarnTypeNo, saved.Hours, saved.IsSubmitted));
+            Assert.Equal(("100", "1001", "01", "100", "REG", 7.5m, false), (saved.EmployeeNo, saved.JobNo.Trim(), saved.PhaseNo, saved.CostCodeNo.Trim(), saved.EarnTypeNo, saved.Hours, saved.IsSubmitted));
             Assert.Equal(new System.DateTime(2026, 12, 11), saved.TimecardDate);
 
             // Submit Records: Time Cards ticked, submitted after the question; the drawer's Sync sends it.
@@ -55,7 +55,7 @@ namespace CALBETOR.Tests.OnDevice
 
             var row = Store.Find("Timecard", saved.ID);
             Assert.NotNull(row);
-            Assert.Equal(("100", "1001", 7.5m, true), ((string)row["EmployeeNo"], (string)row["JobNo"], (decimal)row["Hours"], (bool)row["IsSubmitted"]));
+            Assert.Equal(("100", "1001", 7.5m, true), ((string)row["EmployeeNo"], ((string)row["JobNo"]).Trim(), (decimal)row["Hours"], (bool)row["IsSubmitted"]));
         }
     }
 }
