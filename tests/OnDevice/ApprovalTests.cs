@@ -1,39 +1,71 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using FieldLogServer;
-using Newtonsoft.Json.Linq;
+using SQLite;
 using Xunit;
 
 namespace CALBETOR.Tests.OnDevice
 {
     /// <summary>
-    /// Time card approvals as the approver walks them on the device: of two time cards the field user sent for
-    /// approval, one is approved and one rejected with a note on the approvals screen, both are submitted on the
-    /// review screen, the votes reach the server, and the field user finds the rejected card among the submitted ones.
+    /// Time card approvals as the users walk them on the device: the field user enters two time cards, submits and
+    /// syncs them; the approver approves one and rejects the other with a note on the approvals screen, submits both
+    /// on the review screen and the votes reach the server; the field user finds the rejected card among the
+    /// submitted ones.
     /// </summary>
     public class ApprovalTests : AppSession
     {
+        private const string List = "view_expandable_progressable_list_exl";
+
         [Fact]
         public void Approver_approves_one_time_card_and_rejects_another_and_the_field_user_sees_the_rejection()
         {
-            var approvedId = PushTimecardForApproval("1001");
-            var rejectedId = PushTimecardForApproval("1002");
+            // The field user (employee 200, a member of the approval group) enters time cards of today on jobs 1001
+            // and 1002, submits them and syncs.
+            SignInToDashboard(FieldUser, FieldUserPassword);
+            foreach (var job in new[] { 0, 1 })
+            {
+                Device.Execute("menu home");
+                Device.Execute("item expandableListView 1");
+                Device.Execute("item frag_dashboard_rv 0");
+                foreach (var (field, row) in new[] { ("employeeFormField", 1), ("jobFormField", job), ("phaseFormField", 0), ("costCodeFormField", 0) })
+                {
+                    Device.Execute("tap " + field);
+                    Device.Execute("item " + List + " 1 " + row);
+                }
+                Device.Execute("tap dateFormField");
+                Device.Execute("date " + DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
+                Device.Execute("type hoursFormField 8");
+                Assert.Contains("toast: Time cards saved.", Device.Execute("tap saveButton"));
+            }
+            Device.Execute("menu home");
+            Device.Execute("item expandableListView 1");
+            Device.Execute("item frag_dashboard_rv 11");
+            Device.Execute("item rvSubmitMenu 0 submitItemCheckBox");
+            Device.Execute("tap btnSubmit");
+            Assert.Contains("toast: Records submitted.", Device.Execute("dialog positive"));
+            Device.Execute("menu home");
+            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView 15"));
+            var sent = Store.Rows("Timecard").Where(t => (bool?)t["IsApproval"] == true).ToList();
+            Assert.Equal(2, sent.Count);
+            var approvedId = (string)sent.Single(t => ((string)t["JobNo"]).Trim() == "1001")["RecordID"];
+            var rejectedId = (string)sent.Single(t => ((string)t["JobNo"]).Trim() == "1002")["RecordID"];
+            SignOut();
 
             SignInToDashboard(Approver, ApproverPassword);
             var screen = Device.Execute("item frag_dashboard_rv 3 card_view_dashboard_item_card_foreground");
             Assert.Contains("fragments: ViewTimeCardApprovalsFragment", screen);
             Assert.Contains("titleTextView=\"1002 - Lakeshore Parking Deck\" detailTextView=\"" + DateTime.Today.ToShortDateString(), screen);
 
-            Device.Execute("item view_expandable_progressable_list_exl " + Row(screen, "1002 - Lakeshore Parking Deck") + " checkBox");
+            Device.Execute("item " + List + " " + Row(screen, "1002 - Lakeshore Parking Deck") + " checkBox");
             Device.Execute("tap fragment_viewTimeCardApprovals_button_open");
             Assert.Contains("dialog: RejectionNoteDialogLayout", Device.Execute("tap fragment_viewTimeCardApprovals_button_reject"));
             Device.Execute("type RejectionNote Wrong job");
             screen = Device.Execute("dialog positive");
             Assert.Contains("titleTextView=\"1002 - Lakeshore Parking Deck\" detailTextView=\"" + DateTime.Today.ToShortDateString() + " - " + DateTime.Today.ToString("ddd") + "\" hoursTextView=\"8.00 hrs\" statusTextView=\"Marked Rejected\"", screen);
 
-            Device.Execute("item view_expandable_progressable_list_exl " + Row(screen, "1001 - Main Street Office") + " checkBox");
+            Device.Execute("item " + List + " " + Row(screen, "1001 - Main Street Office") + " checkBox");
             Assert.Contains("title: Approve Time Cards", Device.Execute("tap fragment_viewTimeCardApprovals_button_approve"));
             Assert.Contains("statusTextView=\"Marked Approved\"", Device.Execute("dialog positive"));
 
@@ -46,7 +78,7 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Contains("toast: Approvals submitted.", Device.Execute("dialog positive"));
 
             const byte approved = 2, rejected = 4;
-            using (var database = DeviceDatabase())
+            using (var database = new SQLiteConnection(Path.Combine(Device.FilesDir, "1_FL.db")))
             {
                 Assert.Equal(approved, database.ExecuteScalar<byte>("select Status from ApprovalGroupApprovalVote where TimecardRecordID = ?", approvedId));
                 Assert.Equal(rejected, database.ExecuteScalar<byte>("select Status from ApprovalGroupApprovalVote where TimecardRecordID = ?", rejectedId));
@@ -59,16 +91,15 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Equal(rejected, (byte)rejectedVote["Status"]);
             Assert.Equal("Wrong job", (string)rejectedVote["EditNote"]);
 
-            // The approver signs out; the field user signs in (the sign-in syncs) and opens the submitted time cards.
+            // The field user signs in again (the sign-in syncs) and opens the submitted time cards.
             do
             {
                 screen = Device.Execute("back");
             }
-            while (!screen.Contains("drawer (open)"));
-            Device.Execute("item expandableListView 0");
-            Assert.StartsWith("activity: LoginActivity", Device.Execute("dialog positive"));
+            while (!screen.StartsWith("activity: NavigationActivity"));
+            SignOut();
             SignInToDashboard(FieldUser, FieldUserPassword);
-            Device.Execute("back");
+            Device.Execute("menu home");
             Device.Execute("item expandableListView 2");
             screen = Device.Execute("item expandableListView 2 2");
             Assert.Contains("fragments: ViewTimeCardRejectionsFragment", screen);
@@ -76,36 +107,20 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Contains("titleTextView=\"1002 - Lakeshore Parking Deck\"", screen);
         }
 
-        /// <summary>
-        /// The field user's time card sent for approval, pushed through the server's own sync as the field user's
-        /// device pushes it (the server opens a vote for each approver of the card's approval group).
-        /// </summary>
-        private string PushTimecardForApproval(string jobNo)
+        private void SignOut()
         {
-            var recordId = Guid.NewGuid().ToString();
-            var timecard = new JObject
+            if (!Device.Screen().Contains("drawer (open)"))
             {
-                ["ID"] = recordId, ["RecordID"] = recordId, ["TimecardVersionGUID"] = Guid.NewGuid().ToString(),
-                ["ClientNo"] = "DEMO", ["UserNo"] = FieldUser, ["CompanyRowID"] = 1, ["EmployeeNo"] = "200", ["JobNo"] = Seeded("Jobs", "job_no", jobNo),
-                ["PhaseNo"] = "01", ["CostCodeNo"] = Seeded("CostCodes", "cost_code_no", "100"), ["EarnTypeNo"] = "REG", ["Hours"] = 8m, ["Amount"] = 0m, ["TimecardType"] = 1,
-                ["TimecardDate"] = DateTime.Today.ToString("yyyy-MM-ddT00:00:00", CultureInfo.InvariantCulture),
-                ["TimecardTime"] = DateTime.Today.ToString("yyyy-MM-ddT00:00:00", CultureInfo.InvariantCulture),
-                ["IsApproval"] = true, ["ApprovalGroupID"] = 1, ["IsDeleted"] = false
-            };
-            new Sync(Store).SyncTable("Timecard", new JObject { ["Data"] = new JArray(timecard) }, UserContext.Load(Store, 2), null);
-            return recordId;
+                Device.Execute("menu home");
+            }
+            Device.Execute("item expandableListView 0");
+            Assert.StartsWith("activity: LoginActivity", Device.Execute("dialog positive"));
         }
 
         /// <summary>The printed row number of the approval titled so.</summary>
         private static int Row(string screen, string title)
         {
             return int.Parse(Regex.Match(screen, "#(\\d+) checkBox=\\[.\\] titleTextView=\"" + Regex.Escape(title) + "\"").Groups[1].Value);
-        }
-
-        /// <summary>A number as the server's seed writes it (job and cost code numbers in the app's fixed widths).</summary>
-        private string Seeded(string table, string column, string number)
-        {
-            return (string)Store.Rows(table).Single(r => ((string)r[column]).Trim() == number)[column];
         }
     }
 }
