@@ -22,18 +22,30 @@ namespace CALBETOR.Tests.OnDevice
             setting["EmployeeSignatureMethod"] = 0;
             Store.Upsert("CompanySetting", setting);
 
-            // The field user's time card of today, pushed through the server's own sync as the field user's device pushes it.
-            var recordId = Guid.NewGuid().ToString();
-            var timecard = new JObject
-            {
-                ["ID"] = recordId, ["RecordID"] = recordId, ["TimecardVersionGUID"] = Guid.NewGuid().ToString(),
-                ["ClientNo"] = "DEMO", ["UserNo"] = FieldUser, ["CompanyRowID"] = 1, ["EmployeeNo"] = "200", ["JobNo"] = Seeded("Jobs", "job_no", "1001"),
-                ["PhaseNo"] = "01", ["CostCodeNo"] = Seeded("CostCodes", "cost_code_no", "100"), ["EarnTypeNo"] = "REG", ["Hours"] = 8m, ["Amount"] = 0m, ["TimecardType"] = 1,
-                ["TimecardDate"] = DateTime.Today.ToString("yyyy-MM-ddT00:00:00", CultureInfo.InvariantCulture), ["IsDeleted"] = false
-            };
-            new Sync(Store).SyncTable("Timecard", new JObject { ["Data"] = new JArray(timecard) }, UserContext.Load(Store, 2), null);
-
+            // The field user enters a time card of today on the Time Card screen, submits it and syncs.
             SignInToDashboard(FieldUser, FieldUserPassword);
+            Device.Execute("item frag_dashboard_rv 0");
+            foreach (var (field, row) in new[] { ("employeeFormField", 1), ("jobFormField", 0), ("phaseFormField", 0), ("costCodeFormField", 0) })
+            {
+                Device.Execute("tap " + field);
+                Device.Execute("item view_expandable_progressable_list_exl 1 " + row);
+            }
+            Device.Execute("tap dateFormField");
+            Device.Execute("date " + DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
+            Device.Execute("type hoursFormField 8");
+            Assert.Contains("toast: Time cards saved.", Device.Execute("tap saveButton"));
+            Device.Execute("menu home");
+            Device.Execute("item expandableListView 1");
+            Device.Execute("item frag_dashboard_rv 12");
+            Device.Execute("item rvSubmitMenu 0 submitItemCheckBox");
+            Device.Execute("tap btnSubmit");
+            Assert.Contains("toast: Records submitted.", Device.Execute("dialog positive"));
+            Device.Execute("menu home");
+            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView 15"));
+            var recordId = (string)Store.Rows("Timecard").Single()["ID"];
+
+            Device.Execute("menu home");
+            Device.Execute("item expandableListView 1");
             var screen = Device.Execute("item frag_dashboard_rv 3 card_view_dashboard_item_card_foreground");
             Assert.Contains("fragments: SignaturesEmployeeQueueFragment", screen);
             Assert.Contains("employeeFullDescriptionTextView=\"200 - Frank Diaz\" periodCountTextView=\"1\"", screen);
@@ -58,12 +70,6 @@ namespace CALBETOR.Tests.OnDevice
             {
                 Assert.Equal(0, database.ExecuteScalar<int>("select count(*) from SignedTimecard"));
             }
-        }
-
-        /// <summary>A number as the server's seed writes it (job and cost code numbers in the app's fixed widths).</summary>
-        private string Seeded(string table, string column, string number)
-        {
-            return (string)Store.Rows(table).Single(r => ((string)r[column]).Trim() == number)[column];
         }
     }
 }
