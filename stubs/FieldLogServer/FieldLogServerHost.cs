@@ -259,7 +259,65 @@ namespace FieldLogServer
             // The app's own log
             api.MapPost("/Logger/PushLogData", PushRows(store, "LogData"));
 
+            // Web reports, opened in the app's web view with the access token in the query.
+            app.MapGet("/Reports/{report}", (string report, string access_token) =>
+            {
+                var userId = identity.UserIdFromToken(access_token);
+                var user = userId == null ? null : UserContext.Load(store, userId.Value);
+                if (user == null)
+                {
+                    return Results.StatusCode(StatusCodes.Status401Unauthorized);
+                }
+                switch (report)
+                {
+                    case "DailyLog":
+                        return ReportPage("Daily Log",
+                            ReportTable(store, user, "Weather", "WeatherDate", "JobNo", "GeneralConditions", "Temperature", "WeatherNote") +
+                            ReportTable(store, user, "Note", "NoteDate", "JobNo", "Subject", "NoteText"));
+                    case "SubmittedTime":
+                        return ReportPage("Submitted Time",
+                            ReportTable(store, user, "Timecard", "TimecardDate", "JobNo", "PhaseNo", "CostCodeNo", "EarnTypeNo", "Hours"));
+                    case "SubmittedPurchaseOrders":
+                        return ReportPage("Submitted Purchase Orders",
+                            ReportTable(store, user, "PurchaseOrderHeader", "PurchaseOrderDate", "PurchaseOrderNumber", "JobNo", "VendorNo", "Amount"));
+                    default:
+                        return Results.NotFound();
+                }
+            });
+
             return app;
+        }
+
+        private static IResult ReportPage(string title, string body)
+        {
+            var html = "<!DOCTYPE html><html><head><title>" + title + "</title></head><body><h1>" + title + "</h1>" + body + "</body></html>";
+            return Results.Content(html, "text/html", Encoding.UTF8);
+        }
+
+        /// <summary>
+        /// The user's rows of a table, oldest first, as an HTML table of the given columns.
+        /// </summary>
+        private static string ReportTable(TableStore store, UserContext user, string table, params string[] columns)
+        {
+            var rows = store.Rows(table)
+                .Where(r => (string)r["UserNo"] == user.UserName && !UserContext.IsDeleted(r))
+                .OrderBy(r => (string)r[columns[0]], StringComparer.Ordinal);
+            var html = new StringBuilder("<table id=\"" + table + "\"><tr>");
+            foreach (var column in columns)
+            {
+                html.Append("<th>").Append(column).Append("</th>");
+            }
+            html.Append("</tr>");
+            foreach (var row in rows)
+            {
+                html.Append("<tr>");
+                foreach (var column in columns)
+                {
+                    html.Append("<td>").Append(System.Net.WebUtility.HtmlEncode(row[column]?.ToString())).Append("</td>");
+                }
+                html.Append("</tr>");
+            }
+            return html.Append("</table>").ToString();
         }
 
         /// <summary>

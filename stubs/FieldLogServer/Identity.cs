@@ -47,8 +47,15 @@ namespace FieldLogServer
             {
                 return null;
             }
-            var token = header.Substring(7).Trim();
-            if (_accessTokens.TryGetValue(token, out var grant) && grant.Expires > DateTime.UtcNow)
+            return UserIdFromToken(header.Substring(7).Trim());
+        }
+
+        /// <summary>
+        /// The user ID of an unexpired access token, or null.
+        /// </summary>
+        public int? UserIdFromToken(string token)
+        {
+            if (token != null && _accessTokens.TryGetValue(token, out var grant) && grant.Expires > DateTime.UtcNow)
             {
                 return grant.UserID;
             }
