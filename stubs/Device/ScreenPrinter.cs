@@ -289,7 +289,7 @@ namespace Device
             if (v is TextView tv && !string.IsNullOrEmpty(tv.Error)) parts.Add("error=" + Quote(tv.Error));
             if (!v.Enabled) parts.Add("[disabled]");
             if (name == null && parts.Count == 0 && !(v is AdapterView) && !(v is RecyclerView)) return null;
-            if (name == null && v is ViewGroup && !(v is AdapterView) && !(v is RecyclerView) && !(v is Toolbar) && !(v is TabLayout) && !(v is ViewPager)) return null;
+            if (name == null && v is ViewGroup && !(v is AdapterView) && !(v is RecyclerView) && !(v is Toolbar) && !(v is TabLayout) && !(v is ViewPager) && !(v is Android.Webkit.WebView)) return null;
             return (name != null ? name + " " : "") + v.GetType().Name + (parts.Count > 0 ? " " + string.Join(" ", parts) : "");
         }
 
