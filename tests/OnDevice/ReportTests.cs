@@ -1,0 +1,41 @@
+using Android.App;
+using Android.Views;
+using Android.Webkit;
+using Android.Widget;
+using CALBETOR.Mobile.FL.Android;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace CALBETOR.Tests.OnDevice
+{
+    /// <summary>The report screens load the server's report pages for the signed-in user in their web view.</summary>
+    public class ReportTests : AppSession
+    {
+        [Fact]
+        public void Submitted_time_report_loads_the_users_time_cards_from_the_server_and_hides_the_progress_bar()
+        {
+            Store.Upsert("Timecard", new JObject
+            {
+                ["ID"] = "report-tc-1", ["UserNo"] = FieldUser, ["JobNo"] = "1002", ["PhaseNo"] = "01", ["CostCodeNo"] = "100",
+                ["EarnTypeNo"] = "1", ["Hours"] = 7.5, ["TimecardDate"] = "2026-12-01T00:00:00", ["IsDeleted"] = false
+            });
+            Store.Upsert("Timecard", new JObject { ["ID"] = "report-tc-2", ["UserNo"] = Approver, ["JobNo"] = "1003", ["IsDeleted"] = false });
+            SignInToDashboard(FieldUser, FieldUserPassword);
+
+            Device.Execute("menu home");
+            Device.Execute("item expandableListView 13");
+            var screen = Device.Execute("item expandableListView 13 1");
+            Assert.Contains("fragments: ReportFragment", screen);
+            Assert.Contains("/Reports/SubmittedTime?access_token=", screen);
+
+            var layout = AndroidHost.CurrentActivity.FindViewById<RelativeLayout>(Resource.Id.reportLayout);
+            var page = Assert.IsType<WebView>(layout.GetChildAt(0));
+            Assert.Null(page.LoadError);
+            Assert.Contains("<td>1002</td>", page.Content);
+            Assert.Contains("<td>7.5</td>", page.Content);
+            Assert.DoesNotContain("<td>1003</td>", page.Content);
+            // The page-finished callback hid the progress bar.
+            Assert.Equal(ViewStates.Gone, AndroidHost.CurrentActivity.FindViewById(Resource.Id.reportProgressBar).Visibility);
+        }
+    }
+}
