@@ -1,0 +1,58 @@
+using System;
+using System.Linq;
+using Android.App;
+using Android.Gms.Maps;
+using Android.Views;
+using CALBETOR.Mobile.FL.Android;
+using Xunit;
+
+namespace CALBETOR.Tests.OnDevice
+{
+    /// <summary>A clock-in near a seeded job records where it was made; the geotagging report shows it on the map.</summary>
+    public class GeotaggingTests : AppSession
+    {
+        [Fact]
+        public void Clock_in_location_reaches_the_server_and_the_geotagging_report_pins_it()
+        {
+            SignInToDashboard(FieldUser, FieldUserPassword);
+            Device.Execute("location 40.7510 -73.9970");
+
+            Device.Execute("item frag_dashboard_rv 2");
+            Device.Execute("tap addNewTimeCardButton");
+            foreach (var field in new[] { "employeeFormField", "jobFormField", "phaseFormField", "costCodeFormField" })
+            {
+                Device.Execute("tap " + field);
+                Device.Execute("item view_expandable_progressable_list_exl 1 0");
+            }
+            Assert.Contains("toast: Clocked in.", Device.Execute("tap clockInButton"));
+            Device.Execute("menu home");
+            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView 15"));
+
+            using (var db = DeviceDatabase())
+            {
+                Assert.Equal(1, db.ExecuteScalar<int>("select count(*) from TimecardLocation where ClockInLatitude = '40.751' and ClockInLongitude = '-73.997'"));
+            }
+            var location = Assert.Single(Store.Rows("TimecardLocation"));
+            var timecard = Assert.Single(Store.Rows("Timecard"));
+            Assert.Equal((string)timecard["RecordID"], (string)location["TimecardRecordID"]);
+            Assert.Equal(40.751, double.Parse((string)location["ClockInLatitude"], System.Globalization.CultureInfo.InvariantCulture));
+
+            // The report for the job, today, with pins inside the job's area.
+            Device.Execute("menu home");
+            Assert.Contains("fragments: GeotaggingCriteriaFragment", Device.Execute("item expandableListView 4"));
+            Device.Execute("tap geotaggingCriteria_fieldJob");
+            Device.Execute("item view_expandable_progressable_list_exl 1 0");
+            Device.Execute("tap geotaggingCriteria_fieldStartDate");
+            Device.Execute("dialog positive");
+            Device.Execute("tap geotaggingCriteria_fieldEndDate");
+            Device.Execute("dialog positive");
+            Device.Execute("check geotaggingCriteria_ShowJobsInAreaSwitch");
+            var screen = Device.Execute("tap geotaggingCriteria_OpenReportButton");
+            Assert.Contains("activity: GeotaggingReportActivity", screen);
+            Assert.DoesNotContain("crash:", screen);
+
+            var map = ((MapView)((ViewGroup)AndroidHost.CurrentActivity.FindViewById(Resource.Id.fsiandroidlib_geotagging_map_fragment)).GetChildAt(0)).Map;
+            Assert.Contains(map.Markers, m => Math.Abs(m.Position.Latitude - 40.7510) < 1e-9 && Math.Abs(m.Position.Longitude + 73.9970) < 1e-9);
+        }
+    }
+}
