@@ -166,9 +166,9 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
         public async Task<UserSetting> GetUserSettingsByUser()
         {
-            // Never returns null: with no stored row a new UserSetting is returned, so callers
-            // cannot tell "no settings" from defaults.
-            return (await GetUserSettingsAsync(o => o.UserNo == UserInfo.UserName)).FirstOrDefault() ?? new UserSetting();
+            // Never returns null: with no stored row a new UserSetting for the user is returned, so
+            // callers cannot tell "no settings" from defaults.
+            return (await GetUserSettingsAsync(o => o.UserNo == UserInfo.UserName)).FirstOrDefault() ?? new UserSetting { UserNo = UserInfo.UserName };
         }
         public async Task<IEnumerable<UserSetting>> UpdateUserSettingsAsync(UserSetting userSettings)
         {
