@@ -3,11 +3,14 @@ using Xunit;
 
 namespace CALBETOR.Tests.OnDevice
 {
-    /// <summary>A user setting changed on the settings screen is kept on the device and synced to the server.</summary>
+    /// <summary>
+    /// A user setting changed on the settings screen and the default job and date are kept on the device, used by the
+    /// add screens, and synced to the server.
+    /// </summary>
     public class SettingsTests : AppSession
     {
         [Fact]
-        public void Use_my_location_switched_on_is_kept_for_the_user_and_reaches_the_server()
+        public void Use_my_location_and_the_default_job_and_date_are_kept_used_and_reach_the_server()
         {
             SignInToDashboard(FieldUser, FieldUserPassword);
 
@@ -25,8 +28,23 @@ namespace CALBETOR.Tests.OnDevice
                 Assert.Equal(1, db.ExecuteScalar<int>("select count(*) from UserSetting where UserNo = ? and UseGeolocation = 1", FieldUser));
             }
 
+            // The default job and date fill in the add screens.
+            Device.Execute("menu home");
+            Assert.Contains("dialog: SetDefaultJobDateDialogFragment", Device.Execute("item expandableListView 19"));
+            Device.Execute("tap frag_set_default_job_date_jf");
+            Device.Execute("item view_expandable_progressable_list_exl 1 1");
+            Device.Execute("tap frag_set_default_job_date_df");
+            Device.Execute("date 2026-12-10");
+            Assert.Contains("toast: Defaults saved.", Device.Execute("tap frag_set_default_job_date_save_tv"));
+            Device.Execute("menu home");
+            Device.Execute("item expandableListView 6");
+            var screen = Device.Execute("screen");
+            Assert.Contains("\"1002 - Lakeshore Parking Deck\"", screen);
+            Assert.Contains("\"" + new System.DateTime(2026, 12, 10).ToShortDateString() + "\"", screen);
+
             Device.Execute("menu home");
             Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView 15"));
+            Assert.Contains(Store.Rows("UserDefault"), r => (string)r["FieldTag"] == "FL_17_600" && (string)r["Value"] == "1002");
             var row = Assert.Single(Store.Rows("UserSetting"));
             Assert.Equal(FieldUser, (string)row["UserNo"]);
             Assert.True((bool)row["UseGeolocation"]);
