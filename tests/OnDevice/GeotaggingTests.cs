@@ -4,6 +4,7 @@ using Android.App;
 using Android.Gms.Maps;
 using Android.Views;
 using CALBETOR.Mobile.FL.Android;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace CALBETOR.Tests.OnDevice
@@ -14,10 +15,10 @@ namespace CALBETOR.Tests.OnDevice
         [Fact]
         public void Clock_in_location_reaches_the_server_and_the_geotagging_report_pins_it()
         {
-            SignInToDashboard(FieldUser, FieldUserPassword);
+            var dashboard = SignInToDashboard(FieldUser, FieldUserPassword);
             Device.Execute("location 40.7510 -73.9970");
 
-            Device.Execute("item frag_dashboard_rv 2");
+            Device.Execute("item frag_dashboard_rv " + Regex.Match(dashboard, "#(\\d+) text_title=\"Clock In/Out\"").Groups[1].Value);
             Device.Execute("tap addNewTimeCardButton");
             foreach (var field in new[] { "employeeFormField", "jobFormField", "phaseFormField", "costCodeFormField" })
             {
@@ -25,8 +26,7 @@ namespace CALBETOR.Tests.OnDevice
                 Device.Execute("item view_expandable_progressable_list_exl 1 0");
             }
             Assert.Contains("toast: Clocked in.", Device.Execute("tap clockInButton"));
-            Device.Execute("menu home");
-            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView 15"));
+            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Sync\"").Groups[1].Value));
 
             using (var db = DeviceDatabase())
             {
@@ -38,8 +38,7 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Equal(40.751, double.Parse((string)location["ClockInLatitude"], System.Globalization.CultureInfo.InvariantCulture));
 
             // The report for the job, today, with pins inside the job's area.
-            Device.Execute("menu home");
-            Assert.Contains("fragments: GeotaggingCriteriaFragment", Device.Execute("item expandableListView 4"));
+            Assert.Contains("fragments: GeotaggingCriteriaFragment", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Geotag Report\"").Groups[1].Value));
             Device.Execute("tap geotaggingCriteria_fieldJob");
             Device.Execute("item view_expandable_progressable_list_exl 1 0");
             Device.Execute("tap geotaggingCriteria_fieldStartDate");

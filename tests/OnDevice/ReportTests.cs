@@ -4,6 +4,7 @@ using Android.Webkit;
 using Android.Widget;
 using CALBETOR.Mobile.FL.Android;
 using Newtonsoft.Json.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace CALBETOR.Tests.OnDevice
@@ -22,9 +23,9 @@ namespace CALBETOR.Tests.OnDevice
             Store.Upsert("Timecard", new JObject { ["ID"] = "report-tc-2", ["UserNo"] = Approver, ["JobNo"] = "1003", ["IsDeleted"] = false });
             SignInToDashboard(FieldUser, FieldUserPassword);
 
-            Device.Execute("menu home");
-            Device.Execute("item expandableListView 13");
-            var screen = Device.Execute("item expandableListView 13 1");
+            var reports = Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Reports\"").Groups[1].Value;
+            Device.Execute("item expandableListView " + reports);
+            var screen = Device.Execute("item expandableListView " + reports + " 1");
             Assert.Contains("fragments: ReportFragment", screen);
             Assert.Contains("/Reports/SubmittedTime?access_token=", screen);
 

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace CALBETOR.Tests.OnDevice
@@ -8,14 +9,13 @@ namespace CALBETOR.Tests.OnDevice
         [Fact]
         public void Refused_weather_save_is_logged_and_the_log_behind_the_pin_shows_it_and_its_detail()
         {
-            SignInToDashboard(FieldUser, FieldUserPassword);
+            var dashboard = SignInToDashboard(FieldUser, FieldUserPassword);
 
             // An empty weather record is refused, and the refusal goes to the system log.
-            Device.Execute("item frag_dashboard_rv 6");
+            Device.Execute("item frag_dashboard_rv " + Regex.Match(dashboard, "#(\\d+) text_title=\"Weather\"").Groups[1].Value);
             Assert.Contains("toast: The weather record could not be saved.", Device.Execute("tap weatherSaveButton"));
 
-            Device.Execute("menu home");
-            Assert.Contains("dialog: AccessSystemLogDialogFragment", Device.Execute("item expandableListView 21"));
+            Assert.Contains("dialog: AccessSystemLogDialogFragment", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"System Log\"").Groups[1].Value));
             Device.Execute("type dialog_frag_ff_et 9999");
             // A wrong PIN keeps the PIN dialog up.
             var screen = Device.Execute("dialog positive");

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace CALBETOR.Tests.OnDevice
@@ -9,10 +10,10 @@ namespace CALBETOR.Tests.OnDevice
         [Fact]
         public void Current_weather_for_the_job_is_saved_synced_to_the_server_and_the_forecast_shows()
         {
-            SignInToDashboard(FieldUser, FieldUserPassword);
+            var dashboard = SignInToDashboard(FieldUser, FieldUserPassword);
             Device.Execute("location 40.7506 -73.9935");
 
-            Assert.Contains("fragments: WeatherFragment", Device.Execute("item frag_dashboard_rv 6"));
+            Assert.Contains("fragments: WeatherFragment", Device.Execute("item frag_dashboard_rv " + Regex.Match(dashboard, "#(\\d+) text_title=\"Weather\"").Groups[1].Value));
             Device.Execute("tap weatherJobFormField");
             Device.Execute("item view_expandable_progressable_list_exl 1 0");
             // Get Current asks the server's weather routes for the job's location.
@@ -20,8 +21,7 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Contains("\"Partly Cloudy\"", screen);
             Assert.Contains("toast: Weather saved.", Device.Execute("tap weatherSaveButton"));
 
-            Device.Execute("menu home");
-            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView 15"));
+            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Sync\"").Groups[1].Value));
 
             using (var db = DeviceDatabase())
             {
@@ -32,9 +32,8 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Equal("Partly Cloudy", (string)row["GeneralConditions"]);
             Assert.Equal("fielduser", (string)row["UserNo"]);
 
-            Device.Execute("menu home");
-            Assert.Contains("fragments: DashboardFragment", Device.Execute("item expandableListView 1"));
-            screen = Device.Execute("item frag_dashboard_rv 12");
+            Assert.Contains("fragments: DashboardFragment", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Dashboard\"").Groups[1].Value));
+            screen = Device.Execute("item frag_dashboard_rv " + Regex.Match(dashboard, "#(\\d+) text_title=\"Weather Forecast\"").Groups[1].Value);
             Assert.Contains("activity: WeatherForecastActivity", screen);
             Assert.Contains("fragment_weather_recyclerView RecyclerView (4 items)", screen);
         }
