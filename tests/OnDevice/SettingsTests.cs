@@ -1,0 +1,50 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace CALBETOR.Tests.OnDevice
+{
+    /// <summary>
+    /// A user setting changed on the settings screen and the default job and date are kept on the device, used by the
+    /// add screens, and synced to the server.
+    /// </summary>
+    public class SettingsTests : AppSession
+    {
+        [Fact]
+        public void Use_my_location_and_the_default_job_and_date_are_kept_used_and_reach_the_server()
+        {
+            SignInToDashboard(FieldUser, FieldUserPassword);
+
+            Assert.Contains("fragments: SettingsFragment", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Settings\"").Groups[1].Value));
+            Assert.Contains("switchUseGeolocation Switch \"Use my location\" [ ]", Device.Execute("item listView 2"));
+            Device.Execute("check switchUseGeolocation");
+            Device.Execute("back");
+
+            // Opened again, the screen shows the stored setting.
+            Assert.Contains("switchUseGeolocation Switch \"Use my location\" [x]", Device.Execute("item listView 2"));
+            Device.Execute("back");
+            using (var db = DeviceDatabase())
+            {
+                Assert.Equal(1, db.ExecuteScalar<int>("select count(*) from UserSetting where UserNo = ? and UseGeolocation = 1", FieldUser));
+            }
+
+            // The default job and date fill in the add screens.
+            Assert.Contains("dialog: SetDefaultJobDateDialogFragment", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Set Default Job and Date\"").Groups[1].Value));
+            Device.Execute("tap frag_set_default_job_date_jf");
+            Device.Execute("item view_expandable_progressable_list_exl 1 1");
+            Device.Execute("tap frag_set_default_job_date_df");
+            Device.Execute("date 2026-12-10");
+            Assert.Contains("toast: Defaults saved.", Device.Execute("tap frag_set_default_job_date_save_tv"));
+            Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Add Equipment\"").Groups[1].Value);
+            var screen = Device.Execute("screen");
+            Assert.Contains("\"1002 - Lakeshore Parking Deck\"", screen);
+            Assert.Contains("\"" + new System.DateTime(2026, 12, 10).ToShortDateString() + "\"", screen);
+
+            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Sync\"").Groups[1].Value));
+            Assert.Contains(Store.Rows("UserDefault"), r => (string)r["FieldTag"] == "FL_17_600" && (string)r["Value"] == "1002");
+            var row = Assert.Single(Store.Rows("UserSetting"));
+            Assert.Equal(FieldUser, (string)row["UserNo"]);
+            Assert.True((bool)row["UseGeolocation"]);
+        }
+    }
+}
