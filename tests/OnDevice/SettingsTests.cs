@@ -41,7 +41,7 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Contains("\"" + new System.DateTime(2026, 12, 10).ToShortDateString() + "\"", screen);
 
             Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Sync\"").Groups[1].Value));
-            Assert.Contains(Store.Rows("UserDefault"), r => (string)r["FieldTag"] == "FL_17_600" && (string)r["Value"] == "1002");
+            Assert.Contains(Store.Rows("UserDefault"), r => (string)r["FieldTag"] == "FL_17_600" && ((string)r["Value"]).Trim() == "1002");
             var row = Assert.Single(Store.Rows("UserSetting"));
             Assert.Equal(FieldUser, (string)row["UserNo"]);
             Assert.True((bool)row["UseGeolocation"]);

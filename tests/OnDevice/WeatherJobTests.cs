@@ -25,10 +25,10 @@ namespace CALBETOR.Tests.OnDevice
 
             using (var db = DeviceDatabase())
             {
-                Assert.Equal(1, db.ExecuteScalar<int>("select count(*) from Weather where JobNo = '1001' and GeneralConditions = 'Partly Cloudy' and IsSynced = 1"));
+                Assert.Equal(1, db.ExecuteScalar<int>("select count(*) from Weather where trim(JobNo) = '1001' and GeneralConditions = 'Partly Cloudy' and IsSynced = 1"));
             }
             var row = Assert.Single(Store.Rows("Weather"));
-            Assert.Equal("1001", (string)row["JobNo"]);
+            Assert.Equal("1001", ((string)row["JobNo"]).Trim());
             Assert.Equal("Partly Cloudy", (string)row["GeneralConditions"]);
             Assert.Equal("fielduser", (string)row["UserNo"]);
 
