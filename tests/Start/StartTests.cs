@@ -1,8 +1,14 @@
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using CALBETOR.Mobile.FL.Android;
+using CALBETOR.Mobile.FL.Android.Applications;
+using CALBETOR.Mobile.FL.Android.Services.Sync;
 using CALBETOR.Tests.OnDevice;
+using Device;
+using FieldLogServer;
 using SQLite;
+using TinyIoC;
 using Xunit;
 
 namespace CALBETOR.Tests.Start
@@ -47,6 +53,36 @@ namespace CALBETOR.Tests.Start
             screen = Device.Execute("dialog positive");
             Assert.StartsWith("activity: LoginActivity", screen);
             Assert.Contains("editTextUsername EditText \"\"", screen);
+        }
+
+        [Fact]
+        public async Task Stored_login_whose_start_up_sync_fails_shows_the_message_and_login_and_signs_in_once_the_server_is_back()
+        {
+            SignInToDashboard(FieldUser, FieldUserPassword);
+            var url = Server.Urls.First();
+
+            // The app's process ends and the server stops; the app starts again on the same data folder.
+            TinyIoCContainer.Current.Resolve<ISyncService>().Terminate();
+            Device.Stop();
+            TinyIoCContainer.Current.Dispose();
+            await Server.StopAsync();
+            var device = DeviceSession.Start(typeof(App).Assembly, Device.DataDir);
+
+            var screen = device.Screen();
+            Assert.Contains("dialog: GenericDialogFragment", screen);
+            Assert.Contains("message: " + Android.App.Application.Context.GetString(Resource.String.er_unable_to_sync), screen);
+            Assert.StartsWith("activity: LoginActivity", device.Execute("dialog positive"));
+
+            var server = await FieldLogServerHost.StartAsync(url, Store.DataDirectory);
+            device.Execute("type editTextUsername " + FieldUser);
+            device.Execute("type editTextPassword " + FieldUserPassword);
+            Assert.Contains("dialog: GenericDialogFragment", device.Execute("tap buttonSignIn"));
+            Assert.Contains("fragments: DashboardFragment", device.Execute("dialog positive"));
+
+            TinyIoCContainer.Current.Resolve<ISyncService>().Terminate();
+            device.Stop();
+            await server.StopAsync();
+            await server.DisposeAsync();
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using Android.Content;
 using Android.OS;
 using CALBETOR.Mobile.FL.Android.Activities.AbstractActivities;
 using CALBETOR.Mobile.FL.Android.Activities.Navigation;
+using CALBETOR.Mobile.FL.Android.Fragments.Common;
 using CALBETOR.Mobile.FL.Android.Services.Authentication;
 using CALBETOR.Mobile.FL.Android.Services.Configuration;
 using CALBETOR.Mobile.FL.Android.Services.Navigation;
@@ -14,7 +15,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Login
 {
     /// <summary>
     /// The launcher: applies the stored API environment (the default one on first start), then
-    /// opens the app when the stored login still holds, else the login screen.
+    /// opens the app when the stored login still holds and syncs, else the login screen.
     /// </summary>
     [Activity(Label = "@string/app_name", MainLauncher = true, NoHistory = true)]
     public class SplashActivity : BaseActivity
@@ -51,10 +52,18 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Login
             if (await _authenticationService.ReauthenticateUserAsync())
             {
                 // As after a sign-in: the sync opens the user's database for the services, then the
-                // navigation menu is built from the synced settings before the drawer reads it.
-                await _syncService.RequestSyncAsync(true, false);
-                await _navigationService.InitializeAsync();
-                StartNextActivity(typeof(NavigationActivity));
+                // navigation menu is built from the synced settings before the drawer reads it; a
+                // failed sync shows its message and goes back to the login screen.
+                var syncEventArgs = await _syncService.RequestSyncAsync(true, false);
+                if (syncEventArgs.IsSuccessfulSync)
+                {
+                    await _navigationService.InitializeAsync();
+                    StartNextActivity(typeof(NavigationActivity));
+                }
+                else
+                {
+                    ShowFailedSyncDialog(syncEventArgs.ErrorMessage);
+                }
             }
             else
             {
@@ -79,6 +88,17 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Login
             }
 
             _configurationService.SetApiEnvironment(apiEnvironment);
+        }
+
+        private void ShowFailedSyncDialog(string errorMessage)
+        {
+            GenericDialogFragment syncFailedDialog = GenericDialogFragment.NewInstance(Resources.GetString(Resource.String.login_failed_dialog_title),
+                errorMessage,
+                Resources.GetString(Resource.String.ok_button_text));
+            syncFailedDialog.Cancelable = false;
+            syncFailedDialog.OnPositiveButtonClick += (sender, args) => StartNextActivity(typeof(LoginActivity));
+
+            syncFailedDialog.Show(SupportFragmentManager, GetString(Resource.String.fragment_tag_generic_dialog));
         }
 
         private void StartNextActivity(System.Type activityType)
