@@ -29,8 +29,10 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Settings.Groups
         private FrameLayout _frameLayout;
         private ManageGroupsFragment _fragment;
 
+        // Protected, so that the injector, which reads the fields the runtime type sees, also sets
+        // it for GroupSettingsActivity.
         [ServiceDependency]
-        private IMaintenanceService _maintenanceService;
+        protected IMaintenanceService _maintenanceService;
 
         #endregion
 
