@@ -169,18 +169,21 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Login
 
             if (setSelected)
             {
-                // The handler is detached while the selection is set in code so that it does not
-                // run and reload the fields a second time.
-                _apiEnvironmentSpinner.ItemSelected -= ApiEnvironmentSpinner_ItemSelected;
                 // The environment ID is used as the spinner position, so IDs must equal list
                 // indices for the right entry to show.
                 _apiEnvironmentSpinner.SetSelection(_selectedApiEnvironment.ID, true);
-                _apiEnvironmentSpinner.ItemSelected += ApiEnvironmentSpinner_ItemSelected;
             }
         }
 
         private void ApiEnvironmentSpinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
+            // The spinner reports the selection set in code later, and the entry already shown
+            // keeps its addresses (the saved ones).
+            if (e.Position == _selectedApiEnvironment.ID)
+            {
+                return;
+            }
+
             // Switching environments drops any unsaved text in the fields and shows the stored
             // addresses of the chosen entry.
             _selectedApiEnvironment = _apiEnvironmentList[e.Position];
