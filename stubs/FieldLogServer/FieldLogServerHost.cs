@@ -64,6 +64,9 @@ namespace FieldLogServer
             var blobEndpoint = (config["BlobEndpoint"] ?? $"http://127.0.0.1:10000/{DevStorageAccount}").TrimEnd('/');
 
             identity.Map(app);
+            // The sign-in server's pages for a forgotten user name or password, opened from the app's login screen.
+            app.MapGet("/Account/ForgotUsername", () => ReportPage("Forgot User Name", "<p>Ask your administrator for your user name.</p>"));
+            app.MapGet("/Account/ForgotPassword", () => ReportPage("Forgot Password", "<p>Ask your administrator to reset your password.</p>"));
             MapOutsideServices(app, store);
 
             // Every API call but the product check and the update checks needs a signed-in user.

@@ -7,6 +7,7 @@ using CALBETOR.Mobile.FL.Android.Activities.AbstractActivities;
 using CALBETOR.Mobile.FL.Android.Activities.Common;
 using CALBETOR.Mobile.FL.Android.Activities.Navigation;
 using CALBETOR.Mobile.FL.Android.Fragments.Login;
+using CALBETOR.Mobile.FL.Android.Services.Preferences;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 using Uri = Android.Net.Uri;
 
@@ -14,7 +15,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Login
 {
     /// <summary>
     /// Sign-in. Seven taps on the logo open the environment switcher in its place; the forgot
-    /// login choices open their addresses.
+    /// login choices open their pages on the sign-in server.
     /// </summary>
     [Activity(Label = "@string/app_name")]
     public class LoginActivity : BaseActivity
@@ -25,6 +26,9 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Login
         private FrameLayout _frameLayout;
         private LoginFragment _loginFragment;
         private EnvironmentSwitcherFragment _environmentSwitcherFragment;
+
+        [ServiceDependency]
+        private IPreferenceService _preferenceService;
 
         #endregion
 
@@ -112,11 +116,12 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Login
             SupportFragmentManager.BeginTransaction().Replace(_frameLayout.Id, _environmentSwitcherFragment, nameof(EnvironmentSwitcherFragment)).Commit();
         }
 
-        private void LoginFragment_OnForgotLoginClick(object sender, string address)
+        private void LoginFragment_OnForgotLoginClick(object sender, string page)
         {
-            if (!string.IsNullOrWhiteSpace(address))
+            // The page is on the sign-in server of the current environment.
+            if (!string.IsNullOrWhiteSpace(page))
             {
-                StartActivity(new Intent(Intent.ActionView, Uri.Parse(address)));
+                StartActivity(new Intent(Intent.ActionView, Uri.Parse(_preferenceService.GetApiEnvironment().AuthApi.TrimEnd('/') + "/" + page)));
             }
         }
 
