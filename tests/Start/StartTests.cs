@@ -73,12 +73,14 @@ namespace CALBETOR.Tests.Start
             Assert.Contains("message: " + Android.App.Application.Context.GetString(Resource.String.er_unable_to_sync), screen);
             Assert.StartsWith("activity: LoginActivity", device.Execute("dialog positive"));
 
+            // The server is back on its address and store; the user signs in again.
             var server = await FieldLogServerHost.StartAsync(url, Store.DataDirectory);
             device.Execute("type editTextUsername " + FieldUser);
             device.Execute("type editTextPassword " + FieldUserPassword);
             Assert.Contains("dialog: GenericDialogFragment", device.Execute("tap buttonSignIn"));
             Assert.Contains("fragments: DashboardFragment", device.Execute("dialog positive"));
 
+            // The restarted app and server end here; the session's end takes the first ones.
             TinyIoCContainer.Current.Resolve<ISyncService>().Terminate();
             device.Stop();
             await server.StopAsync();
