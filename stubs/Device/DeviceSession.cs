@@ -468,6 +468,9 @@ namespace Device
                 case ViewPager _:
                     Select(name, n);
                     return;
+                case AutoCompleteTextView a:
+                    if (!a.PickSuggestion(n)) throw new DeviceError(name + " offers " + a.SuggestionCount + " suggestions");
+                    return;
                 case ViewGroup g:
                     var shown = g.Children.Where(x => x.Visibility == ViewStates.Visible).ToList();
                     if (n < 0 || n >= shown.Count) throw new DeviceError(name + " shows " + shown.Count + " items");

@@ -124,6 +124,11 @@ namespace Device
                 case AbsSpinner s:
                     DescribeOptions(s, inner, sb);
                     return;
+                case AutoCompleteTextView a when a.HasFocus && a.Length() >= a.Threshold:
+                    // The drop-down under a focused auto-complete field: its adapter's suggestions.
+                    for (int i = 0; i < a.SuggestionCount; i++)
+                        Row(sb, inner, "#" + i, a.Adapter.GetView(i, null, a.Parent as ViewGroup));
+                    return;
                 case AdapterView list:
                     for (int i = 0; i < list.Count; i++)
                         Row(sb, inner, "#" + i, list.GetRowView(i));

@@ -42,7 +42,7 @@ namespace Android.Widget
         public bool PickSuggestion(int position)
         {
             if (adapter == null || position < 0 || position >= adapter.Count) return false;
-            var view = adapter.GetView(position, null, null);
+            var view = adapter.GetView(position, null, Parent as ViewGroup);
             ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, view, position, adapter.GetItemId(position)));
             return true;
         }

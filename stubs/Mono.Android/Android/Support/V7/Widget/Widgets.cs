@@ -2,7 +2,7 @@
 // AppCompatAutoCompleteTextView, AppCompatImageButton, CardView) of the support library binding, written from the app's
 // callers. Text typed into a search view's text field raises QueryTextChange; the keyboard's search
 // action submits the query; the auto-complete field filters its adapter as text is typed, and the
-// host picks a suggestion with PickSuggestion.
+// host picks a suggestion with PickSuggestion (AutoCompleteTextView's).
 using System;
 using Android.Content;
 using Android.Content.Res;
@@ -14,55 +14,18 @@ using Android.Widget;
 
 namespace Android.Support.V7.Widget
 {
-    public class AppCompatAutoCompleteTextView : EditText
+    public class AppCompatAutoCompleteTextView : AutoCompleteTextView
     {
-        private IListAdapter _adapter;
-
         public AppCompatAutoCompleteTextView(Context context) : base(context)
         {
-            TextChanged += (sender, args) => PerformFiltering();
         }
 
         public AppCompatAutoCompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
-            TextChanged += (sender, args) => PerformFiltering();
         }
 
         protected AppCompatAutoCompleteTextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
-        }
-
-        public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
-
-        public int Threshold { get; set; } = 2;
-
-        public IListAdapter Adapter
-        {
-            get => _adapter;
-            set => _adapter = value;
-        }
-
-        /// <summary>
-        /// Host-facing: taps suggestion N of the drop-down list, as the list reports the click.
-        /// </summary>
-        public bool PickSuggestion(int position)
-        {
-            if (_adapter == null || position < 0 || position >= _adapter.Count)
-            {
-                return false;
-            }
-
-            var view = _adapter.GetView(position, null, Parent as ViewGroup);
-            ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, view, position, _adapter.GetItemId(position)));
-            return true;
-        }
-
-        private void PerformFiltering()
-        {
-            if (_adapter is IFilterable filterable && (Text ?? string.Empty).Length >= Threshold)
-            {
-                filterable.Filter.InvokeFilter(Text);
-            }
         }
     }
 
