@@ -212,6 +212,10 @@ namespace Device
                     case AbsSpinner s:
                         value = Quote(RowText(s.SelectedView));
                         break;
+                    case TextInputLayout til when !string.IsNullOrEmpty(til.Hint) || !string.IsNullOrEmpty(til.Error):
+                        // A field's label in a row, and its error when one shows.
+                        value = Quote(til.Hint ?? "") + (string.IsNullOrEmpty(til.Error) ? "" : " error=" + Quote(til.Error));
+                        break;
                     default:
                         if (name != null && v.HasClickHandler) value = "[tap]";
                         break;
