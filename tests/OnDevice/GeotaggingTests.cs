@@ -41,6 +41,8 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Contains("fragments: GeotaggingCriteriaFragment", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Geotag Report\"").Groups[1].Value));
             Device.Execute("tap geotaggingCriteria_fieldJob");
             Device.Execute("item view_expandable_progressable_list_exl 1 0");
+            // Without dates the report does not open: the date fields say they are required.
+            Assert.Contains("hint=\"Start Date *\" error=\"Required\"", Device.Execute("tap geotaggingCriteria_OpenReportButton"));
             Device.Execute("tap geotaggingCriteria_fieldStartDate");
             Device.Execute("dialog positive");
             Device.Execute("tap geotaggingCriteria_fieldEndDate");

@@ -31,6 +31,8 @@ namespace CALBETOR.Tests.OnDevice
             Device.Execute("item view_expandable_progressable_list_exl 1");
             Device.Execute("item view_expandable_progressable_list_exl 1 2");
             Assert.Contains("activity: PurchaseOrderItemDetailsActivity", Device.Execute("tap btnNext"));
+            // Done with a blank quantity stays on the details, the field saying it is required.
+            Assert.Contains("\"Quantity *\" error=\"Required\"", Device.Execute("tap addPOItemDetailsDoneButton"));
             Device.Execute("type edit_text_amount 20");
             Device.Execute("type edit_text_unit_cost 12.5");
             Assert.Contains("TextInputEditText \"250.00\"", Device.Execute("tap addPOItemDetailsDoneButton"));

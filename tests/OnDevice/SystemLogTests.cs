@@ -11,14 +11,26 @@ namespace CALBETOR.Tests.OnDevice
         {
             var dashboard = SignInToDashboard(FieldUser, FieldUserPassword);
 
-            // An empty weather record is refused, and the refusal goes to the system log.
+            // The screen refuses an empty weather form with its own message; a record the rules refuse (conditions
+            // over 500 characters) is not saved, and the refusal goes to the system log.
             Device.Execute("item frag_dashboard_rv " + Regex.Match(dashboard, "#(\\d+) text_title=\"Weather\"").Groups[1].Value);
+            var screen = Device.Execute("tap weatherSaveButton");
+            Assert.Contains("toast: Some weather fields are missing or invalid.", screen);
+            Assert.Contains("hint=\"Conditions *\" error=\"Required\"", screen);
+            Device.Execute("tap weatherJobFormField");
+            Device.Execute("item view_expandable_progressable_list_exl 1 0");
+            Device.Execute("tap WeatherDateFormField");
+            Device.Execute("date 2026-12-10");
+            Device.Execute("tap WeatherTimeFormField");
+            Device.Execute("time 08:00");
+            Device.Execute("type WeatherConditionsFormField " + new string('x', 501));
             Assert.Contains("toast: The weather record could not be saved.", Device.Execute("tap weatherSaveButton"));
 
             Assert.Contains("dialog: AccessSystemLogDialogFragment", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"System Log\"").Groups[1].Value));
             Device.Execute("type dialog_frag_ff_et 9999");
-            // A wrong PIN keeps the PIN dialog up.
-            var screen = Device.Execute("dialog positive");
+            // A wrong PIN keeps the PIN dialog up and says so on the field.
+            screen = Device.Execute("dialog positive");
+            Assert.Contains("error=\"The PIN is not correct.\"", screen);
             Assert.DoesNotContain("fragments: ViewSystemLogFragment", screen);
             Assert.Contains("dialog: AccessSystemLogDialogFragment", screen);
 
