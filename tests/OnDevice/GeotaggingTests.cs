@@ -54,6 +54,18 @@ namespace CALBETOR.Tests.OnDevice
 
             var map = ((MapView)((ViewGroup)AndroidHost.CurrentActivity.FindViewById(Resource.Id.fsiandroidlib_geotagging_map_fragment)).GetChildAt(0)).Map;
             Assert.Contains(map.Markers, m => Math.Abs(m.Position.Latitude - 40.7510) < 1e-9 && Math.Abs(m.Position.Longitude + 73.9970) < 1e-9);
+
+            // The job location screen's address search lists a seeded address; picking it and locking moves the job.
+            Device.Execute("back");
+            Device.Execute("tap geotaggingCriteria_setLocationButton");
+            Device.Execute("tap locationEditButton");
+            Assert.Contains("\"233 S Wacker Dr, Chicago, IL 60606, USA\"", Device.Execute("type search_src_text Wacker"));
+            Device.Execute("item search_src_text 0");
+            Assert.Contains("toast: The job location is locked.", Device.Execute("tap locationLockButton"));
+            using (var db = DeviceDatabase())
+            {
+                Assert.Equal("41.8789", db.ExecuteScalar<string>("select JobLatitude from JobLocation where trim(JobNo) = '1001'"));
+            }
         }
     }
 }
