@@ -41,6 +41,8 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Contains("fragments: GeotaggingCriteriaFragment", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Geotag Report\"").Groups[1].Value));
             Device.Execute("tap geotaggingCriteria_fieldJob");
             Device.Execute("item view_expandable_progressable_list_exl 1 0");
+            // Without dates the report does not open: the date fields say they are required.
+            Assert.Contains("hint=\"Start Date *\" error=\"Required\"", Device.Execute("tap geotaggingCriteria_OpenReportButton"));
             Device.Execute("tap geotaggingCriteria_fieldStartDate");
             Device.Execute("dialog positive");
             Device.Execute("tap geotaggingCriteria_fieldEndDate");
@@ -52,6 +54,18 @@ namespace CALBETOR.Tests.OnDevice
 
             var map = ((MapView)((ViewGroup)AndroidHost.CurrentActivity.FindViewById(Resource.Id.fsiandroidlib_geotagging_map_fragment)).GetChildAt(0)).Map;
             Assert.Contains(map.Markers, m => Math.Abs(m.Position.Latitude - 40.7510) < 1e-9 && Math.Abs(m.Position.Longitude + 73.9970) < 1e-9);
+
+            // The job location screen's address search lists a seeded address; picking it and locking moves the job.
+            Device.Execute("back");
+            Device.Execute("tap geotaggingCriteria_setLocationButton");
+            Device.Execute("tap locationEditButton");
+            Assert.Contains("\"233 S Wacker Dr, Chicago, IL 60606, USA\"", Device.Execute("type search_src_text Wacker"));
+            Device.Execute("item search_src_text 0");
+            Assert.Contains("toast: The job location is locked.", Device.Execute("tap locationLockButton"));
+            using (var db = DeviceDatabase())
+            {
+                Assert.Equal("41.8789", db.ExecuteScalar<string>("select JobLatitude from JobLocation where trim(JobNo) = '1001'"));
+            }
         }
     }
 }
