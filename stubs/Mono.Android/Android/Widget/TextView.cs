@@ -1,5 +1,5 @@
-// Stand-in for Android.Widget.TextView / EditText / Button of Mono.Android: text is kept, input filters run on every change,
-// and TextChanged/AfterTextChanged are raised as on a device.
+// Stand-in for Android.Widget.TextView / EditText / Button of Mono.Android: text is kept, input filters run on every change
+// (setText's against an empty dest), and TextChanged/AfterTextChanged are raised as on a device.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -34,7 +34,7 @@ namespace Android.Widget
         public virtual string Text
         {
             get => editable.ToString();
-            set => ReplaceText(0, editable.Length(), value ?? string.Empty, true);
+            set => ReplaceText(0, editable.Length(), value ?? string.Empty, true, true);
         }
 
         public virtual ICharSequence TextFormatted
@@ -59,14 +59,18 @@ namespace Android.Widget
         public int SelectionStart { get; protected set; }
         public int SelectionEnd { get; protected set; }
 
-        /// <summary>Replaces text[start, end) with value: filters run, then the watchers and events are told.</summary>
-        protected void ReplaceText(int start, int end, string value, bool moveCursorToEnd)
+        /// <summary>
+        /// Replaces text[start, end) with value: filters run, then the watchers and events are told. Text set by code
+        /// (setText) is filtered against an empty dest (0, 0), as Android does; an edit against the text it changes.
+        /// </summary>
+        protected void ReplaceText(int start, int end, string value, bool moveCursorToEnd, bool setText = false)
         {
             var before = editable.ToString();
             var filtered = (ICharSequence)new Java.Lang.String(value);
             foreach (var f in editable.GetFilters())
             {
-                var r = f.FilterFormatted(filtered, 0, filtered.Length(), editable, start, end);
+                var r = setText ? f.FilterFormatted(filtered, 0, filtered.Length(), new SpannableStringBuilder(), 0, 0)
+                                : f.FilterFormatted(filtered, 0, filtered.Length(), editable, start, end);
                 if (r != null) filtered = r;
             }
             var inserted = filtered.ToString();
