@@ -22,6 +22,7 @@ namespace Android.App
         static long seq;
         static int running;
         static readonly List<Task> tracked = new List<Task>();
+        static readonly List<Action> layouts = new List<Action>();
         static Thread uiThread;
         static UiSynchronizationContext uiContext;
         static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
@@ -64,6 +65,14 @@ namespace Android.App
                         {
                             queue.Remove(first);
                             next = first;
+                            running++;
+                        }
+                        else if (layouts.Count > 0 && uiContext.Outstanding == 0 && tracked.Count == 0)
+                        {
+                            // The frame that follows the work: the layout pass runs what asked for it.
+                            var pass = layouts.ToArray();
+                            layouts.Clear();
+                            next = new Message { Action = () => { foreach (var a in pass) a(); } };
                             running++;
                         }
                         else
@@ -118,6 +127,17 @@ namespace Android.App
             }
         }
 
+        /// <summary>Runs an action at the next layout pass: once the UI thread and the app's pending work are idle.</summary>
+        public static void PostLayout(Action action)
+        {
+            EnsureUiThread();
+            lock (queueGate)
+            {
+                layouts.Add(action);
+                Monitor.PulseAll(queueGate);
+            }
+        }
+
         /// <summary>Drops every queued action (a new session starts with an empty queue).</summary>
         static void ClearQueue()
         {
@@ -125,6 +145,7 @@ namespace Android.App
             {
                 queue.Clear();
                 tracked.Clear();
+                layouts.Clear();
                 Monitor.PulseAll(queueGate);
             }
             // Async work the last session left running counts against its own context, not the new one's.
@@ -178,8 +199,8 @@ namespace Android.App
         }
 
         /// <summary>
-        /// Waits until the UI queue holds no work due within the horizon, nothing runs on it, and no async void
-        /// started on it or tracked task is pending. Returns false if that did not happen within the timeout.
+        /// Waits until the UI queue holds no work due within the horizon, nothing runs on it, no async void
+        /// started on it or tracked task is pending, and no layout pass is due. Returns false if that did not happen within the timeout.
         /// </summary>
         public static bool WaitIdle(int timeoutMillis = 30000, int delayedHorizonMillis = 5000)
         {
@@ -192,7 +213,7 @@ namespace Android.App
                 while (true)
                 {
                     var now = clock.ElapsedMilliseconds;
-                    var busy = running > 0 || uiContext.Outstanding > 0 || tracked.Count > 0 ||
+                    var busy = running > 0 || uiContext.Outstanding > 0 || tracked.Count > 0 || layouts.Count > 0 ||
                                queue.Any(m => m.Due <= now + delayedHorizonMillis);
                     if (!busy)
                     {

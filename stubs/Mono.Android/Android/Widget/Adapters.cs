@@ -344,7 +344,8 @@ namespace Android.Widget
 
     /// <summary>
     /// As on a device, a selection change (a new adapter selects its first item; SetSelection) is reported to the listeners
-    /// once, on the UI thread right after the change, and only if it differs from the last one reported.
+    /// once, at the layout pass that follows (when the UI thread and the app's pending work are idle), and only if it
+    /// differs from the last one reported.
     /// </summary>
     public abstract class AbsSpinner : AdapterView<ISpinnerAdapter>
     {
@@ -389,7 +390,7 @@ namespace Android.Widget
             RebuildSelectedView();
             if (checkPosted) return;
             checkPosted = true;
-            Android.App.AndroidHost.Post(() =>
+            Android.App.AndroidHost.PostLayout(() =>
             {
                 checkPosted = false;
                 if (selected == lastNotified) return;
