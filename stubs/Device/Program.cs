@@ -1,6 +1,6 @@
 // The stand-in device's console: starts the app on a DeviceSession and reads typed commands on standard input,
 // one a line, printing the screen after each (see DeviceSession for the commands).
-//   dotnet run --project stubs/Device -- [--data DIR] [--app PATH]
+//   dotnet run --project stubs/Device -- [--data DIR] [--app PATH] [--locale NAME]   (the device's locale, en-US unless named)
 using System;
 using System.IO;
 
@@ -21,8 +21,9 @@ namespace Device
                 {
                     case "--data" when i + 1 < args.Length: dataDir = args[++i]; break;
                     case "--app" when i + 1 < args.Length: appPath = args[++i]; break;
+                    case "--locale" when i + 1 < args.Length: Android.App.AndroidHost.Device.Locale = args[++i]; break;
                     default:
-                        Console.Error.WriteLine("usage: Device [--data DIR] [--app PATH]");
+                        Console.Error.WriteLine("usage: Device [--data DIR] [--app PATH] [--locale NAME]");
                         return 2;
                 }
             }

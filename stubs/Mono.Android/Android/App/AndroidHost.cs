@@ -116,8 +116,12 @@ namespace Android.App
         public static Application CreateApplication()
         {
             var type = Manifest.ApplicationType ?? typeof(Application);
+            // The process takes the device's locale, as Mono.Android sets the current and UI culture from it.
+            var culture = System.Globalization.CultureInfo.GetCultureInfo(Device.Locale);
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = culture;
             return Run(() =>
             {
+                System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.CurrentUICulture = culture;
                 var app = (Application)CreateInstance(type);
                 ApplicationInstance = app;
                 app.OnCreate();

@@ -97,6 +97,9 @@ namespace Android.App
         /// <summary>The clock setting: 24-hour or 12-hour.</summary>
         public bool Use24HourFormat { get; set; }
 
+        /// <summary>The language and region setting (a culture name); the app's process runs in it from its start.</summary>
+        public string Locale { get; set; } = "en-US";
+
         public bool IsGranted(string permission) { lock (gate) return !denied.Contains(permission); }
         public void Grant(string permission) { lock (gate) denied.Remove(permission); }
         public void Deny(string permission) { lock (gate) denied.Add(permission); }
