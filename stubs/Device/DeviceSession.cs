@@ -256,8 +256,15 @@ namespace Device
                     Need(a, 2, "select ID N");
                     return () => Select(a[0], Int(a[1]));
                 case "item":
-                    Need(a, 2, "item ID N [CHILD]");
-                    return () => Item(a[0], Int(a[1]), a.Length > 2 ? a[2] : null, notes);
+                    Need(a, 2, "item ID N [CHILD [VIEWID]]");
+                    return () => Item(a[0], Int(a[1]), a.Length > 2 ? a[2] : null, a.Length > 3 ? a[3] : null, notes);
+                case "drag":
+                    Need(a, 3, "drag LIST FROM TO");
+                    return () => Drag(a[0], Int(a[1]), Int(a[2]));
+                case "swipe":
+                    Need(a, 2, "swipe LIST N [left|right]");
+                    var direction = a.Length > 2 && a[2] == "right" ? Android.Support.V7.Widget.Helper.ItemTouchHelper.Right : Android.Support.V7.Widget.Helper.ItemTouchHelper.Left;
+                    return () => Swipe(a[0], Int(a[1]), direction);
                 case "longtap":
                     Need(a, 1, "longtap ID [N]");
                     return () => LongTap(a[0], a.Length > 1 ? Int(a[1]) : (int?)null, notes);
@@ -298,7 +305,7 @@ namespace Device
                     var on = a[0] == "on";
                     return () => AndroidHost.Device.NetworkOn = on;
                 default:
-                    throw new DeviceError("unknown command '" + verb + "' (screen, tap, type, check, select, item, longtap, menu, back, dialog, date, time, pick, location, draw, network, wait, quit)");
+                    throw new DeviceError("unknown command '" + verb + "' (screen, tap, type, check, select, item, drag, swipe, longtap, menu, back, dialog, date, time, pick, location, draw, network, wait, quit)");
             }
         }
 
@@ -430,7 +437,7 @@ namespace Device
             }
         }
 
-        void Item(string name, int n, string child, List<string> notes)
+        void Item(string name, int n, string child, string childView, List<string> notes)
         {
             var view = FindView(name);
             if (!view.Enabled) throw new DeviceError(name + " is disabled");
@@ -445,6 +452,7 @@ namespace Device
                         if (!e.IsGroupExpanded(n)) throw new DeviceError("group " + n + " of " + name + " is not open");
                         var children = e.ExpandableListAdapter.GetChildrenCount(n);
                         if (c < 0 || c >= children) throw new DeviceError("group " + n + " of " + name + " has " + children + " children");
+                        if (childView != null) { Tap(FindIn(e.GetChildRowView(n, c), childView, name + " #" + n + "/" + c), childView, notes); return; }
                         // The listener's answer (handled or not) is the app's business: the tap was made.
                         e.PerformChildClick(n, c);
                         return;
@@ -476,6 +484,24 @@ namespace Device
                 default:
                     throw new DeviceError(name + " has no items (" + view.GetType().Name + ")");
             }
+        }
+
+        /// <summary>A finger holding an item of a list and moving it over the others to another place (ItemTouchHelper).</summary>
+        static void Drag(string name, int from, int to)
+        {
+            if (!(FindView(name) is RecyclerView r)) throw new DeviceError(name + " is not a recycler list");
+            var count = r.GetAdapter()?.ItemCount ?? 0;
+            if (from < 0 || from >= count || to < 0 || to >= count) throw new DeviceError(name + " has " + count + " items");
+            if (!r.PerformDrag(from, to)) throw new DeviceError("the items of " + name + " cannot be dragged");
+        }
+
+        /// <summary>A finger swiping an item of a list sideways (ItemTouchHelper).</summary>
+        static void Swipe(string name, int n, int direction)
+        {
+            if (!(FindView(name) is RecyclerView r)) throw new DeviceError(name + " is not a recycler list");
+            var count = r.GetAdapter()?.ItemCount ?? 0;
+            if (n < 0 || n >= count) throw new DeviceError(name + " has " + count + " items");
+            if (!r.PerformSwipe(n, direction)) throw new DeviceError("item " + n + " of " + name + " cannot be swiped that way");
         }
 
         void LongTap(string name, int? n, List<string> notes)
@@ -608,11 +634,16 @@ namespace Device
             return AndroidHost.ShowingDialogs.Where(d => d.OwnerActivity == null || d.OwnerActivity == top || d.OwnerActivity.IsDestroyed).ToList();
         }
 
-        /// <summary>The view a touch can reach: on the top dialog when one shows, else on the current activity.</summary>
+        /// <summary>
+        /// The view a touch can reach: on the top dialog when one shows, else on the current activity. ID#N names the
+        /// N-th (from 0) view of that id on screen, top to bottom, rows of lists included (in a list, row N's).
+        /// </summary>
         static View FindView(string name)
         {
             RequireNoOverlay();
-            var id = ResolveId(name);
+            var hash = name.LastIndexOf('#');
+            var index = hash > 0 ? Int(name.Substring(hash + 1)) : -1;
+            var id = ResolveId(hash > 0 ? name.Substring(0, hash) : name);
             var dialog = CurrentDialogs().LastOrDefault();
             View root;
             string where;
@@ -630,6 +661,12 @@ namespace Device
             // An open drawer covers the content: touches reach the drawer only.
             var drawer = Visible(root, false).OfType<DrawerLayout>().FirstOrDefault(d => OpenDrawerGravity(d) != 0);
             var reachable = drawer == null ? new[] { root } : drawer.Children.Skip(1).ToArray();
+            if (index >= 0)
+            {
+                var all = reachable.SelectMany(r => Visible(r, true)).Where(v => v.Id == id).ToList();
+                if (index < all.Count) return all[index];
+                throw new DeviceError(name + ": " + all.Count + " such views show on " + where);
+            }
             var found = reachable.SelectMany(r => Visible(r, false)).FirstOrDefault(v => v.Id == id) ??
                         reachable.SelectMany(r => Visible(r, true)).FirstOrDefault(v => v.Id == id);
             if (found != null) return found;
