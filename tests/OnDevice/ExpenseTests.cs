@@ -12,8 +12,8 @@ using TimecardImage = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cloud
 namespace CALBETOR.Tests.OnDevice
 {
     /// <summary>
-    /// The field user adds an expense on the expense screen (date, employee, category, job, phase, cost code, amount,
-    /// description, payment type and, when the storage emulator answers, a receipt picked from the gallery), saves it,
+    /// The field user adds a mileage expense on the expense screen (date, employee, category, job, phase, cost code, miles,
+    /// description and, when the storage emulator answers, a receipt picked from the gallery), saves it,
     /// submits it and the submit syncs it to the server.
     /// </summary>
     public class ExpenseTests : AppSession
@@ -38,13 +38,13 @@ namespace CALBETOR.Tests.OnDevice
                 Device.Execute("tap expenseTrackingFragment_date_formFieldEditText");
                 Device.Execute("date 2026-12-10");
                 PickFromList("expenseTrackingFragment_employee_formFieldEditText", 1, "200 - Diaz, Frank");
-                PickFromList("expenseTrackingFragment_expenseCategory_formFieldEditText", 0, "Meals");
+                PickFromList("expenseTrackingFragment_expenseCategory_formFieldEditText", 1, "Mileage");
                 PickFromList("expenseTrackingFragment_job_formFieldEditText", 0, "1001 - Main Street Office");
                 PickFromList("expenseTrackingFragment_phase_formFieldEditText", 0, "01 - General Conditions");
                 PickFromList("expenseTrackingFragment_costCode_formFieldEditText", 0, "100 - Labor");
-                Device.Execute("type expenseTrackingFragment_amount_formFieldEditText 23.45");
-                Device.Execute("type expenseTrackingFragment_description_formFieldEditText Lunch with crew");
-                PickFromList("expenseTrackingFragment_paymentType_formFieldEditText", 0, "Company card");
+                // The amount is the category's rate per mile times the miles: 42.5 x $0.67.
+                Device.Execute("type expenseTrackingFragment_miles_formFieldEditText 42.5");
+                Device.Execute("type expenseTrackingFragment_description_formFieldEditText Drive to site");
 
                 if (azurite)
                 {
@@ -77,7 +77,7 @@ namespace CALBETOR.Tests.OnDevice
                 using (var db = DeviceDatabase())
                 {
                     expense = db.Table<Timecard>().Where(t => t.TimecardType == 2).ToList().Single();
-                    Assert.Equal(23.45m, expense.Amount);
+                    Assert.Equal(28.48m, expense.Amount);
                     Assert.Equal("1001", expense.JobNo.Trim());
                     Assert.Equal("200", expense.EmployeeNo);
                     Assert.Equal(new DateTime(2026, 12, 10), expense.TimecardDate);
@@ -92,9 +92,9 @@ namespace CALBETOR.Tests.OnDevice
                 // On the server: the same time card, and the receipt's record.
                 var row = Store.Rows("Timecard").Single(r => (string)r["ID"] == expense.ID);
                 Assert.Equal(2, (int)row["TimecardType"]);
-                Assert.Equal(23.45m, (decimal)row["Amount"]);
-                Assert.Equal("Lunch with crew", (string)row["TCDescription"]);
-                Assert.Equal(1, (int)row["ExpenseCategoryID"]);
+                Assert.Equal(28.48m, (decimal)row["Amount"]);
+                Assert.Equal("Drive to site", (string)row["TCDescription"]);
+                Assert.Equal(2, (int)row["ExpenseCategoryID"]);
                 if (azurite)
                 {
                     Assert.Contains(Store.Rows("TimecardImage"), r => (string)r["ID"] == image.ID);

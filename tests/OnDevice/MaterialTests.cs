@@ -25,20 +25,23 @@ namespace CALBETOR.Tests.OnDevice
                 Device.Execute("item view_expandable_progressable_list_exl 1 " + row);
             }
 
-            // The multi-item list: open All, tick the concrete, then give its quantity.
+            // The multi-item list: open All, tick the concrete and the lumber, then give each row its quantity.
             Assert.Contains("activity: MaterialItemSelectionActivity", Device.Execute("tap items_field"));
             Device.Execute("item view_expandable_progressable_list_exl 1");
             Device.Execute("item view_expandable_progressable_list_exl 1 0");
+            Device.Execute("item view_expandable_progressable_list_exl 1 1");
             Assert.Contains("fragments: MaterialItemValidationFragment", Device.Execute("tap btnNext"));
-            Device.Execute("type edit_text_quantity 12");
-            Assert.Contains("\"CONC-3000 - Concrete 3000 PSI 12.0 CY", Device.Execute("tap doneButton"));
+            Device.Execute("type edit_text_quantity#0 12");
+            Device.Execute("type edit_text_quantity#1 40");
+            Assert.Contains("\"Multiple (2 items)\"", Device.Execute("tap doneButton"));
             var screen = Device.Execute("tap material_btn_save");
             Assert.Contains("toast: Material saved.", screen);
 
             using (var db = DeviceDatabase())
             {
                 var header = db.Table<MaterialHeader>().Single();
-                var item = db.Table<MaterialItem>().Single();
+                var item = db.Table<MaterialItem>().ToList().OrderBy(i => i.ItemNo).First();
+                Assert.Equal(40m, db.Table<MaterialItem>().ToList().Single(i => i.ItemNo.Trim() == "LUMBER-2X4").Quantity);
                 Assert.Equal(("V", "V100", "1001", "01", "200", new System.DateTime(2026, 12, 10)), (header.CategoryNo, header.FromNo.Trim(), header.JobNo.Trim(), header.ToPhaseNo, header.ToCostCodeNo.Trim(), header.MaterialDate));
                 Assert.Equal((header.ID, "CONC-3000", 12m, "CY"), (item.MaterialHeaderRecordID, item.ItemNo.Trim(), item.Quantity, item.UnitNo.Trim()));
             }
@@ -51,7 +54,7 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView 15"));
 
             var headerOnServer = Store.Rows("MaterialHeader").Single();
-            var itemOnServer = Store.Rows("MaterialItem").Single();
+            var itemOnServer = Store.Rows("MaterialItem").Single(r => ((string)r["ItemNo"]).Trim() == "CONC-3000");
             Assert.Equal(("V100", "1001", true), (((string)headerOnServer["FromNo"]).Trim(), ((string)headerOnServer["JobNo"]).Trim(), (bool)headerOnServer["IsSubmitted"]));
             Assert.Equal(((string)headerOnServer["ID"], "CONC-3000", 12m), ((string)itemOnServer["MaterialHeaderRecordID"], ((string)itemOnServer["ItemNo"]).Trim(), (decimal)itemOnServer["Quantity"]));
         }

@@ -33,6 +33,9 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Contains("activity: PurchaseOrderItemDetailsActivity", Device.Execute("tap btnNext"));
             Device.Execute("type edit_text_amount 20");
             Device.Execute("type edit_text_unit_cost 12.5");
+            // Picking the unit keeps the unit cost typed before it.
+            Device.Execute("tap edit_text_unit_of_measure");
+            Device.Execute("item view_expandable_progressable_list_exl 1 0");
             Assert.Contains("TextInputEditText \"250.00\"", Device.Execute("tap addPOItemDetailsDoneButton"));
             Assert.Contains("toast: Purchase order saved.", Device.Execute("tap button_save"));
 
