@@ -200,7 +200,8 @@ namespace Android.App
 
         /// <summary>
         /// Waits until the UI queue holds no work due within the horizon, nothing runs on it, no async void
-        /// started on it or tracked task is pending, and no layout pass is due. Returns false if that did not happen within the timeout.
+        /// started on it or tracked task is pending, and no layout pass is due. Returns false if that did not
+        /// happen within the timeout.
         /// </summary>
         public static bool WaitIdle(int timeoutMillis = 30000, int delayedHorizonMillis = 5000)
         {
