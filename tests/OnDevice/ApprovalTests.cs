@@ -23,7 +23,7 @@ namespace CALBETOR.Tests.OnDevice
         {
             // The field user (employee 200, a member of the approval group) enters time cards of today on jobs 1001
             // and 1002, submits them and syncs.
-            SignInToDashboard(FieldUser, FieldUserPassword);
+            var dashboard = SignInToDashboard(FieldUser, FieldUserPassword);
             foreach (var job in new[] { 0, 1 })
             {
                 Device.Execute("menu home");
@@ -41,7 +41,7 @@ namespace CALBETOR.Tests.OnDevice
             }
             Device.Execute("menu home");
             Device.Execute("item expandableListView 1");
-            Device.Execute("item frag_dashboard_rv 11");
+            Device.Execute("item frag_dashboard_rv " + Regex.Match(dashboard, "#(\\d+) text_title=\"Submit Records\"").Groups[1].Value);
             Device.Execute("item rvSubmitMenu 0 submitItemCheckBox");
             Device.Execute("tap btnSubmit");
             Assert.Contains("toast: Records submitted.", Device.Execute("dialog positive"));

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using Xunit;
 
@@ -12,8 +13,8 @@ namespace CALBETOR.Tests.OnDevice
         [Fact]
         public void Equipment_use_is_saved_on_the_device_and_reaches_the_server_after_submit_and_sync()
         {
-            SignInToDashboard(FieldUser, FieldUserPassword);
-            Assert.Contains("fragments: EquipmentFragment", Device.Execute("item frag_dashboard_rv 4"));
+            var tile = Regex.Match(SignInToDashboard(FieldUser, FieldUserPassword), "#(\\d+) text_title=\"Equipment\"").Groups[1].Value;
+            Assert.Contains("fragments: EquipmentFragment", Device.Execute("item frag_dashboard_rv " + tile));
 
             Device.Execute("tap dateField");
             Device.Execute("date 2026-12-10");

@@ -16,13 +16,8 @@ namespace CALBETOR.Tests.OnDevice
         [Fact]
         public void Field_user_signs_the_unsigned_time_card_and_the_signature_reaches_the_server()
         {
-            // The company asks every employee to sign their time cards daily.
-            var setting = Store.Rows("CompanySetting").Single();
-            setting["TimecardSignatureMethod"] = 1;
-            setting["EmployeeSignatureMethod"] = 0;
-            Store.Upsert("CompanySetting", setting);
-
-            // The field user enters a time card of today on the Time Card screen, submits it and syncs.
+            // The seeded company asks the field crew to sign their time cards daily. The field user enters a time card
+            // of today on the Time Card screen, submits it and syncs.
             SignInToDashboard(FieldUser, FieldUserPassword);
             Device.Execute("item frag_dashboard_rv 0");
             foreach (var (field, row) in new[] { ("employeeFormField", 1), ("jobFormField", 0), ("phaseFormField", 0), ("costCodeFormField", 0) })
