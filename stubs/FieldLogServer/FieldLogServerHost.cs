@@ -534,9 +534,10 @@ namespace FieldLogServer
                     {
                         return null;
                     }
-                    return Math.Round(Miles(la, lo, jla, jlo), 2);
+                    return Miles(la, lo, jla, jlo);
                 }
-                var radius = (double?)jobLocation?["JobRadius"] ?? 0;
+                // The job's radius is in feet, as the app keeps it; distances are reported in miles.
+                var radius = ((double?)jobLocation?["JobRadius"] ?? 0) / 5280;
                 var clockIn = Distance((string)location?["ClockInLatitude"], (string)location?["ClockInLongitude"]);
                 var clockOut = Distance((string)location?["ClockOutLatitude"], (string)location?["ClockOutLongitude"]);
                 var inOutside = clockIn != null && clockIn > radius;
@@ -557,12 +558,12 @@ namespace FieldLogServer
                     ["IsClockedIn"] = timecard["StartTime"]?.Type == JTokenType.String && timecard["StopTime"]?.Type != JTokenType.String,
                     ["ClockInLatitude"] = location?["ClockInLatitude"],
                     ["ClockInLongitude"] = location?["ClockInLongitude"],
-                    ["ClockInDistanceFromJob"] = clockIn,
+                    ["ClockInDistanceFromJob"] = clockIn == null ? null : Math.Round(clockIn.Value, 2),
                     ["ClockInFlag"] = location?["ClockInFlag"],
                     ["IsClockInOutsideRadius"] = inOutside,
                     ["ClockOutLatitude"] = location?["ClockOutLatitude"],
                     ["ClockOutLongitude"] = location?["ClockOutLongitude"],
-                    ["ClockOutDistanceFromJob"] = clockOut,
+                    ["ClockOutDistanceFromJob"] = clockOut == null ? null : Math.Round(clockOut.Value, 2),
                     ["ClockOutFlag"] = location?["ClockOutFlag"],
                     ["IsClockOutOutsideRadius"] = outOutside,
                     ["employee_full_description"] = employee?["employee_full_description"]
