@@ -147,9 +147,12 @@ namespace FieldLogServer
                 {
                     row["RecordID"] = row["ID"];
                 }
+                // A resubmission is a time card the server holds as rejected that comes back fixed.
+                var resubmitted = ((bool?)row["IsResubmit"] ?? false) && !((bool?)row["IsRejection"] ?? false) &&
+                                  ((bool?)_store.Find(table, (string)row["ID"])?["IsRejection"] ?? false);
                 row["IsSynced"] = true;
                 _store.Upsert(table, row);
-                OnStored(table, row, user);
+                OnStored(table, row, user, resubmitted);
             }
 
             var pushedIds = new HashSet<string>(pushed.Select(r => (string)r["ID"]));
@@ -172,9 +175,10 @@ namespace FieldLogServer
         }
 
         /// <summary>
-        /// A time card sent for approval opens one vote for each approver of its approval group.
+        /// A time card sent for approval opens one vote for each approver of its approval group; a
+        /// resubmitted one opens its approvers' votes afresh with its new values.
         /// </summary>
-        private void OnStored(string table, JObject row, UserContext user)
+        private void OnStored(string table, JObject row, UserContext user, bool resubmitted)
         {
             if (string.Equals(table, "ApprovalGroupApprovalVote", StringComparison.OrdinalIgnoreCase))
             {
@@ -196,9 +200,10 @@ namespace FieldLogServer
             foreach (var approver in approvers)
             {
                 var approverId = int.Parse((string)approver["ID"]);
-                if (votes.Any(v => (string)v["TimecardRecordID"] == (string)row["RecordID"] &&
-                                   (int?)v["ApprovalGroupApproverID"] == approverId &&
-                                   (string)v["TimecardVersionGUID"] == (string)row["TimecardVersionGUID"]))
+                var openVote = votes.FirstOrDefault(v => (string)v["TimecardRecordID"] == (string)row["RecordID"] &&
+                                                         (int?)v["ApprovalGroupApproverID"] == approverId &&
+                                                         (string)v["TimecardVersionGUID"] == (string)row["TimecardVersionGUID"]);
+                if (openVote != null && !resubmitted)
                 {
                     continue;
                 }
@@ -215,14 +220,14 @@ namespace FieldLogServer
                     }
                 }
                 var now = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
-                vote["ID"] = Guid.NewGuid().ToString();
-                vote["ApprovalGroupApprovalVoteID"] = nextVoteId++;
+                vote["ID"] = openVote?["ID"] ?? Guid.NewGuid().ToString();
+                vote["ApprovalGroupApprovalVoteID"] = openVote?["ApprovalGroupApprovalVoteID"] ?? nextVoteId++;
                 vote["ClientRowID"] = user.ClientRowID;
                 vote["CompanyRowID"] = user.CompanyRowID;
                 vote["TimecardRecordID"] = row["RecordID"];
                 vote["ApprovalGroupID"] = groupId;
                 vote["ApprovalGroupApproverID"] = approverId;
-                vote["RecordID"] = Guid.NewGuid().ToString();
+                vote["RecordID"] = openVote?["RecordID"] ?? Guid.NewGuid().ToString();
                 vote["Status"] = 0;
                 vote["UserId"] = approver["UserID"];
                 vote["ApproverUsername"] = _store.Rows("Users").FirstOrDefault(u => (int?)u["UserID"] == (int?)approver["UserID"])?["UserName"];

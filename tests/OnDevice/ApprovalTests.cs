@@ -12,14 +12,14 @@ namespace CALBETOR.Tests.OnDevice
     /// Time card approvals as the users walk them on the device: the field user enters two time cards, submits and
     /// syncs them; the approver approves one and rejects the other with a note on the approvals screen, submits both
     /// on the review screen and the votes reach the server; the field user finds the rejected card among the
-    /// submitted ones.
+    /// submitted ones, fixes its hours and resubmits it, and the approver finds it again with the new hours.
     /// </summary>
     public class ApprovalTests : AppSession
     {
         private const string List = "view_expandable_progressable_list_exl";
 
         [Fact]
-        public void Approver_approves_one_time_card_and_rejects_another_and_the_field_user_sees_the_rejection()
+        public void Approver_rejects_a_time_card_and_sees_it_again_with_the_field_users_fix()
         {
             // The field user (employee 200, a member of the approval group) enters time cards of today on jobs 1001
             // and 1002, submits them and syncs.
@@ -61,7 +61,7 @@ namespace CALBETOR.Tests.OnDevice
             Device.Execute("item " + List + " " + Row(screen, "1002 - Lakeshore Parking Deck") + " checkBox");
             Device.Execute("tap fragment_viewTimeCardApprovals_button_open");
             Assert.Contains("dialog: RejectionNoteDialogLayout", Device.Execute("tap fragment_viewTimeCardApprovals_button_reject"));
-            Device.Execute("type RejectionNote Wrong job");
+            Device.Execute("type RejectionNote Seven hours");
             screen = Device.Execute("dialog positive");
             Assert.Contains("titleTextView=\"1002 - Lakeshore Parking Deck\" detailTextView=\"" + DateTime.Today.ToShortDateString() + " - " + DateTime.Today.ToString("ddd") + "\" hoursTextView=\"8.00 hrs\" statusTextView=\"Marked Rejected\"", screen);
 
@@ -89,7 +89,7 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Equal(approved, (byte)approvedVote["Status"]);
             Assert.Equal(Approver, (string)approvedVote["UpdatedBy"]);
             Assert.Equal(rejected, (byte)rejectedVote["Status"]);
-            Assert.Equal("Wrong job", (string)rejectedVote["EditNote"]);
+            Assert.Equal("Seven hours", (string)rejectedVote["EditNote"]);
 
             // The field user signs in again (the sign-in syncs) and opens the submitted time cards.
             do
@@ -105,6 +105,20 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Contains("fragments: ViewTimeCardRejectionsFragment", screen);
             Assert.Contains("ExpandableListView (1 groups)", screen);
             Assert.Contains("titleTextView=\"1002 - Lakeshore Parking Deck\"", screen);
+
+            // The field user fixes the hours and resubmits; the approver's vote opens again with the new hours.
+            Device.Execute("item " + List + " 0");
+            Assert.Contains("\"Note: Seven hours\"", Device.Execute("item " + List + " 0 0"));
+            Device.Execute("type etTimeCardApprovalEditHours 7");
+            Assert.Contains("message: Resubmit this time card?", Device.Execute("tap submit_button"));
+            Assert.Contains("toast: Time card resubmitted.", Device.Execute("dialog positive"));
+            rejectedVote = Store.Rows("ApprovalGroupApprovalVote").Single(v => (string)v["TimecardRecordID"] == rejectedId);
+            Assert.Equal((0, 7m), ((int)rejectedVote["Status"], (decimal)rejectedVote["Hours"]));
+
+            SignOut();
+            SignInToDashboard(Approver, ApproverPassword);
+            screen = Device.Execute("item frag_dashboard_rv 3 card_view_dashboard_item_card_foreground");
+            Assert.Contains("titleTextView=\"1002 - Lakeshore Parking Deck\" detailTextView=\"" + DateTime.Today.ToShortDateString() + " - " + DateTime.Today.ToString("ddd") + "\" hoursTextView=\"7.00 hrs\" statusTextView=\"Unreviewed\"", screen);
         }
 
         private void SignOut()
