@@ -329,9 +329,11 @@ namespace FieldLogServer
             return async Task<IResult> (HttpContext context) =>
             {
                 var rows = ((JArray)await ReadJson(context.Request)).Children<JObject>().ToList();
+                var now = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
                 foreach (var row in rows)
                 {
                     row["IsSynced"] = true;
+                    row["ModifiedOn"] = now;
                 }
                 store.Upsert(table, rows);
                 return Identity.Json(new JArray(rows));

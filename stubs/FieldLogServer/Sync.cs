@@ -151,6 +151,7 @@ namespace FieldLogServer
                 var resubmitted = ((bool?)row["IsResubmit"] ?? false) && !((bool?)row["IsRejection"] ?? false) &&
                                   ((bool?)_store.Find(table, (string)row["ID"])?["IsRejection"] ?? false);
                 row["IsSynced"] = true;
+                row["ModifiedOn"] = syncTime.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
                 _store.Upsert(table, row);
                 OnStored(table, row, user, resubmitted);
             }
