@@ -1,3 +1,4 @@
+using System;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -38,6 +39,7 @@ namespace CALBETOR.Tests.OnDevice
             screen = Device.Execute("dialog positive");
             Assert.Contains("fragments: ViewSystemLogFragment", screen);
             Assert.Contains("text_message=\"Error saving weather\"", screen);
+            Assert.Contains("text_date=\"" + DateTime.UtcNow.ToString("MM/dd/yyyy"), screen);
 
             screen = Device.Execute("item view_system_log_recyclerview 0");
             Assert.Contains("activity: ViewSystemLogDetailActivity", screen);

@@ -177,6 +177,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Business
                 AdditionalItemsSerialized = UtilityService.Serialize(additionalItems),
                 CreateDate = now,
                 UpdateDate = now,
+                ModifiedOn = now,
                 IsSynced = false,
                 IsDeleted = false,
                 Count = 1
@@ -206,9 +207,10 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Business
 
             if (duplicateLog != null)
             {
-                // On a merge, CreateDate stays as the first occurrence and UpdateDate moves to
-                // now.
+                // On a merge, CreateDate stays as the first occurrence and UpdateDate and
+                // ModifiedOn (the system log's date and order) move to now.
                 duplicateLog.UpdateDate = DateTime.Now.ToUniversalTime();
+                duplicateLog.ModifiedOn = duplicateLog.UpdateDate;
                 duplicateLog.Count = duplicateLog.Count + 1;
                 log = duplicateLog;
             }
