@@ -88,6 +88,21 @@ namespace CALBETOR.Tests.Start
         }
 
         [Fact]
+        public async Task Update_required_at_sign_in_shows_the_blocking_screen_and_quit_ends_the_app()
+        {
+            var url = Server.Urls.First();
+            await Server.StopAsync();
+            var server = await FieldLogServerHost.StartAsync(url, Store.DataDirectory, "--UpdateRequired", "true");
+
+            Assert.StartsWith("activity: UpdateRequiredActivity", SignIn(FieldUser, FieldUserPassword));
+            Assert.Equal("bye\n", Device.Execute("quit"));
+            Assert.Empty(Android.App.AndroidHost.Stack);
+
+            await server.StopAsync();
+            await server.DisposeAsync();
+        }
+
+        [Fact]
         public void Wrong_password_shows_the_invalid_credentials_message_and_stays_on_login()
         {
             var screen = SignIn(FieldUser, "not-the-password");

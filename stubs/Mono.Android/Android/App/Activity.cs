@@ -172,9 +172,14 @@ namespace Android.App
             AndroidHost.FinishActivity(this);
         }
 
+        /// <summary>As on Android: this activity and those below it in the task finish, without calling their Finish().</summary>
         public virtual void FinishAffinity()
         {
-            foreach (var a in AndroidHost.Stack) a.Finish();
+            foreach (var a in AndroidHost.Stack)
+            {
+                if (!a.IsDestroyed) { a.IsFinishing = true; AndroidHost.FinishActivity(a); }
+                if (a == this) break;
+            }
         }
 
         public virtual void OverridePendingTransition(int enterAnim, int exitAnim) { }
