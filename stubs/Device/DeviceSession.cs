@@ -340,7 +340,7 @@ namespace Device
             // The touch goes to the view; one that does not take clicks passes it to its parent, as on a device.
             for (var t = view; t != null; t = t.Parent as View)
             {
-                if (t.HasClickHandler || t.Clickable || t is CompoundButton)
+                if (t.Clickable || t is CompoundButton)
                 {
                     if (!t.PerformClick() && !(t is CompoundButton)) notes.Add("(nothing handles a tap on " + name + ")");
                     return;
@@ -359,7 +359,7 @@ namespace Device
                     if (pos >= 0) { list.PerformItemClick(t, pos, list.GetItemIdAtPosition(pos)); return; }
                 }
             }
-            if (!view.PerformClick()) notes.Add("(nothing handles a tap on " + name + ")");
+            notes.Add("(nothing handles a tap on " + name + ")");
         }
 
         /// <summary>A tap on a row lands on the row, or on the view that takes clicks spread over it (a card's face).</summary>

@@ -217,7 +217,7 @@ namespace Device
                         value = Quote(til.Hint ?? "") + (string.IsNullOrEmpty(til.Error) ? "" : " error=" + Quote(til.Error));
                         break;
                     default:
-                        if (name != null && v.HasClickHandler) value = "[tap]";
+                        if (name != null && v.HasClickHandler && v.Clickable) value = "[tap]";
                         break;
                 }
                 if (value == null) continue;

@@ -55,6 +55,13 @@ namespace CALBETOR.Tests.OnDevice
             var map = ((MapView)((ViewGroup)AndroidHost.CurrentActivity.FindViewById(Resource.Id.fsiandroidlib_geotagging_map_fragment)).GetChildAt(0)).Map;
             Assert.Contains(map.Markers, m => Math.Abs(m.Position.Latitude - 40.7510) < 1e-9 && Math.Abs(m.Position.Longitude + 73.9970) < 1e-9);
 
+            // The employee's detail list: the still-clocked-in row's clock-out section takes no tap.
+            Device.Execute("type search_src_text Morgan");
+            Device.Execute("item search_src_text 0");
+            Device.Execute("tap fsiandroidlib_geotagging_map_marker_info_panel");
+            Assert.StartsWith("(nothing handles a tap", Device.Execute("item geotagging_detail_report_recyclerview 0 relative_layout_clock_out_details"));
+            Device.Execute("back");
+
             // The job location screen's address search lists a seeded address; picking it and locking moves the job.
             Device.Execute("back");
             Device.Execute("tap geotaggingCriteria_setLocationButton");
