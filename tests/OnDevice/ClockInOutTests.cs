@@ -19,7 +19,7 @@ namespace CALBETOR.Tests.OnDevice
             Device.Execute("location 41.88 -87.63");
             Assert.Contains("No one is clocked in.", Device.Execute("item frag_dashboard_rv 2"));
 
-            Device.Execute("tap addNewTimeCardButton");
+            Assert.DoesNotContain("switchButton", Device.Execute("tap addNewTimeCardButton"));
             foreach (var field in new[] { "employeeFormField", "jobFormField", "phaseFormField", "costCodeFormField" })
             {
                 Device.Execute("tap " + field);
