@@ -55,12 +55,14 @@ namespace CALBETOR.Tests.OnDevice
             var map = ((MapView)((ViewGroup)AndroidHost.CurrentActivity.FindViewById(Resource.Id.fsiandroidlib_geotagging_map_fragment)).GetChildAt(0)).Map;
             Assert.Contains(map.Markers, m => Math.Abs(m.Position.Latitude - 40.7510) < 1e-9 && Math.Abs(m.Position.Longitude + 73.9970) < 1e-9);
 
-            // The employee's detail list: the still-clocked-in row's clock-out section takes no tap.
+            // The employee's detail list: the still-clocked-in row's clock-out section takes no tap, and the clock-in
+            // pin goes back to the map, whose panel shows the list's distance.
             Device.Execute("type search_src_text Morgan");
             Device.Execute("item search_src_text 0");
-            Device.Execute("tap fsiandroidlib_geotagging_map_marker_info_panel");
+            var list = Device.Execute("tap fsiandroidlib_geotagging_map_marker_info_panel");
             Assert.StartsWith("(nothing handles a tap", Device.Execute("item geotagging_detail_report_recyclerview 0 relative_layout_clock_out_details"));
-            Device.Execute("back");
+            var distance = Regex.Match(list, "text_clock_in_distance=(\"[^\"]+\")").Groups[1].Value;
+            Assert.Contains("distancelabel TextView " + distance, Device.Execute("item geotagging_detail_report_recyclerview 0 image_button_clock_in_pin"));
 
             // The job location screen's address search lists a seeded address; picking it and locking moves the job.
             Device.Execute("back");

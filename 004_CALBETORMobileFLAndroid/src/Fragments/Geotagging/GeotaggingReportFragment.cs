@@ -793,8 +793,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             }
             _inOutTextView.SetText(Resource.String.geotagging_report_clockout_label);
             _timecardInfoTextView.Text = _selectedTimecard.StopTime.Value.ToShortDateString() + " - " + _selectedTimecard.StopTime.Value.ToShortTimeString();
-            // Distance is shown in feet with the raw ToString format of ClockOutDistanceFromJob.
-            _distanceText.Text = _selectedTimecard.ClockOutDistanceFromJob.ToString() + " ft";
+            // Distance is shown in miles as the detail list shows it, with the raw ToString format of ClockOutDistanceFromJob.
+            _distanceText.Text = GetString(Resource.String.miles_from_job, _selectedTimecard.ClockOutDistanceFromJob?.ToString() ?? "--");
 
         }
 
@@ -819,7 +819,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             }
             _inOutTextView.SetText(Resource.String.geotagging_report_clockin_label);
             _timecardInfoTextView.Text = _selectedTimecard.StartTime.Value.ToShortDateString() + " - " + _selectedTimecard.StartTime.Value.ToShortTimeString();
-            _distanceText.Text = _selectedTimecard.ClockInDistanceFromJob.ToString() + " ft";
+            _distanceText.Text = GetString(Resource.String.miles_from_job, _selectedTimecard.ClockInDistanceFromJob?.ToString() ?? "--");
         }
 
         /// <summary>
