@@ -136,10 +136,16 @@ namespace FieldLogServer
             foreach (var row in pushed)
             {
                 var id = (string)row["ID"];
+                // A group the device named by its GUID is stored and answered under its server ID.
+                foreach (var field in row.Properties().Where(p => p.Name.EndsWith("GroupID") && p.Value.Type == JTokenType.String).ToList())
+                {
+                    field.Value = _store.Find("GuidLookup", (string)field.Value)?["ServerID"] ?? field.Value;
+                }
                 if (ServerIdTables.Contains(table) && !int.TryParse(id, out _))
                 {
                     var serverId = _store.NextIntId(table).ToString();
                     guidLookups?.Add(new JObject { ["ID"] = id, ["ServerID"] = serverId, ["IsDeleted"] = false });
+                    _store.Upsert("GuidLookup", new JObject { ["ID"] = id, ["ServerID"] = serverId });
                     row["ID"] = serverId;
                 }
                 // A record the device sent without its record ID gets the ID it is stored under.
