@@ -545,6 +545,8 @@ namespace FieldLogServer
                 var radius = ((double?)jobLocation?["JobRadius"] ?? 0) / 5280;
                 var clockIn = Distance((string)location?["ClockInLatitude"], (string)location?["ClockInLongitude"]);
                 var clockOut = Distance((string)location?["ClockOutLatitude"], (string)location?["ClockOutLongitude"]);
+                // Each end's result as the app reads it: distance calculated, or why not.
+                string Flag(double? distance, JToken latitude) => distance != null ? "Calculated" : string.IsNullOrEmpty((string)latitude) ? "NoLocation" : "NotCalculated";
                 var inOutside = clockIn != null && clockIn > radius;
                 var outOutside = clockOut != null && clockOut > radius;
                 if ((!showNoLocation && clockIn == null && clockOut == null) ||
@@ -564,12 +566,12 @@ namespace FieldLogServer
                     ["ClockInLatitude"] = location?["ClockInLatitude"],
                     ["ClockInLongitude"] = location?["ClockInLongitude"],
                     ["ClockInDistanceFromJob"] = clockIn == null ? null : Math.Round(clockIn.Value, 2),
-                    ["ClockInFlag"] = location?["ClockInFlag"],
+                    ["ClockInFlag"] = Flag(clockIn, location?["ClockInLatitude"]),
                     ["IsClockInOutsideRadius"] = inOutside,
                     ["ClockOutLatitude"] = location?["ClockOutLatitude"],
                     ["ClockOutLongitude"] = location?["ClockOutLongitude"],
                     ["ClockOutDistanceFromJob"] = clockOut == null ? null : Math.Round(clockOut.Value, 2),
-                    ["ClockOutFlag"] = location?["ClockOutFlag"],
+                    ["ClockOutFlag"] = Flag(clockOut, location?["ClockOutLatitude"]),
                     ["IsClockOutOutsideRadius"] = outOutside,
                     ["employee_full_description"] = employee?["employee_full_description"]
                 });

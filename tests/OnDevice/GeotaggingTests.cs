@@ -9,7 +9,10 @@ using Xunit;
 
 namespace CALBETOR.Tests.OnDevice
 {
-    /// <summary>A clock-in near a seeded job records where it was made; the geotagging report shows it on the map.</summary>
+    /// <summary>
+    /// A clock-in near a seeded job records where it was made; the geotagging report shows it on the map and its
+    /// distance from the job in its details.
+    /// </summary>
     public class GeotaggingTests : AppSession
     {
         [Fact]
@@ -54,6 +57,16 @@ namespace CALBETOR.Tests.OnDevice
 
             var map = ((MapView)((ViewGroup)AndroidHost.CurrentActivity.FindViewById(Resource.Id.fsiandroidlib_geotagging_map_fragment)).GetChildAt(0)).Map;
             Assert.Contains(map.Markers, m => Math.Abs(m.Position.Latitude - 40.7510) < 1e-9 && Math.Abs(m.Position.Longitude + 73.9970) < 1e-9);
+
+            // The employee's clock-in details tell its distance from the job and that its location was recorded.
+            Device.Execute("type search_src_text Mor");
+            Device.Execute("item search_src_text 0");
+            Device.Execute("tap fsiandroidlib_geotagging_map_marker_info_panel");
+            screen = Device.Execute("item geotagging_detail_report_recyclerview 0 relative_layout_clock_in_details");
+            Assert.Contains("view_geolocation_pin_info_distance TextView \"0.03 miles from job\"", screen);
+            Assert.Contains("view_geolocation_pin_info_message TextView \"" + Application.Context.GetString(Resource.String.geotagging_result_success) + "\"", screen);
+            Device.Execute("dialog positive");
+            Device.Execute("back");
 
             // The job location screen's address search lists a seeded address; picking it and locking moves the job.
             Device.Execute("back");
