@@ -298,12 +298,13 @@ namespace FieldLogServer
         }
 
         /// <summary>
-        /// The user's rows of a table, oldest first, as an HTML table of the given columns.
+        /// The user's rows of a table, oldest first, as an HTML table of the given columns. Time
+        /// cards are the submitted ones, which the device sends as deleted from its own list.
         /// </summary>
         private static string ReportTable(TableStore store, UserContext user, string table, params string[] columns)
         {
             var rows = store.Rows(table)
-                .Where(r => (string)r["UserNo"] == user.UserName && !UserContext.IsDeleted(r))
+                .Where(r => (string)r["UserNo"] == user.UserName && (table == "Timecard" ? (bool?)r["IsSubmitted"] ?? false : !UserContext.IsDeleted(r)))
                 .OrderBy(r => (string)r[columns[0]], StringComparer.Ordinal);
             var html = new StringBuilder("<table id=\"" + table + "\"><tr>");
             foreach (var column in columns)

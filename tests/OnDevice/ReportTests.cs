@@ -13,14 +13,16 @@ namespace CALBETOR.Tests.OnDevice
     public class ReportTests : AppSession
     {
         [Fact]
-        public void Submitted_time_report_loads_the_users_time_cards_from_the_server_and_hides_the_progress_bar()
+        public void Submitted_time_report_loads_the_users_submitted_time_cards_from_the_server_and_hides_the_progress_bar()
         {
             Store.Upsert("Timecard", new JObject
             {
                 ["ID"] = "report-tc-1", ["UserNo"] = FieldUser, ["JobNo"] = "1002", ["PhaseNo"] = "01", ["CostCodeNo"] = "100",
-                ["EarnTypeNo"] = "1", ["Hours"] = 7.5, ["TimecardDate"] = "2026-12-01T00:00:00", ["IsDeleted"] = false
+                ["EarnTypeNo"] = "1", ["Hours"] = 7.5, ["TimecardDate"] = "2026-12-01T00:00:00", ["IsSubmitted"] = true, ["IsDeleted"] = true
             });
-            Store.Upsert("Timecard", new JObject { ["ID"] = "report-tc-2", ["UserNo"] = Approver, ["JobNo"] = "1003", ["IsDeleted"] = false });
+            Store.Upsert("Timecard", new JObject { ["ID"] = "report-tc-2", ["UserNo"] = Approver, ["JobNo"] = "1003", ["IsSubmitted"] = true, ["IsDeleted"] = true });
+            // A time card still being worked on is no submitted time.
+            Store.Upsert("Timecard", new JObject { ["ID"] = "report-tc-3", ["UserNo"] = FieldUser, ["JobNo"] = "1001", ["IsSubmitted"] = false, ["IsDeleted"] = false });
             SignInToDashboard(FieldUser, FieldUserPassword);
 
             var reports = Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Reports\"").Groups[1].Value;
@@ -35,6 +37,7 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Contains("<td>1002</td>", page.Content);
             Assert.Contains("<td>7.5</td>", page.Content);
             Assert.DoesNotContain("<td>1003</td>", page.Content);
+            Assert.DoesNotContain("<td>1001</td>", page.Content);
             // The page-finished callback hid the progress bar.
             Assert.Equal(ViewStates.Gone, AndroidHost.CurrentActivity.FindViewById(Resource.Id.reportProgressBar).Visibility);
         }
