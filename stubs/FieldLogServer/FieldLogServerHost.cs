@@ -67,6 +67,8 @@ namespace FieldLogServer
             // The sign-in server's pages for a forgotten user name or password, opened from the app's login screen.
             app.MapGet("/Account/ForgotUsername", () => ReportPage("Forgot User Name", "<p>Ask your administrator for your user name.</p>"));
             app.MapGet("/Account/ForgotPassword", () => ReportPage("Forgot Password", "<p>Ask your administrator to reset your password.</p>"));
+            // The environment's web address, which the Update Required screen's Website button opens.
+            app.MapGet("/", () => ReportPage("Field Log", "<p>Get the latest version of the app from your administrator.</p>"));
             MapOutsideServices(app, store);
 
             // Every API call but the product check and the update checks needs a signed-in user.
