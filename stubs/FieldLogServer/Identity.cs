@@ -1,15 +1,18 @@
 // Stand-in for the sign-in (OpenID Connect) server the app logs in to: discovery document, token
 // endpoint for the password and refresh-token grants of client FL_Client, and userinfo with the
 // user_id claim. Users and passwords come from the store's Accounts table; tokens are random
-// strings the server remembers until they expire.
+// strings the server keeps in its data folder (grants.json) until they expire.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace FieldLogServer
@@ -29,12 +32,29 @@ namespace FieldLogServer
         }
 
         private readonly TableStore _store;
-        private readonly ConcurrentDictionary<string, Grant> _accessTokens = new ConcurrentDictionary<string, Grant>();
-        private readonly ConcurrentDictionary<string, Grant> _refreshTokens = new ConcurrentDictionary<string, Grant>();
+        private readonly string _grantsFile;
+        private readonly object _gate = new object();
+        private readonly ConcurrentDictionary<string, Grant> _accessTokens;
+        private readonly ConcurrentDictionary<string, Grant> _refreshTokens;
 
         public Identity(TableStore store)
         {
             _store = store;
+            _grantsFile = Path.Combine(store.DataDirectory, "grants.json");
+            var saved = File.Exists(_grantsFile) ? JsonConvert.DeserializeObject<Dictionary<string, ConcurrentDictionary<string, Grant>>>(File.ReadAllText(_grantsFile)) : null;
+            _accessTokens = saved?["Access"] ?? new ConcurrentDictionary<string, Grant>();
+            _refreshTokens = saved?["Refresh"] ?? new ConcurrentDictionary<string, Grant>();
+        }
+
+        /// <summary>
+        /// Writes the grants to the data folder, so they outlive a restart.
+        /// </summary>
+        private void SaveGrants()
+        {
+            lock (_gate)
+            {
+                File.WriteAllText(_grantsFile, JsonConvert.SerializeObject(new { Access = _accessTokens, Refresh = _refreshTokens }));
+            }
         }
 
         /// <summary>
@@ -168,6 +188,7 @@ namespace FieldLogServer
                 _refreshTokens[refreshToken] = new Grant { UserID = userId, Scope = scope, Expires = DateTime.UtcNow + RefreshTokenLifetime };
                 response["refresh_token"] = refreshToken;
             }
+            SaveGrants();
             return Json(response);
         }
 

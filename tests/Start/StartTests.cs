@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using CALBETOR.Mobile.FL.Android;
 using CALBETOR.Mobile.FL.Android.Applications;
@@ -81,6 +82,30 @@ namespace CALBETOR.Tests.Start
             Assert.Contains("fragments: DashboardFragment", device.Execute("dialog positive"));
 
             // The restarted app and server end here; the session's end takes the first ones.
+            TinyIoCContainer.Current.Resolve<ISyncService>().Terminate();
+            device.Stop();
+            await server.StopAsync();
+            await server.DisposeAsync();
+        }
+
+        [Fact]
+        public async Task Stored_login_starts_and_syncs_after_the_server_restarts_on_the_same_data()
+        {
+            SignInToDashboard(FieldUser, FieldUserPassword);
+            var url = Server.Urls.First();
+
+            // The app's process ends and the server restarts on its data folder; the app starts again on its own.
+            TinyIoCContainer.Current.Resolve<ISyncService>().Terminate();
+            Device.Stop();
+            TinyIoCContainer.Current.Dispose();
+            await Server.StopAsync();
+            var server = await FieldLogServerHost.StartAsync(url, Store.DataDirectory);
+            var device = DeviceSession.Start(typeof(App).Assembly, Device.DataDir);
+
+            // The start-up sync and the drawer's Sync go through with the token the user got before the restart.
+            Assert.Contains("fragments: DashboardFragment", device.Screen());
+            Assert.Contains("toast: Sync complete.", device.Execute("item expandableListView " + Regex.Match(device.Execute("menu home"), "#(\\d+) text_title_group=\"Sync\"").Groups[1].Value));
+
             TinyIoCContainer.Current.Resolve<ISyncService>().Terminate();
             device.Stop();
             await server.StopAsync();
