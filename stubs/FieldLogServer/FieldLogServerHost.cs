@@ -67,6 +67,8 @@ namespace FieldLogServer
             // The sign-in server's pages for a forgotten user name or password, opened from the app's login screen.
             app.MapGet("/Account/ForgotUsername", () => ReportPage("Forgot User Name", "<p>Ask your administrator for your user name.</p>"));
             app.MapGet("/Account/ForgotPassword", () => ReportPage("Forgot Password", "<p>Ask your administrator to reset your password.</p>"));
+            // The environment's web address, which the Update Required screen's Website button opens.
+            app.MapGet("/", () => ReportPage("Field Log", "<p>Get the latest version of the app from your administrator.</p>"));
             MapOutsideServices(app, store);
 
             // Every API call but the product check and the update checks needs a signed-in user.
@@ -298,12 +300,13 @@ namespace FieldLogServer
         }
 
         /// <summary>
-        /// The user's rows of a table, oldest first, as an HTML table of the given columns.
+        /// The user's rows of a table, oldest first, as an HTML table of the given columns. Time
+        /// cards are the submitted ones, which the device sends as deleted from its own list.
         /// </summary>
         private static string ReportTable(TableStore store, UserContext user, string table, params string[] columns)
         {
             var rows = store.Rows(table)
-                .Where(r => (string)r["UserNo"] == user.UserName && !UserContext.IsDeleted(r))
+                .Where(r => (string)r["UserNo"] == user.UserName && (table == "Timecard" ? (bool?)r["IsSubmitted"] ?? false : !UserContext.IsDeleted(r)))
                 .OrderBy(r => (string)r[columns[0]], StringComparer.Ordinal);
             var html = new StringBuilder("<table id=\"" + table + "\"><tr>");
             foreach (var column in columns)
@@ -545,6 +548,8 @@ namespace FieldLogServer
                 var radius = ((double?)jobLocation?["JobRadius"] ?? 0) / 5280;
                 var clockIn = Distance((string)location?["ClockInLatitude"], (string)location?["ClockInLongitude"]);
                 var clockOut = Distance((string)location?["ClockOutLatitude"], (string)location?["ClockOutLongitude"]);
+                // Each end's result as the app reads it: distance calculated, or why not.
+                string Flag(double? distance, JToken latitude) => distance != null ? "Calculated" : string.IsNullOrEmpty((string)latitude) ? "NoLocation" : "NotCalculated";
                 var inOutside = clockIn != null && clockIn > radius;
                 var outOutside = clockOut != null && clockOut > radius;
                 if ((!showNoLocation && clockIn == null && clockOut == null) ||
@@ -564,12 +569,12 @@ namespace FieldLogServer
                     ["ClockInLatitude"] = location?["ClockInLatitude"],
                     ["ClockInLongitude"] = location?["ClockInLongitude"],
                     ["ClockInDistanceFromJob"] = clockIn == null ? null : Math.Round(clockIn.Value, 2),
-                    ["ClockInFlag"] = location?["ClockInFlag"],
+                    ["ClockInFlag"] = Flag(clockIn, location?["ClockInLatitude"]),
                     ["IsClockInOutsideRadius"] = inOutside,
                     ["ClockOutLatitude"] = location?["ClockOutLatitude"],
                     ["ClockOutLongitude"] = location?["ClockOutLongitude"],
                     ["ClockOutDistanceFromJob"] = clockOut == null ? null : Math.Round(clockOut.Value, 2),
-                    ["ClockOutFlag"] = location?["ClockOutFlag"],
+                    ["ClockOutFlag"] = Flag(clockOut, location?["ClockOutLatitude"]),
                     ["IsClockOutOutsideRadius"] = outOutside,
                     ["employee_full_description"] = employee?["employee_full_description"]
                 });
