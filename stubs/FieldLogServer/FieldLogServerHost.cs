@@ -277,14 +277,14 @@ namespace FieldLogServer
                 {
                     case "DailyLog":
                         return ReportPage("Daily Log",
-                            ReportTable(store, user, "Weather", "WeatherDate", "JobNo", "GeneralConditions", "Temperature", "WeatherNote") +
-                            ReportTable(store, user, "Note", "NoteDate", "JobNo", "Subject", "NoteText"));
+                            ReportTable(store, user, false, "Weather", "WeatherDate", "JobNo", "GeneralConditions", "Temperature", "WeatherNote") +
+                            ReportTable(store, user, false, "Note", "NoteDate", "JobNo", "Subject", "NoteText"));
                     case "SubmittedTime":
                         return ReportPage("Submitted Time",
-                            ReportTable(store, user, "Timecard", "TimecardDate", "JobNo", "PhaseNo", "CostCodeNo", "EarnTypeNo", "Hours"));
+                            ReportTable(store, user, true, "Timecard", "TimecardDate", "JobNo", "PhaseNo", "CostCodeNo", "EarnTypeNo", "Hours"));
                     case "SubmittedPurchaseOrders":
                         return ReportPage("Submitted Purchase Orders",
-                            ReportTable(store, user, "PurchaseOrderHeader", "PurchaseOrderDate", "PurchaseOrderNumber", "JobNo", "VendorNo", "Amount"));
+                            ReportTable(store, user, true, "PurchaseOrderHeader", "PurchaseOrderDate", "PurchaseOrderNumber", "JobNo", "VendorNo", "Amount"));
                     default:
                         return Results.NotFound();
                 }
@@ -300,13 +300,13 @@ namespace FieldLogServer
         }
 
         /// <summary>
-        /// The user's rows of a table, oldest first, as an HTML table of the given columns. Time
-        /// cards are the submitted ones, which the device sends as deleted from its own list.
+        /// The user's rows of a table, oldest first, as an HTML table of the given columns: the submitted
+        /// ones, which the device sends as deleted from its own list, or all but those the user deleted.
         /// </summary>
-        private static string ReportTable(TableStore store, UserContext user, string table, params string[] columns)
+        private static string ReportTable(TableStore store, UserContext user, bool submitted, string table, params string[] columns)
         {
             var rows = store.Rows(table)
-                .Where(r => (string)r["UserNo"] == user.UserName && (table == "Timecard" ? (bool?)r["IsSubmitted"] ?? false : !UserContext.IsDeleted(r)))
+                .Where(r => (string)r["UserNo"] == user.UserName && (submitted ? UserContext.IsSubmitted(r) : !UserContext.IsDeleted(r) || UserContext.IsSubmitted(r)))
                 .OrderBy(r => (string)r[columns[0]], StringComparer.Ordinal);
             var html = new StringBuilder("<table id=\"" + table + "\"><tr>");
             foreach (var column in columns)
@@ -526,7 +526,7 @@ namespace FieldLogServer
             var employeeRows = store.Rows("Employees").Where(user.InScope).ToList();
             var report = new JArray();
 
-            foreach (var timecard in store.Rows("Timecard").Where(t => !UserContext.IsDeleted(t) && user.InScope(t) && ((string)t["JobNo"])?.Trim() == jobNo))
+            foreach (var timecard in store.Rows("Timecard").Where(t => (!UserContext.IsDeleted(t) || UserContext.IsSubmitted(t)) && user.InScope(t) && ((string)t["JobNo"])?.Trim() == jobNo))
             {
                 var employeeNo = ((string)timecard["EmployeeNo"])?.Trim();
                 var date = Sync.ParseUtc((string)timecard["TimecardDate"])?.Date;

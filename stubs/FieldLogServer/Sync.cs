@@ -69,6 +69,9 @@ namespace FieldLogServer
         }
 
         public static bool IsDeleted(JObject row) => (bool?)row["IsDeleted"] ?? false;
+
+        /// <summary>A submitted row, which the device sends as deleted from its own list.</summary>
+        public static bool IsSubmitted(JObject row) => (bool?)row["IsSubmitted"] ?? false;
     }
 
     public class Sync
