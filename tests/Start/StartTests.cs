@@ -8,6 +8,7 @@ using CALBETOR.Mobile.FL.Android.Services.Sync;
 using CALBETOR.Tests.OnDevice;
 using Device;
 using FieldLogServer;
+using Microsoft.AspNetCore.Builder;
 using SQLite;
 using TinyIoC;
 using Xunit;
@@ -60,13 +61,9 @@ namespace CALBETOR.Tests.Start
         public async Task Stored_login_whose_start_up_sync_fails_shows_the_message_and_login_and_signs_in_once_the_server_is_back()
         {
             SignInToDashboard(FieldUser, FieldUserPassword);
-            var url = Server.Urls.First();
 
             // The app's process ends and the server stops; the app starts again on the same data folder.
-            TinyIoCContainer.Current.Resolve<ISyncService>().Terminate();
-            Device.Stop();
-            TinyIoCContainer.Current.Dispose();
-            await Server.StopAsync();
+            var url = await EndAppAndStopServer();
             var device = DeviceSession.Start(typeof(App).Assembly, Device.DataDir);
 
             var screen = device.Screen();
@@ -82,10 +79,7 @@ namespace CALBETOR.Tests.Start
             Assert.Contains("fragments: DashboardFragment", device.Execute("dialog positive"));
 
             // The restarted app and server end here; the session's end takes the first ones.
-            TinyIoCContainer.Current.Resolve<ISyncService>().Terminate();
-            device.Stop();
-            await server.StopAsync();
-            await server.DisposeAsync();
+            await End(device, server);
         }
 
         [Fact]
@@ -106,20 +100,31 @@ namespace CALBETOR.Tests.Start
         public async Task Stored_login_starts_and_syncs_after_the_server_restarts_on_the_same_data()
         {
             SignInToDashboard(FieldUser, FieldUserPassword);
-            var url = Server.Urls.First();
 
             // The app's process ends and the server restarts on its data folder; the app starts again on its own.
-            TinyIoCContainer.Current.Resolve<ISyncService>().Terminate();
-            Device.Stop();
-            TinyIoCContainer.Current.Dispose();
-            await Server.StopAsync();
-            var server = await FieldLogServerHost.StartAsync(url, Store.DataDirectory);
+            var server = await FieldLogServerHost.StartAsync(await EndAppAndStopServer(), Store.DataDirectory);
             var device = DeviceSession.Start(typeof(App).Assembly, Device.DataDir);
 
             // The start-up sync and the drawer's Sync go through with the token the user got before the restart.
             Assert.Contains("fragments: DashboardFragment", device.Screen());
             Assert.Contains("toast: Sync complete.", device.Execute("item expandableListView " + Regex.Match(device.Execute("menu home"), "#(\\d+) text_title_group=\"Sync\"").Groups[1].Value));
 
+            await End(device, server);
+        }
+
+        /// <summary>The app's process ends and the server stops; the server's address is returned.</summary>
+        private async Task<string> EndAppAndStopServer()
+        {
+            var url = Server.Urls.First();
+            TinyIoCContainer.Current.Resolve<ISyncService>().Terminate();
+            Device.Stop();
+            TinyIoCContainer.Current.Dispose();
+            await Server.StopAsync();
+            return url;
+        }
+
+        private static async Task End(DeviceSession device, WebApplication server)
+        {
             TinyIoCContainer.Current.Resolve<ISyncService>().Terminate();
             device.Stop();
             await server.StopAsync();
