@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using CALBETOR.Mobile.FL.Android.Applications;
 using CALBETOR.Mobile.FL.Android.Services.Sync;
@@ -87,6 +89,46 @@ namespace CALBETOR.Tests.OnDevice
             }
             Assert.Contains("fragments: DashboardFragment", screen);
             return screen;
+        }
+
+        /// <summary>The position of the drawer's entry with this title; an entry tapped before reads "(open)".</summary>
+        protected string Drawer(string title)
+        {
+            return Regex.Match(Device.Execute("menu home"), "#(\\d+) (\\(open\\) )?text_title_group=\"" + title + "\"").Groups[1].Value;
+        }
+
+        /// <summary>The position of the dashboard's tile with this title on the dashboard screen.</summary>
+        protected static string Tile(string dashboard, string title)
+        {
+            return Regex.Match(dashboard, "#(\\d+) text_title=\"" + title + "\"").Groups[1].Value;
+        }
+
+        /// <summary>On the Time Card screen, a card of today with 8 hours for the field crew's employee on the job of this row.</summary>
+        protected void SaveTodaysTimeCard(int job)
+        {
+            Device.Execute("menu home");
+            Device.Execute("item expandableListView 1");
+            Device.Execute("item frag_dashboard_rv 0");
+            foreach (var (field, row) in new[] { ("employeeFormField", 1), ("jobFormField", job), ("phaseFormField", 0), ("costCodeFormField", 0) })
+            {
+                Device.Execute("tap " + field);
+                Device.Execute("item view_expandable_progressable_list_exl 1 " + row);
+            }
+            Device.Execute("tap dateFormField");
+            Device.Execute("date " + DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
+            Device.Execute("type hoursFormField 8");
+            Assert.Contains("toast: Time cards saved.", Device.Execute("tap saveButton"));
+        }
+
+        /// <summary>Submit Records with Time Cards ticked, then the drawer's Sync.</summary>
+        protected void SubmitTimeCardsAndSync()
+        {
+            Device.Execute("menu home");
+            Device.Execute("item frag_dashboard_rv " + Tile(Device.Execute("item expandableListView 1"), "Submit Records"));
+            Device.Execute("item rvSubmitMenu 0 submitItemCheckBox");
+            Device.Execute("tap btnSubmit");
+            Assert.Contains("toast: Records submitted.", Device.Execute("dialog positive"));
+            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView " + Drawer("Sync")));
         }
 
         /// <summary>The signed-in user's database on the device.</summary>

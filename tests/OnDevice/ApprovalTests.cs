@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -23,30 +22,10 @@ namespace CALBETOR.Tests.OnDevice
         {
             // The field user (employee 200, a member of the approval group) enters time cards of today on jobs 1001
             // and 1002, submits them and syncs.
-            var dashboard = SignInToDashboard(FieldUser, FieldUserPassword);
-            foreach (var job in new[] { 0, 1 })
-            {
-                Device.Execute("menu home");
-                Device.Execute("item expandableListView 1");
-                Device.Execute("item frag_dashboard_rv 0");
-                foreach (var (field, row) in new[] { ("employeeFormField", 1), ("jobFormField", job), ("phaseFormField", 0), ("costCodeFormField", 0) })
-                {
-                    Device.Execute("tap " + field);
-                    Device.Execute("item " + List + " 1 " + row);
-                }
-                Device.Execute("tap dateFormField");
-                Device.Execute("date " + DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
-                Device.Execute("type hoursFormField 8");
-                Assert.Contains("toast: Time cards saved.", Device.Execute("tap saveButton"));
-            }
-            Device.Execute("menu home");
-            Device.Execute("item expandableListView 1");
-            Device.Execute("item frag_dashboard_rv " + Regex.Match(dashboard, "#(\\d+) text_title=\"Submit Records\"").Groups[1].Value);
-            Device.Execute("item rvSubmitMenu 0 submitItemCheckBox");
-            Device.Execute("tap btnSubmit");
-            Assert.Contains("toast: Records submitted.", Device.Execute("dialog positive"));
-            Device.Execute("menu home");
-            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView 15"));
+            SignInToDashboard(FieldUser, FieldUserPassword);
+            SaveTodaysTimeCard(0);
+            SaveTodaysTimeCard(1);
+            SubmitTimeCardsAndSync();
             var sent = Store.Rows("Timecard").Where(t => (bool?)t["IsApproval"] == true).ToList();
             Assert.Equal(2, sent.Count);
             var approvedId = (string)sent.Single(t => ((string)t["JobNo"]).Trim() == "1001")["RecordID"];

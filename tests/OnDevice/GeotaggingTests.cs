@@ -21,7 +21,7 @@ namespace CALBETOR.Tests.OnDevice
             var dashboard = SignInToDashboard(FieldUser, FieldUserPassword);
             Device.Execute("location 40.7510 -73.9970");
 
-            Device.Execute("item frag_dashboard_rv " + Regex.Match(dashboard, "#(\\d+) text_title=\"Clock In/Out\"").Groups[1].Value);
+            Device.Execute("item frag_dashboard_rv " + Tile(dashboard, "Clock In/Out"));
             Device.Execute("tap addNewTimeCardButton");
             foreach (var field in new[] { "employeeFormField", "jobFormField", "phaseFormField", "costCodeFormField" })
             {
@@ -29,7 +29,7 @@ namespace CALBETOR.Tests.OnDevice
                 Device.Execute("item view_expandable_progressable_list_exl 1 0");
             }
             Assert.Contains("toast: Clocked in.", Device.Execute("tap clockInButton"));
-            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Sync\"").Groups[1].Value));
+            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView " + Drawer("Sync")));
 
             using (var db = DeviceDatabase())
             {
@@ -41,7 +41,7 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Equal(40.751, double.Parse((string)location["ClockInLatitude"], System.Globalization.CultureInfo.InvariantCulture));
 
             // The report for the job, today, with pins inside the job's area.
-            Assert.Contains("fragments: GeotaggingCriteriaFragment", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Geotag Report\"").Groups[1].Value));
+            Assert.Contains("fragments: GeotaggingCriteriaFragment", Device.Execute("item expandableListView " + Drawer("Geotag Report")));
             Device.Execute("tap geotaggingCriteria_fieldJob");
             Device.Execute("item view_expandable_progressable_list_exl 1 0");
             // Without dates the report does not open: the date fields say they are required.

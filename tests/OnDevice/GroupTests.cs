@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace CALBETOR.Tests.OnDevice
@@ -55,12 +54,6 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Equal(new[] { "200", "300" }, Store.Rows("Timecard").Where(t => (string)t["GroupID"] == crew).Select(t => (string)t["EmployeeNo"]).OrderBy(e => e));
             Assert.Equal(2, Store.Rows("EquipmentGroupMember").Count(m => (string)m["EquipmentGroupID"] == (string)Store.Rows("EquipmentGroup").Single()["ID"]));
             Assert.Equal(2, Store.Rows("Equipment").Count);
-        }
-
-        private string Drawer(string title)
-        {
-            // An entry tapped before reads "(open)".
-            return Regex.Match(Device.Execute("menu home"), "#(\\d+) (\\(open\\) )?text_title_group=\"" + title + "\"").Groups[1].Value;
         }
 
         /// <summary>Each field opens its pick list; the first "All" entry is picked.</summary>

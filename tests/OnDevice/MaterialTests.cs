@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using Xunit;
 
@@ -14,7 +13,7 @@ namespace CALBETOR.Tests.OnDevice
         [Fact]
         public void Material_from_a_vendor_is_saved_on_the_device_and_reaches_the_server_after_submit_and_sync()
         {
-            var tile = Regex.Match(SignInToDashboard(FieldUser, FieldUserPassword), "#(\\d+) text_title=\"Materials\"").Groups[1].Value;
+            var tile = Tile(SignInToDashboard(FieldUser, FieldUserPassword), "Materials");
             Assert.Contains("fragments: MaterialFragment", Device.Execute("item frag_dashboard_rv " + tile));
 
             Device.Execute("tap date_field");

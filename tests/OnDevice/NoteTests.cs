@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using CALBETOR.Mobile.FL.Android;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using Xunit;
@@ -14,7 +13,7 @@ namespace CALBETOR.Tests.OnDevice
         [Fact]
         public void Field_user_adds_a_job_note_that_is_listed_stored_and_synced_to_the_server()
         {
-            var tile = Regex.Match(SignInToDashboard(FieldUser, FieldUserPassword), "#(\\d+) text_title=\"Notes\"").Groups[1].Value;
+            var tile = Tile(SignInToDashboard(FieldUser, FieldUserPassword), "Notes");
             Assert.Contains("fragments: NotesFragment", Device.Execute("item frag_dashboard_rv " + tile + " card_view_dashboard_item_card_foreground"));
 
             Device.Execute("tap jobField");
@@ -42,7 +41,7 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Contains("note_child_detail_text=\"1001 - Main Street Office \\nScaffold check: Scaffold inspected on level 2\"", screen);
 
             // Sync from the drawer pushes the note to the server.
-            var sync = Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Sync\"").Groups[1].Value;
+            var sync = Drawer("Sync");
             Assert.Contains("toast: " + Android.App.Application.Context.GetString(Resource.String.sync_data_successful_sync_text), Device.Execute("item expandableListView " + sync));
             var row = Store.Rows("Note").Single();
             Assert.Equal("1001", ((string)row["JobNo"]).Trim());

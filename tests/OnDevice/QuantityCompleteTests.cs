@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Text.RegularExpressions;
 using CALBETOR.Mobile.FL.Android;
 using Xunit;
 using QuantityComplete = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.QuantityComplete;
@@ -16,7 +15,7 @@ namespace CALBETOR.Tests.OnDevice
         [Fact]
         public void Field_user_enters_quantity_complete_for_a_cost_code_that_is_stored_and_synced_to_the_server()
         {
-            var tile = Regex.Match(SignInToDashboard(FieldUser, FieldUserPassword), "#(\\d+) text_title=\"Quantity Complete\"").Groups[1].Value;
+            var tile = Tile(SignInToDashboard(FieldUser, FieldUserPassword), "Quantity Complete");
             Assert.Contains("fragments: QuantityCompleteFragment", Device.Execute("item frag_dashboard_rv " + tile + " card_view_dashboard_item_card_foreground"));
 
             Device.Execute("tap job_form_field");
@@ -44,7 +43,7 @@ namespace CALBETOR.Tests.OnDevice
             }
 
             // Sync from the drawer pushes the entry to the server.
-            var sync = Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Sync\"").Groups[1].Value;
+            var sync = Drawer("Sync");
             Assert.Contains("toast: " + Android.App.Application.Context.GetString(Resource.String.sync_data_successful_sync_text), Device.Execute("item expandableListView " + sync));
             var row = Store.Rows("QuantityComplete").Single();
             Assert.Equal(new[] { "1001", "03", "200", "CY" }, new[] { "JobNo", "PhaseNo", "CostCodeNo", "UnitNo" }.Select(c => ((string)row[c]).Trim()));

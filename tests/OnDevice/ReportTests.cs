@@ -4,7 +4,6 @@ using Android.Webkit;
 using Android.Widget;
 using CALBETOR.Mobile.FL.Android;
 using Newtonsoft.Json.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace CALBETOR.Tests.OnDevice
@@ -25,7 +24,7 @@ namespace CALBETOR.Tests.OnDevice
             Store.Upsert("Timecard", new JObject { ["ID"] = "report-tc-3", ["UserNo"] = FieldUser, ["JobNo"] = "1001", ["IsSubmitted"] = false, ["IsDeleted"] = false });
             SignInToDashboard(FieldUser, FieldUserPassword);
 
-            var reports = Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Reports\"").Groups[1].Value;
+            var reports = Drawer("Reports");
             Device.Execute("item expandableListView " + reports);
             var screen = Device.Execute("item expandableListView " + reports + " 1");
             Assert.Contains("fragments: ReportFragment", screen);

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Text.RegularExpressions;
 using CALBETOR.Mobile.FL.Android;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using Xunit;
@@ -15,7 +14,7 @@ namespace CALBETOR.Tests.OnDevice
         [Fact]
         public void Field_user_adds_an_rfc_that_is_listed_stored_and_synced_to_the_server()
         {
-            var tile = Regex.Match(SignInToDashboard(FieldUser, FieldUserPassword), "#(\\d+) text_title=\"RFCs\"").Groups[1].Value;
+            var tile = Tile(SignInToDashboard(FieldUser, FieldUserPassword), "RFCs");
             Assert.Contains("fragments: RFCFragment", Device.Execute("item frag_dashboard_rv " + tile + " card_view_dashboard_item_card_foreground"));
 
             Device.Execute("tap RFC_job");
@@ -49,7 +48,7 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Contains("DescriptionTextView=\"Add handrail on ramp\"", screen);
 
             // Sync from the drawer pushes the RFC to the server.
-            var sync = Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Sync\"").Groups[1].Value;
+            var sync = Drawer("Sync");
             Assert.Contains("toast: " + Android.App.Application.Context.GetString(Resource.String.sync_data_successful_sync_text), Device.Execute("item expandableListView " + sync));
             var row = Store.Rows("Rfc").Single();
             Assert.Equal("1002", ((string)row["JobNo"]).Trim());

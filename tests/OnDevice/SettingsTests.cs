@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace CALBETOR.Tests.OnDevice
@@ -15,7 +14,7 @@ namespace CALBETOR.Tests.OnDevice
         {
             SignInToDashboard(FieldUser, FieldUserPassword);
 
-            Assert.Contains("fragments: SettingsFragment", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Settings\"").Groups[1].Value));
+            Assert.Contains("fragments: SettingsFragment", Device.Execute("item expandableListView " + Drawer("Settings")));
             Assert.Contains("switchUseGeolocation Switch \"Use my location\" [ ]", Device.Execute("item listView 2"));
             Device.Execute("check switchUseGeolocation");
             Device.Execute("back");
@@ -29,18 +28,18 @@ namespace CALBETOR.Tests.OnDevice
             }
 
             // The default job and date fill in the add screens.
-            Assert.Contains("dialog: SetDefaultJobDateDialogFragment", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Set Default Job and Date\"").Groups[1].Value));
+            Assert.Contains("dialog: SetDefaultJobDateDialogFragment", Device.Execute("item expandableListView " + Drawer("Set Default Job and Date")));
             Device.Execute("tap frag_set_default_job_date_jf");
             Device.Execute("item view_expandable_progressable_list_exl 1 1");
             Device.Execute("tap frag_set_default_job_date_df");
             Device.Execute("date 2026-12-10");
             Assert.Contains("toast: Defaults saved.", Device.Execute("tap frag_set_default_job_date_save_tv"));
-            Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Add Equipment\"").Groups[1].Value);
+            Device.Execute("item expandableListView " + Drawer("Add Equipment"));
             var screen = Device.Execute("screen");
             Assert.Contains("\"1002 - Lakeshore Parking Deck\"", screen);
             Assert.Contains("\"" + new System.DateTime(2026, 12, 10).ToShortDateString() + "\"", screen);
 
-            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Sync\"").Groups[1].Value));
+            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView " + Drawer("Sync")));
             Assert.Contains(Store.Rows("UserDefault"), r => (string)r["FieldTag"] == "FL_17_600" && ((string)r["Value"]).Trim() == "1002");
             var row = Assert.Single(Store.Rows("UserSetting"));
             Assert.Equal(FieldUser, (string)row["UserNo"]);

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using FieldLogServer;
 using Newtonsoft.Json.Linq;
@@ -19,24 +18,8 @@ namespace CALBETOR.Tests.OnDevice
             // The seeded company asks the field crew to sign their time cards daily. The field user enters a time card
             // of today on the Time Card screen, submits it and syncs.
             SignInToDashboard(FieldUser, FieldUserPassword);
-            Device.Execute("item frag_dashboard_rv 0");
-            foreach (var (field, row) in new[] { ("employeeFormField", 1), ("jobFormField", 0), ("phaseFormField", 0), ("costCodeFormField", 0) })
-            {
-                Device.Execute("tap " + field);
-                Device.Execute("item view_expandable_progressable_list_exl 1 " + row);
-            }
-            Device.Execute("tap dateFormField");
-            Device.Execute("date " + DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
-            Device.Execute("type hoursFormField 8");
-            Assert.Contains("toast: Time cards saved.", Device.Execute("tap saveButton"));
-            Device.Execute("menu home");
-            Device.Execute("item expandableListView 1");
-            Device.Execute("item frag_dashboard_rv 12");
-            Device.Execute("item rvSubmitMenu 0 submitItemCheckBox");
-            Device.Execute("tap btnSubmit");
-            Assert.Contains("toast: Records submitted.", Device.Execute("dialog positive"));
-            Device.Execute("menu home");
-            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView 15"));
+            SaveTodaysTimeCard(0);
+            SubmitTimeCardsAndSync();
             var recordId = (string)Store.Rows("Timecard").Single()["ID"];
 
             Device.Execute("menu home");

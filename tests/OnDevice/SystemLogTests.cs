@@ -1,5 +1,4 @@
 using System;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace CALBETOR.Tests.OnDevice
@@ -14,7 +13,7 @@ namespace CALBETOR.Tests.OnDevice
 
             // The screen refuses an empty weather form with its own message; a record the rules refuse (conditions
             // over 500 characters) is not saved, and the refusal goes to the system log.
-            Device.Execute("item frag_dashboard_rv " + Regex.Match(dashboard, "#(\\d+) text_title=\"Weather\"").Groups[1].Value);
+            Device.Execute("item frag_dashboard_rv " + Tile(dashboard, "Weather"));
             var screen = Device.Execute("tap weatherSaveButton");
             Assert.Contains("toast: Some weather fields are missing or invalid.", screen);
             Assert.Contains("hint=\"Conditions *\" error=\"Required\"", screen);
@@ -27,7 +26,7 @@ namespace CALBETOR.Tests.OnDevice
             Device.Execute("type WeatherConditionsFormField " + new string('x', 501));
             Assert.Contains("toast: The weather record could not be saved.", Device.Execute("tap weatherSaveButton"));
 
-            Assert.Contains("dialog: AccessSystemLogDialogFragment", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"System Log\"").Groups[1].Value));
+            Assert.Contains("dialog: AccessSystemLogDialogFragment", Device.Execute("item expandableListView " + Drawer("System Log")));
             Device.Execute("type dialog_frag_ff_et 9999");
             // A wrong PIN keeps the PIN dialog up and says so on the field.
             screen = Device.Execute("dialog positive");

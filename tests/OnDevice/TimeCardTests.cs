@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using Xunit;
 
@@ -47,7 +46,7 @@ namespace CALBETOR.Tests.OnDevice
             // Submit Records: Time Cards ticked, submitted after the question; the drawer's Sync sends them.
             Device.Execute("menu home");
             Device.Execute("item expandableListView 1");
-            Device.Execute("item frag_dashboard_rv " + Regex.Match(dashboard, "#(\\d+) text_title=\"Submit Records\"").Groups[1].Value);
+            Device.Execute("item frag_dashboard_rv " + Tile(dashboard, "Submit Records"));
             Assert.Contains("submitItemCheckBox=\"Time Cards\"[x]", Device.Execute("item rvSubmitMenu 0 submitItemCheckBox"));
             Assert.Contains("message: Submit all selected records?", Device.Execute("tap btnSubmit"));
             Assert.Contains("toast: Records submitted.", Device.Execute("dialog positive"));

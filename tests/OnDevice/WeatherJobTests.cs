@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace CALBETOR.Tests.OnDevice
@@ -13,7 +12,7 @@ namespace CALBETOR.Tests.OnDevice
             var dashboard = SignInToDashboard(FieldUser, FieldUserPassword);
             Device.Execute("location 40.7506 -73.9935");
 
-            Assert.Contains("fragments: WeatherFragment", Device.Execute("item frag_dashboard_rv " + Regex.Match(dashboard, "#(\\d+) text_title=\"Weather\"").Groups[1].Value));
+            Assert.Contains("fragments: WeatherFragment", Device.Execute("item frag_dashboard_rv " + Tile(dashboard, "Weather")));
             Device.Execute("tap weatherJobFormField");
             Device.Execute("item view_expandable_progressable_list_exl 1 0");
             // Get Current asks the server's weather routes for the job's location.
@@ -21,7 +20,7 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Contains("\"Partly Cloudy\"", screen);
             Assert.Contains("toast: Weather saved.", Device.Execute("tap weatherSaveButton"));
 
-            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Sync\"").Groups[1].Value));
+            Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView " + Drawer("Sync")));
 
             using (var db = DeviceDatabase())
             {
@@ -32,8 +31,8 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Equal("Partly Cloudy", (string)row["GeneralConditions"]);
             Assert.Equal("fielduser", (string)row["UserNo"]);
 
-            Assert.Contains("fragments: DashboardFragment", Device.Execute("item expandableListView " + Regex.Match(Device.Execute("menu home"), "#(\\d+) text_title_group=\"Dashboard\"").Groups[1].Value));
-            screen = Device.Execute("item frag_dashboard_rv " + Regex.Match(dashboard, "#(\\d+) text_title=\"Weather Forecast\"").Groups[1].Value);
+            Assert.Contains("fragments: DashboardFragment", Device.Execute("item expandableListView " + Drawer("Dashboard")));
+            screen = Device.Execute("item frag_dashboard_rv " + Tile(dashboard, "Weather Forecast"));
             Assert.Contains("activity: WeatherForecastActivity", screen);
             Assert.Contains("fragment_weather_recyclerView RecyclerView (4 items)", screen);
         }
