@@ -335,7 +335,7 @@ namespace FieldLogServer
             return async Task<IResult> (HttpContext context) =>
             {
                 var rows = ((JArray)await ReadJson(context.Request)).Children<JObject>().ToList();
-                var now = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
+                var now = Sync.FormatUtc(DateTime.UtcNow);
                 foreach (var row in rows)
                 {
                     row["IsSynced"] = true;

@@ -132,7 +132,7 @@ namespace FieldLogServer
         /// </summary>
         public JObject SyncTable(string table, JObject collection, UserContext user, JArray guidLookups, Func<string, JObject, bool> filter = null)
         {
-            var syncTime = DateTime.UtcNow;
+            var syncTime = FormatUtc(DateTime.UtcNow);
             var since = WholeTables.Contains(table) ? DateTime.MinValue : ParseUtc((string)collection["LastSyncDate"]) ?? DateTime.MinValue;
             var pushed = (collection["Data"] as JArray)?.Children<JObject>().ToList() ?? new List<JObject>();
 
@@ -160,7 +160,7 @@ namespace FieldLogServer
                 var resubmitted = ((bool?)row["IsResubmit"] ?? false) && !((bool?)row["IsRejection"] ?? false) &&
                                   ((bool?)_store.Find(table, (string)row["ID"])?["IsRejection"] ?? false);
                 row["IsSynced"] = true;
-                row["ModifiedOn"] = syncTime.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
+                row["ModifiedOn"] = syncTime;
                 _store.Upsert(table, row);
                 OnStored(table, row, user, resubmitted);
             }
@@ -178,7 +178,7 @@ namespace FieldLogServer
             return new JObject
             {
                 ["Data"] = data,
-                ["LastSyncDate"] = syncTime.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture),
+                ["LastSyncDate"] = syncTime,
                 ["SyncError"] = false,
                 ["ApiParameters"] = collection["ApiParameters"]
             };
@@ -229,7 +229,7 @@ namespace FieldLogServer
                         vote[field] = row[field];
                     }
                 }
-                var now = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
+                var now = FormatUtc(DateTime.UtcNow);
                 vote["ID"] = openVote?["ID"] ?? Guid.NewGuid().ToString();
                 vote["ApprovalGroupApprovalVoteID"] = openVote?["ApprovalGroupApprovalVoteID"] ?? nextVoteId++;
                 vote["ClientRowID"] = user.ClientRowID;
@@ -275,7 +275,7 @@ namespace FieldLogServer
             timecard["IsRejection"] = true;
             timecard["EditNote"] = vote["EditNote"];
             timecard["RejectedByUser"] = vote["RejectedByUser"] ?? vote["UpdatedBy"];
-            timecard["UpdateDate"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
+            timecard["UpdateDate"] = FormatUtc(DateTime.UtcNow);
             _store.Upsert("Timecard", timecard);
         }
 
@@ -307,6 +307,9 @@ namespace FieldLogServer
                 }
             };
         }
+
+        /// <summary>A UTC time as the server writes it in rows and sync dates.</summary>
+        public static string FormatUtc(DateTime time) => time.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture);
 
         public static DateTime? ParseUtc(string text)
         {
