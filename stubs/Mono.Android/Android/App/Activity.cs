@@ -165,7 +165,10 @@ namespace Android.App
 
         public void SetResult([GeneratedEnum] Result resultCode, Intent data) { ResultCode = resultCode; ResultData = data; }
 
-        public virtual void Finish()
+        public virtual void Finish() => FinishThis();
+
+        /// <summary>The framework's own finish, which an app's Finish() override does not reach.</summary>
+        void FinishThis()
         {
             if (IsDestroyed) return;
             IsFinishing = true;
@@ -177,7 +180,7 @@ namespace Android.App
         {
             foreach (var a in AndroidHost.Stack)
             {
-                if (!a.IsDestroyed) { a.IsFinishing = true; AndroidHost.FinishActivity(a); }
+                a.FinishThis();
                 if (a == this) break;
             }
         }
