@@ -306,7 +306,7 @@ namespace FieldLogServer
         private static string ReportTable(TableStore store, UserContext user, bool submitted, string table, params string[] columns)
         {
             var rows = store.Rows(table)
-                .Where(r => (string)r["UserNo"] == user.UserName && (submitted ? UserContext.IsSubmitted(r) : !UserContext.IsDeleted(r) || UserContext.IsSubmitted(r)))
+                .Where(r => (string)r["UserNo"] == user.UserName && (submitted ? UserContext.IsSubmitted(r) : UserContext.IsKept(r)))
                 .OrderBy(r => (string)r[columns[0]], StringComparer.Ordinal);
             var html = new StringBuilder("<table id=\"" + table + "\"><tr>");
             foreach (var column in columns)
@@ -526,7 +526,7 @@ namespace FieldLogServer
             var employeeRows = store.Rows("Employees").Where(user.InScope).ToList();
             var report = new JArray();
 
-            foreach (var timecard in store.Rows("Timecard").Where(t => (!UserContext.IsDeleted(t) || UserContext.IsSubmitted(t)) && user.InScope(t) && ((string)t["JobNo"])?.Trim() == jobNo))
+            foreach (var timecard in store.Rows("Timecard").Where(t => UserContext.IsKept(t) && user.InScope(t) && ((string)t["JobNo"])?.Trim() == jobNo))
             {
                 var employeeNo = ((string)timecard["EmployeeNo"])?.Trim();
                 var date = Sync.ParseUtc((string)timecard["TimecardDate"])?.Date;

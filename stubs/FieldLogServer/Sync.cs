@@ -72,6 +72,9 @@ namespace FieldLogServer
 
         /// <summary>A submitted row, which the device sends as deleted from its own list.</summary>
         public static bool IsSubmitted(JObject row) => (bool?)row["IsSubmitted"] ?? false;
+
+        /// <summary>A row the user has not deleted: a submitted one counts, though the device sends it as deleted.</summary>
+        public static bool IsKept(JObject row) => !IsDeleted(row) || IsSubmitted(row);
     }
 
     public class Sync
