@@ -181,7 +181,7 @@ namespace FieldLogServer
             });
             api.MapGet("/GeoTagging/Address", (double latitude, double longitude) =>
             {
-                var nearest = store.Rows("Address").OrderBy(a => Miles(latitude, longitude, (double)a["Latitude"], (double)a["Longitude"])).FirstOrDefault();
+                var nearest = Nearest(store.Rows("Address"), latitude, longitude);
                 return nearest == null ? Results.NotFound() : Identity.Json(nearest["FormattedAddress"]);
             });
             api.MapGet("/GeoTagging/LatLng", (string address) =>
@@ -399,13 +399,13 @@ namespace FieldLogServer
 
         /// <summary>
         /// The outside weather service (MapClick.php, JSON form) and geocoding service, answering
-        /// from the nearest seeded weather station and the seeded zip codes.
+        /// from the nearest seeded weather station within <see cref="NearbyMiles"/> and the seeded zip codes.
         /// </summary>
         private static void MapOutsideServices(WebApplication app, TableStore store)
         {
             app.MapGet("/MapClick.php", (double lat, double lon) =>
             {
-                var station = store.Rows("WeatherStation").OrderBy(s => Miles(lat, lon, (double)s["Latitude"], (double)s["Longitude"])).FirstOrDefault();
+                var station = Nearest(store.Rows("WeatherStation"), lat, lon);
                 if (station == null)
                 {
                     return Results.NotFound();
@@ -495,6 +495,23 @@ namespace FieldLogServer
                     })
                 });
             });
+        }
+
+        /// <summary>
+        /// How far from a point a seeded weather station or address may be and still answer for it;
+        /// farther, the services these stand in for cover nothing, and the endpoint answers not found.
+        /// </summary>
+        private const double NearbyMiles = 25;
+
+        /// <summary>The seeded row nearest a point on the map within <see cref="NearbyMiles"/>, or null.</summary>
+        private static JObject Nearest(List<JObject> rows, double lat, double lon)
+        {
+            if (Math.Abs(lat) > 90 || Math.Abs(lon) > 180)
+            {
+                return null;
+            }
+            return rows.Select(r => (Row: r, Miles: Miles(lat, lon, (double)r["Latitude"], (double)r["Longitude"])))
+                .Where(r => r.Miles <= NearbyMiles).OrderBy(r => r.Miles).Select(r => r.Row).FirstOrDefault();
         }
 
         /// <summary>

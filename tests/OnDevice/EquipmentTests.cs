@@ -13,7 +13,9 @@ namespace CALBETOR.Tests.OnDevice
         public void Equipment_use_is_saved_on_the_device_and_reaches_the_server_after_submit_and_sync()
         {
             var tile = Tile(SignInToDashboard(FieldUser, FieldUserPassword), "Equipment");
-            Assert.Contains("fragments: EquipmentFragment", Device.Execute("item frag_dashboard_rv " + tile));
+            var screen = Device.Execute("item frag_dashboard_rv " + tile);
+            Assert.Contains("fragments: EquipmentFragment", screen);
+            Assert.Contains("ok_button Button \"Save\"", screen);
 
             Device.Execute("tap dateField");
             Device.Execute("date 2026-12-10");
@@ -24,7 +26,7 @@ namespace CALBETOR.Tests.OnDevice
                 Device.Execute("item view_expandable_progressable_list_exl 1 " + row);
             }
             Device.Execute("type hoursField 4");
-            var screen = Device.Execute("tap ok_button");
+            screen = Device.Execute("tap ok_button");
             Assert.Contains("toast: Equipment saved.", screen);
             Assert.DoesNotContain("crash:", screen);
 

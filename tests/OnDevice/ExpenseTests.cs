@@ -12,7 +12,7 @@ using TimecardImage = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cloud
 namespace CALBETOR.Tests.OnDevice
 {
     /// <summary>
-    /// The field user adds a mileage expense on the expense screen (date, employee, category, job, phase, cost code, miles,
+    /// The field user adds a mileage expense on the expense screen (date, employee, category, job, phase, cost code, miles from the odometer,
     /// description and, when the storage emulator answers, a receipt picked from the gallery), saves it,
     /// submits it and the submit syncs it to the server.
     /// </summary>
@@ -42,8 +42,13 @@ namespace CALBETOR.Tests.OnDevice
                 PickFromList("expenseTrackingFragment_job_formFieldEditText", 0, "1001 - Main Street Office");
                 PickFromList("expenseTrackingFragment_phase_formFieldEditText", 0, "01 - General Conditions");
                 PickFromList("expenseTrackingFragment_costCode_formFieldEditText", 0, "100 - Labor");
-                // The amount is the category's rate per mile times the miles: 42.5 x $0.67.
-                Device.Execute("type expenseTrackingFragment_miles_formFieldEditText 42.5");
+                // The miles come from the odometer readings, which must rise; the amount is the rate per mile times the miles: 42.5 x $0.67.
+                Assert.Contains("title: Mileage", Device.Execute("tap button_accessory"));
+                Device.Execute("type MilesDialogLayout_BeginOdometerFormField 12000");
+                Device.Execute("type MilesDialogLayout_EndTimeFormField 11000");
+                Assert.Contains("toast: The end odometer reading must be greater than the start reading.", Device.Execute("dialog positive"));
+                Device.Execute("type MilesDialogLayout_EndTimeFormField 12042.5");
+                Assert.Contains("TextInputEditText \"42.5\"", Device.Execute("dialog positive"));
                 Device.Execute("type expenseTrackingFragment_description_formFieldEditText Drive to site");
 
                 if (azurite)
@@ -95,6 +100,7 @@ namespace CALBETOR.Tests.OnDevice
                 Assert.Equal(28.48m, (decimal)row["Amount"]);
                 Assert.Equal("Drive to site", (string)row["TCDescription"]);
                 Assert.Equal(2, (int)row["ExpenseCategoryID"]);
+                Assert.Equal((12000m, 12042.5m), ((decimal)row["StartOdometer"], (decimal)row["EndOdometer"]));
                 if (azurite)
                 {
                     Assert.Contains(Store.Rows("TimecardImage"), r => (string)r["ID"] == image.ID);

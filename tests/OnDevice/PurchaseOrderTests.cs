@@ -6,7 +6,8 @@ namespace CALBETOR.Tests.OnDevice
 {
     /// <summary>
     /// The field user writes a detailed purchase order from the drawer: the PO number comes from the server, the
-    /// items from the multi-item list; submitted and synced, it lands in the server's pending purchase order tables.
+    /// items from the multi-item list; edited and updated, then followed by a basic order, both are submitted and synced
+    /// into the server's pending purchase order tables.
     /// </summary>
     public class PurchaseOrderTests : AppSession
     {
@@ -49,16 +50,33 @@ namespace CALBETOR.Tests.OnDevice
                 Assert.Equal((header.ID, "REBAR-4", 20m, 12.5m, "EA"), (item.PurchaseOrderHeaderRecordID, item.ItemNo.Trim(), item.Quantity, item.UnitCost, item.UnitNo.Trim()));
             }
 
+            // Opened from the View tab, changed and updated; the next new order is saved as an order of its own.
             Device.Execute("select tabLayout 1");
+            Device.Execute("item view_expandable_progressable_list_exl 0");
+            Assert.Contains("button_save Button \"Update\"", Device.Execute("item view_expandable_progressable_list_exl 0 0"));
+            Device.Execute("type description_formfield Rebar for east deck");
+            Assert.Contains("toast: Purchase order saved.", Device.Execute("tap button_save"));
+            Device.Execute("tap job_formfield");
+            Device.Execute("item view_expandable_progressable_list_exl 1 1");
+            Device.Execute("tap date_formfield");
+            Device.Execute("date 2026-12-11");
+            Device.Execute("tap vendor_formfield");
+            Device.Execute("item view_expandable_progressable_list_exl 1 1");
+            Device.Execute("type amount_formfield 80");
+            Device.Execute("tap get_po_textview");
+            Assert.Contains("toast: Purchase order saved.", Device.Execute("tap button_save"));
+
+            Assert.Contains("Review 2", Device.Execute("select tabLayout 1"));
             Device.Execute("tap reviewButton");
             Device.Execute("tap submitButton");
             Assert.Contains("toast: Purchase orders submitted.", Device.Execute("dialog positive"));
             Device.Execute("menu home");
             Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView 15"));
 
-            var pending = Store.Rows("PendingPurchaseOrderHeaders").Single();
+            var pending = Store.Rows("PendingPurchaseOrderHeaders").OrderBy(r => (string)r["po_no"]).ToList();
             var pendingItem = Store.Rows("PendingPurchaseOrderItems").Single();
-            Assert.Equal(("1001-001", "1001", "V200", 250m, "D", "Y"), ((string)pending["po_no"], ((string)pending["job_no"]).Trim(), ((string)pending["vendor_no"]).Trim(), (decimal)pending["amount"], (string)pending["po_format"], (string)pending["po_submitted"]));
+            Assert.Equal(("1001-001", "1001", "V200", 250m, "D", "Y", "Rebar for east deck"), ((string)pending[0]["po_no"], ((string)pending[0]["job_no"]).Trim(), ((string)pending[0]["vendor_no"]).Trim(), (decimal)pending[0]["amount"], (string)pending[0]["po_format"], (string)pending[0]["po_submitted"], (string)pending[0]["po_description"]));
+            Assert.Equal(("1002-001", 80m, "B"), ((string)pending[1]["po_no"], (decimal)pending[1]["amount"], (string)pending[1]["po_format"]));
             Assert.Equal(("1001-001", "REBAR-4", 20m, 12.5m), ((string)pendingItem["po_no"], ((string)pendingItem["item_no"]).Trim(), (decimal)pendingItem["quantity"], (decimal)pendingItem["unit_cost"]));
         }
     }

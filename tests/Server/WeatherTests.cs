@@ -60,12 +60,15 @@ namespace CALBETOR.Tests.Server
         }
 
         [Fact]
-        public void CoordinatesAreUsedFirstWhenAskedAndAFailedLookupGivesAnEmptyReading()
+        public void CoordinatesAreUsedFirstWhenAskedAndAFarPointOrFailedLookupGivesAnEmptyReading()
         {
             // Coordinates near Chicago reach the Chicago station, whatever the zip code says.
             var chicago = NewService().GetCurrentWeather(new WeatherLocation { ZipCode = "10001", Latitude = 41.88, Longitude = -87.62, UseGeolocationFirst = true });
             Assert.Equal("NW", chicago.WindDirection);
             Assert.Equal("wi-day-snow", chicago.Icon);
+
+            // Anchorage is far from every seeded station, so the weather service has nothing for it.
+            Assert.Null(NewService().GetCurrentWeather(new WeatherLocation { Latitude = 61.2181, Longitude = -149.9003, UseGeolocationFirst = true }).Temperature);
 
             // Without a geocoding key the lookup is refused, which the client reports as no reading.
             var refused = NewService(googleApiKey: "").GetCurrentWeather(new WeatherLocation { ZipCode = "10001" });

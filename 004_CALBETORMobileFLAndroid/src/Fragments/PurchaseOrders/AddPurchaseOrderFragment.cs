@@ -432,6 +432,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
                     await LoadAsync(async () =>
                     {
                         await ResetFormAsync();
+                        ClearEditedPOHeader();
                     });
                 }
                 else
