@@ -492,19 +492,22 @@ namespace Device
         /// <summary>A finger holding an item of a list and moving it over the others to another place (ItemTouchHelper).</summary>
         static void Drag(string name, int from, int to)
         {
-            if (!(FindView(name) is RecyclerView r)) throw new DeviceError(name + " is not a recycler list");
-            var count = r.GetAdapter()?.ItemCount ?? 0;
-            if (from < 0 || from >= count || to < 0 || to >= count) throw new DeviceError(name + " has " + count + " items");
-            if (!r.PerformDrag(from, to)) throw new DeviceError("the items of " + name + " cannot be dragged");
+            if (!RecyclerItems(name, from, to).PerformDrag(from, to)) throw new DeviceError("the items of " + name + " cannot be dragged");
         }
 
         /// <summary>A finger swiping an item of a list sideways (ItemTouchHelper).</summary>
         static void Swipe(string name, int n, int direction)
         {
+            if (!RecyclerItems(name, n).PerformSwipe(n, direction)) throw new DeviceError("item " + n + " of " + name + " cannot be swiped that way");
+        }
+
+        /// <summary>The recycler list a touch reaches, which must hold an item at each of these positions.</summary>
+        static RecyclerView RecyclerItems(string name, params int[] positions)
+        {
             if (!(FindView(name) is RecyclerView r)) throw new DeviceError(name + " is not a recycler list");
             var count = r.GetAdapter()?.ItemCount ?? 0;
-            if (n < 0 || n >= count) throw new DeviceError(name + " has " + count + " items");
-            if (!r.PerformSwipe(n, direction)) throw new DeviceError("item " + n + " of " + name + " cannot be swiped that way");
+            if (positions.Any(p => p < 0 || p >= count)) throw new DeviceError(name + " has " + count + " items");
+            return r;
         }
 
         void LongTap(string name, int? n, List<string> notes)
