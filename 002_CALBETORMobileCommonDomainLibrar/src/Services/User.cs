@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using CALBETOR.Mobile.Common.Domain.Library.Sync;
 
 namespace CALBETOR.Mobile.Common.Domain.Library.Services
@@ -49,12 +50,12 @@ namespace CALBETOR.Mobile.Common.Domain.Library.Services
                 return false;
             }
 
-            // Versions longer than 2 characters are compared by their first 3 characters,
-            // otherwise by their first 2 characters
-            var versionText = VersionNo.Length > 2 ? VersionNo.Substring(0, 3) : VersionNo.Substring(0, 2);
-            // Parsed with the current culture's number format. "10.2" is cut to "10." and reads as
-            // 10, and "9.5" reads as 9.5.
-            if (float.TryParse(versionText, out float versionFloat))
+            // Versions longer than 2 characters are compared by their first 3 characters (4 when the
+            // major number has two digits), otherwise by their first 2 characters
+            var cutLength = VersionNo.IndexOf('.') == 2 ? 4 : 3;
+            var versionText = VersionNo.Length > 2 ? VersionNo.Substring(0, Math.Min(cutLength, VersionNo.Length)) : VersionNo.Substring(0, 2);
+            // Parsed with the invariant number format. "10.2" reads as 10.2, and "9.5" reads as 9.5.
+            if (float.TryParse(versionText, NumberStyles.Float, CultureInfo.InvariantCulture, out float versionFloat))
             {
                 // Float comparison. 9.5 against a minVersion of 9.5 gives true.
                 return versionFloat >= minVersion ? true : false;
@@ -75,14 +76,13 @@ namespace CALBETOR.Mobile.Common.Domain.Library.Services
         /// </summary>
         public bool TrySubDelegateCredentials()
         {
-            if (!HasDelegateCredentials)
+            if (!HasDelegateCredentials || DelegateDatabaseCompanyNo == null)
             {
                 return false;
             }
             CompanyRowID = DelegateCompanyRowID.Value;
             ClientRowID = DelegateClientRowID.Value;
-            // Throws InvalidOperationException if DelegateDatabaseCompanyNo is null, after
-            // CompanyRowID and ClientRowID have already been changed.
+            // DelegateDatabaseCompanyNo was checked above, so no row ID is changed without it.
             CompanyNo = DelegateDatabaseCompanyNo.Value;
             return true;
         }
