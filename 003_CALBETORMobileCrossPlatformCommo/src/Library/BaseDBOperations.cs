@@ -29,7 +29,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 		#region ctor
 
 		/// <summary>
-		/// This constructor leaves the open flags at their default value and does not keep
+		/// This constructor sets the same open flags as the other one and does not keep
 		/// backupExists.
 		/// </summary>
 		public BaseDBOperations(string dbPath, Action deleteDatabase, Func<string, bool> backupExists)
@@ -38,6 +38,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 			{
 				_dbPath = dbPath;
 				_deleteDatabase = deleteDatabase;
+				_sqliteOpenFlags = SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.FullMutex | SQLiteOpenFlags.SharedCache;
 			}
 			catch (Exception)
 			{
@@ -46,7 +47,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 		}
 
 		/// <summary>
-		/// Only this constructor sets the open flags. FullMutex makes SQLite serialise each
+		/// This constructor sets the open flags too. FullMutex makes SQLite serialise each
 		/// connection, and SharedCache shares the cache across connections.
 		/// </summary>
 		public BaseDBOperations(string dbPath, Action deleteDatabase, Func<Task> generateNewToken, AuthModel authModel, Func<string, bool> backupExists)
@@ -60,11 +61,11 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 		private async Task LockHelper(Func<Task> toInvoke)
 		{
 			////Will only let one call in here at a time
-			await GlobalLock.WaitAsync();
+			await GlobalLock.WaitAsync().ConfigureAwait(false);
 
 			try
 			{
-				await toInvoke();
+				await Task.Run(toInvoke).ConfigureAwait(false);
 			}
 			finally
 			{
