@@ -817,7 +817,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
 
                 case "ReportsSubmittedExpense":
 
-                    _menuItems.FindMenuItem(Resource.Id.submittedTimeReports, out menuItem);
+                    _menuItems.FindMenuItem(Resource.Id.submittedExpenseReports, out menuItem);
                     break;
 
                 case "ReportsPurchaseOrder":
