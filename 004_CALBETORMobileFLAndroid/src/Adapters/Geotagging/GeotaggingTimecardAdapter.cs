@@ -98,9 +98,12 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Geotagging
 
                         viewHolder.ClockOutTimeStamp.Text = stopDate + " - " + stopTime;
                         viewHolder.ClockOutDistance.Text = _context.Resources.GetString(Resource.String.miles_from_job, timecard.ClockOutDistanceFromJob?.ToString() ?? "--");
+                        viewHolder.ClockOutSection.Clickable = true;
+                        viewHolder.ClockOutInfoImage.Visibility = ViewStates.Visible;
                     }
                     else
                     {
+                        viewHolder.ClockOutDistance.Text = _context.Resources.GetString(Resource.String.miles_from_job, timecard.ClockOutDistanceFromJob?.ToString() ?? "--");
                         viewHolder.ClockOutPin.Visibility = ViewStates.Gone;
                         viewHolder.ClockOutSection.Clickable = false;
                         viewHolder.ClockOutTimeStamp.SetText(Resource.String.still_clocked_in);
