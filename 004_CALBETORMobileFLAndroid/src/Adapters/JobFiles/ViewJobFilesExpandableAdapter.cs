@@ -23,6 +23,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.JobFiles
         readonly Context _context;
         readonly List<ImageDetail> _pendingImages;
         readonly List<ImageDetail> _syncedImages;
+        readonly Dictionary<ViewJobFilesListChildViewHolder, ImageDetail> _boundItems = new Dictionary<ViewJobFilesListChildViewHolder, ImageDetail>();
         public event EventHandler<ImageDetail> OnDownloadClick;
         public event EventHandler OnSyncPendingClick;
 
@@ -151,6 +152,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.JobFiles
             // The thumbnail is cleared first so a recycled row does not briefly show an older
             // photo while the new one decodes.
             viewHolder.ThumbnailImageView.SetImageResource(global::Android.Resource.Color.Transparent);
+            _boundItems[viewHolder] = item;
 
             // A stored thumbnail is decoded directly. Without one, the full image is scaled down
             // and the result is cached in ThumbData, so later binds take the faster path.
@@ -158,7 +160,8 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.JobFiles
             {
                 BitmapFactory.DecodeByteArrayAsync(item.ThumbData, 0, item.ThumbData.Length)
                     .ContinueWith(task => {
-                        viewHolder.ThumbnailImageView.SetImageBitmap(task.Result);
+                        if (ReferenceEquals(_boundItems[viewHolder], item))
+                            viewHolder.ThumbnailImageView.SetImageBitmap(task.Result);
                     }, TaskScheduler.FromCurrentSynchronizationContext());
             }
             else if (item.FileData != null || !string.IsNullOrEmpty(item.ImageBase64))
@@ -176,7 +179,8 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.JobFiles
                         LoadScaledDownBitmapForDisplayAsync((byte[])item.FileData, task.Result, GetThumbnailWidth(parent.Context), GetThumbnailHeight(parent.Context))
                         .ContinueWith(bitmap =>
                         {
-                            viewHolder.ThumbnailImageView.SetImageBitmap(bitmap.Result);
+                            if (ReferenceEquals(_boundItems[viewHolder], item))
+                                viewHolder.ThumbnailImageView.SetImageBitmap(bitmap.Result);
                             // The thumbnail is compressed at quality 25 and kept on the item. The
                             // continuations run on the UI context because they touch views.
                             CompressBitmapAsync(bitmap.Result, 25).ContinueWith(byteArray => item.ThumbData = byteArray.Result, TaskScheduler.FromCurrentSynchronizationContext());
