@@ -61,10 +61,10 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Materials
                         .ToList();
                     break;
                 case Enumerations.SortBy.Date:
-                    // Sorting by the formatted string, not the date, orders children by month then
-                    // day then year within a job, so dates across years interleave.
+                    // Sorting by the date value orders children chronologically within a job,
+                    // across years as well.
                     _sortedMaterials = _materials.OrderBy(x => x.job_full_description)
-                        .ThenBy(x => x.MaterialDate.Value.ToString("MM/dd/yyyy - ddd"))
+                        .ThenBy(x => x.MaterialDate.Value)
                         .GroupBy(x => x.cost_code_full_description)
                         .Select(x => x)
                         .OrderBy(x => x.Key, new DateTimeCompare())
