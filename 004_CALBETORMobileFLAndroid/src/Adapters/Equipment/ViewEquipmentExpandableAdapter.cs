@@ -131,14 +131,13 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Equipment
             switch (SortBy)
             {
                 case SortBy.Date:
-                    // EquipmentDate must be set, or .Value throws.
-                    viewHolder.TitleTextView.Text = ticket.EquipmentDate.Value.ToString("MM/dd/yyyy - ddd") + " " + ticket.equipment_full_description;
+                    viewHolder.TitleTextView.Text = ticket.EquipmentDate?.ToString("MM/dd/yyyy - ddd") + " " + ticket.equipment_full_description;
                     break;
                 case SortBy.Equipment:
                     viewHolder.TitleTextView.Text = ticket.equipment_full_description + " " + ticket.job_full_description;
                     break;
                 case SortBy.Job:
-                    viewHolder.TitleTextView.Text = ticket.EquipmentDate.Value.ToString("MM/dd/yyyy - ddd") + " " + ticket.job_full_description;
+                    viewHolder.TitleTextView.Text = ticket.EquipmentDate?.ToString("MM/dd/yyyy - ddd") + " " + ticket.job_full_description;
                     break;
             }
 

@@ -139,7 +139,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Notes
                     break;
                 case SortBy.Job:
                     viewHolder.TitleTextView.Text = note.job_full_description ?? "";
-                    viewHolder.DetailTextView.Text = note.NoteDate.Value.ToString("MM/dd/yyyy - ddd") + " \n" + note.Subject + ": " + note.NoteText;
+                    viewHolder.DetailTextView.Text = note.NoteDate?.ToString("MM/dd/yyyy - ddd") + " \n" + note.Subject + ": " + note.NoteText;
                     break;
             }
 
