@@ -26,6 +26,10 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
         /// refreshes.
         /// </summary>
         private int _baseID;
+        /// <summary>
+        /// Number of pages when ids were last assigned.
+        /// </summary>
+        private int _lastCount;
         #endregion
 
         #region Public Properties
@@ -50,6 +54,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
         {
             _approvals = approvals;
             _baseID = 0;
+            _lastCount = approvals.Count;
         }
 
         #endregion
@@ -93,9 +98,10 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
         /// <inherited/>
         public override void NotifyDataSetChanged()
         {
-            // Jumping past the largest current id, for example from 0 to 4 with three votes, keeps
+            // Jumping past the largest id already given out, for example from 0 to 4 with three votes, keeps
             // new ids 4 to 6 clear of old ids 0 to 2, so no cached fragment is matched.
-            _baseID += _approvals.Count + 1;
+            _baseID += System.Math.Max(_lastCount, _approvals.Count) + 1;
+            _lastCount = _approvals.Count;
             base.NotifyDataSetChanged();
         }
 
