@@ -17,6 +17,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
     {
         List<Timecard> _rejections;
         int _baseID;
+        int _issuedCount;
 
         public EditTimeCardRejectionFragment CurrentFragment { get; private set; }
 
@@ -48,13 +49,15 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
 
         public override long GetItemId(int position)
         {
+            _issuedCount = Math.Max(_issuedCount, position + 1);
             return _baseID + position;
         }
 
         public override void NotifyDataSetChanged()
         {
             // avoid collisions
-            _baseID += _rejections.Count + 1;
+            _baseID += Math.Max(_issuedCount, _rejections.Count) + 1;
+            _issuedCount = 0;
             base.NotifyDataSetChanged();
         }
 
