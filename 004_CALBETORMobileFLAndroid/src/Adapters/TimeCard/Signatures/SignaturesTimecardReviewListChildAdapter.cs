@@ -40,15 +40,14 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard.Signatures
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
-            // layoutResource is set only when a new view is inflated. On a recycled convertView it
-            // stays 0, so neither branch runs and the view keeps the text of the entry it showed
-            // before.
-            int layoutResource = 0;
-            if (convertView == null)
+            // layoutResource is worked out for every row. A recycled convertView is reused only when
+            // it was inflated from the same layout; otherwise a new view is inflated.
+            int layoutResource = ReturnResourceToUse(position, UnsignedTimecardsData[position]);
+            if (convertView == null || !(convertView.Tag is Integer layoutTag && layoutTag.IntValue() == layoutResource))
             {
                 LayoutInflater inflater = LayoutInflater.From(context);
-                layoutResource = ReturnResourceToUse(position, UnsignedTimecardsData[position]);
                 convertView = inflater.Inflate(layoutResource, parent, false);
+                convertView.Tag = new Integer(layoutResource);
             }
             if (layoutResource == Resource.Layout.Signatures_TimecardReview_ListViewChildItemLayout_CostCodeOnly ||
                 layoutResource == Resource.Layout.Signatures_TimecardReview_ListViewChildItemLayout_WithoutHeader)
