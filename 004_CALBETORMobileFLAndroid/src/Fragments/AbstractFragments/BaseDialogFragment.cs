@@ -71,11 +71,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments
 
             if (savedInstanceState != null)
             {
+                var isLoadRunning = _isShowingProgressBar;
                 _invokedActionID = savedInstanceState.GetInt(SavedInstanceState.InvokedActionID.ToString(), 0);
-                _isShowingProgressBar = savedInstanceState.GetBoolean(SavedInstanceState.IsShowingProgressBar.ToString(), false);
+                _isShowingProgressBar = isLoadRunning && savedInstanceState.GetBoolean(SavedInstanceState.IsShowingProgressBar.ToString(), false);
 
                 // A spinner visible before recreation is shown again, tied to the same action ID
-                // so the matching hide can close it.
+                // so the matching hide can close it. Only a retained instance still runs that
+                // action; a new instance has none, so it does not show the spinner again.
                 if (_isShowingProgressBar)
                 {
                     ShowProgressBar(_invokedActionID);
@@ -129,10 +131,15 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments
 
             ShowProgressBar(actionID);
 
-            // An exception from the action skips the hide, leaving the spinner on screen.
-            await action();
-
-            HideProgressBar(actionID);
+            // The hide runs even when the action throws, so the spinner never stays on screen.
+            try
+            {
+                await action();
+            }
+            finally
+            {
+                HideProgressBar(actionID);
+            }
         }
 
         private void ShowProgressBar(int actionID)
