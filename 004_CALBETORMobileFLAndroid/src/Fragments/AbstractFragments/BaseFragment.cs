@@ -76,11 +76,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments
             base.OnViewCreated(view, savedInstanceState);
 
             // After recreation, a load that was in progress is shown again under its saved action
-            // ID, so only the matching LoadAsync call can hide it.
+            // ID, so only the matching LoadAsync call can hide it. Only a retained instance still
+            // runs that load; a new instance has no such call, so it does not show the bar again.
             if (savedInstanceState != null)
             {
+                var isLoadRunning = this._isShowingProgressBar;
                 this._invokedActionID = savedInstanceState.GetInt(SavedInstanceState.InvokedActionID.ToString(), 0);
-                this._isShowingProgressBar = savedInstanceState.GetBoolean(SavedInstanceState.IsShowingProgressBar.ToString(), false);
+                this._isShowingProgressBar = isLoadRunning && savedInstanceState.GetBoolean(SavedInstanceState.IsShowingProgressBar.ToString(), false);
 
                 if (this._isShowingProgressBar)
                 {
@@ -122,8 +124,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments
 
         /// <summary>
         /// Shows the progress bar, awaits the action, then hides the bar only if no other load has
-        /// taken over the ID. If the action throws, the hide step is skipped and the progress bar
-        /// stays visible.
+        /// taken over the ID. The hide step also runs when the action throws.
         /// </summary>
         public async Task LoadAsync(Func<Task> action)
         {
@@ -133,8 +134,14 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments
             var actionID = action.GetHashCode();
 
             this.ShowProgressBar(actionID);
-            await action?.Invoke();
-            this.HideProgressBar(actionID);
+            try
+            {
+                await action?.Invoke();
+            }
+            finally
+            {
+                this.HideProgressBar(actionID);
+            }
         }
 
         private void ShowProgressBar(int actionID)

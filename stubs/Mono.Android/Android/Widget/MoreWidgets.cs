@@ -84,6 +84,9 @@ namespace Android.Widget
         public View CurrentView => GetChildAt(displayed);
         public virtual void ShowNext() => DisplayedChild = displayed + 1;
 
+        /// <summary>As on Android, the first child added afterwards is the one shown.</summary>
+        public override void RemoveAllViews() { base.RemoveAllViews(); displayed = 0; }
+
         public override void AddView(View child, int index, ViewGroup.LayoutParams @params)
         {
             base.AddView(child, index, @params);
