@@ -159,9 +159,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Common
 
         private async Task ReloadItemsAsync()
         {
-            // Only the full list is cleared; selected items are not, so a second reload would add
-            // the same members twice.
+            // Both lists are cleared so a second reload does not add the same members twice.
             _allItems.Clear();
+            _selectedItems.Clear();
 
             // GroupType.Default matches no case and leaves the list empty.
             switch (_groupType)
