@@ -49,8 +49,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Common {
             var bundle = new Bundle();
             bundle.PutString(ArgumentKey.MaintenanceItemType.ToString(), itemType.ToString());
             bundle.PutString(ArgumentKey.JobNo.ToString(), jobNo);
-            // A null list serializes to "null", which deserializes back to null, so _selectedItems
-            // can be null after OnCreate.
+            // A null list serializes to "null", which deserializes back to null; OnCreate then
+            // substitutes an empty list.
             bundle.PutString(ArgumentKey.SelectedItems.ToString(), JsonConvert.SerializeObject(selectedItems));
             fragment.Arguments = bundle;
             return fragment;
@@ -67,7 +67,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Common {
 
             _jobNo = Arguments.GetString(ArgumentKey.JobNo.ToString());
             if (!string.IsNullOrEmpty(Arguments.GetString(ArgumentKey.SelectedItems.ToString()))) {
-                _selectedItems = JsonConvert.DeserializeObject<List<ItemListViewModel>>(Arguments.GetString(ArgumentKey.SelectedItems.ToString()));
+                _selectedItems = JsonConvert.DeserializeObject<List<ItemListViewModel>>(Arguments.GetString(ArgumentKey.SelectedItems.ToString())) ?? new List<ItemListViewModel>();
             } else {
                 _selectedItems = new List<ItemListViewModel>();
             }
@@ -83,9 +83,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Common {
         public override async void OnViewCreated(View view, Bundle savedInstanceState) {
             base.OnViewCreated(view, savedInstanceState);
             SetViews(view);
-            // Skips loading when the state is being restored; the retained instance still holds
+            // Skips loading when the state is being restored and the retained instance still holds
             // the items loaded earlier.
-            if (savedInstanceState == null) {
+            if (savedInstanceState == null || _allItems.Count == 0) {
                 await LoadAsync(async () => {
                     await ReloadItemsAsync();
                 });
