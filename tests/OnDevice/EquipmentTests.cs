@@ -35,6 +35,23 @@ namespace CALBETOR.Tests.OnDevice
                 var saved = db.Table<Equipment>().Single();
                 Assert.Equal(("EQ-01", "1001", "01", "300", "H", 4m, false), (saved.EquipmentNo, saved.JobNo.Trim(), saved.PhaseNo, saved.CostCodeNo.Trim(), saved.UnitType, saved.Units, saved.IsSubmitted));
                 Assert.Equal(new System.DateTime(2026, 12, 10), saved.EquipmentDate);
+                // As if the use had been clocked 8:00 to 12:00.
+                saved.TimeIn = new System.DateTime(2026, 12, 10, 8, 0, 0);
+                saved.TimeOut = new System.DateTime(2026, 12, 10, 12, 0, 0);
+                db.Update(saved);
+            }
+
+            // Edited from the View tab: the clock range gives way to hours when the unit type is picked again.
+            Device.Execute("select mTabLayout 1");
+            Assert.Contains("(4.00 hrs)\"", Device.Execute("item view_expandable_progressable_list_exl 0 0"));
+            Device.Execute("tap unitTypeField");
+            Device.Execute("item view_expandable_progressable_list_exl 1 0");
+            Device.Execute("type hoursField 4");
+            Assert.Contains("toast: Equipment saved.", Device.Execute("tap ok_button"));
+            using (var db = DeviceDatabase())
+            {
+                var updated = db.Table<Equipment>().Single();
+                Assert.Equal((4m, null, null), (updated.Units, updated.TimeIn, updated.TimeOut));
             }
 
             // The View tab lists it; review selects it, submit sends it with the next sync.

@@ -544,7 +544,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Equipment
             {
                 equipment.Units = resultHours;
                 equipment.TimeIn = null;
-                equipment.TimeIn = null;
+                equipment.TimeOut = null;
             }
             else if (_timeInOutFormField.IsVisible && !string.IsNullOrEmpty(_timeInOutFormField.Value))
             {
