@@ -727,8 +727,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             }
 
             // Protected values are not written here. The phase is filled only when a job is
-            // filled, and the cost code only when a phase is filled, following the job, phase and
-            // cost code chain.
+            // filled, and the cost code only when a phase is filled or phases are disabled,
+            // following the job, phase and cost code chain.
             if (!string.IsNullOrWhiteSpace(_viewModel.JobNumber) && !_viewModel.IsJobProtected)
             {
                 _jobFormField.Text = _viewModel.FullJobDescription;
@@ -744,6 +744,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                         _costCodeFormField.Text = _viewModel.FullCostCodeDescription;
                         _costCodeFormField.Value = _viewModel.CostCodeNumber;
                     }
+                }
+                else if (!_viewModel.IsPhaseEnabled && !_viewModel.IsCostCodeProtected)
+                {
+                    _costCodeFormField.Text = _viewModel.FullCostCodeDescription;
+                    _costCodeFormField.Value = _viewModel.CostCodeNumber;
                 }
             }
 

@@ -427,8 +427,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                 _jobFormField.Text = _viewModel.FullJobDescription;
                 _jobFormField.Value = _viewModel.JobNumber;
 
-                // Phase must also be enabled, so a hidden phase field never gets a value and cost
-                // code stays empty in that case.
+                // Phase must also be enabled, so a hidden phase field never gets a value; with
+                // phases disabled the cost code follows the job directly.
                 if (!string.IsNullOrWhiteSpace(_viewModel.PhaseNumber) && !_viewModel.IsPhaseProtected && _viewModel.IsPhaseEnabled)
                 {
                     _phaseFormField.Text = _viewModel.FullPhaseDescription;
@@ -439,6 +439,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                         _costCodeFormField.Text = _viewModel.FullCostCodeDescription;
                         _costCodeFormField.Value = _viewModel.CostCodeNumber;
                     }
+                }
+                else if (!_viewModel.IsPhaseEnabled && !_viewModel.IsCostCodeProtected)
+                {
+                    _costCodeFormField.Text = _viewModel.FullCostCodeDescription;
+                    _costCodeFormField.Value = _viewModel.CostCodeNumber;
                 }
             }
 
