@@ -14,7 +14,8 @@ namespace CALBETOR.Tests.OnDevice
     /// <summary>
     /// The field user adds a mileage expense on the expense screen (date, employee, category, job, phase, cost code, miles from the odometer,
     /// description and, when the storage emulator answers, a receipt picked from the gallery), saves it,
-    /// submits it and the submit syncs it to the server.
+    /// submits it and the submit syncs it to the server. The approver rejects it, and the field user sends the rejection
+    /// back with its odometer readings.
     /// </summary>
     public class ExpenseTests : AppSession
     {
@@ -111,15 +112,59 @@ namespace CALBETOR.Tests.OnDevice
                     Assert.Equal(Receipt, blob.DownloadContent().Value.Content.ToArray());
                 }
 
-                // Signing out ends the session as the user does; the app's database handle goes with it.
+                // The approver rejects the expense and submits the vote; the field user opens the rejection and sends
+                // it back unchanged: its odometer readings go back with it.
+                SignOut();
+                SignInToDashboard(Approver, ApproverPassword);
                 Device.Execute("menu home");
-                Device.Execute("item expandableListView 0");
-                Assert.Contains("activity: LoginActivity", Device.Execute("dialog positive"));
+                Device.Execute("item expandableListView 3");
+                Assert.Contains("fragments: ViewExpenseApprovalFragment", Device.Execute("item expandableListView 3 1"));
+                Device.Execute("item view_expandable_progressable_list_exl 0");
+                Assert.Contains("activity: ManageExpenseApprovalsActivity", Device.Execute("item view_expandable_progressable_list_exl 0 0"));
+                Device.Execute("tap fabOpenFloatingMenu");
+                Device.Execute("tap fabReject");
+                Device.Execute("type RejectionNote Wrong job");
+                Assert.Contains("toast: Rejection saved.", Device.Execute("dialog positive"));
+                Device.Execute("tap review_button");
+                Device.Execute("tap panelgroup_textview_selections");
+                Device.Execute("menu menu_panelselection_all");
+                Device.Execute("tap fragment_expense_approvals_review_data_button_submit");
+                Assert.Contains("toast: Expense approvals submitted.", Device.Execute("dialog positive"));
+                while (!Device.Execute("back").StartsWith("activity: NavigationActivity"))
+                {
+                }
+                SignOut();
+
+                SignInToDashboard(FieldUser, FieldUserPassword);
+                Device.Execute("menu home");
+                Device.Execute("item expandableListView 3");
+                Assert.Contains("fragments: ViewExpenseRejectionsFragment", Device.Execute("item expandableListView 3 1"));
+                Device.Execute("item view_expandable_progressable_list_exl 0");
+                var rejection = Device.Execute("item view_expandable_progressable_list_exl 0 0");
+                Assert.Contains("\"Note: Wrong job\"", rejection);
+                Assert.Contains("FormFieldEditText TextInputEditText \"42.5\"", rejection);
+                Device.Execute("tap manage_single_expense_rejection_confirm_button");
+                Assert.Contains("toast: Expense resubmitted.", Device.Execute("dialog positive"));
+                var vote = Store.Rows("ApprovalGroupApprovalVote").Single(v => (string)v["TimecardRecordID"] == (string)row["RecordID"]);
+                Assert.Equal((12000m, 12042.5m), ((decimal?)vote["StartOdometer"], (decimal?)vote["EndOdometer"]));
+
+                SignOut();
             }
             finally
             {
                 File.Delete(receiptFile);
             }
+        }
+
+        /// <summary>Signing out ends the session as the user does; the app's database handle goes with it.</summary>
+        private void SignOut()
+        {
+            if (!Device.Screen().Contains("drawer (open)"))
+            {
+                Device.Execute("menu home");
+            }
+            Device.Execute("item expandableListView 0");
+            Assert.Contains("activity: LoginActivity", Device.Execute("dialog positive"));
         }
 
         /// <summary>Taps a picker field and picks the child of the list's "All" group, which must read text.</summary>

@@ -100,6 +100,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
 
         private EditExpenseApprovalViewModel _viewModel;
+        private bool _isFillingFromApproval;
+        private bool _isPageDataLoaded;
 
         [ServiceDependency]
         private IApprovalsService _approvalsService;
@@ -150,11 +152,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             base.OnViewCreated(view, savedInstanceState);
             SetViews(view);
 
-            // Data is loaded only on a fresh start. With RetainInstance and the view model kept by
-            // the lifecycle provider, a recreated view skips this, and its fields are not refilled
-            // here.
-            if (savedInstanceState == null)
+            // Data is loaded on a fresh start, and also on restore when this fragment instance has
+            // not loaded it yet, as after the process was recreated. Otherwise RetainInstance and
+            // the lifecycle provider kept the view model, and the recreated views are refilled
+            // from it.
+            if (savedInstanceState == null || !_isPageDataLoaded)
             {
+                _isPageDataLoaded = true;
                 await LoadAsync(async () =>
                 {
                     // A missing or empty argument leaves the form unpopulated rather than failing.
@@ -165,6 +169,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                         await ReloadApprovalFieldsAsync();
                     }
                 });
+            }
+            else
+            {
+                await ReloadApprovalFieldsAsync();
             }
         }
 
@@ -357,12 +365,17 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
         /// <summary>
         /// Any category change re-enables job and earn code, then replaces job, phase, cost code
-        /// and earn code with the category defaults.
+        /// and earn code with the category defaults, except while the form is filled from the
+        /// approval.
         /// </summary>
         private async void ExpenseCategoryFormField_OnValueChanged(object sender, string e)
         {
             _jobFormField.IsEnabled = true;
             _earnCodeFormField.IsEnabled = true;
+
+            if (_isFillingFromApproval)
+                return;
+
             await ReloadCategoryDefaultsAsync();
         }
         private void SetFormForCategoryType()
@@ -698,9 +711,14 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             {
                 // SetExpenseCategory resets the form, which clears job, earn code and description.
                 // It must run before those fields are filled below.
+                _isFillingFromApproval = true;
                 SetExpenseCategory(_viewModel.ExpenseCategoryID);
                 _expenseCategoryFormField.Text = _viewModel.ExpenseCategoryStatusDescription;
                 _expenseCategoryFormField.Value = _viewModel.ExpenseCategoryID.ToString();
+                _isFillingFromApproval = false;
+                // The category defaults are awaited here, so protected fields get them before the
+                // approval's own values are filled into the others below.
+                await ReloadCategoryDefaultsAsync();
 
                 switch (_viewModel.ExpenseCategoryTypeID) 
 			    {
@@ -796,10 +814,6 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             _amountAccessoryCheckBox.Checked = _viewModel.AmountFlag;
             _descriptionAccessoryCheckBox.Checked = _viewModel.DescriptionFlag;
             _paymentTypeAccessoryCheckBox.Checked = _viewModel.PaymentTypeFlag;
-
-            // There is nothing to await here; this line only lets the method keep its async Task
-            // form.
-            await Task.FromResult(true);
         }
 
         /// <summary>

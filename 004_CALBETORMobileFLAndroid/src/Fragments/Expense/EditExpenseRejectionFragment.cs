@@ -84,6 +84,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
         #region -- ViewModel --
         EditExpenseRejectionsViewModel _viewModel;
+        private bool _isFillingFromRejection;
+        private bool _isPageDataLoaded;
         #endregion -- ViewModel --
 
         #region -- Services --
@@ -149,10 +151,12 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
             SetViews(view);
 
-            // The fields are loaded only on a fresh start; with a saved state the retained
-            // instance and the view model already hold the data.
-            if (savedInstanceState == null)
+            // The view model is loaded on a fresh start, and also on restore when this fragment
+            // instance has not loaded it yet, as after the process was recreated. Otherwise the
+            // retained view model already holds the data and the new views are refilled from it.
+            if (savedInstanceState == null || !_isPageDataLoaded)
             {
+                _isPageDataLoaded = true;
                 await LoadAsync(async () =>
                 {
                     // A missing argument leaves every field empty, since the view model is never
@@ -164,6 +168,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                     }
                 }
                 );
+            }
+            else
+            {
+                await ReloadApprovalFieldsAsync();
             }
         }
 
@@ -386,9 +394,14 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                 // SetExpenseCategory resets the form for the category type, which clears the job,
                 // earn code and description fields, so it has to run before those fields are
                 // filled further down.
+                _isFillingFromRejection = true;
                 SetExpenseCategory(_viewModel.ExpenseCategoryID);
                 _expenseCategoryFormField.Text = _viewModel.ExpenseCategoryStatusDescription;
                 _expenseCategoryFormField.Value = _viewModel.ExpenseCategoryID.ToString();
+                _isFillingFromRejection = false;
+                // The category defaults are awaited here, so protected fields get them before the
+                // rejection's own values are filled into the others below.
+                await ReloadCategoryDefaultsAsync();
 
                 switch (_viewModel.ExpenseCategoryTypeID)
                 {
@@ -474,9 +487,6 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             _amountAccessoryCheckBox.Checked = _viewModel.AmountFlag;
             _descriptionAccessoryCheckBox.Checked = _viewModel.DescriptionFlag;
             _paymentTypeAccessoryCheckBox.Checked = _viewModel.PaymentTypeFlag;
-
-            // Nothing awaits here; this only keeps the method awaitable for LoadAsync.
-            await Task.FromResult(true);
         }
 
         #region -- Category Logic --
@@ -517,7 +527,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
         private void ClearMiles()
         {
-            _viewModel.ClearStartEndMiles();
+            if (!_isFillingFromRejection)
+                _viewModel.ClearStartEndMiles();
         }
 
         private void ShowDisplayForMileage()
@@ -590,7 +601,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             _milesFormField.IsVisible = false;
             _milesFormField.IsRequired = false;
             // Start and end odometer readings are cleared with the miles so a later mileage entry
-            // does not reuse them.
+            // does not reuse them, except while the form is filled from the rejection.
             ClearMiles();
         }
         #endregion -- Category Logic --
@@ -849,6 +860,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             _jobFormField.IsEnabled = true;
             _earnCodeFormField.IsEnabled = true;
             _descriptionFormField.IsEnabled = true;
+
+            if (_isFillingFromRejection)
+                return;
 
             await ReloadCategoryDefaultsAsync();
         }
