@@ -39,6 +39,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         private SwipeRefreshLayout _swipeRefreshLayout;
 
         private ExpenseApprovalImageListViewModel _viewModel;
+        private bool _isPageDataLoaded;
 
         [ServiceDependency]
         private IExpenseService _expenseService;
@@ -122,10 +123,12 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             base.OnViewCreated(view, savedInstanceState);
             SetViews(view);
 
-            // Loading runs only on a fresh start; after recreation the retained view model already
-            // holds the list.
-            if (savedInstanceState == null)
+            // Loading runs on a fresh start, or on a restore when this instance has not loaded
+            // yet, as after the process was recreated; after a rotation the retained view model
+            // already holds the list.
+            if (savedInstanceState == null || !_isPageDataLoaded)
             {
+                _isPageDataLoaded = true;
                 await LoadAsync(async () =>
                 {
                     // The SAS object is set before the list so any image the adapter binds can

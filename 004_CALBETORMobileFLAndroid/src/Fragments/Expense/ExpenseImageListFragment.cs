@@ -45,6 +45,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         private SwipeRefreshLayout _swipeRefreshLayout;
 
         private AddExpenseImageListViewModel _viewModel;
+        private bool _isPageDataLoaded;
 
         [ServiceDependency]
         private IExpenseService _expenseService;
@@ -109,8 +110,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             base.OnViewCreated(view, savedInstanceState);
             SetViews(view);
 
-            if (savedInstanceState == null)
+            // Also loads on a restore after the process was recreated, when this instance has
+            // not loaded yet.
+            if (savedInstanceState == null || !_isPageDataLoaded)
             {
+                _isPageDataLoaded = true;
                 // With no list passed in, no SAS token is loaded, so downloads and edit screens
                 // start without one until images are added.
                 if (!string.IsNullOrEmpty(Arguments.GetString(ArgumentsKey.TimecardImageList.ToString())))

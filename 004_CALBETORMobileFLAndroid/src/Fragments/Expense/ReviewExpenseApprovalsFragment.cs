@@ -80,6 +80,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
         private List<string> _expenseApprovalSortTypes;
         private int sortTypeIndex;
+        private bool _pageDataLoaded;
 
         #endregion
 
@@ -138,11 +139,12 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             SetViews(view);
 
             //Load UI Components
-            if (savedInstanceState == null)
+            if (savedInstanceState == null || !_pageDataLoaded)
             {
-                // Data loads only on a fresh view. With RetainInstance the fragment and its view
-                // model survive rotation, so a non-null savedInstanceState means the existing data
-                // is reused rather than fetched again.
+                // Data loads on a fresh view, or when this fragment instance has not loaded yet.
+                // With RetainInstance the fragment and its view model survive rotation, so their
+                // existing data is reused rather than fetched again.
+                _pageDataLoaded = true;
                 await LoadAsync(async () =>
                 {
                     //Load Data

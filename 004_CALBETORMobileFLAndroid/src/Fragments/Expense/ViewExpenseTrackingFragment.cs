@@ -39,6 +39,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
         private List<string> _expSortTypes;
         private ViewExpenseViewModel _viewModel;
+        private bool _isPageDataLoaded;
 
         public event EventHandler<Timecard> OnExpenseEditClick;
 
@@ -100,10 +101,14 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
             SetViews(view);
 
-            // Data is only loaded on a fresh start; when restoring, the retained view model still
-            // holds the previous lists.
-            if (savedInstanceState == null)
+            // Data is loaded on a fresh start, or on restore when this fragment instance has not
+            // loaded it yet, as after the process was recreated; otherwise the retained view model
+            // still holds the previous lists.
+            if (savedInstanceState == null || !_isPageDataLoaded)
+            {
+                _isPageDataLoaded = true;
                 await LoadAsync(async () => await ReloadLoadExpenses());
+            }
         }
 
         /// <summary>

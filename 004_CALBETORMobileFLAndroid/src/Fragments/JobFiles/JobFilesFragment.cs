@@ -33,6 +33,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.JobFiles
         private JobFilesListExpandableAdapter _expandableListAdapter;
         private List<Jobs> _jobs;
         private List<Jobs> _recentlyUsedJobs;
+        private bool _isPageDataLoaded;
 
         [ServiceDependency]
         private IMaintenanceService _maintenanceService;
@@ -82,10 +83,12 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.JobFiles
         {
             base.OnViewCreated(view, savedInstanceState);
 
-            // Jobs load only on first creation; a retained instance keeps its lists across
-            // configuration changes.
-            if (savedInstanceState == null)
+            // Jobs load on the first creation of this instance, also on a restore after the
+            // process was recreated; a retained instance keeps its lists across configuration
+            // changes.
+            if (savedInstanceState == null || !_isPageDataLoaded)
             {
+                _isPageDataLoaded = true;
                 await LoadAsync(async () =>
                 {
                     await ReloadJobsAsync();

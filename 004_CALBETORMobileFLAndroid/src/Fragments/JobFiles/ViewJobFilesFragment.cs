@@ -50,6 +50,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.JobFiles
         private List<ImageDetail> _pendingImages;
         private List<ImageDetail> _syncedImages;
         private Jobs _job;
+        private bool _isPageDataLoaded;
 
         [ServiceDependency]
         private IJobFilesService _jobFilesService;
@@ -121,10 +122,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.JobFiles
 
             SetViews(view);
 
-            // Only the first creation loads; after a restore the retained instance still holds its
-            // lists and progress state.
-            if (savedInstanceState == null)
+            // The first creation of this instance loads, also on a restore after the process was
+            // recreated; otherwise the retained instance still holds its lists and progress state.
+            if (savedInstanceState == null || !_isPageDataLoaded)
             {
+                _isPageDataLoaded = true;
                 await LoadAsync(async () =>
                 {
                     await ReloadImagesAsync();
