@@ -48,6 +48,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
         private bool _isMenuOpen = false;
 
+        private bool _isPageDataLoaded = false;
+
         private enum SavedInstanceState
         {
             IsMenuOpen
@@ -121,10 +123,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             base.OnViewCreated(view, savedInstanceState);
             SetViews(view);
 
-            // Data loads only on a fresh start. On restore, the retained view model still holds
-            // the lists, and only the menu's open state has to be put back onto the new buttons.
-            if (savedInstanceState == null)
+            // Data loads on a fresh start, and also on restore when this fragment instance has not
+            // loaded it yet, as after the process was recreated. Otherwise the retained view model
+            // still holds the lists, and only the menu's open state has to be put back onto the
+            // new buttons.
+            if (savedInstanceState == null || !_isPageDataLoaded)
             {
+                _isPageDataLoaded = true;
                 await LoadAsync(async () =>
                 {
                     await _viewModel.LoadPageDataAsync();
