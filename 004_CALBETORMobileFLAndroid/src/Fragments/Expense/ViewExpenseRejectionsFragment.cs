@@ -49,6 +49,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         private ViewRejectionsExpandableAdapter _adapter;
         private ViewExpenseRejectionsViewModel _viewModel;
         private List<string> _expenseRejectionSortTypes;
+        private bool _isPageDataLoaded;
 
         #endregion
 
@@ -116,10 +117,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
             SetViews(view);
 
-            // The initial load runs only on a fresh creation; with a saved state the retained view
-            // model already holds the data.
-            if (savedInstanceState == null)
+            // The initial load runs on a fresh creation, or on a restore when this fragment
+            // instance has not loaded yet, as after the process was recreated.
+            if (savedInstanceState == null || !_isPageDataLoaded)
             {
+                _isPageDataLoaded = true;
                 await LoadAsync(async () =>
                 {
                     await _viewModel.RefreshExpenseViewModelData();
