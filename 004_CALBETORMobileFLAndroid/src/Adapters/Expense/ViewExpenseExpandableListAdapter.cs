@@ -141,7 +141,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
 
             if (convertView == null)
             {
-                LayoutInflater inflater = LayoutInflater.From(_context);
+                LayoutInflater inflater = LayoutInflater.From(parent.Context);
                 convertView = inflater.Inflate(Resource.Layout.view_expense_child_list_item, parent, false);
 
                 viewHolder.ChildCheckbox = convertView.FindViewById<CheckBox>(Resource.Id.chkExpenseChildCheckbox);
@@ -252,7 +252,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
 
             if (convertView == null)
             {
-                LayoutInflater inflater = LayoutInflater.From(_context);
+                LayoutInflater inflater = LayoutInflater.From(parent.Context);
                 convertView = inflater.Inflate(Resource.Layout.view_expense_group_list_item, parent, false);
 
                 viewHolder.GroupCheckBox = convertView.FindViewById<CheckBox>(Resource.Id.chkExpenseGroupCheckbox);

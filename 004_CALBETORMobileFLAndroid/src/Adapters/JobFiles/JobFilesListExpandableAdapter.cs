@@ -124,7 +124,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.JobFiles
 
             if (convertView == null)
             {
-                var inflater = LayoutInflater.From(_context);
+                var inflater = LayoutInflater.From(parent.Context);
                 convertView = inflater.Inflate(AndroidResource.Layout.item_view_select_list_child, parent, false);
                 viewHolder.TitleTextView = convertView.FindViewById<TextView>(AndroidResource.Id.titleTextView);
                 convertView.Tag = viewHolder;
@@ -198,7 +198,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.JobFiles
 
             if (convertView == null)
             {
-                var inflater = LayoutInflater.From(_context);
+                var inflater = LayoutInflater.From(parent.Context);
                 convertView = inflater.Inflate(AndroidResource.Layout.item_view_select_list_group, parent, false);
                 viewHolder.TitleTextView = convertView.FindViewById<TextView>(AndroidResource.Id.titleTextView);
                 convertView.Tag = viewHolder;

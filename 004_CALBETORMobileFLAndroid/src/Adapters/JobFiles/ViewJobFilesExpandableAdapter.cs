@@ -122,7 +122,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.JobFiles
 
             if (convertView == null)
             {
-                var inflater = LayoutInflater.From(_context);
+                var inflater = LayoutInflater.From(parent.Context);
                 convertView = inflater.Inflate(Resource.Layout.item_view_job_files_list_child, parent, false);
                 viewHolder = new ViewJobFilesListChildViewHolder(DownloadClick, convertView);
                 convertView.Tag = viewHolder;
@@ -247,7 +247,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.JobFiles
 
             if (convertView == null)
             {
-                var inflater = LayoutInflater.From(_context);
+                var inflater = LayoutInflater.From(parent.Context);
                 convertView = inflater.Inflate(Resource.Layout.item_view_job_files_list_group, parent, false);
                 viewHolder = new ViewJobFilesListGroupViewHolder(convertView, SyncClick);
                 convertView.Tag = viewHolder;

@@ -89,7 +89,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
             // The adapter reads items straight from the view model, so every change to the view
             // model's list needs a NotifyDataSetChanged.
-            _adapter = new ExpenseImageListAdapter(Context, _viewModel);
+            _adapter = new ExpenseImageListAdapter(Context.ApplicationContext, _viewModel);
             _adapter.OnItemClick += OnItemClick;
         }
 

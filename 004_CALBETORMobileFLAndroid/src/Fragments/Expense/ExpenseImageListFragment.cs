@@ -94,7 +94,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             // instance is retained.
             _viewModel = ViewModelProviders.Of(this, new ExpenseImageViewModelFactory(_expenseService)).Get(Java.Lang.Class.FromType(typeof(AddExpenseImageListViewModel))) as AddExpenseImageListViewModel;
 
-            _adapter = new ExpenseImageListAdapter(Context, _viewModel);
+            _adapter = new ExpenseImageListAdapter(Context.ApplicationContext, _viewModel);
             _adapter.OnDeleteClick += OnDeleteClick;
             _adapter.OnDownloadClick += OnDownloadClick;
             _adapter.OnItemClick += OnItemClick;

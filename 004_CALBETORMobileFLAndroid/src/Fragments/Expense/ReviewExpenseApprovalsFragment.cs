@@ -122,7 +122,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             sortTypeIndex = Arguments.GetInt(ArgumentKey.SortType.ToString());
             _expenseApprovalSortTypes = Resources.GetStringArray(Resource.Array.ExpenseApprovalsSortArray)?.ToList();
 
-            _adapter = new ReviewExpenseApprovalsExpandableAdapter(_viewModel, Context);
+            _adapter = new ReviewExpenseApprovalsExpandableAdapter(_viewModel, Context.ApplicationContext);
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

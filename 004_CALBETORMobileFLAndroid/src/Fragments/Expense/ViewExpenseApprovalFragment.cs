@@ -108,7 +108,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             // The adapter is created once per fragment instance. Its item events are subscribed
             // here rather than in SetViews so that rebuilding the view does not add duplicate
             // handlers.
-            _adapter = new ViewExpenseApprovalsExpandableAdapter(_viewModel.ApprovalList, _viewModel.ExpenseCategoryList, Context);
+            _adapter = new ViewExpenseApprovalsExpandableAdapter(_viewModel.ApprovalList, _viewModel.ExpenseCategoryList, Context.ApplicationContext);
             _adapter.OnItemClicked += Adapter_OnItemClicked;
             _adapter.OnItemDeleted += Adapter_OnItemDeleted;
         }

@@ -97,7 +97,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
             // The adapter reads the view model's lists directly, so the lists are changed in place
             // and each change is followed by NotifyDataSetChanged rather than a new adapter.
-            _adapter = new ViewRejectionsExpandableAdapter(Context, _viewModel.RejectedExpenseList, _viewModel.ExpenseCategoryList);
+            _adapter = new ViewRejectionsExpandableAdapter(Context.ApplicationContext, _viewModel.RejectedExpenseList, _viewModel.ExpenseCategoryList);
 
             _adapter.OnItemClicked += OnItemClicked;
         }

@@ -80,7 +80,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             // The adapter is handed the view model's lists directly, so refreshing the view model
             // changes what the adapter shows and only a NotifyDataSetChanged call is needed
             // afterwards.
-            _expandableListAdapter = new ViewExpenseExpandableListAdapter(Context, _viewModel.ExpenseList, _viewModel.ExpenseCategories);
+            _expandableListAdapter = new ViewExpenseExpandableListAdapter(Context.ApplicationContext, _viewModel.ExpenseList, _viewModel.ExpenseCategories);
             _expandableListAdapter.OnItemClicked += OnItemClicked;
             _expandableListAdapter.OnItemDeleted += OnItemDeleted;
             _expandableListAdapter.OnDataSetChanged += OnDataSetChanged;

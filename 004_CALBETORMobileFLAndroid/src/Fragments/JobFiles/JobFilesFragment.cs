@@ -58,7 +58,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.JobFiles
             _jobs = new List<Jobs>();
             _recentlyUsedJobs = new List<Jobs>();
 
-            _expandableListAdapter = new JobFilesListExpandableAdapter(Context, _jobs, _recentlyUsedJobs);
+            _expandableListAdapter = new JobFilesListExpandableAdapter(Context.ApplicationContext, _jobs, _recentlyUsedJobs);
             _expandableListAdapter.OnItemClicked += (sender, args) =>
             {
                 // The chosen job is passed to the next screen as JSON in the intent extras.

@@ -94,7 +94,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.JobFiles
             _pendingImages = new List<ImageDetail>();
             _syncedImages = new List<ImageDetail>();
 
-            _adapter = new ViewJobFilesExpandableAdapter(Context, _pendingImages, _syncedImages);
+            _adapter = new ViewJobFilesExpandableAdapter(Context.ApplicationContext, _pendingImages, _syncedImages);
             _adapter.OnDownloadClick += Adapter_OnDownloadClick;
             _adapter.OnSyncPendingClick += Adapter_OnSyncPendingClick;
         }
