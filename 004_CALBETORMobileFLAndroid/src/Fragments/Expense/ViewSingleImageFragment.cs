@@ -77,9 +77,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
             SetViews(view);
 
-            // The fields and views are filled only on a fresh creation; with a saved state they
-            // are left as they are.
-            if (savedInstanceState == null)
+            // The fields and views are filled on every view creation, including one with a saved
+            // state, since the views are newly inflated each time.
+            if (Arguments != null)
             {
                 // An absent or empty token leaves _sasToken null, and string.Format then inserts
                 // nothing in its place.
