@@ -42,6 +42,12 @@ namespace CALBETOR.Tests.OnDevice
 
             // The report for the job, today, with pins inside the job's area.
             Assert.Contains("fragments: GeotaggingCriteriaFragment", Device.Execute("item expandableListView " + Drawer("Geotag Report")));
+            // An employee picked and then cancelled filters nothing: the report below still pins Morgan's clock-in.
+            Device.Execute("tap geotaggingCriteria_fieldEmployee");
+            Device.Execute("item view_expandable_progressable_list_exl 1");
+            Device.Execute("item view_expandable_progressable_list_exl 1 1");
+            Assert.Contains("\"200 - Diaz, Frank\"", Device.Execute("tap button_done"));
+            Device.Execute("tap geotaggingCriteria_cancelButton");
             Device.Execute("tap geotaggingCriteria_fieldJob");
             Device.Execute("item view_expandable_progressable_list_exl 1 0");
             // Without dates the report does not open: the date fields say they are required.

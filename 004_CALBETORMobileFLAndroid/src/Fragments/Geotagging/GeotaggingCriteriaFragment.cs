@@ -346,6 +346,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             await LoadAsync(async () =>
             {
                 ClearFields((ViewGroup)View);
+                ClearJobSelections();
+                SelectedEmployeeNoList = new List<string>();
+                await JobLocationMangerAsync();
                 await ReloadUserDefaultsAsync();
             });
         }
