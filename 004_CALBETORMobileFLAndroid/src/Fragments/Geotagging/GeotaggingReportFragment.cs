@@ -114,7 +114,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             if (!string.IsNullOrEmpty(Arguments.GetString(GeotaggingReportActivity.IntentExtra.SelectedJob.ToString())))
             {
                 _job = JsonConvert.DeserializeObject<Jobs>(Arguments.GetString(GeotaggingReportActivity.IntentExtra.SelectedJob.ToString()));
-                _jobLocation = new LatLng(Convert.ToDouble(_job.jobLocation.JobLatitude), Convert.ToDouble(_job.jobLocation.JobLongitude));
+                if (_job.jobLocation != null)
+                {
+                    _jobLocation = new LatLng(Convert.ToDouble(_job.jobLocation.JobLatitude), Convert.ToDouble(_job.jobLocation.JobLongitude));
+                }
             }
 
             _reportEmployeeList = new List<Employees>();
@@ -152,10 +155,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             }
             SetView(view);
 
-            // A null savedInstanceState means a first load: fetch the data, then request the map.
-            // On recreation the retained fields already hold the data, and only the text labels
-            // come back from the bundle.
-            if (savedInstanceState == null)
+            // A null savedInstanceState, or report data lost with the process, means a load: fetch
+            // the data, then request the map. On recreation the retained fields already hold the
+            // data, and only the text labels come back from the bundle.
+            if (savedInstanceState == null || _reportData == null)
             {
                 await LoadAsync(async () =>
                 {
@@ -389,6 +392,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
         /// <param name="e"></param>
         private void MarkerInfoPane_Click(object sender, EventArgs e)
         {
+            // A pin whose employee is missing from the employee list has no details to open.
+            if (_selectedBarEmployee == null && _selectedPinEmployee == null)
+            {
+                return;
+            }
             Intent intent = new Intent(Context, typeof(GeotaggingDetailReportActivity));
             intent.PutExtra(GeotaggingReportActivity.IntentExtra.ReportFilter.ToString(), JsonConvert.SerializeObject(_reportFilter));
             intent.PutExtra(GeotaggingReportActivity.IntentExtra.ReportData.ToString(), JsonConvert.SerializeObject(_reportData));
@@ -419,7 +427,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
         private async Task SetEmployeeListAsync()
         {
             // One entry is added per distinct employee number in the report, in first-seen order.
-            // An employee number missing from the full employee list adds a null entry.
+            // An employee number missing from the full employee list adds no entry.
             _reportEmployeeList.Clear();
             var results = new List<Employees>();
             List<Employees> allEmployees;
@@ -427,7 +435,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             var distinctEmployeeNumber = _reportData.Select(x => x.EmployeeNo).Distinct().ToList();
             foreach (var employeeNo in distinctEmployeeNumber)
             {
-                results.Add(allEmployees.FirstOrDefault(x => x.employee_no == employeeNo));
+                var employee = allEmployees.FirstOrDefault(x => x.employee_no == employeeNo);
+                if (employee != null)
+                {
+                    results.Add(employee);
+                }
             }
             _reportEmployeeList.AddRange(results);
             _adapter.NotifyDataSetChanged();
@@ -705,7 +717,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
                 style_json = reader.ReadToEnd();
             }
             _map.SetMapStyle(new MapStyleOptions(style_json));
-            DropJobLocationPin();
+            if (_jobLocation != null)
+            {
+                DropJobLocationPin();
+            }
             SetupMapClustering();
         }
 
@@ -751,20 +766,20 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
         private void ActivatePin(ClusterItem clusterPin)
         {
             clusterPin.IsActive = true;
-            // GetMarker can return null for an item drawn inside a cluster, and SetIcon is called
-            // on the result below.
+            // GetMarker can return null for an item drawn inside a cluster, so the icon is only
+            // set when a marker exists.
             var marker = _customClusterRenderer.GetMarker(clusterPin);
             var nextMarker = marker;
             _previouslySelectedClusterItem = clusterPin;
             if (clusterPin.IsClockIn)
             {
                 SetClockInInfoPanel(clusterPin);
-                marker.SetIcon(_clockInActiveIcon);
+                marker?.SetIcon(_clockInActiveIcon);
             }
             else
             {
                 SetClockOutInfoPanel(clusterPin);
-                marker.SetIcon(_clockOutActiveIcon);
+                marker?.SetIcon(_clockOutActiveIcon);
             }
 
             SetPinInfoVisibility();
@@ -782,7 +797,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             _selectedTimecard = _reportData.FirstOrDefault(x => x.EmployeeNo == clusterPin.EmployeeNo && x.StopTime == clusterPin.TimeStamp);
             _selectedPinEmployee = _reportEmployeeList.FirstOrDefault(x => x.employee_no == clusterPin.EmployeeNo);
 
-            _employeeNameTextview.Text = _selectedPinEmployee.employee_full_description;
+            _employeeNameTextview.Text = _selectedPinEmployee?.employee_full_description;
             if (_selectedTimecard.IsClockOutOutsideRadius)
             {
                 _distanceText.SetTextColor(global::Android.Graphics.Color.Red);
@@ -808,7 +823,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             _selectedTimecard = _reportData.FirstOrDefault(x => x.EmployeeNo == clusterPin.EmployeeNo && x.StartTime == clusterPin.TimeStamp);
             _selectedPinEmployee = _reportEmployeeList.FirstOrDefault(x => x.employee_no == clusterPin.EmployeeNo);
 
-            _employeeNameTextview.Text = _selectedPinEmployee.employee_full_description;
+            _employeeNameTextview.Text = _selectedPinEmployee?.employee_full_description;
             if (_selectedTimecard.IsClockInOutsideRadius)
             {
                 _distanceText.SetTextColor(global::Android.Graphics.Color.Red);
