@@ -182,8 +182,18 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.JobFiles
             // is turned off after the reload.
             _swipeRefreshLayout.Refresh += async (sender, args) =>
             {
-                await ReloadImagesAsync();
-                _swipeRefreshLayout.Refreshing = false;
+                try
+                {
+                    await ReloadImagesAsync();
+                }
+                catch (Exception)
+                {
+                    // A failed reload leaves the shown lists as they were.
+                }
+                finally
+                {
+                    _swipeRefreshLayout.Refreshing = false;
+                }
             };
 
             _expandableListView.SetAdapter(_adapter);
