@@ -33,6 +33,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
         /// always be changed at the same index.
         /// </summary>
         private List<List<UnitsOfMeasure>> _unitsOfMeasureList;
+        private bool _unitsLoadNeeded;
         private List<MaterialItemListViewModel> _selectedItemsList;
         private Button _cancelButton;
         private Button _doneButton;
@@ -74,6 +75,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
             _selectedItemsList = JsonConvert.DeserializeObject<List<MaterialItemListViewModel>>(Arguments.GetString(IntentExtra.SelectedItems.ToString()));
             _isWarehouse = Arguments.GetBoolean(IntentExtra.IsWarehouse.ToString());
             _unitsOfMeasureList = new List<List<UnitsOfMeasure>>();
+            _unitsLoadNeeded = true;
             _adapter = new MaterialItemValidationAdapter(Context, _selectedItemsList, _unitsOfMeasureList);
             _adapter.OnDeleteClick += Adapter_OnDeleteClick;
         }
@@ -83,10 +85,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
             base.OnViewCreated(view, savedInstanceState);
             SetViews(view);
 
-            // Units are loaded only on a fresh start; after a restore the retained instance still
-            // holds its lists.
-            if (savedInstanceState == null)
+            // Units are loaded once per instance; when only the view is recreated the retained
+            // instance still holds its lists.
+            if (_unitsLoadNeeded)
             {
+                _unitsLoadNeeded = false;
                 await LoadAsync(async () =>
                 {
                     await ReloadUnitsOfMeasureAsync();
