@@ -190,13 +190,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
         /// </summary>
         public async Task ReloadMaterialsAsync()
         {
-            // Only the clear and the fetch run off the UI thread; selecting and notifying the
+            // Only the fetch runs off the UI thread; replacing the list, selecting and notifying the
             // adapter happen after the await, back on the calling context.
-            await Task.Run(async () =>
-            {
-                _materials.Clear();
-                _materials.AddRange(await _materialService.GetMaterialsAsync());
-            });
+            var materials = await Task.Run(() => _materialService.GetMaterialsAsync());
+            _materials.Clear();
+            _materials.AddRange(materials);
             // Every reloaded material starts selected while editing and unselected otherwise, so
             // earlier choices are dropped on each reload.
             _materials.ForEach(x => x.IsSelected = _expandableListAdapter.IsEditing);
