@@ -128,8 +128,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
             base.OnViewCreated(view, savedInstanceState);
             SetViews(view);
             // On a fresh start the list is loaded and editing comes from the creation argument;
-            // after a rebuild only the editing and expanded flags are restored, because the
-            // retained list already holds the materials.
+            // after a rebuild the editing and expanded flags are restored, and the materials are
+            // reloaded only when the list holds none (a retained list already holds them).
             if (savedInstanceState == null)
             {
                 await LoadAsync(async () =>
@@ -145,6 +145,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
             {
                 SetIsEditing(savedInstanceState.GetBoolean(SavedInstanceState.IsEditing.ToString()));
                 SetIsExpanded(savedInstanceState.GetBoolean(SavedInstanceState.IsExpanded.ToString()));
+
+                if (_materials.Count == 0)
+                {
+                    await LoadAsync(async () => await ReloadMaterialsAsync());
+                }
             }
         }
 

@@ -83,9 +83,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Navigation
 
             SetViews(view);
 
-            // On recreation with saved state the retained list is reused and nothing is fetched
-            // again.
-            if (savedInstanceState == null)
+            // On recreation with saved state a retained, filled list is reused and nothing is
+            // fetched again.
+            if (savedInstanceState == null || _dashboardSettings.Count == 0)
                 await LoadAsync(async () =>
                 {
                     // Initial load data

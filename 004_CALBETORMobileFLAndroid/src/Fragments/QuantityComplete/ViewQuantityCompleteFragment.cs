@@ -78,8 +78,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.QuantityComplete
             base.OnViewCreated( view, savedInstanceState );
             InitViews( view );
 
-            // On first creation the data is loaded; after re-creation the retained list is kept
-            // and only the two view flags are restored from the bundle.
+            // On first creation the data is loaded; after re-creation the retained list is kept,
+            // the two view flags are restored from the bundle, and an empty list is loaded.
             if ( savedInstanceState == null )
             {
                 await LoadAsync( async () =>
@@ -95,6 +95,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.QuantityComplete
             {
                 SetIsEditing( savedInstanceState.GetBoolean( SavedInstanceState.IsEditing.ToString() ) );
                 SetIsExpanded( savedInstanceState.GetBoolean( SavedInstanceState.IsExpanded.ToString() ) );
+
+                if ( _quantityComplete.Count == 0 )
+                {
+                    await LoadAsync( async () => await ReloadQuantityCompleteAsync() );
+                }
             }
         }
 

@@ -48,7 +48,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.RFC
         public static ViewRFCFragment NewInstance(bool isEditing = false)
         {
             // RetainInstance keeps the loaded list and the adapter across configuration changes,
-            // which is why a restored view only restores flags and does not reload.
+            // which is why a restored view only restores flags and reloads only an empty list.
             var viewRFCFragment = new ViewRFCFragment { RetainInstance = true };
             var args = new Bundle();
             args.PutBoolean(ArgumentKeys.IsEditing.ToString(), isEditing);
@@ -84,8 +84,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.RFC
             base.OnViewCreated(view, savedInstanceState);
             InitViews(view);
 
-            // The first creation loads from the service; a restored state reuses the retained list
-            // and only reapplies the editing and expanded flags.
+            // The first creation loads from the service; a restored state reuses the retained list,
+            // reapplies the editing and expanded flags, and loads only when the list is empty.
             if (savedInstanceState is null)
             {
                 await LoadAsync(async () =>
@@ -102,6 +102,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.RFC
             {
                 SetIsEditing(savedInstanceState.GetBoolean(SavedInstanceState.IsEditing.ToString()));
                 SetIsExpanded(savedInstanceState.GetBoolean(SavedInstanceState.IsExpanded.ToString()));
+
+                if (_rfc.Count == 0)
+                {
+                    await LoadAsync(async () => await ReloadRFCAsync());
+                }
             }
         }
 

@@ -72,7 +72,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Weather
         {
             // RetainInstance keeps this instance and its fields, including the loaded list, across
             // configuration changes. OnViewCreated relies on this to skip reloading when state is
-            // restored.
+            // restored and the list is filled.
             var fragment = new ViewWeatherFragment { RetainInstance = true };
 
             var bundle = new Bundle();
@@ -121,7 +121,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Weather
             InitViews(view);
 
             // With no saved state this is a fresh view, so the data is loaded. On restore the
-            // retained list is still filled, so only the editing and expanded flags are reapplied.
+            // editing and expanded flags are reapplied, and the data is loaded only when the list
+            // is empty, as it is in an instance recreated without the retained one.
             if (savedInstanceState == null)
             {
                 await LoadAsync(async () =>
@@ -137,6 +138,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Weather
             {
                 SetIsEditing(savedInstanceState.GetBoolean(SavedInstanceState.IsEditing.ToString()));
                 SetIsExpanded(savedInstanceState.GetBoolean(SavedInstanceState.IsExpanded.ToString()));
+
+                if (_weather.Count == 0)
+                {
+                    await LoadAsync(async () => await ReloadWeatherAsync());
+                }
             }
         }
 

@@ -85,9 +85,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Settings.Groups
 
             SetViews(view);
 
-            // The list is loaded only on a first creation. After recreation the retained instance
-            // keeps _groups.
-            if (savedInstanceState == null)
+            // The list is loaded on a first creation, or when a recreated instance holds no groups.
+            // After recreation the retained instance keeps _groups.
+            if (savedInstanceState == null || _groups.Count == 0)
             {
                 await LoadAsync(async () =>
                 {
