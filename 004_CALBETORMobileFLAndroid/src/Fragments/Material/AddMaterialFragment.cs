@@ -440,6 +440,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
                     dateFormField.Text = _editMaterial.MaterialDate?.ToShortDateString();
                     dateFormField.Value = _editMaterial.MaterialDate?.ToShortDateString();
                 }
+                else
+                {
+                    dateFormField.Text = string.Empty;
+                    dateFormField.Value = string.Empty;
+                }
 
                 // Only a warehouse category selects the warehouse radio button. Any other category
                 // is treated as a vendor.

@@ -289,6 +289,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Notes
                     dateFormField.Text = editNote.NoteDate.Value.ToShortDateString();
                     dateFormField.Value = editNote.NoteDate.Value.ToShortDateString();
                 }
+                else
+                {
+                    dateFormField.Text = string.Empty;
+                    dateFormField.Value = string.Empty;
+                }
 
                 subjectFormField.Text = editNote.Subject;
                 subjectFormField.Value = editNote.Subject;
