@@ -87,8 +87,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Notes
 
             SetViews(view);
 
-            // Only a fresh creation loads notes. On restore, the modes come from the bundle
-            // written in OnSaveInstanceState and no reload happens here.
+            // A fresh creation loads notes. On restore, the modes come from the bundle
+            // written in OnSaveInstanceState and notes reload only when none are held.
             if (savedInstanceState == null)
             {
                 await LoadAsync(async () =>
@@ -106,6 +106,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Notes
                 // Restore the state from saved instance
                 SetIsEditing(savedInstanceState.GetBoolean(SavedInstanceState.IsEditing.ToString()));
                 SetIsExpanded(savedInstanceState.GetBoolean(SavedInstanceState.IsExpanded.ToString()));
+
+                if (_notes.Count == 0)
+                {
+                    await LoadAsync(async () => await ReloadNotesAsync());
+                }
             }
         }
 
@@ -145,13 +150,12 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Notes
         public async Task ReloadNotesAsync()
         {
             // Load notes
-            await Task.Run(async () =>
-            {
-                _notes.Clear();
-                // The list is cleared before adding, so a reload replaces the notes and never
-                // appends duplicates of earlier loads.
-                _notes.AddRange(await _noteService.GetNotesAsync());
-            });
+            var loadedNotes = await Task.Run(async () => await _noteService.GetNotesAsync());
+
+            _notes.Clear();
+            // The list is cleared before adding, so a reload replaces the notes and never
+            // appends duplicates of earlier loads.
+            _notes.AddRange(loadedNotes);
 
             // Set notes as selected to enable editing
             _notes.ForEach(x => x.IsSelected = _expandableListAdapter.IsEditing);
