@@ -302,13 +302,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.QuantityComplete
 
         public async Task ReloadQuantityCompleteAsync()
         {
-            // The list is cleared and filled on a worker thread, so the adapter may briefly see an
-            // empty list until NotifyDataSetChanged runs below.
-            await Task.Run( async () =>
-            {
-                _quantityComplete.Clear();
-                _quantityComplete.AddRange( await _quantityCompleteService.GetQuantityCompleteAsync() );
-            } );
+            // Entries are fetched on a worker thread; the list is cleared and refilled back on the
+            // calling thread just before NotifyDataSetChanged runs below.
+            var loadedQuantityComplete = await Task.Run( async () => await _quantityCompleteService.GetQuantityCompleteAsync() );
+            _quantityComplete.Clear();
+            _quantityComplete.AddRange( loadedQuantityComplete );
 
             // Newly loaded entries take the current mode's selection: all selected in selection
             // mode, none otherwise.
