@@ -146,11 +146,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.RFC
         {
             // The fetch runs on a worker thread; selection flags and the notify happen after the
             // await so the adapter is refreshed from the calling context.
-            await Task.Run(async () =>
-            {
-                _rfc.Clear();
-                _rfc.AddRange(await _rfcService.GetRFCAsync());
-            });
+            var rfc = await Task.Run(async () => await _rfcService.GetRFCAsync());
+            _rfc.Clear();
+            _rfc.AddRange(rfc);
             // Reloaded items take the current mode as their selection, so in editing mode
             // everything starts selected.
             _rfc.ForEach(x => x.IsSelected = _expandableListAdapter.IsEditing);
