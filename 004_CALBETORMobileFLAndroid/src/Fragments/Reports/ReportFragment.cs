@@ -33,6 +33,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Reports
         #region Object Models
         private Dictionary<string, string> header;
         private ReportType reportType;
+        private bool webViewLoaded;
         #endregion
 
         #region SERVICE DEPENDENCY
@@ -89,11 +90,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Reports
         {
             base.OnViewCreated(view, savedInstanceState);
             SetViews(view);
-            // The page is loaded only on a fresh start; on restore the retained WebView still
-            // holds its page, and only the progress bar's visibility is put back.
-            if (savedInstanceState == null)
+            // The page is loaded on a fresh start, or on a restore into an instance that has not
+            // loaded it (a new WebView); on other restores the retained WebView still holds its
+            // page, and only the progress bar's visibility is put back.
+            if (savedInstanceState == null || !webViewLoaded)
             {
                 BuildWebView();
+                webViewLoaded = true;
             }
             else
             {
