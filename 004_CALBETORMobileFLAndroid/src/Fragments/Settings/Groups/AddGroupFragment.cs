@@ -47,10 +47,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Settings.Groups
             _groupDescriptionFormField = view.FindViewById<FormFieldEditText>(Resource.Id.groupDescriptionFormField);
             _nextButton = view.FindViewById<Button>(Resource.Id.nextButton);
             _cancelButton = view.FindViewById<Button>(Resource.Id.cancelButton);
-            // Assigning only flags leaves out the text class bits, so the field's input type is
-            // replaced by these flags alone.
-            _groupNameFormField.InputType = (InputTypes.TextFlagCapSentences | InputTypes.TextFlagAutoCorrect);
-            _groupDescriptionFormField.InputType = (InputTypes.TextFlagCapSentences | InputTypes.TextFlagAutoCorrect);
+            // The text class is included with the flags, since the field's input type is
+            // replaced by this value as a whole.
+            _groupNameFormField.InputType = (InputTypes.ClassText | InputTypes.TextFlagCapSentences | InputTypes.TextFlagAutoCorrect);
+            _groupDescriptionFormField.InputType = (InputTypes.ClassText | InputTypes.TextFlagCapSentences | InputTypes.TextFlagAutoCorrect);
 
             _cancelButton.Click += (sender, args) =>
             {
