@@ -140,9 +140,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Logging
         private async Task ReloadLogDataAsync()
         {
             // Clearing and refilling the shared list keeps the adapter bound to the same instance;
-            // NotifyDataSetChanged must follow or the list view shows stale rows.
+            // it is done after the await, so the list shown during a pull to refresh keeps its rows,
+            // and NotifyDataSetChanged must follow or the list view shows stale rows.
+            var logData = await _logService.GetLogDataAsync();
             _logData.Clear();
-            _logData.AddRange(await _logService.GetLogDataAsync());
+            _logData.AddRange(logData);
 
             _adapter.NotifyDataSetChanged();
         }

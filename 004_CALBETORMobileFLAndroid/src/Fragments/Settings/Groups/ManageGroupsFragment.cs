@@ -126,20 +126,22 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Settings.Groups
 
         private async System.Threading.Tasks.Task ReloadGroupsAsync()
         {
-            // The list is cleared before the await, so the adapter sees an empty list until data
-            // arrives. A GroupType with no matching case leaves the list empty.
-            _groups.Clear();
+            // Data is fetched first and the list is refilled after the await, so the adapter keeps
+            // the old list until data arrives. A GroupType with no matching case leaves the list empty.
+            var groups = new List<Group>();
 
             switch (_groupType)
             {
                 case GroupType.Employees:
-                    _groups.AddRange(await _employeeGroupsService.GetEmployeeGroupsAsync());
+                    groups.AddRange(await _employeeGroupsService.GetEmployeeGroupsAsync());
                     break;
                 case GroupType.Equipment:
-                    _groups.AddRange(await _equipmentGroupsService.GetEquipmentGroupsAsync());
+                    groups.AddRange(await _equipmentGroupsService.GetEquipmentGroupsAsync());
                     break;
             }
 
+            _groups.Clear();
+            _groups.AddRange(groups);
             _adapter.NotifyDataSetChanged();
         }
 
