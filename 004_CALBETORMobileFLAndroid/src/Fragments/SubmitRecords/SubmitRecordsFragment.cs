@@ -96,8 +96,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.SubmitRecords
 			SetViews(view);
 
 			// With RetainInstance, the list and adapter survive a configuration change. The list
-			// is only fetched on a fresh start, so a restored view reuses the rows already held.
-			if (savedInstanceState == null)
+			// is only fetched when no rows are held, so a retained instance reuses its rows.
+			if (savedInstanceState == null || _itemList.Count == 0)
 			{
 				await LoadAsync(async () => { await ReloadItemListAsync(); });
 			}
