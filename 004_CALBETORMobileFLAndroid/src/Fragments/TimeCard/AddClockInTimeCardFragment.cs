@@ -528,7 +528,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             // the group ID.
             if (_groupFormField.IsVisible)
             {
-                var selectedMembers = _employeeGroup?.GroupMembers?.Where(x => x.IsSelected);
+                var selectedMembers = _employeeGroup?.GroupMembers?.Where(x => x.IsSelected) ?? Enumerable.Empty<GroupMember>();
                 foreach (GroupMember groupMember in selectedMembers)
                 {
                     timeCards.Add(CreateTimeCardFromFields(groupMember.MemberNo, _employeeGroup?.GroupID));
