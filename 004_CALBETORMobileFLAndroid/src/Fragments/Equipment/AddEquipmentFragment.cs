@@ -1001,7 +1001,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Equipment
                     {
                         StartTime = _editEquipment.TimeIn.Value,
                         StopTime = _editEquipment.TimeOut.Value,
-                        Hours = (decimal)(_editEquipment.TimeOut.Value.TimeOfDay - _editEquipment.TimeIn.Value.TimeOfDay).TotalHours
+                        Hours = (decimal)(_editEquipment.TimeOut.Value - _editEquipment.TimeIn.Value).TotalHours
                     };
                     _timeInOutFormField.Text = timeInOutViewModel.StartTime.Value.ToShortTimeString() + " - " +
                                                timeInOutViewModel.StopTime.Value.ToShortTimeString() + " (" +

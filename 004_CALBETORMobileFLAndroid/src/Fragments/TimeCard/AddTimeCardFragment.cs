@@ -321,7 +321,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                     {
                         StartTime = _editedTimeCard.StartTime.Value,
                         StopTime = _editedTimeCard.StopTime.Value,
-                        Hours = (decimal)(_editedTimeCard.StopTime.Value.TimeOfDay - _editedTimeCard.StartTime.Value.TimeOfDay).TotalHours
+                        Hours = (decimal)(_editedTimeCard.StopTime.Value - _editedTimeCard.StartTime.Value).TotalHours
                     };
 
                     _timeInOutFormField.Text = $"{timeInOut.StartTime.Value.ToShortTimeString()} - {timeInOut.StopTime.Value.ToShortTimeString()} ({timeInOut.Hours.ToString("F2")} hrs)";
@@ -531,7 +531,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 
             // Clearing the earn code hides every hours and amount entry and wipes their values, so
             // CreateTimeCardFromFields saves zero hours and zero amount.
-            _quantityFormField.IsVisible = _companySetting.ShowQuantity;
+            _quantityFormField.IsVisible = _companySetting?.ShowQuantity ?? _quantityFormField.IsVisible;
         }
 
         private async void EarnCodeFormField_OnValueChanged(object sender, string e)
@@ -571,9 +571,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                         }
 
                         _amountFormField.IsVisible = false;
-                        // This dereferences _companySetting outside the null check above, so it
-                        // assumes settings were loaded.
-                        _quantityFormField.IsVisible = _companySetting.ShowQuantity;
+                        // Without company settings, quantity keeps its current visibility.
+                        _quantityFormField.IsVisible = _companySetting?.ShowQuantity ?? _quantityFormField.IsVisible;
                     }
                     else if (_maintenanceService.IsEarnTypeAmount(earnCode.earn_type_flag))
                     {
@@ -693,9 +692,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             {
                 await LoadAsync(async () =>
                 {
-                    // The result is used without a null check, so an unknown employee number
-                    // throws on employee.trade_no.
+                    // An unknown or empty employee number yields no employee, and nothing is
+                    // auto-filled.
                     var employee = await _maintenanceService.GetEmployeeByNoAsync(e);
+                    if (employee == null) return;
 
                     // Each lookup runs only for a visible field, so company settings that hide a
                     // field also skip its service call.
@@ -942,10 +942,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                         // When the group field is visible, the card is built once per selected
                         // member of the loaded group, and each card carries the group's ID. If no
                         // group has been loaded, _employeeGroup is null, so the null-conditional
-                        // yields null and foreach throws. Selected members are only those whose
+                        // yields null and no member is iterated. Selected members are only those whose
                         // IsSelected is true, so a group with none selected produces an empty list
                         // that is still passed to SaveTimeCardsAsync.
-                        foreach (GroupMember groupMember in _employeeGroup?.GroupMembers.Where(x => x.IsSelected))
+                        foreach (GroupMember groupMember in _employeeGroup?.GroupMembers.Where(x => x.IsSelected) ?? Enumerable.Empty<GroupMember>())
                         {
                             timecards.Add(CreateTimeCardFromFields(groupMember.MemberNo, _employeeGroup?.GroupID));
                         }
