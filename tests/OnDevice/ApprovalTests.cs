@@ -32,12 +32,26 @@ namespace CALBETOR.Tests.OnDevice
             var rejectedId = (string)sent.Single(t => ((string)t["JobNo"]).Trim() == "1002")["RecordID"];
             SignOut();
 
+            // The server holds the rejected card's votes with a night shift, 22:00 to 06:00 the next day.
+            foreach (var vote in Store.Rows("ApprovalGroupApprovalVote").Where(v => (string)v["TimecardRecordID"] == rejectedId))
+            {
+                vote["StartTime"] = DateTime.Today.AddHours(22).ToString("s");
+                vote["StopTime"] = DateTime.Today.AddDays(1).AddHours(6).ToString("s");
+                Store.Upsert("ApprovalGroupApprovalVote", vote);
+            }
+
             SignInToDashboard(Approver, ApproverPassword);
             var screen = Device.Execute("item frag_dashboard_rv 3 card_view_dashboard_item_card_foreground");
             Assert.Contains("fragments: ViewTimeCardApprovalsFragment", screen);
             Assert.Contains("titleTextView=\"1002 - Lakeshore Parking Deck\" detailTextView=\"" + DateTime.Today.ToShortDateString(), screen);
 
-            Device.Execute("item " + List + " " + Row(screen, "1002 - Lakeshore Parking Deck") + " checkBox");
+            // Opened, the card shows its night shift's hours.
+            var row = Row(screen, "1002 - Lakeshore Parking Deck");
+            Device.Execute("item " + List + " " + row);
+            Assert.Contains(" (8.00 hrs)\" [disabled]", Device.Execute("item " + List + " " + row + " 0"));
+            Device.Execute("back");
+
+            Device.Execute("item " + List + " " + row + " checkBox");
             Device.Execute("tap fragment_viewTimeCardApprovals_button_open");
             Assert.Contains("dialog: RejectionNoteDialogLayout", Device.Execute("tap fragment_viewTimeCardApprovals_button_reject"));
             Device.Execute("type RejectionNote Seven hours");

@@ -485,7 +485,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             _amountFormField.IsVisible = false;
             _hoursFormField.IsVisible = false;
             _timeInOutFormField.IsVisible = false;
-            _quantityFormField.IsVisible = _companySetting.ShowQuantity;
+            _quantityFormField.IsVisible = _companySetting?.ShowQuantity ?? _quantityFormField.IsVisible;
         }
 
         /// <summary>
@@ -544,7 +544,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                         _amountFormField.IsVisible = false;
                         // Quantity follows the company setting for hours types. It is always
                         // hidden for amount types.
-                        _quantityFormField.IsVisible = _companySetting.ShowQuantity;
+                        _quantityFormField.IsVisible = _companySetting?.ShowQuantity ?? _quantityFormField.IsVisible;
                     }
                     else if (_maintenanceService.IsEarnTypeAmount(earnCode.earn_type_flag))
                     {
@@ -750,7 +750,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                 {
                     StartTime = _approval.StartTime.Value,
                     StopTime = _approval.StopTime.Value,
-                    Hours = (decimal) ((_approval.StopTime.Value.TimeOfDay - _approval.StartTime.Value.TimeOfDay).TotalHours)
+                    Hours = (decimal) ((_approval.StopTime.Value - _approval.StartTime.Value).TotalHours)
                 };
                 _timeInOutFormField.Text = model.StartTime.Value.ToShortTimeString() + " - " + model.StopTime.Value.ToShortTimeString() + " (" + model.Hours.ToString("F2") + " hrs)";
                 // The default is stored as serialized JSON, matching what OnActivityResult puts in
