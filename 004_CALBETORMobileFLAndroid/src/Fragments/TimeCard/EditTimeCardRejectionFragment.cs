@@ -464,7 +464,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             _amountFormField.IsVisible = false;
             _hoursFormField.IsVisible = false;
             _timeInOutFormField.IsVisible = false;
-            _quantityFormField.IsVisible = _companySetting.ShowQuantity;
+            _quantityFormField.IsVisible = _companySetting?.ShowQuantity ?? _quantityFormField.IsVisible;
         }
 
         /// <summary>
@@ -506,9 +506,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                         }
 
                         _amountFormField.IsVisible = false;
-                        // This dereferences _companySetting even though the block above checks it
-                        // for null.
-                        _quantityFormField.IsVisible = _companySetting.ShowQuantity;
+                        // Without company settings, quantity keeps its current visibility.
+                        _quantityFormField.IsVisible = _companySetting?.ShowQuantity ?? _quantityFormField.IsVisible;
                     }
                     else if (_maintenanceService.IsEarnTypeAmount(earnCode.earn_type_flag))
                     {
@@ -693,7 +692,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                 {
                     StartTime = _rejection.StartTime.Value,
                     StopTime = _rejection.StopTime.Value,
-                    Hours = (decimal)(_rejection.StopTime.Value.TimeOfDay - _rejection.StartTime.Value.TimeOfDay).TotalHours
+                    Hours = (decimal)(_rejection.StopTime.Value - _rejection.StartTime.Value).TotalHours
                 };
 
                 _timeInOutFormField.Text = $"{viewModel.StartTime.Value.ToShortTimeString()} - {viewModel.StopTime.Value.ToShortTimeString()} ({viewModel.Hours.ToString("F2")} hrs)";
