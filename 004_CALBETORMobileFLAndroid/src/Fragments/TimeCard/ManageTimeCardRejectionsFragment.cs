@@ -94,9 +94,12 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                 _viewPager.SetCurrentItem(_startPosition, true);
             }
             // Raised explicitly so listeners learn the initial card; the page listener does not
-            // fire for the page shown on first layout. With an empty list this indexes past the
-            // end and throws.
-            OnPageSelected(_viewPager.CurrentItem);
+            // fire for the page shown on first layout. With an empty list there is no card to
+            // report.
+            if (_rejections.Any())
+            {
+                OnPageSelected(_viewPager.CurrentItem);
+            }
         }
 
         #endregion
