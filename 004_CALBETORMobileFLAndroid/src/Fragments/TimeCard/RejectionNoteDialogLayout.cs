@@ -25,7 +25,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         {
             var timeCardNoteLayoutDialog = new RejectionNoteDialogLayout()
             {
-                RetainInstance = true
+                RetainInstance = true,
+                _titleText = title,
+                _messageText = message
             };
 
             var args = new Bundle();
