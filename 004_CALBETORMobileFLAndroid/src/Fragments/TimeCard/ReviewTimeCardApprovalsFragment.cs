@@ -101,7 +101,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             // Only a first creation loads from the services. When state is restored, the retained
             // instance still holds the list it loaded before, so reloading would only repeat the
             // calls.
-            if (savedInstanceState == null)
+            if (savedInstanceState == null || !_approvals.Any())
             {
                 await LoadAsync(async () => await ReloadTimeCardsAsync());
             }
@@ -282,17 +282,17 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 
         public async Task ReloadTimeCardsAsync()
         {
-            await Task.Run(async () =>
-            {
-                // The list is cleared and refilled off the UI thread while the adapter holds the
-                // same instance. The adapter is told of the change only after the task ends.
-                _approvals.Clear();
+            // The votes are fetched off the UI thread, and the list the adapter holds is cleared
+            // and refilled back on the UI thread before the adapter is told of the change.
+            var rejected = await Task.Run(async () => await _approvalsService.GetPendingRejectedApprovalsAsync());
+            var approved = await Task.Run(async () => await _approvalsService.GetPendingApprovedApprovalsAsync());
 
-                // Pending rejected votes are added before pending approved ones, so the list holds
-                // rejected votes first until the adapter applies its own ordering.
-                _approvals.AddRange(await _approvalsService.GetPendingRejectedApprovalsAsync());
-                _approvals.AddRange(await _approvalsService.GetPendingApprovedApprovalsAsync());
-            });
+            _approvals.Clear();
+
+            // Pending rejected votes are added before pending approved ones, so the list holds
+            // rejected votes first until the adapter applies its own ordering.
+            _approvals.AddRange(rejected);
+            _approvals.AddRange(approved);
 
             _adapter.NotifyDataSetChanged();
         }

@@ -426,20 +426,20 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 
         public async Task ReloadTimeCardsAsync()
         {
-            // The list is cleared and refilled off the UI thread while the adapter still holds the
-            // same list instance, so it must not be replaced with a new list; the adapter is told
-            // about the change only after the task completes, back on the caller's context.
-            await Task.Run(async () =>
-            {
-                _approvals.Clear();
+            // The votes are fetched off the UI thread, and the list the adapter holds is cleared
+            // and refilled back on the caller's context, so it must not be replaced with a new
+            // list; the adapter is told about the change right after.
+            var unreviewed = await Task.Run(async () => await _approvalsService.GetUnreviewedApprovalsAsync());
+            var rejected = await Task.Run(async () => await _approvalsService.GetPendingRejectedApprovalsAsync());
+            var approved = await Task.Run(async () => await _approvalsService.GetPendingApprovedApprovalsAsync());
 
-                // Groups are appended in a fixed order: unreviewed first, then pending rejected,
-                // then pending approved. If one fetch throws, the list is left holding only the
-                // groups fetched before it.
-                _approvals.AddRange(await _approvalsService.GetUnreviewedApprovalsAsync());
-                _approvals.AddRange(await _approvalsService.GetPendingRejectedApprovalsAsync());
-                _approvals.AddRange(await _approvalsService.GetPendingApprovedApprovalsAsync());
-            });
+            _approvals.Clear();
+
+            // Groups are appended in a fixed order: unreviewed first, then pending rejected,
+            // then pending approved. If one fetch throws, the list is left unchanged.
+            _approvals.AddRange(unreviewed);
+            _approvals.AddRange(rejected);
+            _approvals.AddRange(approved);
 
             _adapter.NotifyDataSetChanged();
         }
