@@ -173,15 +173,21 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 
             SetViews(view);
 
-            // Page data is loaded only on a fresh start. Because the fragment sets RetainInstance,
-            // the settings fields loaded earlier are still on the instance after a rotation and
-            // are not fetched again.
+            // Page data is loaded on a fresh start, or on restore when the process was recreated
+            // and the settings are missing. Because the fragment sets RetainInstance, the settings
+            // fields loaded earlier are still on the instance after a rotation and are not fetched
+            // again.
             if (savedInstanceState == null)
             {
                 await LoadPageData();
             }
             else
             {
+                if (_companySetting == null)
+                {
+                    await LoadPageData();
+                }
+
                 // On restore the statement flags come back as a three-slot array, one slot per
                 // statement position in order, so the loop below numbers them from 1 to match
                 // STATEMENT_ONE_POSITION through STATEMENT_THREE_POSITION.
@@ -583,6 +589,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                         // RefreshFragmentOnSubmit then fills it in again for the next period.
                         _signedTimecardObject = new SignedTimecard();
                         _strokes = null;
+                        _signatureByteArray = null;
 
                         // reset fragment if there are more to do, otherwise return to queue list
                         if (_payPeriodList.Count > 0)
