@@ -47,7 +47,17 @@ namespace CALBETOR.Tests.Part004Ui
                 app.StartActivity(new Intent(app, typeof(CallerActivity)).SetFlags(ActivityFlags.NewTask));
                 return (CallerActivity)AndroidHost.CurrentActivity;
             });
-            AndroidHost.Run(() => _caller.StartActivityForResult(new Intent(_caller, typeof(TimeCardHoursActivity)), 1));
+        }
+
+        /// <summary>Opens the screen empty, or on the times of a card as the time card forms pass them.</summary>
+        private void Open(TimeInOutViewModel timeInOut = null)
+        {
+            var intent = new Intent(_caller, typeof(TimeCardHoursActivity));
+            if (timeInOut != null)
+            {
+                intent.PutExtra(TimeCardHoursActivity.IntentExtra.TimeInOutViewModel.ToString(), JsonConvert.SerializeObject(timeInOut));
+            }
+            AndroidHost.Run(() => _caller.StartActivityForResult(intent, 1));
             Assert.True(AndroidHost.WaitIdle());
         }
 
@@ -65,20 +75,37 @@ namespace CALBETOR.Tests.Part004Ui
             Assert.True(AndroidHost.WaitIdle());
         }
 
+        private TimeInOutViewModel Returned()
+        {
+            Assert.Equal(Result.Ok, _caller.ResultCode);
+            return JsonConvert.DeserializeObject<TimeInOutViewModel>(
+                _caller.Data.GetStringExtra(TimeCardHoursActivity.IntentExtra.SelectedTimeInOut.ToString()));
+        }
+
         [Fact]
         public void The_picked_times_come_back_with_the_hours_between_them()
         {
+            Open();
             PickTime("TimeIn", 8, 0);
             PickTime("TimeOut", 16, 30);
             Save();
 
-            Assert.Equal(Result.Ok, _caller.ResultCode);
-            var timeInOut = JsonConvert.DeserializeObject<TimeInOutViewModel>(
-                _caller.Data.GetStringExtra(TimeCardHoursActivity.IntentExtra.SelectedTimeInOut.ToString()));
+            var timeInOut = Returned();
             Assert.Equal(8.5m, timeInOut.Hours);
             Assert.Equal(new TimeSpan(8, 0, 0), timeInOut.StartTime.Value.TimeOfDay);
             Assert.Equal(new TimeSpan(16, 30, 0), timeInOut.StopTime.Value.TimeOfDay);
             Assert.IsType<CallerActivity>(AndroidHost.CurrentActivity);
+        }
+
+        [Fact]
+        public void A_night_shift_of_an_earlier_day_keeps_its_dates_when_its_time_out_changes()
+        {
+            Open(new TimeInOutViewModel { StartTime = new DateTime(2026, 3, 2, 22, 0, 0), StopTime = new DateTime(2026, 3, 3, 6, 0, 0), Hours = 8 });
+            PickTime("TimeOut", 7, 0);
+            Save();
+
+            var timeInOut = Returned();
+            Assert.Equal((new DateTime(2026, 3, 2, 22, 0, 0), new DateTime(2026, 3, 3, 7, 0, 0), 9m), (timeInOut.StartTime, timeInOut.StopTime, timeInOut.Hours));
         }
     }
 }

@@ -87,10 +87,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                     // Text is what the user sees. Value is what later gets parsed, so both must be
                     // set.
                     _timeInFormField.Text = _timeInOutViewModel.StartTime.Value.ToShortTimeString();
-                    _timeInFormField.Value = _timeInOutViewModel.StartTime.Value.ToShortTimeString();
+                    _timeInFormField.Value = _timeInOutViewModel.StartTime.Value.ToString("s");
 
                     _timeOutFormField.Text = _timeInOutViewModel.StopTime.Value.ToShortTimeString();
-                    _timeOutFormField.Value = _timeInOutViewModel.StopTime.Value.ToShortTimeString();
+                    _timeOutFormField.Value = _timeInOutViewModel.StopTime.Value.ToString("s");
 
                     // Fills the hours field so it matches the loaded times.
                     RecalculateTimeInOutHours();
@@ -180,6 +180,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             {
                 currentDateTime = result;
             }
+            else if (DateTime.TryParse(_timeInFormField.Value, out DateTime timeIn))
+            {
+                // A cleared field takes the date of the other time, so the card's date is kept.
+                currentDateTime = timeIn.Date + currentDateTime.TimeOfDay;
+            }
 
             var timePickerDialog = new TimePickerDialog(this.Context, (s, args) =>
                 {
@@ -187,7 +192,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                     // value and seconds are always 0.
                     var selectedDateTime = new DateTime(currentDateTime.Year, currentDateTime.Month, currentDateTime.Day, args.HourOfDay, args.Minute, 0);
                     _timeOutFormField.Text = selectedDateTime.ToShortTimeString();
-                    _timeOutFormField.Value = selectedDateTime.ToShortTimeString();
+                    _timeOutFormField.Value = selectedDateTime.ToString("s");
 
                     RecalculateTimeInOutHours();
                 }, currentDateTime.Hour, currentDateTime.Minute, false);
@@ -203,12 +208,16 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             {
                 currentDateTime = result;
             }
+            else if (DateTime.TryParse(_timeOutFormField.Value, out DateTime timeOut))
+            {
+                currentDateTime = timeOut.Date + currentDateTime.TimeOfDay;
+            }
 
             var timePickerDialog = new TimePickerDialog(this.Context, (s, args) =>
             {
                 var selectedDateTime = new DateTime(currentDateTime.Year, currentDateTime.Month, currentDateTime.Day, args.HourOfDay, args.Minute, 0);
                 _timeInFormField.Text = selectedDateTime.ToShortTimeString();
-                _timeInFormField.Value = selectedDateTime.ToShortTimeString();
+                _timeInFormField.Value = selectedDateTime.ToString("s");
 
                 RecalculateTimeInOutHours();
             }, currentDateTime.Hour, currentDateTime.Minute, false);
@@ -225,9 +234,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             if (DateTime.TryParse(_timeInFormField.Value, out DateTime timeIn) &&
                 DateTime.TryParse(_timeOutFormField.Value, out DateTime timeOut))
             {
-                // Only time of day is compared, so the dates are ignored. An overnight span such
-                // as 22:00 to 06:00 comes out negative and is flagged as an error.
-                var difference = timeOut.TimeOfDay - timeIn.TimeOfDay;
+                // The values keep their dates, so a loaded shift that ends the next day counts
+                // its hours past midnight. Times picked on the same day, such as 22:00 to 06:00,
+                // come out negative and are flagged as an error.
+                var difference = timeOut - timeIn;
 
                 // Equal times give zero, which is also treated as invalid.
                 if (difference.TotalHours <= 0)
