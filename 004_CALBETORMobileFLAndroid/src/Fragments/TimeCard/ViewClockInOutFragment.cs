@@ -363,18 +363,17 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 
         public async Task ReloadTimeCardsAsync()
         {
-            // The service call and the list refills run on a pool thread, while the adapter is
-            // notified afterwards back on the caller's context; the adapter holds
+            // The service call runs on a pool thread, while the list refills and the adapter
+            // notification run afterwards back on the caller's context; the adapter holds
             // _clockedInTimeCards by reference, so the list is only refilled in place and never
             // replaced.
-            await Task.Run(async () =>
-            {
-                _jobTimeCards.Clear();
-                _jobTimeCards.AddRange(await _timeCardService.GetClockedInTimeCardsAsync());
+            var jobTimeCards = await Task.Run(() => _timeCardService.GetClockedInTimeCardsAsync());
 
-                _clockedInTimeCards.Clear();
-                _clockedInTimeCards.AddRange(_jobTimeCards.ToClockedInTimeCardList());
-            });
+            _jobTimeCards.Clear();
+            _jobTimeCards.AddRange(jobTimeCards);
+
+            _clockedInTimeCards.Clear();
+            _clockedInTimeCards.AddRange(_jobTimeCards.ToClockedInTimeCardList());
 
             // Must follow the Task.Run so the adapter is told of the change once both lists hold
             // the new data.
@@ -399,11 +398,18 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             else
             {
                 // Job and employee numbers are matched ignoring case. If either lookup misses,
-                // timeCard is null and is still handed to the dialog.
+                // a toast is shown instead of a dialog.
                 var jobTimeCard = _jobTimeCards.FirstOrDefault(x => string.Equals(x.JobNo, clockedInTimeCard.JobNo, StringComparison.CurrentCultureIgnoreCase));
                 var timeCard = jobTimeCard?.Timecards.FirstOrDefault(x => string.Equals(x.EmployeeNo, clockedInTimeCard.No, StringComparison.CurrentCultureIgnoreCase));
                 
-                ShowClockOutDialog(timeCard, clockedInTimeCard);
+                if (timeCard != null)
+                {
+                    ShowClockOutDialog(timeCard, clockedInTimeCard);
+                }
+                else
+                {
+                    Toast.MakeText(Application.Context, Resource.String.toast_issue_fetching_timecards, ToastLength.Short).Show();
+                }
             }
         }
 
@@ -431,7 +437,14 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                 var jobTimeCard = _jobTimeCards.FirstOrDefault(x => string.Equals(x.JobNo, clockedInTimeCard.JobNo, StringComparison.CurrentCultureIgnoreCase));
                 var timeCard = jobTimeCard?.Timecards.FirstOrDefault(x => string.Equals(x.EmployeeNo, clockedInTimeCard.No, StringComparison.CurrentCultureIgnoreCase));
 
-                ShowSwitchDialog(timeCard, clockedInTimeCard);
+                if (timeCard != null)
+                {
+                    ShowSwitchDialog(timeCard, clockedInTimeCard);
+                }
+                else
+                {
+                    Toast.MakeText(Application.Context, Resource.String.toast_issue_fetching_timecards, ToastLength.Short).Show();
+                }
             }
         }
 
