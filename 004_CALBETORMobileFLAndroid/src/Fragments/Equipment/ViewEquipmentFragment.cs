@@ -119,17 +119,16 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Equipment
 
         public async Task ReloadEquipmentAsync()
         {
-            // The service calls run on a worker thread. Selection flags and the adapter
-            // notification are applied after the await so they happen back on the calling context.
-            await Task.Run(async () =>
-            {
-                // Each list is cleared right before it is refilled. If a fetch throws, the list
-                // stays cleared.
-                _equipment.Clear();
-                _equipment.AddRange(await _equipmentService.GetEquipmentAsync());
-                _unitTypes.Clear();
-                _unitTypes.AddRange(await _maintenanceService.GetUnitTypesAsync());
-            });
+            // The service calls run on a worker thread. The lists the adapter holds, the selection
+            // flags and the adapter notification are updated after the await so they happen back
+            // on the calling context.
+            var equipment = await Task.Run(async () => await _equipmentService.GetEquipmentAsync());
+            var unitTypes = await Task.Run(async () => await _maintenanceService.GetUnitTypesAsync());
+
+            _equipment.Clear();
+            _equipment.AddRange(equipment);
+            _unitTypes.Clear();
+            _unitTypes.AddRange(unitTypes);
             // Freshly loaded items start selected when the adapter is in editing mode and
             // unselected otherwise, matching the behaviour of SetIsEditing.
             _equipment.ForEach(x => x.IsSelected = _expandableListAdapter.IsEditing);

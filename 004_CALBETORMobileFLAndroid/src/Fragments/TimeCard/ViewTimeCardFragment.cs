@@ -173,15 +173,16 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         public async Task ReloadTimeCardsAsync()
         {
             // Do heavier processes in the background
-            await Task.Run(async () =>
+            var timeCards = await Task.Run(async () =>
             {
-                // Retrieve the time cards and display it on the list
-                _timeCards.Clear();
-                // Clear and AddRange run inside Task.Run, off the UI thread, while the adapter
-                // holds the same list; the change is announced only by the NotifyDataSetChanged
-                // call after the await.
-                _timeCards.AddRange(await _timeCardService.GetTimeCardsAsync());
+                // Retrieve the time cards
+                return await _timeCardService.GetTimeCardsAsync();
             });
+
+            // Clear and AddRange run after the await, back on the calling thread, and the change
+            // is announced by the NotifyDataSetChanged call below.
+            _timeCards.Clear();
+            _timeCards.AddRange(timeCards);
 
             // Set the selected flag to the editing state each update
             _timeCards.ForEach(x => x.IsSelected = _expandableListAdapter.IsEditing);
