@@ -177,17 +177,17 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         /// <returns></returns>
         public async Task ReloadTimeCardsAsync()
         {
-            // The list is refilled on a worker thread, but the adapter is only told after the
-            // await returns; anything that reads _rejections in between can see it empty or half
-            // filled.
-            await Task.Run(async () =>
+            // The data is fetched on a worker thread, and the list is refilled on the UI thread
+            // after the await returns, right before the adapter is told.
+            var rejections = await Task.Run(async () =>
             {
-                // Clear and AddRange keep the same list instance, which matters because the
-                // adapter was built over _rejections in OnCreate; assigning a new list here would
-                // leave the adapter showing stale data.
-                _rejections.Clear();
-                _rejections.AddRange(await _approvalsService.GetRejectedApprovalsAsync());
+                return await _approvalsService.GetRejectedApprovalsAsync();
             });
+            // Clear and AddRange keep the same list instance, which matters because the
+            // adapter was built over _rejections in OnCreate; assigning a new list here would
+            // leave the adapter showing stale data.
+            _rejections.Clear();
+            _rejections.AddRange(rejections);
             // NotifyDataSetChanged must run after the load completes so the list view redraws from
             // the refilled list in one pass.
             _adapter.NotifyDataSetChanged();
