@@ -192,13 +192,12 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Weather
         /// </summary>
         public async Task ReloadWeatherAsync()
         {
-            // The service call and the list refill run on a worker thread. The adapter is notified
-            // only after the await, so it never redraws from a half-filled list.
-            await Task.Run(async () =>
-            {
-                _weather.Clear();
-                _weather.AddRange(await _weatherService.GetWeatherAsync());
-            });
+            // The service call runs on a worker thread. The list is refilled on the UI thread after
+            // the await, and the adapter is notified right after, so it never redraws from a
+            // half-filled list.
+            var weather = await Task.Run(async () => await _weatherService.GetWeatherAsync());
+            _weather.Clear();
+            _weather.AddRange(weather);
 
             _weather.ForEach(x => x.IsSelected = _expandableListAdapter.IsEditing);
             _expandableListAdapter.NotifyDataSetChanged();
