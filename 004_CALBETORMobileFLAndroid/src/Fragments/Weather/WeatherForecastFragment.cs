@@ -171,8 +171,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Weather
                         {
                             // Cleared only after a location is available, so a failed location
                             // lookup leaves the previous forecast on screen.
+                            var forecast = await _weatherService.GetThreeDayForecastAsync(_googleMapsKey, currentLocation, true, null);
                             _weatherForecast.Clear();
-                            _weatherForecast.AddRange(await _weatherService.GetThreeDayForecastAsync(_googleMapsKey, currentLocation, true, null));
+                            _weatherForecast.AddRange(forecast);
                             _adapter.NotifyDataSetChanged();
                         }
                         else
