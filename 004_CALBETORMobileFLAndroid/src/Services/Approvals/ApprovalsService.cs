@@ -72,7 +72,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.get_approvals_count_error_message),
+                    global::Android.App.Application.Context.GetString(Resource.String.get_approvals_count_error_message),
                     "ApprovalsService.GetApprovalsCountAsync",
                     ex);
             }
@@ -91,7 +91,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.get_rejected_timecards_count_error_message),
+                    global::Android.App.Application.Context.GetString(Resource.String.get_rejected_timecards_count_error_message),
                     "ApprovalsService.GetRejectionsCountAsync",
                     ex);
             }
@@ -113,7 +113,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.get_unreviewed_timecards_count_error_message),
+                    global::Android.App.Application.Context.GetString(Resource.String.get_unreviewed_timecards_count_error_message),
                     "ApprovalsService.GetUnreviewedApprovalsAsync",
                     ex);
             }
@@ -131,7 +131,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.get_pending_rejected_timecards_error_message),
+                    global::Android.App.Application.Context.GetString(Resource.String.get_pending_rejected_timecards_error_message),
                     "ApprovalsService.GetPendingRejectedApprovalsAsync",
                     ex);
             }
@@ -149,7 +149,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.get_pending_approved_timecards_error_message),
+                    global::Android.App.Application.Context.GetString(Resource.String.get_pending_approved_timecards_error_message),
                     "ApprovalsService.GetPendingApprovedApprovalsAsync",
                     ex);
             }
@@ -170,7 +170,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.get_unreviewed_timecards_count_error_message),
+                    global::Android.App.Application.Context.GetString(Resource.String.get_unreviewed_timecards_count_error_message),
                     "ApprovalsService.GetUnreviewedApprovalsAsync",
                     ex);
             }
@@ -188,7 +188,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.get_pending_rejected_timecards_error_message),
+                    global::Android.App.Application.Context.GetString(Resource.String.get_pending_rejected_timecards_error_message),
                     "ApprovalsService.GetPendingRejectedApprovalsAsync",
                     ex);
             }
@@ -206,7 +206,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.get_pending_approved_timecards_error_message),
+                    global::Android.App.Application.Context.GetString(Resource.String.get_pending_approved_timecards_error_message),
                     "ApprovalsService.GetPendingApprovedApprovalsAsync",
                     ex);
             }
@@ -224,7 +224,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.get_rejected_timecards_error_message),
+                    global::Android.App.Application.Context.GetString(Resource.String.get_rejected_timecards_error_message),
                     "ApprovalsService.GetRejectedApprovalsAsync",
                     ex);
             }
@@ -242,7 +242,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.get_rejected_timecards_error_message),
+                    global::Android.App.Application.Context.GetString(Resource.String.get_rejected_timecards_error_message),
                     "ApprovalsService.GetRejectedApprovalsAsync",
                     ex);
             }
@@ -294,7 +294,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
                 else
                 {
                     await _logService.LogWarningAsync(
-                        Resources.System.GetString(Resource.String.set_vote_pending_rejection_error_message),
+                        global::Android.App.Application.Context.GetString(Resource.String.set_vote_pending_rejection_error_message),
                         "ApprovalsService.SetAsPendingRejectionAsync",
                         null, result);
                 }
@@ -302,7 +302,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.set_vote_pending_rejection_error_message),
+                    global::Android.App.Application.Context.GetString(Resource.String.set_vote_pending_rejection_error_message),
                     "ApprovalsService.SetAsPendingRejectionAsync",
                     ex, approvals);
             }
@@ -323,7 +323,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
                 else
                 {
                     await _logService.LogWarningAsync(
-                        Resources.System.GetString(Resource.String.set_vote_pending_approval_error_message),
+                        global::Android.App.Application.Context.GetString(Resource.String.set_vote_pending_approval_error_message),
                         "ApprovalsService.SetAsPendingApprovalAsync",
                         null, result);
                 }
@@ -331,7 +331,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.set_vote_pending_approval_error_message),
+                    global::Android.App.Application.Context.GetString(Resource.String.set_vote_pending_approval_error_message),
                     "ApprovalsService.SetAsPendingApprovalAsync",
                     ex, approvals);
             }
@@ -352,7 +352,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
                 else
                 {
                     await _logService.LogWarningAsync(
-                        Resources.System.GetString(Resource.String.set_vote_unreviewed_error_message),
+                        global::Android.App.Application.Context.GetString(Resource.String.set_vote_unreviewed_error_message),
                         "ApprovalsService.SetAsUnreviewedAsync",
                         null, result);
                 }
@@ -360,7 +360,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.set_vote_unreviewed_error_message),
+                    global::Android.App.Application.Context.GetString(Resource.String.set_vote_unreviewed_error_message),
                     "ApprovalsService.SetAsUnreviewedAsync",
                     ex, approvals);
             }
@@ -384,7 +384,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
                 else
                 {
                     await _logService.LogWarningAsync(
-                        Resources.System.GetString(Resource.String.resubmit_timecards_error_message),
+                        global::Android.App.Application.Context.GetString(Resource.String.resubmit_timecards_error_message),
                         "ApprovalsService.ResubmitTimeCardsAsync",
                         null, result);
                 }
@@ -392,7 +392,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.resubmit_timecards_error_message),
+                    global::Android.App.Application.Context.GetString(Resource.String.resubmit_timecards_error_message),
                     "ApprovalsService.ResubmitTimeCardsAsync",
                     ex, approvals);
             }
