@@ -93,7 +93,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.EmployeeGroups
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.Employee_Group_Retrieval), "EmployeeGroupsService.GetEmployeeGroupsAsync", ex);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.Employee_Group_Retrieval), "EmployeeGroupsService.GetEmployeeGroupsAsync", ex);
             }
 
             // Ordinal-like string ordering on GroupID, so "10" sorts before "2".
@@ -113,7 +113,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.EmployeeGroups
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.Employee_Group_Retrieval), "EmployeeGroupsService.GetEmployeeGroupByIDAsync", ex, groupID);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.Employee_Group_Retrieval), "EmployeeGroupsService.GetEmployeeGroupByIDAsync", ex, groupID);
             }
 
             return group;
@@ -130,7 +130,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.EmployeeGroups
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.Employee_Group_Deletion), "EmployeeGroupsService.DeleteEmployeeGroupAsync", ex, group);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.Employee_Group_Deletion), "EmployeeGroupsService.DeleteEmployeeGroupAsync", ex, group);
             }
         }
 
@@ -154,12 +154,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.EmployeeGroups
                 }
                 else
                 {
-                    await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.Employee_Group_Creation), "EmployeeGroupsService.CreateEmployeeGroupAsync", null, transaction);
+                    await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.Employee_Group_Creation), "EmployeeGroupsService.CreateEmployeeGroupAsync", null, transaction);
                 }
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.Employee_Group_Creation), "EmployeeGroupsService.CreateEmployeeGroupAsync", ex, group);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.Employee_Group_Creation), "EmployeeGroupsService.CreateEmployeeGroupAsync", ex, group);
             }
 
             return isSuccessful;
@@ -183,12 +183,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.EmployeeGroups
                 }
                 else
                 {
-                    await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.Employee_Group_Updating), "EmployeeGroupsService.UpdateEmployeeGroupAsync", null, transaction);
+                    await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.Employee_Group_Updating), "EmployeeGroupsService.UpdateEmployeeGroupAsync", null, transaction);
                 }
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.Employee_Group_Updating), "EmployeeGroupsService.UpdateEmployeeGroupAsync", ex, group);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.Employee_Group_Updating), "EmployeeGroupsService.UpdateEmployeeGroupAsync", ex, group);
             }
 
             return isSuccessful;

@@ -95,7 +95,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.EquipmentGroups
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.Equipment_Group_Retrieval), "EquipmentGroupsService.GetEquipmentGroupByIDAsync", ex, groupID);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.Equipment_Group_Retrieval), "EquipmentGroupsService.GetEquipmentGroupByIDAsync", ex, groupID);
             }
 
             return group;
@@ -114,7 +114,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.EquipmentGroups
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.Equipment_Groups_Retrieval), "EquipmentGroupsService.GetEquipmentGroupsAsync", ex);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.Equipment_Groups_Retrieval), "EquipmentGroupsService.GetEquipmentGroupsAsync", ex);
             }
 
             // Sorts by GroupID as a string, so "10" comes before "2".
@@ -132,7 +132,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.EquipmentGroups
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.Equipment_Group_Deletion), "EquipmentGroupsService.DeleteEquipmentGroupAsync", ex, group);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.Equipment_Group_Deletion), "EquipmentGroupsService.DeleteEquipmentGroupAsync", ex, group);
             }
         }
 
@@ -157,12 +157,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.EquipmentGroups
                 }
                 else
                 {
-                    await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.Equipment_Group_Creation), "EquipmentGroupsService.CreateEquipmentGroupAsync", null, transaction);
+                    await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.Equipment_Group_Creation), "EquipmentGroupsService.CreateEquipmentGroupAsync", null, transaction);
                 }
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.Equipment_Group_Creation), "EquipmentGroupsService.CreateEquipmentGroupAsync", ex, group);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.Equipment_Group_Creation), "EquipmentGroupsService.CreateEquipmentGroupAsync", ex, group);
             }
 
             return isSuccessful;
@@ -186,12 +186,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.EquipmentGroups
                 }
                 else
                 {
-                    await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.Equipment_Group_Updating), "EquipmentGroupsService.UpdateEquipmentGroupAsync", null, transaction);
+                    await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.Equipment_Group_Updating), "EquipmentGroupsService.UpdateEquipmentGroupAsync", null, transaction);
                 }
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.Equipment_Group_Updating), "EquipmentGroupsService.UpdateEquipmentGroupAsync", ex, group);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.Equipment_Group_Updating), "EquipmentGroupsService.UpdateEquipmentGroupAsync", ex, group);
             }
 
             return isSuccessful;
