@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Android.App;
 using Android.Content.Res;
 using CALBETOR.Mobile.CrossPlatform.Common.Business;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
@@ -59,7 +60,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.JobFiles
             {
                 // The id and type are passed as arguments, so they are stored as JSON alongside
                 // the error.
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.serivceGetImageAsyncException), $"{nameof(JobFilesService)}.{nameof(GetImageAsync)}", e, id, type);
+                await _logService.LogErrorAsync(Application.Context.GetString(Resource.String.serivceGetImageAsyncException), $"{nameof(JobFilesService)}.{nameof(GetImageAsync)}", e, id, type);
             }
 
             return image ?? new ImageDetail();
@@ -75,7 +76,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.JobFiles
             }
             catch (Exception e)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.serviceGetImagesAsyncException), $"{nameof(JobFilesService)}.{nameof(GetImagesAsync)}", e, jobNo);
+                await _logService.LogErrorAsync(Application.Context.GetString(Resource.String.serviceGetImagesAsyncException), $"{nameof(JobFilesService)}.{nameof(GetImagesAsync)}", e, jobNo);
             }
 
             // Also covers a null list returned by the business layer.
@@ -92,7 +93,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.JobFiles
             }
             catch (Exception e)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.serviceGetPendingImagesAsyncException), $"{nameof(JobFilesService)}.{nameof(GetPendingImagesAsync)}", e, jobNo);
+                await _logService.LogErrorAsync(Application.Context.GetString(Resource.String.serviceGetPendingImagesAsyncException), $"{nameof(JobFilesService)}.{nameof(GetPendingImagesAsync)}", e, jobNo);
             }
 
             return images ?? new List<ImageDetail>();
@@ -108,7 +109,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.JobFiles
             }
             catch (Exception e)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.serviceGetThumbnailImagesAsyncException), $"{nameof(JobFilesService)}.{nameof(GetThumbnailImagesAsync)}", e, jobNo);
+                await _logService.LogErrorAsync(Application.Context.GetString(Resource.String.serviceGetThumbnailImagesAsyncException), $"{nameof(JobFilesService)}.{nameof(GetThumbnailImagesAsync)}", e, jobNo);
             }
 
             return images ?? new List<ImageDetail>();
@@ -124,7 +125,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.JobFiles
             {
                 // The whole image list is serialized into the log entry and cut to 4000
                 // characters. A failed save is logged, not reported to the caller.
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.serviceSaveImagesAsyncException), $"{nameof(JobFilesService)}.{nameof(SaveImagesAsync)}", e, images);
+                await _logService.LogErrorAsync(Application.Context.GetString(Resource.String.serviceSaveImagesAsyncException), $"{nameof(JobFilesService)}.{nameof(SaveImagesAsync)}", e, images);
             }
         }
     }
