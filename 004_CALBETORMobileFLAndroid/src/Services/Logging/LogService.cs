@@ -60,7 +60,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Logging
             }
             catch (Exception e)
             {
-                await LogErrorAsync(Resources.System.GetString(Resource.String.deleteLogDataException), $"{nameof(LogService)}.{nameof(DeleteLogDataAsync)}", e);
+                await LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.deleteLogDataException), $"{nameof(LogService)}.{nameof(DeleteLogDataAsync)}", e);
             }
         }
 
@@ -75,7 +75,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Logging
             }
             catch (Exception e)
             {
-                await LogErrorAsync(Resources.System.GetString(Resource.String.getLogDataException), $"{nameof(LogService)}.{nameof(GetLogDataAsync)}", e);
+                await LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.getLogDataException), $"{nameof(LogService)}.{nameof(GetLogDataAsync)}", e);
             }
 
             // Newest first by ModifiedOn. If the business call returned null this throws, because
@@ -129,7 +129,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Logging
                     additionalParams = new System.Collections.Generic.Dictionary<string, string>
                     {
                         {
-                            Resources.System.GetString(Resource.String.argumentExceptionKey),
+                            global::Android.App.Application.Context.GetString(Resource.String.argumentExceptionKey),
                             JsonConvert.SerializeObject(arguments)?.ToMaxLength(4000)
                         }
                     };
@@ -165,9 +165,9 @@ namespace CALBETOR.Mobile.FL.Android.Services.Logging
                 var platformVersionInfo = global::Android.App.Application.Context?.PackageManager?.GetPackageInfo(global::Android.App.Application.Context?.PackageName, 0);
                 additionalParams = new System.Collections.Generic.Dictionary<string, string>
                 {
-                    { Resources.System.GetString(Resource.String.appversion), platformVersionInfo?.VersionName },
-                    { Resources.System.GetString(Resource.String.appbuilddisplay), platformVersionInfo?.VersionCode.ToString() },
-                    { Resources.System.GetString(Resource.String.syncversion), $"{(global::Android.OS.Build.VERSION.SdkInt)} ({(global::Android.OS.Build.VERSION.Release)})" }
+                    { global::Android.App.Application.Context.GetString(Resource.String.appversion), platformVersionInfo?.VersionName },
+                    { global::Android.App.Application.Context.GetString(Resource.String.appbuilddisplay), platformVersionInfo?.VersionCode.ToString() },
+                    { global::Android.App.Application.Context.GetString(Resource.String.syncversion), $"{(global::Android.OS.Build.VERSION.SdkInt)} ({(global::Android.OS.Build.VERSION.Release)})" }
                 };
             }
             catch
