@@ -262,9 +262,8 @@ namespace CALBETOR.Mobile.FL.Android.Services.Maintenance
             var costCodes = new List<CostCodes>();
             try
             {
-                // The filter argument of this method is not forwarded. The business call always
-                // gets true here.
-                costCodes = await _maintenanceBusiness.GetCostCodesAsync(jobNo, phaseNo, null, true);
+                // The filter argument of this method is forwarded to the business call.
+                costCodes = await _maintenanceBusiness.GetCostCodesAsync(jobNo, phaseNo, null, filter);
             }
             catch (Exception ex)
             {
