@@ -178,7 +178,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Permissions
                     break;
             }
 
-            new AlertDialog.Builder(context)
+            var dialog = new AlertDialog.Builder(context)
                     .SetTitle(Resource.String.permission_rationale_title)
                     .SetMessage(rationaleResourceId)
                     .SetPositiveButton(Resource.String.OK, delegate { positiveAction?.Invoke(); })
@@ -187,8 +187,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.Permissions
                         // prompt.
                         _taskCompletionSource.TrySetResult(PermissionStatus.Denied);
                     })
-                    .Create()
-                    .Show();
+                    .Create();
+            dialog.CancelEvent += delegate
+            {
+                _taskCompletionSource.TrySetResult(PermissionStatus.Denied);
+            };
+            dialog.Show();
         }
     }
 }
