@@ -30,8 +30,14 @@ namespace CALBETOR.Tests.OnDevice
             Device.Execute("type quantity_complete_form_field 42.5");
             Device.Execute("tap unit_of_measure_form_field");
             Device.Execute("item view_expandable_progressable_list_exl 1 0");
-            Device.Execute("type note_form_field Slab poured east bay");
+            // A note over 1000 characters is refused by the rules: the screen says so, and the form stays filled.
+            Device.Execute("type note_form_field " + new string('x', 1001));
             var screen = Device.Execute("tap save_quantity_complete_button");
+            Assert.Contains("toast: " + Android.App.Application.Context.GetString(Resource.String.save_fail), screen);
+            Assert.DoesNotContain("crash:", screen);
+
+            Device.Execute("type note_form_field Slab poured east bay");
+            screen = Device.Execute("tap save_quantity_complete_button");
             Assert.Contains("toast: " + Android.App.Application.Context.GetString(Resource.String.save_before_review_toast), screen);
 
             using (var database = DeviceDatabase())

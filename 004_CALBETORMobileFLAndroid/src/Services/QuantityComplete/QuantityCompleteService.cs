@@ -62,7 +62,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.QuantityComplete
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.error_message_quantity_complete), "QuantityCompleteService.GetQuantityCompleteAsync", ex);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.error_message_quantity_complete), "QuantityCompleteService.GetQuantityCompleteAsync", ex);
 			}
 
 			return quantityComplete;
@@ -79,7 +79,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.QuantityComplete
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.error_message_quantity_complete), "QuantityCompleteService.GetQuantityCompleteByIdAsync", ex, quantityCompleteId);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.error_message_quantity_complete), "QuantityCompleteService.GetQuantityCompleteByIdAsync", ex, quantityCompleteId);
 			}
 
 			return quantityComplete;
@@ -102,12 +102,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.QuantityComplete
 				}
 				else
 				{
-					await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.warning_message_quantity_complete_add), "QuantityCompleteService.SaveQuantityCompleteAsync", null, result);
+					await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.warning_message_quantity_complete_add), "QuantityCompleteService.SaveQuantityCompleteAsync", null, result);
 				}
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.warning_message_quantity_complete_add), "QuantityCompleteService.SaveQuantityCompleteAsync", ex, quantityComplete, saveRecentlyUsedMaintenanceItems);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.warning_message_quantity_complete_add), "QuantityCompleteService.SaveQuantityCompleteAsync", ex, quantityComplete, saveRecentlyUsedMaintenanceItems);
 			}
 			return isSuccessful;
 		}
@@ -128,12 +128,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.QuantityComplete
 				}
 				else
 				{
-					await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.warning_message_quantity_complete_delete), "QuantityCompleteService.DeleteQuantityCompleteAsync", null, quantityComplete);
+					await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.warning_message_quantity_complete_delete), "QuantityCompleteService.DeleteQuantityCompleteAsync", null, quantityComplete);
 				}
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.warning_message_quantity_complete_delete), "QuantityCompleteService.DeleteQuantityCompleteAsync", ex, quantityComplete);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.warning_message_quantity_complete_delete), "QuantityCompleteService.DeleteQuantityCompleteAsync", ex, quantityComplete);
 			}
 			return isSuccessful;
 		}
@@ -154,12 +154,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.QuantityComplete
 				}
 				else
 				{
-					await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.warning_message_quantity_complete_submit), "QuantityCompleteService.SubmitQuantityCompleteAsync", null, quantityComplete);
+					await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.warning_message_quantity_complete_submit), "QuantityCompleteService.SubmitQuantityCompleteAsync", null, quantityComplete);
 				}
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.warning_message_quantity_complete_submit), "QuantityCompleteService.SubmitQuantityCompleteAsync", ex, quantityComplete);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.warning_message_quantity_complete_submit), "QuantityCompleteService.SubmitQuantityCompleteAsync", ex, quantityComplete);
 			}
 			return isSuccessful;
 		}
@@ -180,12 +180,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.QuantityComplete
 				}
 				else
 				{
-					await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.warning_message_quantity_complete_submit_all), "QuantityCompleteService.SubmitAllQuantityCompleteAsync", null);
+					await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.warning_message_quantity_complete_submit_all), "QuantityCompleteService.SubmitAllQuantityCompleteAsync", null);
 				}
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.warning_message_quantity_complete_submit_all), "QuantityCompleteService.SubmitAllQuantityCompleteAsync", ex);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.warning_message_quantity_complete_submit_all), "QuantityCompleteService.SubmitAllQuantityCompleteAsync", ex);
 			}
 			return isSuccessful;
 		}

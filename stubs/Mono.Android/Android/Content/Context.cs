@@ -19,7 +19,7 @@ namespace Android.Content
         public Context(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
         public virtual Context ApplicationContext => AndroidHost.ApplicationInstance ?? this;
-        public virtual Resources Resources => Resources.System;
+        public virtual Resources Resources => Resources.Instance;
         public virtual string PackageName => AndroidHost.PackageName;
         public virtual Java.IO.File FilesDir => AndroidHost.DataFile("files");
         public virtual Java.IO.File GetDatabasePath(string name) { var d = AndroidHost.DataFile("databases"); return new Java.IO.File(Path.Combine(d.Path, name)); }

@@ -213,7 +213,7 @@ namespace Android.Views
         {
             if (value == null || value == "wrap_content") return ViewGroup.LayoutParams.WrapContent;
             if (value == "match_parent" || value == "fill_parent") return ViewGroup.LayoutParams.MatchParent;
-            if (value.StartsWith("@")) { try { return global::Android.Content.Res.Resources.System.GetDimensionPixelSize(ResourceTable.ResolveReference(value)); } catch { return ViewGroup.LayoutParams.WrapContent; } }
+            if (value.StartsWith("@")) { try { return global::Android.Content.Res.Resources.Instance.GetDimensionPixelSize(ResourceTable.ResolveReference(value)); } catch { return ViewGroup.LayoutParams.WrapContent; } }
             try { return (int)Math.Round(ResourceTable.ParseDimension(value, global::Android.App.AndroidHost.Device.DisplayMetrics.Density)); }
             catch { return ViewGroup.LayoutParams.WrapContent; }
         }
@@ -224,7 +224,7 @@ namespace Android.Views
         {
             var v = Android(name);
             if (v == null) return null;
-            if (v.StartsWith("@")) return global::Android.Content.Res.Resources.System.GetBoolean(ResourceTable.ResolveReference(v));
+            if (v.StartsWith("@")) return global::Android.Content.Res.Resources.Instance.GetBoolean(ResourceTable.ResolveReference(v));
             return v == "true";
         }
 

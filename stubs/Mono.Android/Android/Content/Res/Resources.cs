@@ -8,8 +8,20 @@ namespace Android.Content.Res
 {
     public class Resources : Java.Lang.Object
     {
+        /// <summary>The app's resources (and the framework's), as a context's Resources gives them.</summary>
         public static readonly Resources Instance = new Resources();
-        public static Resources System => Instance;
+        static readonly Resources system = new Resources { systemOnly = true };
+        /// <summary>As on Android: the framework's resources only; an app resource id throws NotFoundException.</summary>
+        public static Resources System => system;
+
+        bool systemOnly;
+
+        int Check(int id)
+        {
+            if (systemOnly && !(ResourceTable.TryGetName(id, out _, out var name) && name.StartsWith("android:")))
+                throw new NotFoundException("Resource ID #0x" + id.ToString("x"));
+            return id;
+        }
 
         public class NotFoundException : Java.Lang.Exception
         {
@@ -27,17 +39,17 @@ namespace Android.Content.Res
         public virtual DisplayMetrics DisplayMetrics => Android.App.AndroidHost.Device.DisplayMetrics;
         public virtual Configuration Configuration => Android.App.AndroidHost.Device.Configuration;
 
-        public virtual string GetString(int id) => ResourceTable.GetString(id);
+        public virtual string GetString(int id) => ResourceTable.GetString(Check(id));
 
         public virtual string GetString(int id, params Java.Lang.Object[] formatArgs)
         {
-            var format = ResourceTable.GetString(id);
+            var format = ResourceTable.GetString(Check(id));
             return JavaFormat(format, formatArgs);
         }
 
-        public virtual string[] GetStringArray(int id) => ResourceTable.GetStringArray(id);
+        public virtual string[] GetStringArray(int id) => ResourceTable.GetStringArray(Check(id));
 
-        public virtual TypedArray ObtainTypedArray(int id) => new TypedArray(ResourceTable.GetRawArray(id));
+        public virtual TypedArray ObtainTypedArray(int id) => new TypedArray(ResourceTable.GetRawArray(Check(id)));
 
         /// <summary>The values a layout element gives to the attributes of a styleable (app namespace by name, android:NAME in the android namespace).</summary>
         internal static TypedArray StyledAttributes(Android.Util.IAttributeSet set, int[] attrs)
@@ -58,11 +70,11 @@ namespace Android.Content.Res
             return new TypedArray(values);
         }
 
-        public virtual int[] GetIntArray(int id) => Array.ConvertAll(ResourceTable.GetStringArray(id), s => int.Parse(s, CultureInfo.InvariantCulture));
+        public virtual int[] GetIntArray(int id) => Array.ConvertAll(ResourceTable.GetStringArray(Check(id)), s => int.Parse(s, CultureInfo.InvariantCulture));
 
         public virtual Java.Lang.ICharSequence GetText(int id) => new Java.Lang.String(GetString(id));
 
-        public virtual Color GetColor(int id) => Color.ParseColor(ResourceTable.GetColorText(id));
+        public virtual Color GetColor(int id) => Color.ParseColor(ResourceTable.GetColorText(Check(id)));
 
         public virtual Color GetColor(int id, Theme theme) => GetColor(id);
 
@@ -70,17 +82,17 @@ namespace Android.Content.Res
 
         public virtual ColorStateList GetColorStateList(int id, Theme theme) => GetColorStateList(id);
 
-        public virtual float GetDimension(int id) => ResourceTable.ParseDimension(ResourceTable.GetDimensionText(id), DisplayMetrics.Density);
+        public virtual float GetDimension(int id) => ResourceTable.ParseDimension(ResourceTable.GetDimensionText(Check(id)), DisplayMetrics.Density);
 
         public virtual int GetDimensionPixelSize(int id) => (int)Math.Round(GetDimension(id));
 
         public virtual int GetDimensionPixelOffset(int id) => (int)GetDimension(id);
 
-        public virtual int GetInteger(int id) => int.Parse(ResourceTable.GetIntegerText(id), CultureInfo.InvariantCulture);
+        public virtual int GetInteger(int id) => int.Parse(ResourceTable.GetIntegerText(Check(id)), CultureInfo.InvariantCulture);
 
-        public virtual bool GetBoolean(int id) => bool.Parse(ResourceTable.GetBoolText(id));
+        public virtual bool GetBoolean(int id) => bool.Parse(ResourceTable.GetBoolText(Check(id)));
 
-        public virtual Android.Graphics.Drawables.Drawable GetDrawable(int id) => new Android.Graphics.Drawables.ResourceDrawable(id);
+        public virtual Android.Graphics.Drawables.Drawable GetDrawable(int id) => new Android.Graphics.Drawables.ResourceDrawable(Check(id));
 
         public virtual Android.Graphics.Drawables.Drawable GetDrawable(int id, Theme theme) => GetDrawable(id);
 

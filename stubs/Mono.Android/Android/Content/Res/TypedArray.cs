@@ -37,7 +37,7 @@ namespace Android.Content.Res
         {
             var v = Raw(index);
             if (v == null) return defValue;
-            if (v.StartsWith("@")) return Resources.System.GetBoolean(ResourceTable.ResolveReference(v));
+            if (v.StartsWith("@")) return Resources.Instance.GetBoolean(ResourceTable.ResolveReference(v));
             return bool.TryParse(v, out var b) ? b : defValue;
         }
 
@@ -45,7 +45,7 @@ namespace Android.Content.Res
         {
             var v = Raw(index);
             if (v == null) return defValue;
-            if (v.StartsWith("@")) return Resources.System.GetInteger(ResourceTable.ResolveReference(v));
+            if (v.StartsWith("@")) return Resources.Instance.GetInteger(ResourceTable.ResolveReference(v));
             if (v.StartsWith("0x") && int.TryParse(v.Substring(2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var h)) return h;
             return int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i) ? i : defValue;
         }
@@ -62,7 +62,7 @@ namespace Android.Content.Res
         {
             var v = Raw(index);
             if (v == null) return defValue;
-            if (v.StartsWith("@")) return Resources.System.GetDimension(ResourceTable.ResolveReference(v));
+            if (v.StartsWith("@")) return Resources.Instance.GetDimension(ResourceTable.ResolveReference(v));
             try { return ResourceTable.ParseDimension(v, Android.App.AndroidHost.Device.DisplayMetrics.Density); } catch { return defValue; }
         }
 
@@ -74,7 +74,7 @@ namespace Android.Content.Res
         {
             var v = Raw(index);
             if (v == null) return defValue;
-            if (v.StartsWith("@")) return Resources.System.GetColor(ResourceTable.ResolveReference(v));
+            if (v.StartsWith("@")) return Resources.Instance.GetColor(ResourceTable.ResolveReference(v));
             try { return Color.ParseColor(v); } catch (ArgumentException) { return defValue; }
         }
 
