@@ -84,7 +84,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.CloudEquipment
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.get_equipment_failed), "EquipmentBusiness.GetEquipmentAsync", ex);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.get_equipment_failed), "EquipmentBusiness.GetEquipmentAsync", ex);
             }
 
             return equipment;
@@ -102,7 +102,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.CloudEquipment
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.get_equipment_failed), "EquipmentService.GetEquipmentByIdAsync", ex, equipmentId);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.get_equipment_failed), "EquipmentService.GetEquipmentByIdAsync", ex, equipmentId);
             }
 
             return equipment;
@@ -124,12 +124,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.CloudEquipment
                 }
                 else
                 {
-                    await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.equipment_save_failed), "EquipmentService.SaveEquipmentAsync", null, multiTransactionResult);
+                    await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.equipment_save_failed), "EquipmentService.SaveEquipmentAsync", null, multiTransactionResult);
                 }
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.equipment_save_failed), "EquipmentService.SaveEquipmentAsync", ex, equipment, saveRecentlyUsedMaintenanceItems);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.equipment_save_failed), "EquipmentService.SaveEquipmentAsync", ex, equipment, saveRecentlyUsedMaintenanceItems);
             }
 
             return isSuccessful;
@@ -152,12 +152,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.CloudEquipment
                 }
                 else
                 {
-                    await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.equipment_delete_failed), "EquipmentBusiness.DeleteEquipment", null, equipment);
+                    await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.equipment_delete_failed), "EquipmentBusiness.DeleteEquipment", null, equipment);
                 }
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.equipment_delete_failed), "EquipmentBusiness.DeleteEquipment", ex, equipment);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.equipment_delete_failed), "EquipmentBusiness.DeleteEquipment", ex, equipment);
             }
 
             return isSuccessful;
@@ -179,12 +179,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.CloudEquipment
                 }
                 else
                 {
-                    await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.equipment_submit_failed), "EquipmentBusiness.SubmitEquipmentAsync", null, equipment);
+                    await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.equipment_submit_failed), "EquipmentBusiness.SubmitEquipmentAsync", null, equipment);
                 }
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.equipment_submit_failed), "EquipmentBusiness.SubmitEquipmentAsync", ex, equipment);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.equipment_submit_failed), "EquipmentBusiness.SubmitEquipmentAsync", ex, equipment);
             }
 
             return isSuccessful;
@@ -206,12 +206,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.CloudEquipment
                 }
                 else
                 {
-                    await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.equipment_submit_all_failed), "EquipmentBusiness.SubmitAllEquipmentAsync", null);
+                    await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.equipment_submit_all_failed), "EquipmentBusiness.SubmitAllEquipmentAsync", null);
                 }
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.equipment_submit_all_failed), "EquipmentBusiness.SubmitAllEquipmentAsync", ex);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.equipment_submit_all_failed), "EquipmentBusiness.SubmitAllEquipmentAsync", ex);
             }
 
             return isSuccessful;

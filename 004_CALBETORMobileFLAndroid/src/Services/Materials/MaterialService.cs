@@ -79,12 +79,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.Materials
 				}
 				else
 				{
-					await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.mm_save_material_error), nameof(MaterialService) + "." + nameof(SaveMaterialAsync), null, response);
+					await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_save_material_error), nameof(MaterialService) + "." + nameof(SaveMaterialAsync), null, response);
 				}
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.mm_save_material_error), nameof(MaterialService) + "." + nameof(SaveMaterialAsync), ex, material, saveRecentlyUsedMaintenanceItems);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_save_material_error), nameof(MaterialService) + "." + nameof(SaveMaterialAsync), ex, material, saveRecentlyUsedMaintenanceItems);
 			}
 			return isSuccessful;
 		}
@@ -98,7 +98,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Materials
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.mm_materialList_error), nameof(MaterialService) + "." + nameof(GetMaterialsAsync), ex);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_materialList_error), nameof(MaterialService) + "." + nameof(GetMaterialsAsync), ex);
 			}
 			return materials;
 		}
@@ -113,7 +113,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Materials
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.mm_material_error), nameof(MaterialService) + "." + nameof(GetMaterialByIdAsync), ex, materialId);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_material_error), nameof(MaterialService) + "." + nameof(GetMaterialByIdAsync), ex, materialId);
 			}
 			return material;
 		}
@@ -133,12 +133,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.Materials
 				}
 				else
 				{
-					await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.mm_deletematerial_error), nameof(MaterialService) + "." + nameof(DeleteMaterialAsync), null, material);
+					await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_deletematerial_error), nameof(MaterialService) + "." + nameof(DeleteMaterialAsync), null, material);
 				}
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.mm_deletematerial_error), nameof(MaterialService) + "." + nameof(DeleteMaterialAsync), ex, material);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_deletematerial_error), nameof(MaterialService) + "." + nameof(DeleteMaterialAsync), ex, material);
 			}
 			return isSuccessful;
 		}
@@ -157,12 +157,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.Materials
 				}
 				else
 				{
-					await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.mm_submitmaterials_error), nameof(MaterialService) + "." + nameof(SubmitMaterialsAsync), null, materials);
+					await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_submitmaterials_error), nameof(MaterialService) + "." + nameof(SubmitMaterialsAsync), null, materials);
 				}
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.mm_submitmaterials_error), nameof(MaterialService) + "." + nameof(SubmitMaterialsAsync), ex, materials);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_submitmaterials_error), nameof(MaterialService) + "." + nameof(SubmitMaterialsAsync), ex, materials);
 			}
 			return isSuccessful;
 		}
@@ -179,12 +179,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.Materials
 				}
 				else
 				{
-					await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.mm_submitallmaterials_error), nameof(MaterialService) + "." + nameof(SubmitAllMaterialsAsync), null);
+					await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_submitallmaterials_error), nameof(MaterialService) + "." + nameof(SubmitAllMaterialsAsync), null);
 				}
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.mm_submitallmaterials_error), nameof(MaterialService) + "." + nameof(SubmitAllMaterialsAsync), ex);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_submitallmaterials_error), nameof(MaterialService) + "." + nameof(SubmitAllMaterialsAsync), ex);
 			}
 			return isSuccessful;
 		}

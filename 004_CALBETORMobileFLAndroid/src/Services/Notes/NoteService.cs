@@ -78,7 +78,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Notes
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.mm_notesList_error), nameof(NoteService) + "." + nameof(GetNotesAsync), ex);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_notesList_error), nameof(NoteService) + "." + nameof(GetNotesAsync), ex);
 			}
 			return notes;
 		}
@@ -94,7 +94,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Notes
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.mm_note_error), nameof(NoteService) + "." + nameof(GetNoteByIdAsync), ex, noteId);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_note_error), nameof(NoteService) + "." + nameof(GetNoteByIdAsync), ex, noteId);
 			}
 			return note;
 		}
@@ -108,7 +108,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Notes
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.mm_notesList_error), nameof(NoteService) + "." + nameof(GetNotesByJobNoAsync), ex, jobNo);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_notesList_error), nameof(NoteService) + "." + nameof(GetNotesByJobNoAsync), ex, jobNo);
 			}
 			return notes;
 		}
@@ -127,12 +127,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.Notes
 				}
 				else
 				{
-					await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.mm_save_note_error), nameof(NoteService) + "." + nameof(SaveNotesAsync), null, response);
+					await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_save_note_error), nameof(NoteService) + "." + nameof(SaveNotesAsync), null, response);
 				}
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.mm_save_note_error), nameof(NoteService) + "." + nameof(SaveNotesAsync), ex, notes, saveRecentlyUsedMaintenanceItems);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_save_note_error), nameof(NoteService) + "." + nameof(SaveNotesAsync), ex, notes, saveRecentlyUsedMaintenanceItems);
 			}
 			return isSuccessful;
 		}
@@ -151,12 +151,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.Notes
 				}
 				else
 				{
-					await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.mm_submit_notes_error), nameof(NoteService) + "." + nameof(SubmitNotesAsync), null, notes);
+					await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_submit_notes_error), nameof(NoteService) + "." + nameof(SubmitNotesAsync), null, notes);
 				}
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.mm_submit_notes_error), nameof(NoteService) + "." + nameof(SubmitNotesAsync), ex, notes);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_submit_notes_error), nameof(NoteService) + "." + nameof(SubmitNotesAsync), ex, notes);
 			}
 			return isSuccessful;
 		}
@@ -173,12 +173,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.Notes
 				}
 				else
 				{
-					await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.mm_submitallnotes_error), nameof(NoteService) + "." + nameof(SubmitAllNotesAsync), null);
+					await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_submitallnotes_error), nameof(NoteService) + "." + nameof(SubmitAllNotesAsync), null);
 				}
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.mm_submitallnotes_error), nameof(NoteService) + "." + nameof(SubmitAllNotesAsync), ex);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_submitallnotes_error), nameof(NoteService) + "." + nameof(SubmitAllNotesAsync), ex);
 			}
 			return isSuccessful;
 		}
@@ -198,12 +198,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.Notes
 				}
 				else
 				{
-					await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.mm_deletenote_error), nameof(NoteService) + "." + nameof(DeleteNoteAsync), null, note);
+					await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_deletenote_error), nameof(NoteService) + "." + nameof(DeleteNoteAsync), null, note);
 				}
 			}
 			catch (Exception ex)
 			{
-				await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.mm_deletenote_error), nameof(NoteService) + "." + nameof(DeleteNoteAsync), ex, note);
+				await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.mm_deletenote_error), nameof(NoteService) + "." + nameof(DeleteNoteAsync), ex, note);
 			}
 			return isSuccessful;
 		}

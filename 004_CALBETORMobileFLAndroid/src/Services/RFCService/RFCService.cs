@@ -64,7 +64,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.RFCService
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.error_message_rfc), "RFCService.GetRFCAsync", ex);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.error_message_rfc), "RFCService.GetRFCAsync", ex);
             }
 
             return RFC;
@@ -82,7 +82,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.RFCService
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.error_message_rfc), "RFCService.GetRFCByIdAsync", ex, rfcId);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.error_message_rfc), "RFCService.GetRFCByIdAsync", ex, rfcId);
             }
 
             return rfc;
@@ -106,12 +106,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.RFCService
                 }
                 else
                 {
-                    await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.warning_message_rfc_add), "RFCService.SaveRFCAsync", null, result);
+                    await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.warning_message_rfc_add), "RFCService.SaveRFCAsync", null, result);
                 }
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.warning_message_rfc_add), "RFCService.SaveRFCAsync", ex, rfc, saveRecentlyUsedMaintenanceItems);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.warning_message_rfc_add), "RFCService.SaveRFCAsync", ex, rfc, saveRecentlyUsedMaintenanceItems);
             }
             return isSuccessful;
         }
@@ -132,12 +132,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.RFCService
                 }
                 else
                 {
-                    await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.warning_message_rfc_delete), "RFCService.DeleteRFCAsync", null, rfc);
+                    await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.warning_message_rfc_delete), "RFCService.DeleteRFCAsync", null, rfc);
                 }
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.warning_message_rfc_delete), "RFCService.DeleteRFCAsync", ex, rfc);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.warning_message_rfc_delete), "RFCService.DeleteRFCAsync", ex, rfc);
             }
             return isSuccessful;
         }
@@ -159,12 +159,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.RFCService
                 }
                 else
                 {
-                    await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.warning_message_rfc_submit), "RFCService.SubmitRFCAsync", null, rfc);
+                    await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.warning_message_rfc_submit), "RFCService.SubmitRFCAsync", null, rfc);
                 }
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.warning_message_rfc_submit), "RFCService.SubmitRFCAsync", ex, rfc);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.warning_message_rfc_submit), "RFCService.SubmitRFCAsync", ex, rfc);
             }
             return isSuccessful;
         }
@@ -185,12 +185,12 @@ namespace CALBETOR.Mobile.FL.Android.Services.RFCService
                 }
                 else
                 {
-                    await _logService.LogWarningAsync(Resources.System.GetString(Resource.String.warning_message_rfc_submit_all), "RFCService.SubmitAllRFCAsync", null);
+                    await _logService.LogWarningAsync(global::Android.App.Application.Context.GetString(Resource.String.warning_message_rfc_submit_all), "RFCService.SubmitAllRFCAsync", null);
                 }
             }
             catch (Exception ex)
             {
-                await _logService.LogErrorAsync(Resources.System.GetString(Resource.String.warning_message_rfc_submit_all), "RFCService.SubmitAllRFCAsync", ex);
+                await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.warning_message_rfc_submit_all), "RFCService.SubmitAllRFCAsync", ex);
             }
             return isSuccessful;
         }

@@ -91,7 +91,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
             catch (System.Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.error_retrieving_weather_data),
+                    global::Android.App.Application.Context.GetString(Resource.String.error_retrieving_weather_data),
                     nameof(WeatherService) + "." + nameof(GetWeatherAsync),
                     ex);
             }
@@ -112,7 +112,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
             catch (System.Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.error_retrieving_weather_data),
+                    global::Android.App.Application.Context.GetString(Resource.String.error_retrieving_weather_data),
                     nameof(WeatherService) + "." + nameof(GetWeatherByIdAsync),
                     ex,
                     weatherId);
@@ -135,7 +135,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
                 else
                 {
                     await _logService.LogWarningAsync(
-                        Resources.System.GetString(Resource.String.error_save_weather),
+                        global::Android.App.Application.Context.GetString(Resource.String.error_save_weather),
                         nameof(WeatherService) + "." + nameof(SaveWeatherAsync),
                         null,
                         validation);
@@ -144,7 +144,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
             catch (System.Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.error_save_weather),
+                    global::Android.App.Application.Context.GetString(Resource.String.error_save_weather),
                     nameof(WeatherService) + "." + nameof(SaveWeatherAsync),
                     ex,
                     weather, saveRecentlyUsedMaintenanceItems);
@@ -167,7 +167,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
                 else
                 {
                     await _logService.LogWarningAsync(
-                        Resources.System.GetString(Resource.String.error_deleting_load),
+                        global::Android.App.Application.Context.GetString(Resource.String.error_deleting_load),
                         nameof(WeatherService) + "." + nameof(DeleteWeatherAsync),
                         null,
                         weather);
@@ -176,7 +176,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
             catch (System.Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.error_deleting_load),
+                    global::Android.App.Application.Context.GetString(Resource.String.error_deleting_load),
                     nameof(WeatherService) + "." + nameof(DeleteWeatherAsync),
                     ex,
                     weather);
@@ -199,7 +199,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
                 else
                 {
                     await _logService.LogWarningAsync(
-                        Resources.System.GetString(Resource.String.error_submitting_weather),
+                        global::Android.App.Application.Context.GetString(Resource.String.error_submitting_weather),
                         nameof(WeatherService) + "." + nameof(SubmitWeatherAsync),
                         null,
                         weather);
@@ -208,7 +208,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
             catch (System.Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.error_submitting_weather),
+                    global::Android.App.Application.Context.GetString(Resource.String.error_submitting_weather),
                     nameof(WeatherService) + "." + nameof(SubmitWeatherAsync),
                     ex,
                     weather);
@@ -229,7 +229,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
                 else
                 {
                     await _logService.LogWarningAsync(
-                        Resources.System.GetString(Resource.String.error_submitting_all_weather),
+                        global::Android.App.Application.Context.GetString(Resource.String.error_submitting_all_weather),
                         nameof(WeatherService) + "." + nameof(SubmitAllWeatherAsync),
                         null);
                 }
@@ -237,7 +237,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
             catch (System.Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.error_submitting_all_weather),
+                    global::Android.App.Application.Context.GetString(Resource.String.error_submitting_all_weather),
                     nameof(WeatherService) + "." + nameof(SubmitAllWeatherAsync),
                     ex);
             }
@@ -261,7 +261,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
             catch (System.Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.error_getting_current_weather),
+                    global::Android.App.Application.Context.GetString(Resource.String.error_getting_current_weather),
                     nameof(WeatherService) + "." + nameof(GetCurrentWeatherWithLocation),
                     ex,
                     googleMapsKey, location, useGeolocationFirst, zip);
@@ -281,7 +281,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.error_retrieving_weather_data),
+                    global::Android.App.Application.Context.GetString(Resource.String.error_retrieving_weather_data),
                     nameof(WeatherService) + "." + nameof(GetWeatherByJobNoAsync),
                     ex,
                     jobNo);
@@ -317,7 +317,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
             catch (System.Exception ex)
             {
                 await _logService.LogErrorAsync(
-                    Resources.System.GetString(Resource.String.error_retrieving_forecast),
+                    global::Android.App.Application.Context.GetString(Resource.String.error_retrieving_forecast),
                     nameof(WeatherService) + "." + nameof(GetThreeDayForecastAsync),
                     ex,
                     googleMapsKey, location, useGeolocationFirst, zip);
