@@ -78,9 +78,10 @@ namespace CALBETOR.Mobile.FL.Android.Services.TimeCard
             try
             {
                 // This must come before the save, because it writes location onto the same
-                // timecard objects that are then saved. When geotagging is on, it replaces any
-                // existing TimecardLocation.
-                await AppendLocationForGeocodingTimecardsClockIn(timeCards);
+                // timecard objects that are then saved. On clock-in with geotagging on, it replaces
+                // any existing TimecardLocation.
+                if (isClockIn)
+                    await AppendLocationForGeocodingTimecardsClockIn(timeCards);
 
                 var result = await _timecardsBusiness.SaveTimecards(timeCards, saveRecentlyUsedMaintenanceItems, isClockIn);
                 // Only SUCCESS counts here. Any other status, including
