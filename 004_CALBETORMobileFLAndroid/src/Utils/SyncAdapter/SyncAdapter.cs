@@ -74,14 +74,24 @@ namespace CALBETOR.Mobile.FL.Android.Utils.SyncAdapter
         }
 
         /// <summary>
-        /// async void returns to the framework at the first await, so the sync is reported as
-        /// finished while RequestSyncAsync is still running, and its exceptions never reach the
-        /// framework. syncResult is never written.
+        /// Blocks the calling sync thread until RequestSyncAsync completes, so the framework sees
+        /// the sync as finished only when it is. A failed sync (RequestSyncAsync reports most
+        /// failures in its result rather than throwing) is recorded in syncResult when one is given.
         /// </summary>
-        public override async void OnPerformSync(Account account, Bundle extras, string authority,
+        public override void OnPerformSync(Account account, Bundle extras, string authority,
             ContentProviderClient provider, SyncResult syncResult)
         {
-            await _syncService.RequestSyncAsync(false, false);
+            try
+            {
+                var response = _syncService.RequestSyncAsync(false, false).GetAwaiter().GetResult();
+                if (!response.IsSuccessfulSync && syncResult != null)
+                    syncResult.Stats.NumIoExceptions++;
+            }
+            catch (System.Exception)
+            {
+                if (syncResult != null)
+                    syncResult.Stats.NumIoExceptions++;
+            }
         }
     }
 
@@ -122,8 +132,9 @@ namespace CALBETOR.Mobile.FL.Android.Utils.SyncAdapter
         public override StartCommandResult OnStartCommand(Intent intent, [GeneratedEnum]StartCommandFlags flags, int startId)
         {
             // Starting the service directly runs a sync with null account, authority, provider and
-            // result. This works only because OnPerformSync ignores them.
-            SyncAdapter.OnPerformSync(null, Bundle.Empty, null, null, null);
+            // result. This works only because OnPerformSync ignores them. It runs on a pool thread,
+            // because OnPerformSync blocks until the sync ends and this runs on the main thread.
+            System.Threading.Tasks.Task.Run(() => SyncAdapter.OnPerformSync(null, Bundle.Empty, null, null, null));
             // Sticky asks the system to recreate the service after it is killed, and the restart
             // comes with a null intent.
             return StartCommandResult.Sticky;

@@ -1,4 +1,4 @@
-// Stand-in for the Android sync framework of Mono.Android (AbstractThreadedSyncAdapter, SyncRequest, SyncResult,
+// Stand-in for the Android sync framework of Mono.Android (AbstractThreadedSyncAdapter, SyncRequest, SyncResult, SyncStats,
 // ContentProviderClient, ContentResolver's sync settings): the device keeps the settings and requests; it runs no sync by itself.
 using System;
 using System.Collections.Generic;
@@ -28,7 +28,13 @@ namespace Android.Content
     {
         public bool DatabaseError;
         public bool TooManyRetries;
-        public bool HasError => DatabaseError || TooManyRetries;
+        public SyncStats Stats = new SyncStats();
+        public bool HasError => DatabaseError || TooManyRetries || Stats.NumIoExceptions > 0;
+    }
+
+    public class SyncStats : Java.Lang.Object
+    {
+        public long NumIoExceptions;
     }
 
     public class SyncRequest : Java.Lang.Object
