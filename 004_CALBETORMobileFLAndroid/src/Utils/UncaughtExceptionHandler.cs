@@ -24,9 +24,14 @@ namespace CALBETOR.Mobile.FL.Android.Utils
 
         public void UncaughtException(Thread t, Throwable e)
         {
-            // The log write is started without being awaited, so it may not finish before the
-            // process is ended below.
-            System.Threading.Tasks.Task.Run(async () => await _logService.LogFatalAsync("Fatal Exception Occurred", exception: new Exception(e)));
+            // The log write is waited for, so it finishes before the process is ended below.
+            try
+            {
+                System.Threading.Tasks.Task.Run(async () => await _logService.LogFatalAsync("Fatal Exception Occurred", exception: new Exception(e))).Wait();
+            }
+            catch (System.Exception)
+            {
+            }
 
             if (_systemUncaughtExceptionHandler != null)
             {
