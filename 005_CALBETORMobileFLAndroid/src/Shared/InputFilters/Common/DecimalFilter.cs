@@ -27,9 +27,9 @@ namespace CALBETOR.Mobile.FL.Android.Shared.InputFilters.Common
         
         public Java.Lang.ICharSequence FilterFormatted(Java.Lang.ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend)
         {
-            // This uses the same insert-at-cursor check as the other filters. Null keeps the edit;
+            // This checks the text as it would read after the edit replaces dstart..dend. Null keeps the edit;
             // an empty string drops it.
-            if (Regex.IsMatch(dest.ToString().Insert(dstart, source.ToString()), this.regex))
+            if (Regex.IsMatch(dest.ToString().Remove(dstart, dend - dstart).Insert(dstart, source.ToString().Substring(start, end - start)), this.regex))
             {
                 return null;
             }
