@@ -13,8 +13,9 @@ using Xunit;
 namespace CALBETOR.Tests.Part004
 {
     /// <summary>
-    /// 005's input filters: the typed text is inserted at the cursor and the edit is kept (null)
-    /// only when the resulting field text has the allowed form.
+    /// 005's input filters: the typed text takes the place of the replaced range (at the cursor when
+    /// nothing is selected) and the edit is kept (null) only when the resulting field text has the
+    /// allowed form.
     /// </summary>
     public class InputFilterTests
     {
@@ -76,6 +77,34 @@ namespace CALBETOR.Tests.Part004
         public void Filter_keeps_or_drops_the_typed_text(IInputFilter filter, string current, string typed, bool accepted)
         {
             Assert.Equal(accepted, Accepts(filter, current, typed));
+        }
+
+        public static TheoryData<IInputFilter, string> FullFields => new TheoryData<IInputFilter, string>
+        {
+            { new TimeCardHoursInputFilter(), "12345.25" },
+            { new AmountInputFilter(), "12345.67" },
+            { new QuantityInputFilter(), "-123456789.1234" },
+            { new EquipmentHoursInputFilter(), "123456.75" },
+            { new DaysInputFilter(), "1234567890.12" },
+            { new PurchaseOrderQuantityInputFilter(), "-123456789.1234" },
+            { new PurchaseOrderUnitCostInputFilter(), "123456789.123456" },
+            { new QuantityCompleteInputFilter(), "123456789.123" },
+            { new EstIncomeCostInputFilter(), "123456789.12" },
+            { new QuantityUnitsInputFilter(), "123456.789" },
+            { new TemperatureInputFilter(), "-123" },
+            { new HumidityInputFilter(), "100" },
+            { new WindSpeedInputFilter(), "99" },
+            { new DecimalFilter(3, 1), "123.4" },
+        };
+
+        [Theory]
+        [MemberData(nameof(FullFields))]
+        public void Typing_over_the_selected_text_is_checked_without_it(IInputFilter filter, string current)
+        {
+            // The whole full-length value is selected and "5" typed over it: the field then reads "5".
+            var result = filter.FilterFormatted(new Java.Lang.String("5"), 0, 1, new SpannableString(current), 0, current.Length);
+
+            Assert.Null(result);
         }
 
         [Fact]

@@ -16,6 +16,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.InputFilters.PurchaseOrders
 
             if (regex.IsMatch(dest
                 .ToString()
+                .Remove(dstart, dend - dstart)
                 .Insert(dstart, source.ToString())))
             {
                 return null;

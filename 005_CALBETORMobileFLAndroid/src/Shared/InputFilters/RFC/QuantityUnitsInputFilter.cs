@@ -17,6 +17,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.InputFilters.RFC
 
             if (regex.IsMatch(dest
                 .ToString()
+                .Remove(dstart, dend - dstart)
                 .Insert(dstart, source.ToString())))
             {
                 return null;

@@ -18,6 +18,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.InputFilters.TimeCards
 
             if (regex.IsMatch(dest
                 .ToString()
+                .Remove(dstart, dend - dstart)
                 .Insert(dstart, source.ToString())))
             {
                 return null;

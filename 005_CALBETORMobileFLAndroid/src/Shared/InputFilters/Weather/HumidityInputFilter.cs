@@ -13,13 +13,14 @@ namespace CALBETOR.Mobile.FL.Android.Shared.InputFilters.Weather
         private const int MaxValue = 100;
 
         /// <summary>
-        /// Builds the proposed text by inserting the typed text into the current text at the
-        /// cursor. Returning null keeps the edit; returning an empty string drops it.
+        /// Builds the proposed text by putting the typed text in place of the replaced range of the
+        /// current text. Returning null keeps the edit; returning an empty string drops it.
         /// </summary>
         public Java.Lang.ICharSequence FilterFormatted(Java.Lang.ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend)
         {
             string input = dest
                 .ToString()
+                .Remove(dstart, dend - dstart)
                 .Insert(dstart, source.ToString());
 
             if (Validate(input))
