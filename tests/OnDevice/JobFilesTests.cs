@@ -20,6 +20,8 @@ namespace CALBETOR.Tests.OnDevice
         {
             var photoFile = Path.Combine(Path.GetTempPath(), "site-photo-" + Guid.NewGuid().ToString("N") + ".png");
             File.WriteAllBytes(photoFile, Photo);
+            var brokenFile = Path.Combine(Path.GetTempPath(), "broken-photo-" + Guid.NewGuid().ToString("N") + ".png");
+            File.WriteAllText(brokenFile, "not an image");
             try
             {
                 SignInToDashboard(FieldUser, FieldUserPassword);
@@ -30,6 +32,12 @@ namespace CALBETOR.Tests.OnDevice
                 Assert.Contains("\"1001 - Main Street Office\"", files);
 
                 Device.Execute("tap fragment_view_job_files_add_button");
+                Assert.Contains("waiting: android.intent.action.GET_CONTENT", Device.Execute("dialog 1"));
+                // A picked file that does not decode as an image is left out, and the user picks again.
+                var picked = Device.Execute("pick " + brokenFile);
+                Assert.DoesNotContain("crash:", picked);
+                Assert.DoesNotContain("edit_text_job_file_notes", picked);
+                Device.Execute("tap button_addFile");
                 Assert.Contains("waiting: android.intent.action.GET_CONTENT", Device.Execute("dialog 1"));
                 Device.Execute("pick " + photoFile);
                 Device.Execute("type edit_text_job_file_notes North wall footing");
@@ -65,6 +73,7 @@ namespace CALBETOR.Tests.OnDevice
             finally
             {
                 File.Delete(photoFile);
+                File.Delete(brokenFile);
             }
         }
     }

@@ -338,23 +338,34 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.JobFiles
         {
             // Multiple selections arrive in ClipData and a single pick arrives in Data; ClipData
             // is checked first.
+            // A file that does not decode as an image has no data and is left out.
             if (data.ClipData != null)
             {
+                var insertedCount = 0;
                 for (int i = 0; i < data.ClipData.ItemCount; i++)
                 {
                     // Each item is inserted at the top, so picked images appear in reverse order
-                    // and the inserted range is 0 to ItemCount.
-                    _files.Insert(0, await ConvertUriToFileAsync(data.ClipData.GetItemAt(i).Uri));
+                    // and the inserted range starts at 0.
+                    var file = await ConvertUriToFileAsync(data.ClipData.GetItemAt(i).Uri);
+                    if (file.Data != null)
+                    {
+                        _files.Insert(0, file);
+                        insertedCount++;
+                    }
                 }
 
-                _adapter.NotifyItemRangeInserted(0, data.ClipData.ItemCount);
+                _adapter.NotifyItemRangeInserted(0, insertedCount);
                 _recyclerView.ScrollToPosition(0);
             }
             else if (data.Data != null)
             {
-                _files.Insert(0, await ConvertUriToFileAsync(data.Data));
-                _adapter.NotifyItemInserted(0);
-                _recyclerView.ScrollToPosition(0);
+                var file = await ConvertUriToFileAsync(data.Data);
+                if (file.Data != null)
+                {
+                    _files.Insert(0, file);
+                    _adapter.NotifyItemInserted(0);
+                    _recyclerView.ScrollToPosition(0);
+                }
             }
         }
 
@@ -371,9 +382,14 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.JobFiles
                     Context.SendBroadcast(mediaScanIntent);
                 }
 
-                _files.Insert(0, await ConvertUriToFileAsync(_tempFileUri));
-                _adapter.NotifyItemInserted(0);
-                _recyclerView.ScrollToPosition(0);
+                // A photo that does not decode as an image has no data and is left out.
+                var file = await ConvertUriToFileAsync(_tempFileUri);
+                if (file.Data != null)
+                {
+                    _files.Insert(0, file);
+                    _adapter.NotifyItemInserted(0);
+                    _recyclerView.ScrollToPosition(0);
+                }
 
                 _tempFileUri = null;
             }

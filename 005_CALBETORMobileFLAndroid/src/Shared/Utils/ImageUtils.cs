@@ -195,6 +195,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.Utils
 			using (var stream = global::Android.App.Application.Context.ContentResolver.OpenInputStream(uri))
 			{
 				var bmp = await BitmapFactory.DecodeStreamAsync(stream, null, options);
+				if (bmp == null) return null;
 				bmp = RotateImageIfRequired(global::Android.App.Application.Context, bmp, uri);
 				// Quality is fixed at 100 here, unlike the default of 25 in CompressBitmapAsync.
 				return await CompressBitmapAsync(bmp, 100);

@@ -118,6 +118,12 @@ namespace Android.Graphics
             var bytes = new byte[length];
             Array.Copy(data, offset, bytes, 0, length);
             var (w, h, mime) = ImageSize.Read(bytes);
+            // As on Android, data that does not decode as an image gives null, and the bounds read -1.
+            if (mime == null)
+            {
+                if (opts != null) { opts.OutWidth = -1; opts.OutHeight = -1; opts.OutMimeType = null; }
+                return null;
+            }
             var sample = Math.Max(1, opts?.InSampleSize ?? 1);
             if (opts != null) { opts.OutWidth = w / sample; opts.OutHeight = h / sample; opts.OutMimeType = mime; }
             if (opts != null && opts.InJustDecodeBounds) return null;
@@ -125,7 +131,7 @@ namespace Android.Graphics
         }
     }
 
-    /// <summary>Reads the pixel size from PNG/JPEG/GIF headers.</summary>
+    /// <summary>Reads the pixel size from PNG/JPEG/GIF/BMP headers (WebP as 1x1); other data reads as no image.</summary>
     static class ImageSize
     {
         public static (int, int, string) Read(byte[] b)
@@ -148,7 +154,11 @@ namespace Android.Graphics
                 }
                 return (1, 1, "image/jpeg");
             }
-            return (1, 1, null);
+            if (b.Length > 26 && b[0] == 'B' && b[1] == 'M')
+                return (BitConverter.ToInt32(b, 18), Math.Abs(BitConverter.ToInt32(b, 22)), "image/bmp");
+            if (b.Length > 12 && b[0] == 'R' && b[1] == 'I' && b[2] == 'F' && b[3] == 'F' && b[8] == 'W' && b[9] == 'E' && b[10] == 'B' && b[11] == 'P')
+                return (1, 1, "image/webp");
+            return (-1, -1, null);
         }
     }
 }
