@@ -142,25 +142,33 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             // Results other than Ok or Canceled, and unknown request codes, are ignored.
             if (resultCode == (int)global::Android.App.Result.Ok)
             {
-                switch (requestCode)
+                // An image that cannot be saved on the device is not added, and the user is told.
+                try
                 {
-                    // RequestCode values are enum ordinals, so Camera is 0 and Gallery is 1.
-                    // Reordering the enum changes the codes that incoming results are matched
-                    // against.
-                    case (int)RequestCode.Camera:
-                        await LoadAsync(async () =>
-                        {
-                            await HandleCameraResponseAsync();
-                        });
-                        break;
-                    case (int)RequestCode.Gallery:
-                        await LoadAsync(async () =>
-                        {
-                            await HandleGalleryResponseAsync(data);
-                        });
-                        break;
-                    default:
-                        break;
+                    switch (requestCode)
+                    {
+                        // RequestCode values are enum ordinals, so Camera is 0 and Gallery is 1.
+                        // Reordering the enum changes the codes that incoming results are matched
+                        // against.
+                        case (int)RequestCode.Camera:
+                            await LoadAsync(async () =>
+                            {
+                                await HandleCameraResponseAsync();
+                            });
+                            break;
+                        case (int)RequestCode.Gallery:
+                            await LoadAsync(async () =>
+                            {
+                                await HandleGalleryResponseAsync(data);
+                            });
+                            break;
+                        default:
+                            break;
+                    }
+                }
+                catch (System.IO.IOException)
+                {
+                    Toast.MakeText(global::Android.App.Application.Context, Resource.String.error_open_file, ToastLength.Long).Show();
                 }
             }
             else if (resultCode == (int)global::Android.App.Result.Canceled && !_viewModel.GetImageList().Any())

@@ -143,17 +143,11 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.Expense
             }
             
             // FileMode.Create overwrites a file of the same name. If compression fails the error
-            // is swallowed and the path is still returned, so the file may be empty.
+            // is passed to the caller and no path is returned.
             using (var fileStream = new FileStream(path, FileMode.Create))
             {
-                try
-                {
-                    smallBitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, fileStream);
-                }
-                catch (System.Exception)
-                {
-                    
-                }
+                if (!smallBitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, fileStream))
+                    throw new IOException("Image could not be saved.");
             }
 
             return path;
