@@ -149,16 +149,16 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.Expense
 
         /// <summary>
         /// Returns the quantity times the category rate, rounded to two places; for example "12.5"
-        /// at a rate of 0.58 gives "7.25". Text that does not parse, or no category, gives "0.0".
+        /// at a rate of 0.58 gives "7.25". Text that does not parse, no category, or a category
+        /// with no rate amount gives "0.0".
         /// </summary>
         public string CalculateAmount(string quantity)
         {
             var result = 0.0M;
             
             var success = decimal.TryParse(quantity, out var outputNumber);
-            if (success && _expenseCategory != null)
+            if (success && _expenseCategory != null && _expenseCategory.RateAmount.HasValue)
             {
-                // Throws if the category has no rate amount.
                 result = decimal.Round(outputNumber * _expenseCategory.RateAmount.Value, 2);
             }
         

@@ -472,7 +472,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals
             decimal amount = 0;
             if (Decimal.TryParse(quantity, out Decimal d))
             {
-                if (_currentExpenseCategory != null)
+                if (_currentExpenseCategory != null && _currentExpenseCategory.RateAmount.HasValue)
                     amount = Decimal.Round(d * _currentExpenseCategory.RateAmount.Value, 2);
             }
 

@@ -251,8 +251,8 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals
 
         /// <summary>
         /// Returns quantity times the category rate rounded to two places, e.g. "3" at rate 0.575
-        /// gives "1.72" (banker's rounding via decimal.Round). Unparseable input or no category
-        /// gives "0.00"; a category with a null rate throws.
+        /// gives "1.72" (banker's rounding via decimal.Round). Unparseable input, no category or a
+        /// category with a null rate gives "0.00".
         /// </summary>
         public string CalculateAmount(string quantity)
         {
@@ -260,7 +260,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals
 
             if (decimal.TryParse(quantity, out decimal decQuantity))
             {
-                if (_currentExpenseCategory != null)
+                if (_currentExpenseCategory != null && _currentExpenseCategory.RateAmount.HasValue)
                 {
                     calculatedValue = decimal.Round(decQuantity * (_currentExpenseCategory.RateAmount.Value), 2);
                 }
