@@ -106,9 +106,10 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.PurchaseOrders
                     Description = customItemDescription
                 };
 
-                // Custom items go to the top, which shifts every position by one; UnitList is not
-                // updated, so its entries no longer line up with the items.
+                // Custom items go to the top, which shifts every position by one; UnitList gets a
+                // matching entry at the top so its entries keep lining up with the items.
                 SelectedPOItems.Insert(0, poItemlist);
+                UnitList.Insert(0, new List<UnitsOfMeasure>());
             }
         }
 
@@ -119,8 +120,12 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.PurchaseOrders
             var itemToDelete = SelectedPOItems.ElementAtOrDefault(position);
             if (itemToDelete != null)
             {
-                // Only the item is removed; the matching UnitList entry stays.
+                // The item and its matching UnitList entry are removed together.
                 SelectedPOItems.RemoveAt(position);
+                if (position < UnitList.Count)
+                {
+                    UnitList.RemoveAt(position);
+                }
                 return true;
             }
             return false;
