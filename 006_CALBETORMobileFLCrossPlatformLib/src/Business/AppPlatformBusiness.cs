@@ -147,6 +147,11 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                         File.Delete(dbPath);
                         dbUpdated = true;
                     }
+                    else
+                    {
+                        dbUpdated = false;
+                        errorMessage = "Could not sync data or send database to the server. Please contact support for help.";
+                    }
                 }
                 else
                 {
