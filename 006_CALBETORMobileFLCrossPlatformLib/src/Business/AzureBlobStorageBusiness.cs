@@ -122,8 +122,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         public async Task<global::System.IO.Stream> GetImageStreamAsync(global::System.Guid expenseID)
         {
             var sasUri = await this.GetSasUriObject().ConfigureAwait(false);
-            // The returned stream is positioned at its end after download; callers must rewind it
-            // before reading.
+            // The returned stream is rewound to its start after download, ready for reading.
             return await this.GetImageStreamAsync(sasUri.SasUrl, expenseID.ToString());
         }
 
@@ -147,6 +146,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 var blob = container.GetBlockBlobReference(blobName);
                 var downloadStream = new global::System.IO.MemoryStream();
                 await blob.DownloadToStreamAsync(downloadStream);
+                downloadStream.Position = 0;
                 return downloadStream;
             }
             catch (StorageException)
