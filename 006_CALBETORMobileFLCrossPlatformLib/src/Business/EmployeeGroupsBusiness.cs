@@ -71,7 +71,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             if (filterEmployees == null)
             {
                 var employeesToList = await _maintenanceBusiness.GetEmployeesAsync(true);
-                filterEmployees = employeesToList != null ? employeesToList.ToList() : null;
+                filterEmployees = employeesToList != null ? employeesToList.ToList() : new List<Employees>();
             }
             var filterEmployeeNos = filterEmployees.Select(o => o.employee_no);
             employeeGroupMembers = employeeGroupMembers.Where(o => filterEmployeeNos.Contains(o.EmployeeNo));
