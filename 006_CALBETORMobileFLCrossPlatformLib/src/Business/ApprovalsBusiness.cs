@@ -539,7 +539,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 {
                     var jobUnfiltered = jobsUnfiltered.FirstOrDefault(j => j.job_no == o.JobNo);
                     var costCodeList = maintenanceBusiness.FilterCostCodes(costCodesUnfiltered, jobCostCodeFiltersUnfiltered,
-                        companySettings, jobCostCodeMethod: jobUnfiltered.cost_code_method, jobNo: o.JobNo, phaseNo: o.PhaseNo);
+                        companySettings, jobCostCodeMethod: jobUnfiltered?.cost_code_method, jobNo: o.JobNo, phaseNo: o.PhaseNo);
                     // For budgeted jobs the phase and cost code text comes from the job budget
                     // join. Otherwise the cost code description is kept only while the code
                     // survives the role filter.

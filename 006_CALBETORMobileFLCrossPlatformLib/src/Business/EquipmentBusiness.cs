@@ -245,15 +245,14 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     var job = jobs.FirstOrDefault(j => j.job_no == eo.JobNo);
                     var jobUnfiltered = jobsUnfiltered.FirstOrDefault(j => j.job_no == eo.JobNo);
 
-                    // jobUnfiltered is dereferenced here without a null check, so an entry whose
-                    // job is missing from Jobs for the user's company, or is deleted there,
-                    // throws.
-                    var costCodeNos = maintenanceBusiness.FilterCostCodes(costCodesUnfiltered, jobCostCodeFiltersUnfiltered, companySettings, jobUnfiltered.cost_code_method, eo.JobNo, eo.PhaseNo);
+                    // jobUnfiltered is null when the entry's job is missing from Jobs for the
+                    // user's company, or is deleted there; no cost code method is passed then.
+                    var costCodeNos = maintenanceBusiness.FilterCostCodes(costCodesUnfiltered, jobCostCodeFiltersUnfiltered, companySettings, jobUnfiltered?.cost_code_method, eo.JobNo, eo.PhaseNo);
 
                     // Budgeted jobs take descriptions from the JobBudgetPhaseCostCode join, which
                     // is keyed on job, phase and cost code. A code outside the filtered list falls
                     // back to the CostCodes description.
-                    if (eo.JobNo != null && FLBusinessHelper.IsJobBudgeted(jobUnfiltered))
+                    if (eo.JobNo != null && jobUnfiltered != null && FLBusinessHelper.IsJobBudgeted(jobUnfiltered))
                     {
                         eo.phase_full_description = eo.job_phase_full_description ?? "";
                         eo.cost_code_full_description = !costCodeNos.Contains(eo.CostCodeNo) ? eo.cost_code_full_description ?? "" : eo.job_cost_code_full_description;

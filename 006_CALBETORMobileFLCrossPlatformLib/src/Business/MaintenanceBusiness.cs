@@ -309,12 +309,12 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             var costCodesFilteredList = costCodesUnfiltered.Select(c => c.cost_code_no).ToList();
             // Keeps filters with no JobID or with a JobID that matches jobNo when trimmed and
-            // compared case-insensitively. A null jobNo throws when a filter has a JobID.
+            // compared case-insensitively. A null jobNo matches no JobID.
             var costCodeFilters = jobCostCodeFiltersUnfiltered.Where(x =>
             {
                 if (x.JobID != null)
                 {
-                    if (x.JobID != null && x.JobID.Trim() != "" && x.JobID.Trim().Equals(jobNo.Trim(), System.StringComparison.OrdinalIgnoreCase) == false)
+                    if (x.JobID != null && x.JobID.Trim() != "" && x.JobID.Trim().Equals(jobNo?.Trim(), System.StringComparison.OrdinalIgnoreCase) == false)
                     {
                         return false;
                     }
@@ -324,7 +324,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
             if (costCodeFilters.Any())
             {
-                JobCostCodeFilter jobCostCodeFilter = costCodeFilters.FirstOrDefault(j => j.JobID != null && j.JobID.Trim().Equals(jobNo.Trim(), System.StringComparison.OrdinalIgnoreCase));
+                JobCostCodeFilter jobCostCodeFilter = costCodeFilters.FirstOrDefault(j => j.JobID != null && j.JobID.Trim().Equals(jobNo?.Trim(), System.StringComparison.OrdinalIgnoreCase));
                 if (jobCostCodeFilter == null || (jobCostCodeFilter != null && jobCostCodeFilter.JobCostFilterMethod == -1))
                 {
                     jobCostCodeFilter = costCodeFilters.FirstOrDefault(j => string.IsNullOrWhiteSpace(j.JobID));

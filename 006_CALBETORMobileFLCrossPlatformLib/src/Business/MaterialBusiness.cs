@@ -471,7 +471,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     var jobFull = jobsUnfiltered.FirstOrDefault(j => j.job_no == material.JobNo);
                     // The cost codes allowed for this job and phase come from the role's job
                     // cost-code filters and the company settings.
-                    var costCodesForTask = maintenanceBusiness.FilterCostCodes(costCodesUnfiltered, jobCostCodeFiltersUnfiltered, companySettings, jobFull.cost_code_method, material.JobNo, material.ToPhaseNo);
+                    var costCodesForTask = maintenanceBusiness.FilterCostCodes(costCodesUnfiltered, jobCostCodeFiltersUnfiltered, companySettings, jobFull?.cost_code_method, material.JobNo, material.ToPhaseNo);
 
                     if (material.JobNo != null && FLBusinessHelper.IsJobBudgeted(jobFull))
                     {
