@@ -112,12 +112,12 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
         public async Task<IEnumerable<CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings.Group>> GetEquipmentGroupsViewModelAsync(string id = null, IEnumerable<RecentlyUsedItem> suppliedRecentlyUsedItems = null)
         {
-            return await GetEquipmentGroupsViewModelAsync(false, id);
+            return await GetEquipmentGroupsViewModelAsync(false, id, suppliedRecentlyUsedItems);
         }
 
         public async Task<IEnumerable<CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings.Group>> GetEquipmentGroupsListViewModelAsync(string id = null, IEnumerable<RecentlyUsedItem> suppliedRecentlyUsedItems = null)
         {
-            return await GetEquipmentGroupsViewModelAsync(true, id);
+            return await GetEquipmentGroupsViewModelAsync(true, id, suppliedRecentlyUsedItems);
         }
 
         public async Task<CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings.Group> GetEquipmentGroupViewModelByIdAsync(string id)
