@@ -199,11 +199,10 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// <returns>true or false based on the success of the resubmit</returns>
         public async Task<bool> ResubmitExpense(List<Timecard> expenseList, Dictionary<Guid, List<TimecardImage>> imageList = null)
         {
-            var isSuccess = false;
+            var isSuccess = expenseList.Count > 0;
 
-            // isSuccess holds only the outcome of the last expense that passed validation. An
-            // earlier failure is overwritten by a later success. Expenses that fail validation are
-            // skipped and do not change the result.
+            // isSuccess is true only when every expense passes validation and is resubmitted.
+            // Expenses that fail validation are skipped, and the remaining ones are still tried.
             foreach (Timecard exp in expenseList)
             {
                 var validationResult = await _expenseValidator.ValidateAsync(exp);
@@ -213,7 +212,11 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     // TryGetValue leaves tcImages null when the record ID has no entry. A null
                     // image list is treated the same as an empty one further down.
                     imageList?.TryGetValue(exp.RecordID, out tcImages);
-                    isSuccess = await ResubmitExpenseTimecards(exp, tcImages);
+                    isSuccess &= await ResubmitExpenseTimecards(exp, tcImages);
+                }
+                else
+                {
+                    isSuccess = false;
                 }
             }
 
