@@ -1,5 +1,6 @@
 using System.Linq;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace CALBETOR.Tests.OnDevice
@@ -12,10 +13,22 @@ namespace CALBETOR.Tests.OnDevice
         [Fact]
         public void Equipment_use_is_saved_on_the_device_and_reaches_the_server_after_submit_and_sync()
         {
+            // The field user's role may use no cost code on job 1002 (method 2 with an empty list).
+            Store.Upsert("JobCostCodeFilter", new JObject { ["ID"] = "1", ["RoleID"] = "2", ["JobID"] = "1002", ["JobCostFilterMethod"] = 2, ["JobCostFilterList"] = "", ["IsDeleted"] = false });
             var tile = Tile(SignInToDashboard(FieldUser, FieldUserPassword), "Equipment");
             var screen = Device.Execute("item frag_dashboard_rv " + tile);
             Assert.Contains("fragments: EquipmentFragment", screen);
             Assert.Contains("ok_button Button \"Save\"", screen);
+
+            // On job 1002 the cost code list is empty.
+            Device.Execute("tap jobField");
+            Device.Execute("item view_expandable_progressable_list_exl 1 1");
+            Device.Execute("tap phaseField");
+            Device.Execute("item view_expandable_progressable_list_exl 1 0");
+            screen = Device.Execute("tap costCodeField");
+            Assert.Contains("#1 (open) titleTextView=\"All\"", screen);
+            Assert.DoesNotContain("#1.0 ", screen);
+            Device.Execute("back");
 
             Device.Execute("tap dateField");
             Device.Execute("date 2026-12-10");

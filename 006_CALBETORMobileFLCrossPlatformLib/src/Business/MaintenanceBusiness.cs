@@ -248,12 +248,9 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
                 costCodesFiltered = FilterCostCodes(costCodes, jobCostCodeFilters, companySettings, job.cost_code_method, jobNo, phaseNo);
 
-                // An empty filtered list leaves every cost code in place, so an empty Method 2
-                // filter ends up showing everything here.
-                if (costCodesFiltered.Count > 0)
-                {
-                    costCodes.RemoveAll(x => !costCodesFiltered.Contains(x.cost_code_no));
-                }
+                // Only cost codes in the filtered list are kept, so an empty Method 2 filter
+                // shows none here.
+                costCodes.RemoveAll(x => !costCodesFiltered.Contains(x.cost_code_no));
 
                 if (job.cost_code_method == FLBusinessHelper.JOB_BUDGETED_COST_CODE_METHOD)
                 {
@@ -330,8 +327,11 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     jobCostCodeFilter = costCodeFilters.FirstOrDefault(j => string.IsNullOrWhiteSpace(j.JobID));
                 }
 
-                // If only filters for other jobs exist, jobCostCodeFilter is null here and this
-                // line throws.
+                // With no usable filter, the list stays unfiltered.
+                if (jobCostCodeFilter == null)
+                {
+                    return costCodesFilteredList;
+                }
                 var filterListArray = UtilityService.ParseStringifiedArray(jobCostCodeFilter.JobCostFilterList);
 
                 if (jobCostCodeFilter.JobCostFilterMethod == 1)
