@@ -69,9 +69,11 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                         // every unit.
                         if (applyConversionFilter)
                         {
-                            // A unit is allowed when it appears in either set. Each set defaults
-                            // to True, but it is only ORed in when applyConversionFilter is set.
-                            filterPredicate = filterPredicate.And(filterUnitConversionDetail.Or(filterUnitConversionGroup));
+                            // A unit is allowed when it appears in either set. A set whose table
+                            // has no rows stays True, so it is left out of the OR.
+                            filterPredicate = filterPredicate.And(!unitConversionGroups.Any() ? filterUnitConversionDetail
+                                : !unitConversionDetails.Any() ? filterUnitConversionGroup
+                                : filterUnitConversionDetail.Or(filterUnitConversionGroup));
                         }
                     }
                 }
