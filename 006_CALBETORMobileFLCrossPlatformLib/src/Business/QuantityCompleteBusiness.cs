@@ -182,10 +182,10 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
                 // unfilteredJob comes from the unfiltered job list, so the cost code method is
                 // still found when the role filter hides the job. If the job number matches no job
-                // at all, unfilteredJob is null and reading cost_code_method throws.
-                var filteredCostCodeNumbers = maintenanceBusiness.FilterCostCodes(costCodesUnfiltered, jobCostCodeFiltersUnfiltered, costCodesCompanySettings, unfilteredJob.cost_code_method, qc.JobNo, qc.PhaseNo);
+                // at all, unfilteredJob is null and no cost code method is passed.
+                var filteredCostCodeNumbers = maintenanceBusiness.FilterCostCodes(costCodesUnfiltered, jobCostCodeFiltersUnfiltered, costCodesCompanySettings, unfilteredJob?.cost_code_method, qc.JobNo, qc.PhaseNo);
 
-                if (qc.JobNo != null && FLBusinessHelper.IsJobBudgeted(unfilteredJob))
+                if (qc.JobNo != null && unfilteredJob != null && FLBusinessHelper.IsJobBudgeted(unfilteredJob))
                 {
                     qc.phase_full_description = qc.job_phase_full_description ?? "";
                     // On budgeted jobs the phase and cost code text come from the job budget rows
