@@ -111,7 +111,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 	                   {note}.{nameof(Note.IsValid)},
 	                   {note}.{nameof(Note.ID)},
 	                   {note}.{nameof(Note.IsDeleted)},
-                       {jobs}.{nameof(Jobs.job_no)} as {nameof(Note.JobNo)},
+                       {note}.{nameof(Note.JobNo)},
 	                   IfNull({jobs}.{nameof(Jobs.description)}, '') as job_description,
 	                   IfNull({jobs}.{nameof(Jobs.job_full_description)}, '') as job_full_description,
                        {categories}.{nameof(NoteCategories.note_category_no)} as {nameof(Note.CategoryNo)},

@@ -136,7 +136,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 OrganizationTableAlias, "IsValid",
                 OrganizationTableAlias, "ID",
                 OrganizationTableAlias, "IsDeleted",
-                JobsTableAlias, "job_no", "JobNo",
+                OrganizationTableAlias, "JobNo", "JobNo",
                 JobsTableAlias, "job_full_description", "job_full_description",
 
                 OrganizationTableAlias,

@@ -95,7 +95,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                        {weatherTable}.{nameof(Weather.IsValid)},
                        {weatherTable}.{nameof(Weather.ID)},
                        {weatherTable}.{nameof(Weather.IsDeleted)},
-                       {jobsTable}.{nameof(Jobs.job_no)} as {nameof(Weather.JobNo)},
+                       {weatherTable}.{nameof(Weather.JobNo)},
                        IfNull({jobsTable}.description, '') as job_description,
                        IfNull({jobsTable}.{nameof(Jobs.job_full_description)}, '') as {nameof(Jobs.job_full_description)}
                 FROM {weatherTable}  
