@@ -1,4 +1,5 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace CALBETOR.Tests.OnDevice
@@ -12,6 +13,8 @@ namespace CALBETOR.Tests.OnDevice
         [Fact]
         public void Use_my_location_and_the_default_job_and_date_are_kept_used_and_reach_the_server()
         {
+            // The approver's own default job, which the device pulls with the rest of the table.
+            Store.Upsert("UserDefault", new JObject { ["ID"] = "900", ["UIFunctionID"] = 17, ["UserID"] = 1, ["FieldTag"] = "FL_17_600", ["Value"] = "1003", ["IsDeleted"] = false });
             SignInToDashboard(FieldUser, FieldUserPassword);
 
             Assert.Contains("fragments: SettingsFragment", Device.Execute("item expandableListView " + Drawer("Settings")));
@@ -41,6 +44,7 @@ namespace CALBETOR.Tests.OnDevice
 
             Assert.Contains("toast: Sync complete.", Device.Execute("item expandableListView " + Drawer("Sync")));
             Assert.Contains(Store.Rows("UserDefault"), r => (string)r["FieldTag"] == "FL_17_600" && ((string)r["Value"]).Trim() == "1002");
+            Assert.False((bool)Store.Find("UserDefault", "900")["IsDeleted"]);
             var row = Assert.Single(Store.Rows("UserSetting"));
             Assert.Equal(FieldUser, (string)row["UserNo"]);
             Assert.True((bool)row["UseGeolocation"]);

@@ -1617,7 +1617,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         #region SetUserDefaults
 
         /// <summary>
-        /// Replaces the stored defaults: every row for each UIFunctionID in the batch is deleted
+        /// Replaces the stored defaults: every row of this user for each UIFunctionID in the batch is deleted
         /// first, then the new rows are saved. So a screen's defaults never mix old and new
         /// entries.
         /// </summary>
@@ -1648,12 +1648,12 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         }
 
         /// <summary>
-        /// Matches on UIFunctionID alone, so it picks up rows already marked deleted as well as
+        /// Matches on the current user and UIFunctionID, so it picks up rows already marked deleted as well as
         /// active ones.
         /// </summary>
         public async Task<bool> DeleteUserDefaultsByUIFunctionID(int uiFunctionID)
         {
-            var userDefaultsToDelete = await GetUserDefaultAsync((o) => o.UIFunctionID == uiFunctionID);
+            var userDefaultsToDelete = await GetUserDefaultAsync((o) => o.UserID == int.Parse(UserInfo.UserID) && o.UIFunctionID == uiFunctionID);
 
             foreach (var userDefault in userDefaultsToDelete)
             {
