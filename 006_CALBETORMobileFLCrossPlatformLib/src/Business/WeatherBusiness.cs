@@ -183,8 +183,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             var parameters = new Dictionary<string, string>
             {
                 { "googleApiKey", googleApiKey },
-                { "latitude", latitude?.ToString()},
-                { "longitude", longitude?.ToString()},
+                { "latitude", latitude?.ToString(System.Globalization.CultureInfo.InvariantCulture)},
+                { "longitude", longitude?.ToString(System.Globalization.CultureInfo.InvariantCulture)},
                 { "zipCode", zipCode?.ToString()},
                 { "useGeolocationFirst", useGeolocationFirst.ToString()}
             };
@@ -211,8 +211,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             var parameters = new Dictionary<string, string>
             {
                 { "googleApiKey", googleApiKey },
-                { "latitude", latitude?.ToString()},
-                { "longitude", longitude?.ToString()},
+                { "latitude", latitude?.ToString(System.Globalization.CultureInfo.InvariantCulture)},
+                { "longitude", longitude?.ToString(System.Globalization.CultureInfo.InvariantCulture)},
                 { "zipCode", zipCode?.ToString()},
                 { "useGeolocationFirst", useGeolocationFirst.ToString()}
             };

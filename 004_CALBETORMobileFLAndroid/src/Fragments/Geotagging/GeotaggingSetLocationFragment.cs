@@ -481,7 +481,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             var key = Resources.GetString(Shared.Resource.String.GoogleApiKey);
 
             var locationList = await _geotaggingService.GetLocationResultsAsync(key, locationString,
-                _map.CameraPosition.Target.Latitude.ToString(), _map.CameraPosition.Target.Longitude.ToString());
+                _map.CameraPosition.Target.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture), _map.CameraPosition.Target.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
             // The list is cleared and refilled in place because the adapter holds this same list
             // object.
