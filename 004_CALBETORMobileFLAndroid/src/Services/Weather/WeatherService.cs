@@ -18,7 +18,6 @@ using CALBETOR.Mobile.FL.Android.Services.Authentication;
 using CALBETOR.Mobile.FL.Android.Services.Sync;
 using CALBETOR.Mobile.FL.Android.Services.Logging;
 
-using Definition = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Weather;
 using Actual = CALBETOR.Mobile.FL.Domain.Library.CloudStorage.Weather;
 using Resource = CALBETOR.Mobile.FL.Android.Resource;
 
@@ -37,6 +36,8 @@ using CALBETOR.Mobile.FL.Domain.Library.CloudStorage;
 
 namespace CALBETOR.Mobile.FL.Android.Services.Weather
 {
+    using Weather = CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Weather;
+
     /// <summary>
     /// Wraps IWeatherBusiness and turns every failure into a log entry plus a default return value.
     /// Callers never see exceptions, so they must tell failure apart from an empty result
@@ -79,10 +80,10 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
             _weatherBusiness = null;
         }
 
-        public async Task<List<Definition>> GetWeatherAsync()
+        public async Task<List<Weather>> GetWeatherAsync()
         {
             // Callers get an empty list, not null, when the fetch throws.
-            var weather = new List<Definition>() { };
+            var weather = new List<Weather>() { };
 
             try
             {
@@ -99,11 +100,11 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
             return weather;
         }
 
-        public async Task<Definition> GetWeatherByIdAsync(string weatherId)
+        public async Task<Weather> GetWeatherByIdAsync(string weatherId)
         {
             // If the lookup throws, callers get a new empty record rather than null, so a missing
             // ID is not obviously distinguishable.
-            var weather = new Definition() { };
+            var weather = new Weather() { };
 
             try
             {
@@ -121,7 +122,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
             return weather;
         }
 
-        public async Task<bool> SaveWeatherAsync(List<Definition> weather, bool saveRecentlyUsedMaintenanceItems)
+        public async Task<bool> SaveWeatherAsync(List<Weather> weather, bool saveRecentlyUsedMaintenanceItems)
         {
             bool isSuccessful = false;
 
@@ -153,7 +154,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
             return isSuccessful;
         }
 
-        public async Task<bool> DeleteWeatherAsync(Definition weather)
+        public async Task<bool> DeleteWeatherAsync(Weather weather)
         {
             bool isSuccessful = false;
 
@@ -185,7 +186,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
             return isSuccessful;
         }
 
-        public async Task<bool> SubmitWeatherAsync(List<Definition> weather)
+        public async Task<bool> SubmitWeatherAsync(List<Weather> weather)
         {
             bool isSuccessful = false;
 
@@ -249,9 +250,9 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
         /// A null location passes null coordinates, leaving zip or geolocation to the business
         /// layer according to useGeolocationFirst.
         /// </summary>
-        public async Task<Definition> GetCurrentWeatherWithLocation(string googleMapsKey, Location location, bool useGeolocationFirst, string zip = null)
+        public async Task<Weather> GetCurrentWeatherWithLocation(string googleMapsKey, Location location, bool useGeolocationFirst, string zip = null)
         {
-            var weather = new Definition() { };
+            var weather = new Weather() { };
             try
             {
                 // The key and location are also passed to the error log on failure, so they end up
@@ -270,9 +271,9 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
             return weather;
         }
 
-        public async Task<List<Definition>> GetWeatherByJobNoAsync(string jobNo)
+        public async Task<List<Weather>> GetWeatherByJobNoAsync(string jobNo)
         {
-            var weather = new List<Definition>();
+            var weather = new List<Weather>();
 
             try
             {
@@ -290,9 +291,9 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
             return weather;
         }
 
-        public async Task<List<Definition>> GetThreeDayForecastAsync(string googleMapsKey, Location location, bool useGeolocationFirst, string zip = null)
+        public async Task<List<Weather>> GetThreeDayForecastAsync(string googleMapsKey, Location location, bool useGeolocationFirst, string zip = null)
         {
-            var weather = new List<Definition>();
+            var weather = new List<Weather>();
 
             try
             {
