@@ -18,7 +18,6 @@ using CALBETOR.Mobile.FL.Android.Services.Authentication;
 using CALBETOR.Mobile.FL.Android.Services.Sync;
 using CALBETOR.Mobile.FL.Android.Services.Logging;
 
-using Actual = CALBETOR.Mobile.FL.Domain.Library.CloudStorage.Weather;
 using Resource = CALBETOR.Mobile.FL.Android.Resource;
 
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
