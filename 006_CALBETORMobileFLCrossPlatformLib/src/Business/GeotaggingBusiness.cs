@@ -48,8 +48,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             var toReturn = new GeotaggingBusiness();
             toReturn._dbOperations = dbObj;
-            var _servicesBusiness = new ServicesBusiness(dbObj);
-            var userInfo = await _servicesBusiness.GetUserInfo(toReturn._authModel.UserID,
+            var servicesBusiness = new ServicesBusiness(dbObj);
+            var userInfo = await servicesBusiness.GetUserInfo(toReturn._authModel.UserID,
                 toReturn._authModel.AccessToken);
             var _settingsBusiness = await SettingsBusiness.Factory(dbObj, userInfo);
             toReturn._settingsBusiness = _settingsBusiness;
