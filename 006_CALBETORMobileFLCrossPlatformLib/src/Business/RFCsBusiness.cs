@@ -64,9 +64,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
             // Counts only the current user's records that are not marked deleted; submitted
             // records are marked deleted too, so they are excluded.
-            int Count = (await _dbOperations.GetAsync<Rfc>(v => v.CompanyRowID == UserInfo.CompanyRowID && v.UserNo == UserInfo.UserName && v.ClientNo == UserInfo.ClientID && v.IsDeleted == false)).Count;
-
-            return Count;
+            return (await _dbOperations.GetAsync<Rfc>(v => v.CompanyRowID == UserInfo.CompanyRowID && v.UserNo == UserInfo.UserName && v.ClientNo == UserInfo.ClientID && v.IsDeleted == false)).Count;
         }
 
         /// <summary>

@@ -88,9 +88,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// <returns></returns>
         public async Task<List<SyncTest>> GetSyncTestListAsync()
         {
-            var GetObjectList = await GetSyncTestAsync();
-
-            return GetObjectList;
+            return await GetSyncTestAsync();
         }
 
         public async Task<MultiTransactionResult<SyncTest>> SaveSyncTest(List<SyncTest> syncTestList)

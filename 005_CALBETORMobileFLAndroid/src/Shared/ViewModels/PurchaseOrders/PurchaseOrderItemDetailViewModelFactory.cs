@@ -31,8 +31,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.PurchaseOrders
         /// </summary>
         public Java.Lang.Object Create(Class p0)
         {
-            var CreateProvider = new PurchaseOrderItemDetailViewModel(_purchaseOrderService, _maintenanceService, _settingsService);
-            return CreateProvider;
+            return new PurchaseOrderItemDetailViewModel(_purchaseOrderService, _maintenanceService, _settingsService);
         }
     }
 }

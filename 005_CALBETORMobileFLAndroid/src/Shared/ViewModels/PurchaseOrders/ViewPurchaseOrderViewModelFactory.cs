@@ -24,8 +24,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.PurchaseOrders
         /// </summary>
         public Java.Lang.Object Create(Class p0)
         {
-            var CreateProvider = new ViewPurchaseOrderViewModel(_purchaseOrderService);
-            return CreateProvider;
+            return new ViewPurchaseOrderViewModel(_purchaseOrderService);
         }
     }
 }
