@@ -246,19 +246,16 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Equipment
             _timeInOutFormField = view.FindViewById<FormFieldEditText>(Resource.Id.timeInOutField);
             // This button swaps the hours field for the time in/out field. Its label names the
             // mode it switches to, not the field it sits on.
-            var accessory = _hoursFormField.SetAccessoryView<Button>(Resource.Layout.accessory_button);
-            _hoursAccessoryButton = (Button)accessory;
+            _hoursAccessoryButton = _hoursFormField.SetAccessoryView<Button>(Resource.Layout.accessory_button);
             _hoursAccessoryButton.Text = "Select Time";
             _hoursAccessoryButton.Click += HoursAccessoryButton_Click;
 
-            var timeInOutAccessory = _timeInOutFormField.SetAccessoryView<Button>(Resource.Layout.accessory_button);
-            _timeInOutAccessoryButton = (Button)timeInOutAccessory;
+            _timeInOutAccessoryButton = _timeInOutFormField.SetAccessoryView<Button>(Resource.Layout.accessory_button);
             // The reverse switch, from time in/out back to plain hours.
             _timeInOutAccessoryButton.Text = "Select Hours";
             _timeInOutAccessoryButton.Click += TimeInOutAccessoryButton_Click;
 
-            var editGroupAccessory = _groupEquipmentFormField.SetAccessoryView<LinearLayout>(Resource.Layout.accessory_equipment_group_layout);
-            _editGroupAccessoryLayout = (LinearLayout)editGroupAccessory;
+            _editGroupAccessoryLayout = _groupEquipmentFormField.SetAccessoryView<LinearLayout>(Resource.Layout.accessory_equipment_group_layout);
             _editGroupSelectedMembersTextView = _editGroupAccessoryLayout.FindViewById<TextView>(Resource.Id.editGroupMembersCountTextView);
             _editGroupAccessoryLayout.Click += EditGroupAccessoryLayout_Click;
             // Hidden until a group is chosen. GroupFormField_OnValueChanged shows it when a group
