@@ -705,7 +705,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Equipment
         /// </summary>
         private async Task ReloadCompanySettingsAsync()
         {
-            _companySetting = (CompanySetting)await _companySettingsService.GetCompanySettingsAsync();
+            _companySetting = await _companySettingsService.GetCompanySettingsAsync();
             if (_companySetting != null)
             {
                 _phaseFormField.IsVisible = _companySetting.IsPhaseEnabled;
