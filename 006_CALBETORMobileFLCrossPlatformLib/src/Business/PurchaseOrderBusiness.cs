@@ -55,9 +55,9 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             toReturn._dbOperations = dbObj;
             toReturn._servicesBusiness = new ServicesBusiness(dbObj);
             toReturn._recentlyUsedItemsBusiness = new RecentlyUsedItemsBusiness(dbObj);
-            // _authModel comes from CommonBusiness and has to be an AuthModel, or this cast
-            // throws.
-            toReturn.UserInfo = await toReturn._servicesBusiness.GetUserInfo(((AuthModel)toReturn._authModel).UserID, ((AuthModel)toReturn._authModel).AccessToken);
+            // _authModel is not set in this method; it comes from AppConfigurationCommon.authModel
+            // and must be set when Factory runs.
+            toReturn.UserInfo = await toReturn._servicesBusiness.GetUserInfo(toReturn._authModel.UserID, toReturn._authModel.AccessToken);
 
             var settingsBusiness = await SettingsBusiness.Factory(dbObj, toReturn.UserInfo);
             toReturn._settingsBusiness = settingsBusiness;

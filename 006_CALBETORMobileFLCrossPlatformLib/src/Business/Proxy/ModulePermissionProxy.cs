@@ -67,10 +67,9 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Proxy
             proxy._settingsBusiness = _settingsBusiness;
             #endregion
 
-            // The user lookup casts _authModel to AuthModel for the user id and access token;
-            // _authModel is not set in this method, so it must already hold an AuthModel when
-            // Factory runs.
-            User user = await proxy._servicesBusiness.GetUserInfo(((AuthModel)proxy._authModel).UserID, ((AuthModel)proxy._authModel).AccessToken);
+            // _authModel is not set in this method; it comes from AppConfigurationCommon.authModel
+            // and must be set when Factory runs.
+            User user = await proxy._servicesBusiness.GetUserInfo(proxy._authModel.UserID, proxy._authModel.AccessToken);
             proxy.UserInfo = user;
 
             return proxy;
