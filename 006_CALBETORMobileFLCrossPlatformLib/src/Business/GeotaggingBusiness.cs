@@ -51,8 +51,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             var servicesBusiness = new ServicesBusiness(dbObj);
             var userInfo = await servicesBusiness.GetUserInfo(toReturn._authModel.UserID,
                 toReturn._authModel.AccessToken);
-            var _settingsBusiness = await SettingsBusiness.Factory(dbObj, userInfo);
-            toReturn._settingsBusiness = _settingsBusiness;
+            toReturn._settingsBusiness = await SettingsBusiness.Factory(dbObj, userInfo);
             toReturn.UserInfo = userInfo;
             return toReturn;
         }

@@ -56,21 +56,18 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Proxy
             proxy._dbOperations = dbObj;
 
             #region ServicesBusiness Implementation
-            ServicesBusiness _servicesBusiness = new ServicesBusiness(dbObj);
-            proxy._servicesBusiness = _servicesBusiness;
+            proxy._servicesBusiness = new ServicesBusiness(dbObj);
             #endregion
 
             #region SettingsBusiness Implementation
             // SettingsBusiness is built through its own async factory, so it must be awaited
             // before any permission check can read settings.
-            SettingsBusiness _settingsBusiness = await SettingsBusiness.Factory(dbObj);
-            proxy._settingsBusiness = _settingsBusiness;
+            proxy._settingsBusiness = await SettingsBusiness.Factory(dbObj);
             #endregion
 
             // _authModel is not set in this method; it comes from AppConfigurationCommon.authModel
             // and must be set when Factory runs.
-            User user = await proxy._servicesBusiness.GetUserInfo(proxy._authModel.UserID, proxy._authModel.AccessToken);
-            proxy.UserInfo = user;
+            proxy.UserInfo = await proxy._servicesBusiness.GetUserInfo(proxy._authModel.UserID, proxy._authModel.AccessToken);
 
             return proxy;
         }
