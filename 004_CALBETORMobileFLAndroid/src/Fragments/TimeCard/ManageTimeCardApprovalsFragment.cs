@@ -136,7 +136,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         {
             // The page showing when the button is pressed is captured now, so the confirmed action
             // applies to that card even if the user swipes before confirming.
-            EditTimeCardApprovalFragment fragment = (EditTimeCardApprovalFragment)_adapter.CurrentFragment;
+            EditTimeCardApprovalFragment fragment = _adapter.CurrentFragment;
 
             // Invalid fields block the dialog entirely; no service call is made and a toast
             // explains why.
@@ -183,7 +183,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 
         private void RejectButton_Click(object sender, EventArgs e)
         {
-            var fragment = (EditTimeCardApprovalFragment) _adapter.CurrentFragment;
+            var fragment = _adapter.CurrentFragment;
 
             if (!HasInvalidFields((ViewGroup) fragment.View))
             {
@@ -227,7 +227,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 
         private void ApproveButton_Click(object sender, EventArgs e)
         {
-            var fragment = (EditTimeCardApprovalFragment)_adapter.CurrentFragment;
+            var fragment = _adapter.CurrentFragment;
 
             if (!HasInvalidFields((ViewGroup) fragment.View))
             {
