@@ -145,7 +145,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
 						.GroupBy(x => new
 						{
 							CurrentUserStatus = x.ApprovalVote.CurrentUserStatus,
-							ExpenseCategoryID = (x.ApprovalVote as Domain.Library.CloudStorage.ApprovalGroupApprovalVote).ExpenseCategoryID
+							ExpenseCategoryID = x.ApprovalVote.ExpenseCategoryID
 						})
 						.Select(x =>
 							new ApprovalExpenseModel
