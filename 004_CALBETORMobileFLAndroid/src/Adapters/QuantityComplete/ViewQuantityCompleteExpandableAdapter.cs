@@ -75,8 +75,8 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.QuantityComplete
                     // Sorting by date before grouping keeps the children in date order, because
                     // GroupBy preserves element order. Only the groups are then reordered by key.
                     _sortedQuantityComplete = _quantityComplete
-                        .OrderBy(x => ((Domain.Library.CloudStorage.QuantityComplete)x).QuantityDate.Value)
-                        .GroupBy(x => ((Domain.Library.CloudStorage.QuantityComplete)x).job_full_description)
+                        .OrderBy(x => x.QuantityDate.Value)
+                        .GroupBy(x => x.job_full_description)
                         .Select(x => x)
                         .OrderBy(x => x.Key, new DescriptionIdComparer())
                         .ToList();
@@ -87,8 +87,8 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.QuantityComplete
                     // Children within each date are ordered by job. The date key's "/" and "ddd"
                     // follow the current culture, so the key text changes with the device locale.
                     _sortedQuantityComplete = _quantityComplete
-                        .OrderBy(x => ((Domain.Library.CloudStorage.QuantityComplete)x).job_full_description)
-                        .GroupBy(x => ((Domain.Library.CloudStorage.QuantityComplete)x).QuantityDate.Value.ToString("MM/dd/yyyy - ddd"))
+                        .OrderBy(x => x.job_full_description)
+                        .GroupBy(x => x.QuantityDate.Value.ToString("MM/dd/yyyy - ddd"))
                         .Select(x => x)
                         .OrderBy(x => x.Key, new DateTimeCompare())
                         .ToList();

@@ -140,7 +140,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
                 case SortBy.Date:
                     _sortedRejections = _rejectedExpenseList
                                         .OrderBy(x => x.TimecardTime ?? DateTime.MinValue)
-                                        .GroupBy(x => ((Domain.Library.CloudStorage.Timecard)x).job_full_description)
+                                        .GroupBy(x => x.job_full_description)
                                         .Select(x => x)
                                         .OrderBy(x => x.Key, new DescriptionIdComparer())
                                         .ToList();
@@ -148,7 +148,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
                 case SortBy.Employee:
                     _sortedRejections = _rejectedExpenseList
                                         .OrderBy(x => x.TimecardTime ?? DateTime.MinValue)
-                                        .GroupBy(x => ((Domain.Library.CloudStorage.Timecard)x).employee_full_description)
+                                        .GroupBy(x => x.employee_full_description)
                                         .Select(x => x)
                                         .OrderBy(x => x.Key, new DescriptionIdComparer())
                                         .ToList();
@@ -158,7 +158,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
                     // key, so all such cards share one group with a null title.
                     _sortedRejections = _rejectedExpenseList
                                         .OrderBy(x => x.TimecardTime ?? DateTime.MinValue)
-                                        .GroupBy(x => _expenseCategoryList?.Find(e => e.ExpenseCategoryID == ((Domain.Library.CloudStorage.Timecard)x).ExpenseCategoryID)?.Name)
+                                        .GroupBy(x => _expenseCategoryList?.Find(e => e.ExpenseCategoryID == x.ExpenseCategoryID)?.Name)
                                         .Select(x => x)
                                         .OrderBy(x => x.Key, new DescriptionIdComparer())
                                         .ToList();
