@@ -176,7 +176,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.JobFiles
                 GetBitmapOptionsOfImageAsync(item.FileData)
                     .ContinueWith(task =>
                     {
-                        LoadScaledDownBitmapForDisplayAsync((byte[])item.FileData, task.Result, GetThumbnailWidth(parent.Context), GetThumbnailHeight(parent.Context))
+                        LoadScaledDownBitmapForDisplayAsync(item.FileData, task.Result, GetThumbnailWidth(parent.Context), GetThumbnailHeight(parent.Context))
                         .ContinueWith(bitmap =>
                         {
                             if (ReferenceEquals(_boundItems[viewHolder], item))
