@@ -458,7 +458,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
         {
             if (_jobLocationLatLng == null)
             {
-                ((Activity)Activity).Finish();
+                Activity.Finish();
             }
             else
             {
