@@ -337,7 +337,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
             // Every Rfc row is loaded and then filtered in memory to the current user's records
             // that are neither deleted nor submitted.
-            IEnumerable<Rfc> allRFCs = (await _dbOperations.GetAsync<Rfc>(null as System.Linq.Expressions.Expression<Func<Rfc, bool>>)).Where(o => o.CompanyRowID == UserInfo.CompanyRowID && o.UserNo == UserInfo.UserName && o.ClientNo == UserInfo.ClientID && o.IsDeleted == false && o.IsSubmitted == false);
+            IEnumerable<Rfc> allRFCs = (await _dbOperations.GetAsync<Rfc>()).Where(o => o.CompanyRowID == UserInfo.CompanyRowID && o.UserNo == UserInfo.UserName && o.ClientNo == UserInfo.ClientID && o.IsDeleted == false && o.IsSubmitted == false);
             if (allRFCs.Any())
             {
                 return await SubmitRFCs(allRFCs.Select(i => i.ID).ToList());
