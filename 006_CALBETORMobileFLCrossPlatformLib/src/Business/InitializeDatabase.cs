@@ -1501,7 +1501,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             AppConfigurationCommon.SetApiUrl(AppConfigurationCommon.productType, apiEnvironment, customApiEnvironment, customHelpApiEnvironment);
             // The request is sent with no user, only the AuthModel passed in, because no user is
             // signed in at this point.
-            var apiService = new CALBETOR.Mobile.CrossPlatform.Common.Library.APIService<HttpResponseMessage>((User)null, AppConfigurationCommon.syncApiUrl);
+            var apiService = new CALBETOR.Mobile.CrossPlatform.Common.Library.APIService<HttpResponseMessage>(null, AppConfigurationCommon.syncApiUrl);
             var response = await apiService.GetHttpResponse(authModel, "Sync/GetPreGeneratedSQLLiteDB");
             // Any status other than 200 is reported as null. ProcessPreProcessResponse treats null
             // as a failed download.

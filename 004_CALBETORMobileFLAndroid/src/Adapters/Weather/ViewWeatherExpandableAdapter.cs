@@ -107,7 +107,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Weather
         {
             // Combines the group's id with the child position, so an id is only meaningful until
             // the next re-sort.
-            return GetCombinedChildId(groupPosition, (long)childPosition);
+            return GetCombinedChildId(groupPosition, childPosition);
         }
 
         public override int GetChildrenCount(int groupPosition)

@@ -25,9 +25,9 @@ namespace CALBETOR.Mobile.FL.Android.Services.AppInformation
         public AppMessagePlatformEnum AppPlatform => AppMessagePlatformEnum.FLAndroid;
 
         /// <summary>
-        /// VersionCode is cast to int; it defaults to 0 when no package info is available.
+        /// VersionCode defaults to 0 when no package info is available.
         /// </summary>
-        public int VersionCode => (int)(_packageInfo?.VersionCode ?? 0);
+        public int VersionCode => _packageInfo?.VersionCode ?? 0;
 
         public string VersionName => _packageInfo?.VersionName;
 
