@@ -385,19 +385,17 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             ResetDisplaysForCategoryType();
             switch(_viewModel.ExpenseCategoryTypeID)
             {
-                // 1 shows mileage, 2 a fixed-rate quantity and 3 a free amount with payment type,
-                // matching the ExpenseCategoryType cases used in ReloadApprovalFieldsAsync.
-                case 1:
+                case (int)ExpenseCategoryTypeEnum.Mileage:
                     ClearandHideFixedRate();
                     ClearAndHideVariable();
                     ShowDisplayForMileage();
                     break;
-                case 2:
+                case (int)ExpenseCategoryTypeEnum.FixedRate:
                     ClearAndHideMiles();
                     ClearAndHideVariable();
                     ShowDisplayForFixedRate();
                     break;
-                case 3:
+                case (int)ExpenseCategoryTypeEnum.VariableAmount:
                     ClearAndHideMiles();
                     ClearandHideFixedRate();
                     ShowDisplayForVariable();
