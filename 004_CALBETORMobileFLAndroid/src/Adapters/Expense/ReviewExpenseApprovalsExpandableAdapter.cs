@@ -248,13 +248,13 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
 
             switch (status)
             {
-                case 1:
+                case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingApproval:
                     order = 1;
                     break;
-                case 3:
+                case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingRejected:
                     order = 2;
                     break;
-                case 2:
+                case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.Approved:
                     order = 3;
                     break;
             }
@@ -272,10 +272,10 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
 
             switch (status)
             {
-                case 1:
+                case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingApproval:
                     order = "Marked Approved";
                     break;
-                case 3:
+                case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingRejected:
                     order = "Marked Rejected";
                     break;
             }

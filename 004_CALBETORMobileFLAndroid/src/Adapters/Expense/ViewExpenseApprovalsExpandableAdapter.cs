@@ -173,13 +173,13 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
 
 			switch (status)
 			{
-				case 0: // Pending
+				case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.Unreviewed:
 					order = 1;
 					break;
-				case 3: // Rejected
+				case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingRejected:
 					order = 2;
 					break;
-				case 1: // Approved
+				case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingApproval:
 					order = 3;
 					break;
 				default:
@@ -411,13 +411,13 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
 
 			switch (status)
 			{
-				case 0: // Pending
+				case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.Unreviewed:
 					description = _context.Resources.GetString(Resource.String.status_pending);
 					break;
-				case 3: // Rejected
+				case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingRejected:
 					description = _context.Resources.GetString(Resource.String.status_rejected);
 					break;
-				case 1: // Approved
+				case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingApproval:
 					description = _context.Resources.GetString(Resource.String.status_approved);
 					break;
 				default:

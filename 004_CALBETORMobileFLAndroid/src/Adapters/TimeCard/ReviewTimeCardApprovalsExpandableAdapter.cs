@@ -301,13 +301,13 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
 
             switch (status)
             {
-                case 1: //Approved
+                case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingApproval:
                     order = 1;
                     break;
-                case 3: //Rejected
+                case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingRejected:
                     order = 2;
                     break;
-                case 2:
+                case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.Approved:
                     order = 3;
                     break;
             }
@@ -324,10 +324,10 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
 
             switch (status)
             {
-                case 1: //Approved
+                case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingApproval:
                     description = "Marked Approved";
                     break;
-                case 3: //Rejected
+                case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingRejected:
                     description = "Marked Rejected";
                     break;
             }

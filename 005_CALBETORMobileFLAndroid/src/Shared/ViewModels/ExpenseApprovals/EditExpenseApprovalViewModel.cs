@@ -12,6 +12,7 @@ using CALBETOR.Mobile.FL.Android.Services.Settings;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
+using static CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper;
 using CALBETOR.Mobile.FL.Android.Shared.Models.Expenses;
 using Android.Arch.Lifecycle;
 using System.Threading.Tasks;
@@ -359,13 +360,13 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals
 
             switch (_activeExpenseApproval.ApprovalVote.Status)
             {
-                case 0:
+                case (byte)StatusOfApprovalRecord.Unreviewed:
                     status = context.GetString(Resource.String.Unreviewed);
                     break;
-                case 3:
+                case (byte)StatusOfApprovalRecord.PendingRejected:
                     status = context.GetString(Resource.String.Rejected);
                     break;
-                case 1:
+                case (byte)StatusOfApprovalRecord.PendingApproval:
                     status = context.GetString(Resource.String.Approved);
                     break;
             }
@@ -384,7 +385,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals
         /// </summary>
         public bool ShowVoteCount()
         {
-            return _activeExpenseApproval.ApprovalVote.ApprovalVoteMethod == 0 &&
+            return _activeExpenseApproval.ApprovalVote.ApprovalVoteMethod == (int)ApprovalVoteMethod.AllMustApprove &&
                 _activeExpenseApproval.ApprovalVote.TotalRequiredApprovers > 1;
         }
 
@@ -394,7 +395,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals
         /// </summary>
         public string GetRejectionNoteText()
         {
-            return _activeExpenseApproval.ApprovalVote.CurrentUserStatus == 3 ? 
+            return _activeExpenseApproval.ApprovalVote.CurrentUserStatus == (byte)StatusOfApprovalRecord.PendingRejected ? 
                 $"Note: {_activeExpenseApproval.ApprovalVote.EditNote}" : string.Empty;
         }
 
@@ -406,13 +407,13 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals
         {
             bool res = true;
 
-            if (_activeExpenseApproval.ApprovalVote.ApprovalVoteMethod == 0)
+            if (_activeExpenseApproval.ApprovalVote.ApprovalVoteMethod == (int)ApprovalVoteMethod.AllMustApprove)
                 return false;
 
             switch (_activeExpenseApproval.ApprovalVote.Status)
             {
-                case 1:
-                case 3:
+                case (byte)StatusOfApprovalRecord.PendingApproval:
+                case (byte)StatusOfApprovalRecord.PendingRejected:
                     res = false;
                     break;
             }

@@ -10,6 +10,7 @@ using CALBETOR.Mobile.FL.Android.Services.Sync;
 using CALBETOR.Mobile.FL.Android.Shared.Models.Expenses;
 using CALBETOR.Mobile.FL.Android.Utils;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
+using static CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper;
 
 namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals
 {
@@ -108,17 +109,17 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals
 		/// </summary>
 		public void SelectUnreviewed()
 		{
-			ApprovalList.Where(x => x.ApprovalVote.Status == 0).ToList().ForEach(x => x.ApprovalVote.IsSelected = true);
+			ApprovalList.Where(x => x.ApprovalVote.Status == (byte)StatusOfApprovalRecord.Unreviewed).ToList().ForEach(x => x.ApprovalVote.IsSelected = true);
 		}
 
 		public void SelectRejected()
 		{
-			ApprovalList.Where(x => x.ApprovalVote.Status == 3).ToList().ForEach(x => x.ApprovalVote.IsSelected = true);
+			ApprovalList.Where(x => x.ApprovalVote.Status == (byte)StatusOfApprovalRecord.PendingRejected).ToList().ForEach(x => x.ApprovalVote.IsSelected = true);
 		}
 
 		public void SelectApproved()
 		{
-			ApprovalList.Where(x => x.ApprovalVote.Status == 1).ToList().ForEach(x => x.ApprovalVote.IsSelected = true);
+			ApprovalList.Where(x => x.ApprovalVote.Status == (byte)StatusOfApprovalRecord.PendingApproval).ToList().ForEach(x => x.ApprovalVote.IsSelected = true);
 		}
 
 		public async Task ReloadExpenseApprovalsAsync()
