@@ -57,7 +57,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
                     viewHolder.ImageDescriptionText.Text = image.Description;
 
                     //synced with azure blob
-                    if (image.Status == 2)
+                    if (image.Status == (int)CALBETOR.Mobile.FL.Domain.Library.Enums.TimecardImageStatus.Server)
                     {
                         var imageSource = string.Format("{0}/{1}{2}", image.ImageUrl, image.TimecardImageGuid, _viewModel.GetSasToken());
                         viewHolder.ThumbnailWebView.LoadUrl(imageSource);
