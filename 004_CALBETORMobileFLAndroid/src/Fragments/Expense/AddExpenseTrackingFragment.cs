@@ -724,7 +724,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         private Timecard CreateExpenseFromFields()
         {
             Timecard expense = _editedExpense ?? new Timecard();
-            expense.TimecardType = 2;
+            expense.TimecardType = (int)TimecardType.Expense;
 
             if (DateTime.TryParse(_dateFormField.Value, out DateTime parsedDate))
             {
