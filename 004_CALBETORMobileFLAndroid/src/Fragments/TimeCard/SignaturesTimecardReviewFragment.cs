@@ -342,7 +342,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             timecardReviewHeaderHoursLabel.Text = $"{_currentPayPeriod?.Hours:0.00} hrs";
 
             //if null company setting default will be weekly
-            if (_companySetting != null && _companySetting.TimecardSignatureMethod == 1)
+            if (_companySetting != null && _companySetting.TimecardSignatureMethod == (byte)TimecardSignatureMethod.Daily)
             {
                 IsDaily = true;
                 timecardReviewWeeklyOrDailyLabel.Text = GetString(Resource.String.DailyRowHeader);

@@ -100,7 +100,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Dashboard
                 }
 
                 //check timecard signatures
-                if (!clientModule.Timecard || (companySettings.TimecardSignatureMethod == 0) || (signatureMethod == SignatureMethod.NoEmployeesFound))
+                if (!clientModule.Timecard || (companySettings.TimecardSignatureMethod == (byte)TimecardSignatureMethod.Disabled) || (signatureMethod == SignatureMethod.NoEmployeesFound))
                 {
                     dashboardSettings.RemoveAll(x => (x.TileName.Equals("TimecardSignatures", StringComparison.OrdinalIgnoreCase)));
                 }

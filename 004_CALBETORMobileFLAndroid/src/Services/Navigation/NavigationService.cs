@@ -101,7 +101,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Navigation
 
 					// The signature entry needs both a company method other than 0 and a user
 					// signature method other than None.
-					if (companySettings.TimecardSignatureMethod != 0 && signatureMethod != CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas.SignatureMethod.NoEmployeesFound)
+					if (companySettings.TimecardSignatureMethod != (byte)TimecardSignatureMethod.Disabled && signatureMethod != CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas.SignatureMethod.NoEmployeesFound)
 					{
 						timeCardMenu.MenuItems.Add(new MenuItemViewModel(Resource.Id.signaturesEmployeeQueue, Resource.String.mf_timecard_signature_button_text));
 					}
