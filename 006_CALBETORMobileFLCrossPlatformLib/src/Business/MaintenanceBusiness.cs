@@ -322,7 +322,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             if (costCodeFilters.Any())
             {
                 JobCostCodeFilter jobCostCodeFilter = costCodeFilters.FirstOrDefault(j => j.JobID != null && j.JobID.Trim().Equals(jobNo?.Trim(), System.StringComparison.OrdinalIgnoreCase));
-                if (jobCostCodeFilter == null || (jobCostCodeFilter != null && jobCostCodeFilter.JobCostFilterMethod == -1))
+                if (jobCostCodeFilter == null || (jobCostCodeFilter != null && jobCostCodeFilter.JobCostFilterMethod == (int)AppConfigurationFL.FilterMethod.UseDefault))
                 {
                     jobCostCodeFilter = costCodeFilters.FirstOrDefault(j => string.IsNullOrWhiteSpace(j.JobID));
                 }
@@ -334,7 +334,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 }
                 var filterListArray = UtilityService.ParseStringifiedArray(jobCostCodeFilter.JobCostFilterList);
 
-                if (jobCostCodeFilter.JobCostFilterMethod == 1)
+                if (jobCostCodeFilter.JobCostFilterMethod == (int)AppConfigurationFL.FilterMethod.IncludeAllExcept)
                 {
                     //Method 1 -- Show cost codes that are NOT listed in the list.
                     if (filterListArray.Count() > 0)
@@ -342,7 +342,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                         costCodesFilteredList = costCodesFilteredList.Where(j => filterListArray.Contains(j.Trim()) == false).ToList();
                     }
                 }
-                else if (jobCostCodeFilter.JobCostFilterMethod == 2)
+                else if (jobCostCodeFilter.JobCostFilterMethod == (int)AppConfigurationFL.FilterMethod.IncludeOnly)
                 {
                     //Method 2 -- Show ONLY cost codes that are listed in the list
                     if (filterListArray.Count() > 0)

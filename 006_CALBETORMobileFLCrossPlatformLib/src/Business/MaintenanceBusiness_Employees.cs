@@ -118,11 +118,11 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             {
                 var roleFilters = await _settingsBusiness.GetRoleFiltersAsync();
 
-                if (roleFilters != null && roleFilters.EmployeeFilterMethod != 0)
+                if (roleFilters != null && roleFilters.EmployeeFilterMethod != (int)AppConfigurationFL.EmployeeFilterMethod.IncludeAll)
                 {
                     // A method of -1 limits the list to the signed-in user's own record, matched
                     // on employee_id and not on employee_no.
-                    if (roleFilters.EmployeeFilterMethod == -1)
+                    if (roleFilters.EmployeeFilterMethod == (int)AppConfigurationFL.EmployeeFilterMethod.SelfEntryOnly)
                     {
                         employeesList = employeesList.Where(em => em.employee_id == UserInfo.EmployeeNo)?.ToList();
                     }
@@ -131,12 +131,12 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                         var filterListArray = UtilityService.ParseStringifiedArray(roleFilters.EmployeeFilterList);
                         if (filterListArray.Count() > 0)
                         {
-                            if (roleFilters.EmployeeFilterMethod == 1)
+                            if (roleFilters.EmployeeFilterMethod == (int)AppConfigurationFL.EmployeeFilterMethod.IncludeAllExcept)
                             {
                                 //Method 1 -- Show employees who are NOT listed in the list.
                                 employeesList = employeesList.Where(em => filterListArray.Contains(em.employee_no.Trim()) == false)?.ToList();
                             }
-                            else if (roleFilters.EmployeeFilterMethod == 2)
+                            else if (roleFilters.EmployeeFilterMethod == (int)AppConfigurationFL.EmployeeFilterMethod.IncludeOnly)
                             {
                                 //Method 2 -- Show ONLY employees who are listed in the list
                                 employeesList = employeesList.Where(em => filterListArray.Contains(em.employee_no.Trim()))?.ToList();
@@ -147,7 +147,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                             // Method 2 with an empty list shows nobody, so the method returns at
                             // once and skips the clocked-in and recently-used steps. Method 1 with
                             // an empty list leaves the list as it is.
-                            if (roleFilters.EmployeeFilterMethod == 2)
+                            if (roleFilters.EmployeeFilterMethod == (int)AppConfigurationFL.EmployeeFilterMethod.IncludeOnly)
                             {
                                 return new List<Employees>();
                             }

@@ -23,25 +23,25 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
                 // A method of 0 turns filtering off. Equipment numbers are trimmed before being
                 // compared with the list.
-                if (roleFilters != null && roleFilters.EqFilterMethod != 0)
+                if (roleFilters != null && roleFilters.EqFilterMethod != (byte)AppConfigurationFL.FilterMethod.IncludeAll)
                 {
                     var filterListArray = UtilityService.ParseStringifiedArray(roleFilters.EqFilterList);
 
                     if (filterListArray.Count() > 0)
                     {
 
-                        if (roleFilters.EqFilterMethod == 1)
+                        if (roleFilters.EqFilterMethod == (byte)AppConfigurationFL.FilterMethod.IncludeAllExcept)
                         {
                             //Method 1 -- Show equipment that is NOT listed in the list.
                             equipmentList = equipmentList.Where(eq => filterListArray.Contains(eq.equipment_no.Trim()) == false)?.ToList();
                         }
-                        else if (roleFilters.EqFilterMethod == 2)
+                        else if (roleFilters.EqFilterMethod == (byte)AppConfigurationFL.FilterMethod.IncludeOnly)
                         {
                             //Method 2 -- Show ONLY equipment that is listed in the list
                             equipmentList = equipmentList.Where(eq => filterListArray.Contains(eq.equipment_no.Trim()))?.ToList();
                         }
                     }
-                    else if (roleFilters.EqFilterMethod == 2)
+                    else if (roleFilters.EqFilterMethod == (byte)AppConfigurationFL.FilterMethod.IncludeOnly)
                     {
                         // Method 2 with an empty list means no equipment may be shown. An empty
                         // Method 1 list leaves the list unchanged.

@@ -99,7 +99,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     {
                         var filterListArray = UtilityService.ParseStringifiedArray(roleFilters.JobFilterList);
 
-                        if (roleFilters.JobFilterMethod == 1)
+                        if (roleFilters.JobFilterMethod == (byte)AppConfigurationFL.FilterMethod.IncludeAllExcept)
                         {
                             //Method 1 -- Show jobs that are NOT listed in the list.
                             if (filterListArray.Count() > 0)
@@ -107,7 +107,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                                 filter = filter.And(cc => filterListArray.Contains(cc.job_no.Trim()) == false);
                             }
                         }
-                        else if (roleFilters.JobFilterMethod == 2)
+                        else if (roleFilters.JobFilterMethod == (byte)AppConfigurationFL.FilterMethod.IncludeOnly)
                         {
                             //Method 2 -- Show ONLY jobs that are listed in the list
                             if (filterListArray.Count() > 0)

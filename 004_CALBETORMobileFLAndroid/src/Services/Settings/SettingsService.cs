@@ -3,6 +3,7 @@ using CALBETOR.Mobile.CrossPlatform.Common.DomainModel;
 using CALBETOR.Mobile.CrossPlatform.Common.DomainModel.Services;
 using CALBETOR.Mobile.FL.Android.Services.AbstractServices;
 using CALBETOR.Mobile.FL.Android.Services.Logging;
+using CALBETOR.Mobile.FL.CrossPlatform.Library;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings;
 using System;
@@ -274,9 +275,8 @@ namespace CALBETOR.Mobile.FL.Android.Services.Settings
         /// <param name="roleFilter">Role filter to check the EmployeeFilterMethod value</param>
         public bool IsEmployeeFilterSelfEntryOnly(RoleFilter roleFilter)
         {
-            // -1 is the value this code treats as self-entry only; a null roleFilter throws here,
-            // because this method has no try block.
-            return roleFilter.EmployeeFilterMethod == -1;
+            // A null roleFilter throws here, because this method has no try block.
+            return roleFilter.EmployeeFilterMethod == (int)AppConfigurationFL.EmployeeFilterMethod.SelfEntryOnly;
         }
 
         public async Task<bool> UpdateUserSettingsAsync(UserSetting userSetting)
