@@ -8,7 +8,7 @@ namespace Device
 {
     public static class Program
     {
-        const string AppFolder = "004_CALBETORMobileFLAndroid";
+        const string AppFolder = "CALBETOR.Mobile.FL.Android";
         const string AppAssembly = "CALBETOR.Mobile.FL.Android.dll";
 
         public static int Main(string[] args)
