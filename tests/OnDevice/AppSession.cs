@@ -91,6 +91,17 @@ namespace CALBETOR.Tests.OnDevice
             return screen;
         }
 
+        /// <summary>Signs out from the drawer as the user does; the app's database handle goes with it.</summary>
+        protected void SignOut()
+        {
+            if (!Device.Screen().Contains("drawer (open)"))
+            {
+                Device.Execute("menu home");
+            }
+            Device.Execute("item expandableListView 0");
+            Assert.StartsWith("activity: LoginActivity", Device.Execute("dialog positive"));
+        }
+
         /// <summary>The position of the drawer's entry with this title; an entry tapped before reads "(open)".</summary>
         protected string Drawer(string title)
         {

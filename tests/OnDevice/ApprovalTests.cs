@@ -114,16 +114,6 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Contains("titleTextView=\"1002 - Lakeshore Parking Deck\" detailTextView=\"" + DateTime.Today.ToShortDateString() + " - " + DateTime.Today.ToString("ddd") + "\" hoursTextView=\"7.00 hrs\" statusTextView=\"Unreviewed\"", screen);
         }
 
-        private void SignOut()
-        {
-            if (!Device.Screen().Contains("drawer (open)"))
-            {
-                Device.Execute("menu home");
-            }
-            Device.Execute("item expandableListView 0");
-            Assert.StartsWith("activity: LoginActivity", Device.Execute("dialog positive"));
-        }
-
         /// <summary>The printed row number of the approval titled so.</summary>
         private static int Row(string screen, string title)
         {

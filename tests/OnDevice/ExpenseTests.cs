@@ -156,17 +156,6 @@ namespace CALBETOR.Tests.OnDevice
             }
         }
 
-        /// <summary>Signing out ends the session as the user does; the app's database handle goes with it.</summary>
-        private void SignOut()
-        {
-            if (!Device.Screen().Contains("drawer (open)"))
-            {
-                Device.Execute("menu home");
-            }
-            Device.Execute("item expandableListView 0");
-            Assert.Contains("activity: LoginActivity", Device.Execute("dialog positive"));
-        }
-
         /// <summary>Taps a picker field and picks the child of the list's "All" group, which must read text.</summary>
         private void PickFromList(string field, int child, string text)
         {
