@@ -17,7 +17,10 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
     {
         List<Timecard> _rejections;
         int _baseID;
-        int _issuedCount;
+        /// <summary>
+        /// Number of pages when ids were last assigned.
+        /// </summary>
+        int _lastCount;
 
         public EditTimeCardRejectionFragment CurrentFragment { get; private set; }
 
@@ -25,6 +28,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
         {
             _rejections = rejections;
             _baseID = 0;
+            _lastCount = rejections.Count;
         }
 
         public override int Count
@@ -49,15 +53,14 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
 
         public override long GetItemId(int position)
         {
-            _issuedCount = Math.Max(_issuedCount, position + 1);
             return _baseID + position;
         }
 
         public override void NotifyDataSetChanged()
         {
             // avoid collisions
-            _baseID += Math.Max(_issuedCount, _rejections.Count) + 1;
-            _issuedCount = 0;
+            _baseID += Math.Max(_lastCount, _rejections.Count) + 1;
+            _lastCount = _rejections.Count;
             base.NotifyDataSetChanged();
         }
 

@@ -81,17 +81,17 @@ namespace CALBETOR.Mobile.FL.Android.Utils.SyncAdapter
         public override void OnPerformSync(Account account, Bundle extras, string authority,
             ContentProviderClient provider, SyncResult syncResult)
         {
+            bool isSuccessfulSync;
             try
             {
-                var response = _syncService.RequestSyncAsync(false, false).GetAwaiter().GetResult();
-                if (!response.IsSuccessfulSync && syncResult != null)
-                    syncResult.Stats.NumIoExceptions++;
+                isSuccessfulSync = _syncService.RequestSyncAsync(false, false).GetAwaiter().GetResult().IsSuccessfulSync;
             }
             catch (System.Exception)
             {
-                if (syncResult != null)
-                    syncResult.Stats.NumIoExceptions++;
+                isSuccessfulSync = false;
             }
+            if (!isSuccessfulSync && syncResult != null)
+                syncResult.Stats.NumIoExceptions++;
         }
     }
 
