@@ -198,9 +198,9 @@ public class WeatherService
             // Walks the forecast periods but keeps only indexes 2, 4 and 6, so at most three
             // forecast entries follow the current-conditions entry. Index 0 is never taken. A
             // forecast entry carries only Temperature; its other fields stay at their defaults.
-            for (int daylightSavingsIndex = 0; daylightSavingsIndex < myDeserializedClass.time.startPeriodName.Count; daylightSavingsIndex++)
+            for (int periodIndex = 0; periodIndex < myDeserializedClass.time.startPeriodName.Count; periodIndex++)
             {
-                switch (daylightSavingsIndex)
+                switch (periodIndex)
                 {
                     case 2:
                     case 4:
@@ -208,7 +208,7 @@ public class WeatherService
                         {
                             returnObject.Add(new Weather()
                             {
-                                Temperature = myDeserializedClass.data.temperature[daylightSavingsIndex]
+                                Temperature = myDeserializedClass.data.temperature[periodIndex]
                             });
 
                             continue;
@@ -219,7 +219,7 @@ public class WeatherService
                 // Stops once index 6 is handled. Without this, the loop would keep scanning
                 // periods that the switch never takes. If fewer than seven periods come back, the
                 // loop ends early and the list holds fewer than four entries.
-                if (daylightSavingsIndex == 6)
+                if (periodIndex == 6)
                     break;
             }
 
