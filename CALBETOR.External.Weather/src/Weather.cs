@@ -167,9 +167,9 @@ public class WeatherService
             // The HTTP endpoint is queried with FcstType=json.
             var URL = WeatherUrl + "?lat=" + weatherLocation.Latitude + "&lon=" + weatherLocation.Longitude + "&FcstType=json";
 
-            WeatherReturnObject myDeserializedClass = JsonConvert.DeserializeObject<WeatherReturnObject>(DownloadFromURL(URL));
+            WeatherReturnObject weatherResponse = JsonConvert.DeserializeObject<WeatherReturnObject>(DownloadFromURL(URL));
 
-            returnObject = CreateWeatherObjectFromWeatherReturnObject(myDeserializedClass, weatherLocation);
+            returnObject = CreateWeatherObjectFromWeatherReturnObject(weatherResponse, weatherLocation);
 
         }
         catch(Exception)
@@ -191,14 +191,14 @@ public class WeatherService
 
             var URL = WeatherUrl + "?lat=" + weatherLocation.Latitude + "&lon=" + weatherLocation.Longitude + "&FcstType=json";
 
-            WeatherReturnObject myDeserializedClass = JsonConvert.DeserializeObject<WeatherReturnObject>(DownloadFromURL(URL));
+            WeatherReturnObject weatherResponse = JsonConvert.DeserializeObject<WeatherReturnObject>(DownloadFromURL(URL));
 
-            returnObject.Add(CreateWeatherObjectFromWeatherReturnObject(myDeserializedClass, weatherLocation));
+            returnObject.Add(CreateWeatherObjectFromWeatherReturnObject(weatherResponse, weatherLocation));
 
             // Walks the forecast periods but keeps only indexes 2, 4 and 6, so at most three
             // forecast entries follow the current-conditions entry. Index 0 is never taken. A
             // forecast entry carries only Temperature; its other fields stay at their defaults.
-            for (int periodIndex = 0; periodIndex < myDeserializedClass.time.startPeriodName.Count; periodIndex++)
+            for (int periodIndex = 0; periodIndex < weatherResponse.time.startPeriodName.Count; periodIndex++)
             {
                 switch (periodIndex)
                 {
@@ -208,7 +208,7 @@ public class WeatherService
                         {
                             returnObject.Add(new Weather()
                             {
-                                Temperature = myDeserializedClass.data.temperature[periodIndex]
+                                Temperature = weatherResponse.data.temperature[periodIndex]
                             });
 
                             continue;
