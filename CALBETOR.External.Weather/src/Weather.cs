@@ -165,9 +165,9 @@ public class WeatherService
 
             // Latitude and longitude are appended through the current culture's number formatting.
             // The HTTP endpoint is queried with FcstType=json.
-            var URL = WeatherUrl + "?lat=" + weatherLocation.Latitude + "&lon=" + weatherLocation.Longitude + "&FcstType=json";
+            var url = WeatherUrl + "?lat=" + weatherLocation.Latitude + "&lon=" + weatherLocation.Longitude + "&FcstType=json";
 
-            WeatherReturnObject weatherResponse = JsonConvert.DeserializeObject<WeatherReturnObject>(DownloadFromURL(URL));
+            WeatherReturnObject weatherResponse = JsonConvert.DeserializeObject<WeatherReturnObject>(DownloadFromURL(url));
 
             returnObject = CreateWeatherObjectFromWeatherReturnObject(weatherResponse, weatherLocation);
 
@@ -189,9 +189,9 @@ public class WeatherService
         {
             weatherLocation = CheckLocationObject(weatherLocation);
 
-            var URL = WeatherUrl + "?lat=" + weatherLocation.Latitude + "&lon=" + weatherLocation.Longitude + "&FcstType=json";
+            var url = WeatherUrl + "?lat=" + weatherLocation.Latitude + "&lon=" + weatherLocation.Longitude + "&FcstType=json";
 
-            WeatherReturnObject weatherResponse = JsonConvert.DeserializeObject<WeatherReturnObject>(DownloadFromURL(URL));
+            WeatherReturnObject weatherResponse = JsonConvert.DeserializeObject<WeatherReturnObject>(DownloadFromURL(url));
 
             returnObject.Add(CreateWeatherObjectFromWeatherReturnObject(weatherResponse, weatherLocation));
 
