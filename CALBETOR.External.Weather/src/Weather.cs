@@ -234,14 +234,14 @@ public class WeatherService
     /// <summary>
     /// A new WebClient is created per call. Network and HTTP errors propagate to the caller.
     /// </summary>
-    private string DownloadFromURL(string vsURL)
+    private string DownloadFromURL(string url)
     {
         WebClient myWebClient = new WebClient();
 
         // Required or weather.gov blocks your IP address
         myWebClient.Headers.Add("user-agent", "Example Forecast Client");
 
-        return myWebClient.DownloadString(vsURL);
+        return myWebClient.DownloadString(url);
     }
 
     private Weather CreateWeatherObjectFromWeatherReturnObject(WeatherReturnObject weatherReturnObject, WeatherLocation weatherLocation)
