@@ -390,9 +390,7 @@ public class WeatherService
         // default icon.
         weatherCondition = weatherCondition?.Trim()?.ToLower();  // added to fix light snow
 
-        string icon = GetWeatherIcon(weatherCondition);
-
-        return icon;
+        return GetWeatherIcon(weatherCondition);
     }
 
     /// <summary>
