@@ -28,9 +28,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Utility
                 .Unwrap();
             // GetAwaiter().GetResult() rethrows the original exception rather than wrapping it in
             // an AggregateException.
-            var ret = task.GetAwaiter().GetResult();
-
-            return ret;
+            return task.GetAwaiter().GetResult();
         }
 
         public static void RunSync(Func<Task> func)
