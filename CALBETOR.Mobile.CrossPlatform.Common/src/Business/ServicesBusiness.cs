@@ -163,10 +163,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Business
 
 
             // Always returns exactly one element, even when nothing matched.
-            List<CompanyUsers> company_users = new List<CompanyUsers>()
-            { company_user };
-
-            return company_users;
+            return new List<CompanyUsers> { company_user };
         }
 
         public async Task<CompanyUsers> GetCompanyUsersByUserIdAsync(int UserId)
