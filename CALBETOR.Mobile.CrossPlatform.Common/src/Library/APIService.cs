@@ -552,12 +552,12 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                 using (_client = GetHttpClient(authModel, null, _baseURI, AppConfigurationCommon.MediaTypeModeEnum.Text))
                 {
                     // The platform's enum value is sent as appPlatformID.
-                    int px = Convert.ToInt32(platform);
+                    int appPlatformId = Convert.ToInt32(platform);
                     if (string.IsNullOrWhiteSpace(apiVersion))
                     {
                         apiVersion = _apiVersion.ToString();
                     }
-                    var Url = $"{_baseURI}/api/AppMessage?api-version={apiVersion}&appPlatformID={px}";
+                    var Url = $"{_baseURI}/api/AppMessage?api-version={apiVersion}&appPlatformID={appPlatformId}";
                     HttpResponseMessage response = await _client.GetAsync(Url);
                     if (response.IsSuccessStatusCode)
                     {
