@@ -246,19 +246,19 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
             {
                 // The date and the extra parameter values are added without escaping; each value
                 // in a list adds another key=value pair.
-                var Url = $"{ApiRoute}?date={lastSyncDateTime}";
+                var url = $"{ApiRoute}?date={lastSyncDateTime}";
                 if (ApiParameters != null && ApiParameters.Count > 0)
                 {
                     foreach (var parameter in ApiParameters)
                     {
                         foreach (var parameterValue in parameter.Value)
                         {
-                            Url = $"{Url}&{parameter.Key}={parameterValue}";
+                            url = $"{url}&{parameter.Key}={parameterValue}";
                         }
                     }
                 }
-                Url = $"{Url}&api-version={_apiVersion}";
-                HttpResponseMessage response = await _client.GetAsync(Url);
+                url = $"{url}&api-version={_apiVersion}";
+                HttpResponseMessage response = await _client.GetAsync(url);
                 if (response.IsSuccessStatusCode)
                 {
                     string responseResult = await response.Content.ReadAsStringAsync();
@@ -277,7 +277,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                             // response body.
                             throw new Exception("User is unauthorized to access the API.");
                         case HttpStatusCode.NotFound:
-                            throw new Exception($"Bad API URL Request: { Url }");
+                            throw new Exception($"Bad API URL Request: { url }");
                     }
                     throw new Exception(await response.Content.ReadAsStringAsync());
                 }
@@ -296,19 +296,19 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                 _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("image/jpeg"));
                 _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("image/png"));
                 _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("image/gif"));
-                var Url = $"{ApiRoute}?id={id}&type={type}";
+                var url = $"{ApiRoute}?id={id}&type={type}";
                 if (ApiParameters != null && ApiParameters.Count > 0)
                 {
                     foreach (var parameter in ApiParameters)
                     {
                         foreach (var parameterValue in parameter.Value)
                         {
-                            Url = $"{Url}&{parameter.Key}={parameterValue}";
+                            url = $"{url}&{parameter.Key}={parameterValue}";
                         }
                     }
                 }
-                Url = $"{Url}&api-version={_apiVersion}";
-                HttpResponseMessage response = await _client.GetAsync(Url);
+                url = $"{url}&api-version={_apiVersion}";
+                HttpResponseMessage response = await _client.GetAsync(url);
                 if (response.IsSuccessStatusCode)
                 {
                     return response;
@@ -320,7 +320,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                         case HttpStatusCode.Unauthorized:
                             throw new Exception("User is unauthorized to access the API.");
                         case HttpStatusCode.NotFound:
-                            throw new Exception($"Bad API URL Request: { Url }");
+                            throw new Exception($"Bad API URL Request: { url }");
                     }
                     throw new Exception(await response.Content.ReadAsStringAsync());
                 }
@@ -341,7 +341,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
             }
             using (_client = GetHttpClient(_authModel, _userInfo, mode: mode, delegateCredentials: delegateCredentials))
             {
-                var Url = $"{ApiRoute}?api-version={_apiVersion}";
+                var url = $"{ApiRoute}?api-version={_apiVersion}";
                 if (ApiParameters != null && ApiParameters.Count > 0)
                 {
                     foreach (var apiParameter in ApiParameters)
@@ -349,7 +349,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                         if (ApiParameters[apiParameter.Key] != null)
                         {
                             var escapedData = Uri.EscapeDataString(apiParameter.Value);
-                            Url = $"{Url}&{apiParameter.Key}={escapedData}";
+                            url = $"{url}&{apiParameter.Key}={escapedData}";
                         }
                     }
                 }
@@ -376,7 +376,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                 {
                     content = CreateJsonHttpContent(data);
                 }
-                HttpResponseMessage response = await _client.PostAsync(Url, content);
+                HttpResponseMessage response = await _client.PostAsync(url, content);
                 if (response.IsSuccessStatusCode)
                 {
                     // The response is deserialized straight from the stream, so no full string
@@ -473,10 +473,10 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
             using (_client = GetHttpClient(_authModel, _userInfo))
             {
                 // Unlike the other calls, this URL carries no api-version parameter.
-                var Url = $"{typeof(T).Name}/PostDataByBatches";
+                var url = $"{typeof(T).Name}/PostDataByBatches";
 
                 var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
-                HttpResponseMessage response = await _client.PostAsync(Url, content);
+                HttpResponseMessage response = await _client.PostAsync(url, content);
                 if (response.IsSuccessStatusCode)
                 {
                     var responseString = await response.Content.ReadAsStringAsync();
@@ -557,8 +557,8 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                     {
                         apiVersion = _apiVersion.ToString();
                     }
-                    var Url = $"{_baseURI}/api/AppMessage?api-version={apiVersion}&appPlatformID={appPlatformId}";
-                    HttpResponseMessage response = await _client.GetAsync(Url);
+                    var url = $"{_baseURI}/api/AppMessage?api-version={apiVersion}&appPlatformID={appPlatformId}";
+                    HttpResponseMessage response = await _client.GetAsync(url);
                     if (response.IsSuccessStatusCode)
                     {
                         return JsonConvert.DeserializeObject<AppMessage>(await response.Content.ReadAsStringAsync());
@@ -586,8 +586,8 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
             {
                 using (_client = GetHttpClient(authModel, null, _baseURI, AppConfigurationCommon.MediaTypeModeEnum.Text))
                 {
-                    var Url = $"{_baseURI}/api/ValidateUser?api-version={_apiVersion}";
-                    HttpResponseMessage response = await _client.GetAsync(Url);
+                    var url = $"{_baseURI}/api/ValidateUser?api-version={_apiVersion}";
+                    HttpResponseMessage response = await _client.GetAsync(url);
                     if (response.IsSuccessStatusCode)
                     {
                         return returnResponse;
