@@ -440,8 +440,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
             {
                 return false;
             }
-            var result = await Post<bool>(data, ApiRoute, delegateCredentials, mode, ApiParameters);
-            return result;
+            return await Post<bool>(data, ApiRoute, delegateCredentials, mode, ApiParameters);
         }
 
         public async Task<List<T>> PostData(List<T> data,
