@@ -17,7 +17,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
     {
         private readonly SyncConfiguration _syncConfiguration;
         private IBaseDBOperations _dbOperations;
-        private APIService<T> _syncService;
+        private APIService<T> _apiService;
         private List<T> _data = new List<T>();
         /// <summary>
         /// This is 1000 seconds, about 16.7 minutes. Date-based pulls are skipped until the last
@@ -31,7 +31,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
         public SyncService(IDBOperations dbOperations, User userInfo, string baseApiUrl = null)
         {
             _dbOperations = dbOperations;
-            _syncService = new APIService<T>(userInfo, baseApiUrl);
+            _apiService = new APIService<T>(userInfo, baseApiUrl);
             // This blocks on the async query. It takes the first configuration row whose TableName
             // equals the CLR type name of T. If no row matches, the field stays null and every
             // sync method throws a NullReferenceException.
@@ -398,7 +398,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                         var lastSyncedDateTime = DateTime.Now.ToUniversalTime();
                         // The server receives second precision only. Records sharing the boundary
                         // second may come back twice, which SaveAsync must tolerate.
-                        _data = await _syncService.GetByDateTime(Convert.ToDateTime(lastSyncedDate).ToString("yyyy-MM-dd HH:mm:ss"), ApiGetRoute, ApiParameters);
+                        _data = await _apiService.GetByDateTime(Convert.ToDateTime(lastSyncedDate).ToString("yyyy-MM-dd HH:mm:ss"), ApiGetRoute, ApiParameters);
                         if (_data != null && _data.Count > 0)
                         {
                             await SaveToLocal(_data);
@@ -505,7 +505,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                     {
                         var lastSyncedDateTime = DateTime.Now.ToUniversalTime();
                         
-                        _data = await _syncService.GetByDateTime(Convert.ToDateTime(lastSyncedDate).ToString("yyyy-MM-dd HH:mm:ss"), ApiGetRoute, ApiParameters);
+                        _data = await _apiService.GetByDateTime(Convert.ToDateTime(lastSyncedDate).ToString("yyyy-MM-dd HH:mm:ss"), ApiGetRoute, ApiParameters);
                         await UpdateData(_data);
                         await UpdateLastSyncedDateTime(lastSyncedDateTime);
                     }
@@ -528,7 +528,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                 if (IsOnline())
                 {
                     // DateTime.MinValue asks for every record, so this is a full table load.
-                    _data = await _syncService.GetByDateTime(DateTime.MinValue.ToString("yyyy-MM-dd HH:mm:ss"), ApiGetRoute, ApiParameters);
+                    _data = await _apiService.GetByDateTime(DateTime.MinValue.ToString("yyyy-MM-dd HH:mm:ss"), ApiGetRoute, ApiParameters);
                     // The table is truncated even when the response is null or empty, which leaves
                     // it empty.
                     await RefreshData(_data);
@@ -569,7 +569,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 
                     }
 
-                    _data = await _syncService.GetByDateTime(DateTime.MinValue.ToString("yyyy-MM-dd HH:mm:ss"), ApiGetRoute, ApiParameters);
+                    _data = await _apiService.GetByDateTime(DateTime.MinValue.ToString("yyyy-MM-dd HH:mm:ss"), ApiGetRoute, ApiParameters);
                     await RefreshData(_data);
                 }
             }
@@ -629,7 +629,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
         }
 
         /// <summary>
-        /// Post data to server using _syncService
+        /// Post data to server using _apiService
         /// </summary>
         /// <param name="localData"></param>
         /// <returns></returns>
@@ -641,7 +641,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                 {
                     // This returns null when offline and an empty list on any exception. Callers
                     // that read Count on the result throw a NullReferenceException on null.
-                    var response = await _syncService.PostData(localData, ApiPostRoute);
+                    var response = await _apiService.PostData(localData, ApiPostRoute);
                     return response;
                 }
 
@@ -677,7 +677,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                         
                         // A failure in any batch drops into the catch and returns an empty list,
                         // even after earlier batches were posted.
-                        responseData = await _syncService.PostData(batchData, ApiPostRoute);
+                        responseData = await _apiService.PostData(batchData, ApiPostRoute);
                         foreach (T responseDatum in responseData)
                         {
                             returnListData.Add(responseDatum);
