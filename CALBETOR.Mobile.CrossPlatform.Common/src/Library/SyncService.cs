@@ -130,10 +130,10 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                 // unsynced rows are sent again next time.
                 if (!responseData.SyncError)
                 {
-                    //write deleted records to production
-                    var deletedRecords = (await _dbOperations.GetAsync<T>(o => o.UpdateDate > startSyncTime && o.IsSynced == false)).ToList();
-                    var deletedIds = deletedRecords.Select(o => o.ID).ToList();
-                    if (deletedIds != null && deletedIds.Count > 0)
+                    //rows edited locally while the sync ran (changed after startSyncTime, still unsynced)
+                    var editedDuringSyncRecords = (await _dbOperations.GetAsync<T>(o => o.UpdateDate > startSyncTime && o.IsSynced == false)).ToList();
+                    var editedDuringSyncIds = editedDuringSyncRecords.Select(o => o.ID).ToList();
+                    if (editedDuringSyncIds != null && editedDuringSyncIds.Count > 0)
                     {
                         // Only process records that return successfully
                         SyncCollection<T> requestDataClone = UtilityService.CloneJson(requestData);
@@ -142,7 +142,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                         // Remove the processed response/request records
                         foreach (var request in requestDataClone.Data)
                         {
-                            if (deletedIds.Contains(request.ID))
+                            if (editedDuringSyncIds.Contains(request.ID))
                             {
                                 var requestRecord = requestData.Data.FirstOrDefault(o => o.ID == request.ID);
                                 requestData.Data.Remove(requestRecord);
@@ -150,16 +150,16 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                         }
                         foreach (var response in responseDataClone.Data)
                         {
-                            if (deletedIds.Contains(response.ID))
+                            if (editedDuringSyncIds.Contains(response.ID))
                             {
                                 var responseRecord = responseData.Data.FirstOrDefault(o => o.ID == response.ID);
                                 responseData.Data.Remove(responseRecord);
                             }
                         }
-                        // If push and keep, add the deleted records back to the collection
+                        // If push and keep, add the rows edited during sync back to the collection
                         if ((SyncType)_syncConfiguration.SyncType == SyncType.PushAndKeep)
                         {
-                            foreach (var record in deletedRecords)
+                            foreach (var record in editedDuringSyncRecords)
                             {
                                 if (responseData.Data.Find(x => x.ID == record.ID) == null)
                                 {
@@ -213,10 +213,10 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
             {
                 if (!responseData.SyncError)
                 {
-                    //write deleted records to production
-                    var deletedRecords = (await _dbOperations.GetAsync<T>(o => o.UpdateDate > startSyncTime && o.IsSynced == false)).ToList();
-                    var deletedIds = deletedRecords.Select(o => o.ID).ToList();
-                    if (deletedIds != null && deletedIds.Count > 0)
+                    //rows edited locally while the sync ran (changed after startSyncTime, still unsynced)
+                    var editedDuringSyncRecords = (await _dbOperations.GetAsync<T>(o => o.UpdateDate > startSyncTime && o.IsSynced == false)).ToList();
+                    var editedDuringSyncIds = editedDuringSyncRecords.Select(o => o.ID).ToList();
+                    if (editedDuringSyncIds != null && editedDuringSyncIds.Count > 0)
                     {
                         // Only process records that return successfully
                         SyncCollection<T> requestDataClone = UtilityService.CloneJson(requestData);
@@ -225,7 +225,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                         // Remove the processed request records
                         foreach (var request in requestDataClone.Data)
                         {
-                            if (deletedIds.Contains(request.ID))
+                            if (editedDuringSyncIds.Contains(request.ID))
                             {
                                 var requestRecord = requestData.Data.FirstOrDefault(o => o.ID == request.ID);
                                 requestData.Data.Remove(requestRecord);
@@ -239,16 +239,16 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                         // Remove the processed response records
                         foreach (var response in responseDataClone.Data)
                         {
-                            if (deletedIds.Contains(response.ID))
+                            if (editedDuringSyncIds.Contains(response.ID))
                             {
                                 var guidLookup = guidLookupList == null ? null : guidLookupList.FirstOrDefault(m => m.ServerID == response.ID);
                                 var recordOriginalGuidId = guidLookup == null ? null : guidLookup.ID;                                
                                 // A response can carry the server ID while the local row still has
                                 // its temporary ID, so a match is also accepted through the
                                 // GuidLookup that maps the local ID to ServerID.
-                                if ((deletedIds.Contains(response.ID) || (!string.IsNullOrWhiteSpace(recordOriginalGuidId) && deletedIds.Contains(recordOriginalGuidId))))
+                                if ((editedDuringSyncIds.Contains(response.ID) || (!string.IsNullOrWhiteSpace(recordOriginalGuidId) && editedDuringSyncIds.Contains(recordOriginalGuidId))))
                                 {
-                                    if (guidLookup != null && deletedIds.Contains(recordOriginalGuidId))
+                                    if (guidLookup != null && editedDuringSyncIds.Contains(recordOriginalGuidId))
                                     {
                                         var recordList = await _dbOperations.GetAsync<T>(o => o.ID == recordOriginalGuidId);
                                         var record = recordList.FirstOrDefault();
@@ -269,10 +269,10 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                             }
                         }
 
-                        // If push and keep, add the deleted records back to the collection
+                        // If push and keep, add the rows edited during sync back to the collection
                         if ((SyncType)_syncConfiguration.SyncType == SyncType.PushAndKeep)
                         {
-                            foreach (var record in deletedRecords)
+                            foreach (var record in editedDuringSyncRecords)
                             {
                                 if (responseData.Data.Find(x => x.ID == record.ID) == null)
                                 {
