@@ -398,7 +398,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                         var lastSyncedDateTime = DateTime.Now.ToUniversalTime();
                         // The server receives second precision only. Records sharing the boundary
                         // second may come back twice, which SaveAsync must tolerate.
-                        _data = await _apiService.GetByDateTime(Convert.ToDateTime(lastSyncedDate).ToString("yyyy-MM-dd HH:mm:ss"), ApiGetRoute, ApiParameters);
+                        _data = await _apiService.GetByDateTime(lastSyncedDate.ToString("yyyy-MM-dd HH:mm:ss"), ApiGetRoute, ApiParameters);
                         if (_data != null && _data.Count > 0)
                         {
                             await SaveToLocal(_data);
@@ -505,7 +505,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                     {
                         var lastSyncedDateTime = DateTime.Now.ToUniversalTime();
                         
-                        _data = await _apiService.GetByDateTime(Convert.ToDateTime(lastSyncedDate).ToString("yyyy-MM-dd HH:mm:ss"), ApiGetRoute, ApiParameters);
+                        _data = await _apiService.GetByDateTime(lastSyncedDate.ToString("yyyy-MM-dd HH:mm:ss"), ApiGetRoute, ApiParameters);
                         await UpdateData(_data);
                         await UpdateLastSyncedDateTime(lastSyncedDateTime);
                     }
