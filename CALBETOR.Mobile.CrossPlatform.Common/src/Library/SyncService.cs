@@ -641,8 +641,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                 {
                     // This returns null when offline and an empty list on any exception. Callers
                     // that read Count on the result throw a NullReferenceException on null.
-                    var response = await _apiService.PostData(localData, ApiPostRoute);
-                    return response;
+                    return await _apiService.PostData(localData, ApiPostRoute);
                 }
 
                 // When offline this returns null, unlike the empty list returned on an exception.
