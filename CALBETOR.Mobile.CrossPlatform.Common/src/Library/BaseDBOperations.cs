@@ -324,10 +324,10 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 						// The ID is read into a local first: sqlite-net cannot evaluate data.ID inside
 						// the query, because data is reached through the IBaseTable interface.
 						var dataId = data.ID;
-						var records = await connection.Table<GuidLookup>().Where(m => m.ID == dataId).FirstOrDefaultAsync();
+						var guidLookup = await connection.Table<GuidLookup>().Where(m => m.ID == dataId).FirstOrDefaultAsync();
 
 						//Try to find a new record for this guid, else just return the id being provided
-						data.ID = records?.ServerID ?? data.ID;
+						data.ID = guidLookup?.ServerID ?? data.ID;
 
 					}
 					await InsertOrReplaceAsync();
@@ -400,10 +400,10 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 					{
 						//See if there is a new id due to synching to have it not be used anymore
 						//Can check and make sure the id has not been used again when syncing goes in
-						var records = fullLookupTable.Where(m => m.ID == guidRecord.ID).FirstOrDefault();
+						var guidLookup = fullLookupTable.Where(m => m.ID == guidRecord.ID).FirstOrDefault();
 
 						////////Try to find a new record for this guid, else just return the id being provided
-						guidRecord.ID = records?.ServerID ?? guidRecord.ID;
+						guidRecord.ID = guidLookup?.ServerID ?? guidRecord.ID;
 					}
 				}
 				// Unless inTransaction is false, the inserts and replaces run in one transaction, so
@@ -500,18 +500,18 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 					{
 						//See if there is a new id due to synching to have it not be used anymore
 						//Can check and make sure the id has not been used again when syncing goes in
-						var records = fullLookupTable.Where(m => m.ID == guidRecord.ID).FirstOrDefault();
+						var guidLookup = fullLookupTable.Where(m => m.ID == guidRecord.ID).FirstOrDefault();
 
 						//////Try to find a new record for this guid, else just return the id being provided
-						guidRecord.ID = records?.ServerID ?? guidRecord.ID;
+						guidRecord.ID = guidLookup?.ServerID ?? guidRecord.ID;
 					}
 
 					foreach (var guidRecordTwo in guidRecordsTwo)
 					{
 						//See if there is a new id due to synching to have it not be used anymore
 						//Can check and make sure the id has not been used again when syncing goes in
-						var records = fullLookupTable.Where(m => m.ID == guidRecordTwo.ID).FirstOrDefault();
-						guidRecordTwo.ID = records?.ServerID ?? guidRecordTwo.ID;
+						var guidLookup = fullLookupTable.Where(m => m.ID == guidRecordTwo.ID).FirstOrDefault();
+						guidRecordTwo.ID = guidLookup?.ServerID ?? guidRecordTwo.ID;
 					}
 				}
 				// Unless inTransaction is false, both lists are written in one transaction, so the
