@@ -181,8 +181,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 				}
 				else
 				{
-					var query = await connection.QueryAsync<T>(sql);
-					return query;
+					return await connection.QueryAsync<T>(sql);
 				}
 			}
 			catch (Exception)
