@@ -207,8 +207,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 				}
 				else
 				{
-					var result = await connection.ExecuteScalarAsync<int>(sql);
-					return result;
+					return await connection.ExecuteScalarAsync<int>(sql);
 				}
 			}
 			catch (Exception)
