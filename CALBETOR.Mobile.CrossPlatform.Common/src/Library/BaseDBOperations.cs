@@ -675,7 +675,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 		{
 			try
 			{
-				var idRecords = obj.Select(c =>
+				var deletedRecords = obj.Select(c =>
 				{
 					c.IsDeleted = true;
 					return c;
