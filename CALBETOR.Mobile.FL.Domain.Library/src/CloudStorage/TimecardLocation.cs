@@ -58,7 +58,7 @@ namespace CALBETOR.Mobile.FL.Domain.Library.CloudStorage
         /// </summary>
         public virtual CALBETOR.Mobile.FL.Domain.Library.Cas.TimecardLocation ConvertToCasTimecardLocation(int companyNo)
         {
-            CALBETOR.Mobile.FL.Domain.Library.Cas.TimecardLocation result = new CALBETOR.Mobile.FL.Domain.Library.Cas.TimecardLocation
+            return new CALBETOR.Mobile.FL.Domain.Library.Cas.TimecardLocation
             {
                 CompanyNo = companyNo,
                 RecordStatus = DomainHelper.MOBILE_APPROVAL_STATUS,
@@ -69,8 +69,6 @@ namespace CALBETOR.Mobile.FL.Domain.Library.CloudStorage
                 ClockOutLongitude = this.ClockOutLongitude,
                 ClockOutDeviceType = ClockOutFlag == null ? Enum.GetName(typeof(TimecardLocationFlag), TimecardLocationFlag.unknown) : Enum.GetName(typeof(TimecardLocationFlag), ClockOutFlag)
             };
-
-            return result;
         }
 
 
