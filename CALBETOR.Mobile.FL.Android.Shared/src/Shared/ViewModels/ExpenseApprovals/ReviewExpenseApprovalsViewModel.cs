@@ -272,13 +272,13 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals
 			var order = 0;
 			switch (status)
 			{
-				case 0:
+				case (byte)StatusOfApprovalRecord.Unreviewed:
 					order = 1;
 					break;
-				case 3:
+				case (byte)StatusOfApprovalRecord.PendingRejected:
 					order = 2;
 					break;
-				case 1:
+				case (byte)StatusOfApprovalRecord.PendingApproval:
 					order = 3;
 					break;
 			}
