@@ -133,8 +133,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Common
 
         private List<ItemListViewModel> GetSelectedItems()
         {
-            var selectedItems = _fragment.SelectedItems.Cast<ItemListViewModel>().ToList();
-            return selectedItems;
+            return _fragment.SelectedItems.ToList();
         }
 
         private void OnCancelClick(object sender, EventArgs e)
