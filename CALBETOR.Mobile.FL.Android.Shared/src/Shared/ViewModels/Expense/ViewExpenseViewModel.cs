@@ -48,9 +48,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.Expense
                 // is filled.
                 foreach(var expense in newExpenses)
                 {
-                    int imageCount = await GetExpenseImageCountAsync(expense);
-
-                    expense.TimecardImageCount = imageCount;
+                    expense.TimecardImageCount = await GetExpenseImageCountAsync(expense);
                 }
 
                 ExpenseList.AddRange(newExpenses);
