@@ -190,8 +190,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals
             {
                 // ExpensePaymentTypeID is passed as its string form; a null nullable value becomes
                 // "" here.
-                var expensePaymentType = await _expenseService.GetExpensePaymentTypeByIDAsync(_activeExpenseRejection.ExpensePaymentTypeID.ToString());
-                _currentPaymentType = expensePaymentType;
+                _currentPaymentType = await _expenseService.GetExpensePaymentTypeByIDAsync(_activeExpenseRejection.ExpensePaymentTypeID.ToString());
             }
         }
 
