@@ -445,8 +445,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals
             {
                 // With no ApprovalVote the ID converts to an empty string, and the payment type
                 // lookup receives that.
-                var payType = await _expenseService.GetExpensePaymentTypeByIDAsync(_activeExpenseApproval.ApprovalVote?.ExpensePaymentTypeID.ToString());
-                _currentPaymentType = payType;
+                _currentPaymentType = await _expenseService.GetExpensePaymentTypeByIDAsync(_activeExpenseApproval.ApprovalVote?.ExpensePaymentTypeID.ToString());
             }
         }
 
