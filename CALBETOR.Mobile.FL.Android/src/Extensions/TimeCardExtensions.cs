@@ -126,7 +126,7 @@ namespace CALBETOR.Mobile.FL.Android.Extensions
 
         public static ClockedInTimeCardViewModel ToClockedInTimeCard(this Timecard timecard)
         {
-            var result = new ClockedInTimeCardViewModel()
+            return new ClockedInTimeCardViewModel()
             {
                 No = timecard.EmployeeNo,
                 FullDescription = timecard.employee_full_description,
@@ -134,8 +134,6 @@ namespace CALBETOR.Mobile.FL.Android.Extensions
                 JobNo = timecard.JobNo,
                 StartTime = timecard.StartTime
             };
-
-            return result;
         }
 
         /// <summary>
