@@ -179,7 +179,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.PurchaseOrders
             // This has the same detach, set, reattach order as the child checkbox, so that binding
             // a recycled group row does not call SelectedGroup for another group.
             viewHolder.GroupCheckBox.SetOnCheckedChangeListener(null);
-            viewHolder.GroupCheckBox.Checked = !_viewModel.IsGroupChecked(groupPosition);
+            viewHolder.GroupCheckBox.Checked = !_viewModel.HasUnselectedInGroup(groupPosition);
             viewHolder.GroupCheckBox.SetOnCheckedChangeListener(new OnCheckedChangeListener(() =>
             {
                 // Selection is applied through the view model for the whole group at this

@@ -267,10 +267,8 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.PurchaseOrders
             return false;
         }
         
-        public bool IsGroupChecked(int groupIndex)
+        public bool HasUnselectedInGroup(int groupIndex)
         {
-            // Returns true when at least one order in the group is unselected, which is the
-            // opposite of what the name suggests. Callers depend on this meaning.
             return SortedPOItems[groupIndex].ToList().Any(x => !x.IsSelected);
         }
 
