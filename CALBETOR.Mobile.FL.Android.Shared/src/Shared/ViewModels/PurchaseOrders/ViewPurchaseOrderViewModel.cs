@@ -236,14 +236,14 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.PurchaseOrders
         /// The order is removed locally only after the service reports that the delete succeeded.
         /// Groups are not rebuilt until PerformSort runs.
         /// </summary>
-        public async Task<bool> DeletePOItem(PurchaseOrderHeader e)
+        public async Task<bool> DeletePOItem(PurchaseOrderHeader poHeader)
         {
             var isSuccessful = false;
 
-            if (await _purchaseOrderService.DeletePurchaseOrderHeaderByIdAsync(e.ID))
+            if (await _purchaseOrderService.DeletePurchaseOrderHeaderByIdAsync(poHeader.ID))
             {
                 isSuccessful = true;
-                RemovePOItem(e);
+                RemovePOItem(poHeader);
             }
             
             return isSuccessful;
