@@ -198,10 +198,10 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.PurchaseOrders
             return poHeader;
         }
 
-        public Vendors GetVendor(string vendorID)
+        public Vendors GetVendor(string vendorNo)
         {
             // Throws if more than one vendor shares the number; null if none match.
-            return _vendorList.SingleOrDefault(v => v.vendor_no == vendorID);
+            return _vendorList.SingleOrDefault(v => v.vendor_no == vendorNo);
         }
 
         #endregion
