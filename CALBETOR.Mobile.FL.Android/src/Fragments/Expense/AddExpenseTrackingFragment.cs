@@ -387,7 +387,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
         private void SetExpenseCategory(string categoryID)
         {
-            _expenseViewModel.SetExpenseCategoryByIDAsync(categoryID);
+            _expenseViewModel.SetExpenseCategoryByID(categoryID);
             SetFormForCategoryType();
         }
 

@@ -85,11 +85,10 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.Expense
         }
 
         /// <summary>
-        /// Despite the name this runs synchronously. The category list must be loaded first, or
-        /// Find throws on a null list. Returns false and keeps the current category when no ID
-        /// matches.
+        /// The category list must be loaded first, or Find throws on a null list. Returns false and
+        /// keeps the current category when no ID matches.
         /// </summary>
-        public bool SetExpenseCategoryByIDAsync(string categoryID)
+        public bool SetExpenseCategoryByID(string categoryID)
         {
             var hasMatch = false;
             
