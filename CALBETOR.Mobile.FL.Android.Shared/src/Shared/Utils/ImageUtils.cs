@@ -168,11 +168,11 @@ namespace CALBETOR.Mobile.FL.Android.Shared.Utils
 		}
 
 		/// <summary>
-		/// Downsamples an image to at most MAX_IMAGE_SIZE_MB pixels and returns it as JPEG bytes.
+		/// Downsamples an image to at most maxImagePixels pixels and returns it as JPEG bytes.
 		/// </summary>
 		/// <param name="uri">URI.</param>
-		/// <param name="MAX_IMAGE_SIZE_MB">Max image size in pixels (e.g. 4000000 = 4 megapixels).</param>
-		public static async Task<byte[]> CompressImageBytesAsync(global::Android.Net.Uri uri, int MAX_IMAGE_SIZE_MB = 4000000)
+		/// <param name="maxImagePixels">Max image size in pixels (e.g. 4000000 = 4 megapixels).</param>
+		public static async Task<byte[]> CompressImageBytesAsync(global::Android.Net.Uri uri, int maxImagePixels = 4000000)
 		{
 			BitmapFactory.Options options = new BitmapFactory.Options();
 
@@ -180,7 +180,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.Utils
 			options = await GetBitmapOptionsOfImageFromURIAsync(uri);
 			// The sample size is picked so that width times height over its square stays at or
 			// under the pixel limit.
-			options.InSampleSize = CalculateInSampleSizeFromMaxSize(options, MAX_IMAGE_SIZE_MB);
+			options.InSampleSize = CalculateInSampleSizeFromMaxSize(options, maxImagePixels);
 			options.InJustDecodeBounds = false;
 
 			// Calc image to largest size that can be loaded into memory (default(1) = full size image)
@@ -202,10 +202,10 @@ namespace CALBETOR.Mobile.FL.Android.Shared.Utils
 			}
 		}
 
-		private static int CalculateInSampleSizeFromMaxSize(BitmapFactory.Options options, int maxImageSizeMB, int inSampleSize = 1)
+		private static int CalculateInSampleSizeFromMaxSize(BitmapFactory.Options options, int maxImagePixels, int inSampleSize = 1)
 		{
 			// Steps up by one, not by powers of two, e.g. 4000x3000 with 4000000 gives 2.
-			while ((options.OutWidth * options.OutHeight) * (1.0 / Math.Pow(inSampleSize, 2)) > maxImageSizeMB)
+			while ((options.OutWidth * options.OutHeight) * (1.0 / Math.Pow(inSampleSize, 2)) > maxImagePixels)
 			{
 				inSampleSize += 1;
 			}
