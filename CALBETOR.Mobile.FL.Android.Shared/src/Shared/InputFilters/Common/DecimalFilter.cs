@@ -13,15 +13,15 @@ namespace CALBETOR.Mobile.FL.Android.Shared.InputFilters.Common
         private string regex = "^\\d{0,6}(\\.\\d{0,2})?$";
 
         /// <summary>
-        /// For (5, 2) the pattern becomes "^\d{0,5}(\.\d{0,2})?$". A null digitsAfterZero
+        /// For (5, 2) the pattern becomes "^\d{0,5}(\.\d{0,2})?$". A null digitsAfterDecimal
         /// concatenates as empty text, which gives "\d{0,}" and no limit on decimals.
         /// </summary>
-        public DecimalFilter(int digitsBeforeDecimal, int? digitsAfterZero)
+        public DecimalFilter(int digitsBeforeDecimal, int? digitsAfterDecimal)
         {
             regex = "^\\d{0,"
                 + digitsBeforeDecimal
                 + "}(\\.\\d{0,"
-                + digitsAfterZero
+                + digitsAfterDecimal
                 + "})?$";
         }
         
