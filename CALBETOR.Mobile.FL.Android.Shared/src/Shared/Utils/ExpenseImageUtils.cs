@@ -11,7 +11,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.Utils
 		/// Returns null when the cached file is missing; otherwise the copy's position is left at
 		/// its end, so readers must rewind it.
 		/// </summary>
-		public static Stream GetFileStreamFromUri(TimecardImage timecardImage)
+		public static Stream GetLocalImageStream(TimecardImage timecardImage)
 		{
 			string fullPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), timecardImage.TimecardImageGuid.ToString() + ".jpg");
 			Stream memoryStream = new MemoryStream();

@@ -82,7 +82,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.Expense
             switch (image.Status)
             {
                 case (byte)TimecardImageStatus.Local:
-                    return ExpenseImageUtils.GetFileStreamFromUri(image);
+                    return ExpenseImageUtils.GetLocalImageStream(image);
                 case (byte)TimecardImageStatus.Server:
                     return await _expenseService.GetAzureImageStreamByImageIDAsync(image.TimecardImageGuid);
                 default:

@@ -264,7 +264,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.Expense
                 {
                     imageObject.TimecardRecordID = expense.RecordID;
 
-                    var stream = ExpenseImageUtils.GetFileStreamFromUri(imageObject);
+                    var stream = ExpenseImageUtils.GetLocalImageStream(imageObject);
 
                     imageList.Add(
                         new AzureTimecardImageModel

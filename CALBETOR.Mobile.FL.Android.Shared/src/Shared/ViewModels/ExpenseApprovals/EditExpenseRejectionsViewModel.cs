@@ -333,7 +333,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals
                     // Every image, deleted ones included, is re-pointed at the given expense's
                     // record before its stream is opened.
                     image.TimecardRecordID = expense.RecordID;
-                    var stream = ExpenseImageUtils.GetFileStreamFromUri(image);
+                    var stream = ExpenseImageUtils.GetLocalImageStream(image);
                     azureImageModels.Add(new AzureTimecardImageModel { TimecardImage = image, FileStream = stream });
                 }
             }
