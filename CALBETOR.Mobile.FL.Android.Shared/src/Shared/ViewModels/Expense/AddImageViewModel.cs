@@ -90,8 +90,8 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.Expense
 
         private TimecardImage BuildTimecardImageFromUri(Context context, Uri uri)
         {
-            //Get Extension
-            var extension = context.ContentResolver.GetType(uri);
+            //Get MIME type
+            var mimeType = context.ContentResolver.GetType(uri);
 
             //Get Name
             var cursor = context.ContentResolver.Query(uri, null, null, null);
@@ -109,7 +109,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.Expense
             
             //Build Object
             var imageObject = new TimecardImage();
-            imageObject.Extension = extension;
+            imageObject.Extension = mimeType;
             imageObject.TimecardImageGuid = guid;
             // Marked Add and not synced, so the save and upload steps treat it as a new image.
             imageObject.Status = (byte) TimecardImageStatus.Local;
