@@ -104,7 +104,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.Expense
             //Get Guid and Save File to Local Storage
             var guid = Guid.NewGuid();
             // The stored ImageUrl is this local file path, not the source URI.
-            var uriString = SaveCompressedToLocalStorage(context, uri, guid.ToString());
+            var localPath = SaveCompressedToLocalStorage(context, uri, guid.ToString());
             SaveThumbToLocalStorage(context, uri, guid.ToString());
             
             //Build Object
@@ -115,7 +115,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.Expense
             imageObject.Status = (byte) TimecardImageStatus.Local;
             imageObject.CreateDate = DateTime.UtcNow;
             imageObject.DisplayName = name;
-            imageObject.ImageUrl = uriString;
+            imageObject.ImageUrl = localPath;
             imageObject.IsSynced = false;
             
             return imageObject;
