@@ -470,10 +470,10 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals
         public string CalculateAmount(string quantity)
         {
             decimal amount = 0;
-            if (Decimal.TryParse(quantity, out Decimal d))
+            if (Decimal.TryParse(quantity, out Decimal parsedQuantity))
             {
                 if (_currentExpenseCategory != null && _currentExpenseCategory.RateAmount.HasValue)
-                    amount = Decimal.Round(d * _currentExpenseCategory.RateAmount.Value, 2);
+                    amount = Decimal.Round(parsedQuantity * _currentExpenseCategory.RateAmount.Value, 2);
             }
 
             // Always two decimals, matching the format of ExpenseAmount.
@@ -486,48 +486,48 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.ExpenseApprovals
         /// </summary>
         public async Task<Jobs> GetExpenseApprovalCategoryExpenseCategoryJobAsync()
         {
-            Jobs j = null;
+            Jobs job = null;
             if (_currentExpenseCategory.DefaultJobNo != string.Empty && _currentExpenseCategory.DefaultJobNo != null)
             {
                 // The protected flag is passed inverted, so a protected category asks for the job
                 // without the condition that the unprotected case applies.
-                j = await _maintenanceService.GetJobByNoAsync(_currentExpenseCategory.DefaultJobNo, !_currentExpenseCategory.IsJobProtected);
+                job = await _maintenanceService.GetJobByNoAsync(_currentExpenseCategory.DefaultJobNo, !_currentExpenseCategory.IsJobProtected);
             }
-            return j;
+            return job;
         }
 
         public async Task<Phases> GetExpenseApprovalCategoryExpenseCategoryPhaseAsync()
         {
-            Phases p = null;
+            Phases phase = null;
             // The phase lookup is gated on the default job, not the default phase, since a phase
             // is looked up within its job.
             if (!string.IsNullOrEmpty(_currentExpenseCategory.DefaultJobNo))
             {
-                p = await _maintenanceService.GetPhaseByNoAsync(_currentExpenseCategory.DefaultJobNo, _currentExpenseCategory.DefaultPhaseNo, !_currentExpenseCategory.IsPhaseProtected);
+                phase = await _maintenanceService.GetPhaseByNoAsync(_currentExpenseCategory.DefaultJobNo, _currentExpenseCategory.DefaultPhaseNo, !_currentExpenseCategory.IsPhaseProtected);
             }
-            return p;
+            return phase;
         }
 
         public async Task<CostCodes> GetExpenseApprovalCategoryExpenseCategoryCostCodeAsync()
         {
-            CostCodes cc = null;
+            CostCodes costCode = null;
             if (!string.IsNullOrEmpty(_currentExpenseCategory.DefaultCostCodeNo))
             {
-                cc = await _maintenanceService.GetCostCodeByNoAsync(_currentExpenseCategory.DefaultJobNo, _currentExpenseCategory.DefaultPhaseNo, _currentExpenseCategory.DefaultCostCodeNo, !_currentExpenseCategory.IsCostCodeProtected);
+                costCode = await _maintenanceService.GetCostCodeByNoAsync(_currentExpenseCategory.DefaultJobNo, _currentExpenseCategory.DefaultPhaseNo, _currentExpenseCategory.DefaultCostCodeNo, !_currentExpenseCategory.IsCostCodeProtected);
             }
-            return cc;
+            return costCode;
         }
 
         public async Task<EarnCodes> GetExpenseApprovalCategoryExpenseCategoryEarnCodeAsync()
         {
-            EarnCodes ec = null;
+            EarnCodes earnCode = null;
             if (!string.IsNullOrEmpty(_currentExpenseCategory.DefaultEarnTypeNo))
             {
                 // The earn code lookup always passes false as its second argument, and the
                 // protected flag is inverted as in the other lookups.
-                ec = await _maintenanceService.GetEarnCodeByNoAsync(_currentExpenseCategory.DefaultEarnTypeNo, false, !_currentExpenseCategory.IsEarnTypeProtected);
+                earnCode = await _maintenanceService.GetEarnCodeByNoAsync(_currentExpenseCategory.DefaultEarnTypeNo, false, !_currentExpenseCategory.IsEarnTypeProtected);
             }
-            return ec;
+            return earnCode;
         }
 
         /// <summary>
