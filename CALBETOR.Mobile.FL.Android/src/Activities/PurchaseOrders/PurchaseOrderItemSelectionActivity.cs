@@ -158,14 +158,14 @@ namespace CALBETOR.Mobile.FL.Android.Activities.PurchaseOrders
 
         private void OnAddCustomItemClick(object sender, EventArgs e)
         {
-            GenericInputAlertDialog _inputAlertDialog = GenericInputAlertDialog.NewInstance(
+            GenericInputAlertDialog inputAlertDialog = GenericInputAlertDialog.NewInstance(
                  Resources.GetString(Resource.String.MaintenanceMultiItemListFragment_InputAlertDialog_Title),
                      Resources.GetString(Resource.String.MaintenanceMultiItemListFragment_InputAlertDialog_Message),
                      Resources.GetString(Resource.String.MaintenanceMultiItemListFragment_InputAlertDialog_InputHint),
                      Resources.GetInteger(Resource.Integer.job_no_max_char_count)
             );
-            _inputAlertDialog.OnPositiveBtnClick += InputAlertDialog_OnPositiveBtnClick;
-            _inputAlertDialog.Show(SupportFragmentManager, GetString(Resource.String.GenericInputAlertDialog));
+            inputAlertDialog.OnPositiveBtnClick += InputAlertDialog_OnPositiveBtnClick;
+            inputAlertDialog.Show(SupportFragmentManager, GetString(Resource.String.GenericInputAlertDialog));
         }
 
         private void InputAlertDialog_OnPositiveBtnClick(object sender, string e)
