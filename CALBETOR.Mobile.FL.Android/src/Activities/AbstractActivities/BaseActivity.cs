@@ -161,13 +161,13 @@ namespace CALBETOR.Mobile.FL.Android.Activities.AbstractActivities
 
             for (int i = 0; i < menu.Size(); i++)
             {
-                using (Drawable menuItem = menu.GetItem(i).Icon)
+                using (Drawable icon = menu.GetItem(i).Icon)
                 {
-                    if (menuItem != null)
+                    if (icon != null)
                     {
                         // Mutate so tinting does not affect other uses of the same icon.
-                        menuItem.Mutate();
-                        DrawableCompat.SetTint(menuItem, ContextCompat.GetColor(this, Resource.Color.colorPrimary));
+                        icon.Mutate();
+                        DrawableCompat.SetTint(icon, ContextCompat.GetColor(this, Resource.Color.colorPrimary));
                     }
                 }   
             }
