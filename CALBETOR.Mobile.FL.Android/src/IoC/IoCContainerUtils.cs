@@ -121,17 +121,17 @@ namespace CALBETOR.Mobile.FL.Android.IoC
         {
             // Only private and protected instance fields declared on the runtime type are scanned;
             // fields in base classes and public fields are not injected.
-            foreach (var property in obj.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(x => Attribute.IsDefined(x, typeof(ServiceDependencyAttribute))))
+            foreach (var field in obj.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(x => Attribute.IsDefined(x, typeof(ServiceDependencyAttribute))))
             {
                 try
                 {
                     // The field's declared type is the key used for resolution, so it must be a
                     // registered interface or a type the container can build.
-                    var service = Resolve(property.FieldType);
+                    var service = Resolve(field.FieldType);
 
                     if (service != null)
                     {
-                        property.SetValue(obj, service);
+                        field.SetValue(obj, service);
                     }
                 }
                 catch (Exception)
