@@ -620,9 +620,9 @@ namespace CALBETOR.Mobile.FL.Android.Views.Common
 
         #region { textview } On Focus Change
 
-        private void EditText_FocusChange(object sender, View.FocusChangeEventArgs view)
+        private void EditText_FocusChange(object sender, View.FocusChangeEventArgs e)
         {
-            if (!view.HasFocus)
+            if (!e.HasFocus)
             {
                 if (Context != null)
                 {
