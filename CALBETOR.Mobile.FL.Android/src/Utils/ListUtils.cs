@@ -43,28 +43,28 @@ namespace CALBETOR.Mobile.FL.Android.Utils
             return totalHeight;
         }
 
-        public static void SetViewHeight(this global::Android.Views.View View, int heightInPx)
+        public static void SetViewHeight(this global::Android.Views.View view, int heightInPx)
         {
             // Does nothing when the view or its layout params are null, for example before the
             // view is attached to a parent.
-            if (View != null)
+            if (view != null)
             {
-                var layoutParams = View.LayoutParameters;
+                var layoutParams = view.LayoutParameters;
                 if (layoutParams != null)
                 {
                     layoutParams.Height = heightInPx;
-                    View.LayoutParameters = layoutParams;
-                    View.RequestLayout();
+                    view.LayoutParameters = layoutParams;
+                    view.RequestLayout();
                 }
             }
         }
 
-        public static void SetViewWidth(this global::Android.Views.View View, int widthInPx)
+        public static void SetViewWidth(this global::Android.Views.View view, int widthInPx)
         {
-            var layoutParams = View.LayoutParameters;
+            var layoutParams = view.LayoutParameters;
             layoutParams.Width = widthInPx;
-            View.LayoutParameters = layoutParams;
-            View.RequestLayout();
+            view.LayoutParameters = layoutParams;
+            view.RequestLayout();
         }
 
         /// <summary>
