@@ -63,8 +63,8 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.Expense
 
             var imageStream = await GetImageStream(image);
 
-            // No stream means the status was neither Active nor Archived, and false is returned
-            // without writing a file.
+            // No stream means the status was neither Local nor Server, or the local file is
+            // missing, and false is returned without writing a file.
             if(imageStream != null)
             {
                 downloadSuccessful = ExpenseImageUtils.DownloadImageStreamToDevice(imageStream, path);
@@ -74,7 +74,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.Expense
         }
 
         /// <summary>
-        /// Active images are read from local storage and Archived ones from cloud storage. Any
+        /// Local images are read from local storage and Server ones from cloud storage. Any
         /// other status gives null.
         /// </summary>
         async Task<Stream> GetImageStream(TimecardImage image)
