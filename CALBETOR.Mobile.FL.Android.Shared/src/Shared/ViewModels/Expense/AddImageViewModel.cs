@@ -111,7 +111,7 @@ namespace CALBETOR.Mobile.FL.Android.Shared.ViewModels.Expense
             var imageObject = new TimecardImage();
             imageObject.Extension = mimeType;
             imageObject.TimecardImageGuid = guid;
-            // Marked Add and not synced, so the save and upload steps treat it as a new image.
+            // Marked Local and not synced, so the save and upload steps treat it as a new image.
             imageObject.Status = (byte) TimecardImageStatus.Local;
             imageObject.CreateDate = DateTime.UtcNow;
             imageObject.DisplayName = name;
