@@ -23,7 +23,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
         public SortBy SortBy { get; set; } = SortBy.Job;
 
         private List<Timecard> _rejections;
-        private List<IGrouping<string, Timecard>> _sortedApprovals;
+        private List<IGrouping<string, Timecard>> _sortedRejections;
         /// <summary>
         /// Occurs when an item of this adapter is clicked.
         /// </summary>
@@ -37,7 +37,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
         {
             // Starts empty so GroupCount is zero until the first NotifyDataSetChanged builds the
             // groups. Before that call the list shows nothing, even when rejections is not empty.
-            _sortedApprovals = new List<IGrouping<string, Timecard>>();
+            _sortedRejections = new List<IGrouping<string, Timecard>>();
             _rejections = rejections;
         }
 
@@ -52,7 +52,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
                     // Within each group, entries keep the ascending TimecardTime order set here,
                     // because GroupBy preserves source order. Value throws if any entry has a null
                     // TimecardTime. Groups are keyed by job description.
-                    _sortedApprovals = _rejections
+                    _sortedRejections = _rejections
                     .OrderBy(x => x.TimecardTime.Value)
                     .GroupBy(x => x.job_full_description)
                     .Select(x => x)
@@ -61,7 +61,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
                 case SortBy.Employee:
                     // Groups are keyed by employee description and ordered by DescriptionIdComparer;
                     // entries ascend by time.
-                    _sortedApprovals = _rejections
+                    _sortedRejections = _rejections
                   .OrderBy(x => x.TimecardTime.Value)
                   .GroupBy(x => x.employee_full_description)
                   .Select(x => x)
@@ -72,7 +72,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
         /// <summary>
         /// The number of groups this adapter has.
         /// </summary>
-        public override int GroupCount => _sortedApprovals.Count;
+        public override int GroupCount => _sortedRejections.Count;
 
         /// <summary>
         /// Returns true when the adapter will always return the same id for a group and child.
@@ -102,7 +102,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
         {
             return new JavaObjectWrapper<Timecard>()
             {
-                Obj = _sortedApprovals[groupPosition].ToList()[childPosition]
+                Obj = _sortedRejections[groupPosition].ToList()[childPosition]
             };
         }
 
@@ -126,7 +126,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
         /// <param name="groupPosition">Group position.</param>
         public override int GetChildrenCount(int groupPosition)
         {
-            return _sortedApprovals[groupPosition].ToList().Count;
+            return _sortedRejections[groupPosition].ToList().Count;
         }
 
         /// <summary>
@@ -142,7 +142,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
             bool isLastChild, View convertView, ViewGroup parent)
         {
             ViewTimeCardRejectionListChildViewHolder holder = null;
-            var item = _sortedApprovals[groupPosition].ToList()[childPosition];
+            var item = _sortedRejections[groupPosition].ToList()[childPosition];
 
             if (convertView == null)
             {
@@ -191,7 +191,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
         {
             return new JavaObjectWrapper<string>()
             {
-                Obj = _sortedApprovals[groupPosition].Key
+                Obj = _sortedRejections[groupPosition].Key
             };
         }
 
@@ -235,8 +235,8 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
             // Min and Max over nullable dates skip nulls, and both are null only when every entry
             // lacks a date. In that case DetailTextView keeps whatever text the recycled view had
             // before.
-            var firstDate = _sortedApprovals[groupPosition].ToList().Select(x => x.TimecardTime).Min();
-            var endDate = _sortedApprovals[groupPosition].ToList().Select(x => x.TimecardTime).Max();
+            var firstDate = _sortedRejections[groupPosition].ToList().Select(x => x.TimecardTime).Min();
+            var endDate = _sortedRejections[groupPosition].ToList().Select(x => x.TimecardTime).Max();
             if (firstDate.HasValue && endDate.HasValue)
             {
                 // Two dates that fall on the same day but at different times still count as a
@@ -251,13 +251,13 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
                 }
             }
 
-            holder.TitleTextView.Text = _sortedApprovals[groupPosition].Key;
+            holder.TitleTextView.Text = _sortedRejections[groupPosition].Key;
             // The group total always adds Hours, even for entries that show a currency Amount. For
             // example, 8 and 4.25 hours give "12.25 hrs".
-            holder.HoursTextView.Text = _sortedApprovals[groupPosition].ToList().Sum(x => x.Hours).ToString("F2") + " hrs";
+            holder.HoursTextView.Text = _sortedRejections[groupPosition].ToList().Sum(x => x.Hours).ToString("F2") + " hrs";
             holder.UpdateCheckedChange(false);
             // The group box is ticked only when no entry is unticked.
-            holder.GroupCheckBox.Checked = !_sortedApprovals[groupPosition].ToList().Any(x => x.IsSelected == false);
+            holder.GroupCheckBox.Checked = !_sortedRejections[groupPosition].ToList().Any(x => x.IsSelected == false);
             holder.UpdateCheckedChange(true);
 
             // This assumes the parent is an ExpandableListView. The cast throws if the adapter is
@@ -283,7 +283,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
         {
             // Positions refer to the grouping built at the last notify. Setting IsSelected changes
             // the shared Timecard object, so the change is also seen through the rejections list.
-            var item = _sortedApprovals[groupPosition].ToList()[childPosition];
+            var item = _sortedRejections[groupPosition].ToList()[childPosition];
             item.IsSelected = isChecked;
             NotifyDataSetChanged();
         }
@@ -297,7 +297,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
         {
             // Ticking or unticking a group sets every entry in that group to the same value, then
             // one notify redraws the group box and all its children.
-            _sortedApprovals[groupPosition].ToList().ForEach
+            _sortedRejections[groupPosition].ToList().ForEach
                 (x =>
                 {
                     x.IsSelected = isChecked;
@@ -329,7 +329,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
         {
             // The handler receives a fresh copy of the group's entries, in time order, together
             // with the tapped index. Returning true marks the click as handled by this adapter.
-            List<Timecard> children = _sortedApprovals[groupPosition].ToList();
+            List<Timecard> children = _sortedRejections[groupPosition].ToList();
             OnItemClicked?.Invoke(this, new TimeCardRejectionEventArgs(childPosition, children));
             return true;
         }
