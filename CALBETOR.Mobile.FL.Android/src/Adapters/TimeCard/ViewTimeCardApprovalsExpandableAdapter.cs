@@ -170,8 +170,8 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
 		public override View GetGroupView(int groupPosition, bool isExpanded, View convertView, ViewGroup parent)
 	    {
 		    ViewTimeCardApprovalListGroupViewHolder viewHolder = null;
-		    var approval = _sortedApprovals[groupPosition];
-		    var previousApproval = groupPosition > 0 ? _sortedApprovals[groupPosition - 1] : null;
+		    var group = _sortedApprovals[groupPosition];
+		    var previousGroup = groupPosition > 0 ? _sortedApprovals[groupPosition - 1] : null;
 
 		    if (convertView == null)
 		    {
@@ -186,8 +186,8 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
 		    viewHolder.UpdatePosition(groupPosition);
 
 		    //Set detail (dates)
-		    var minDate = approval.Approvals.Min(x => x.TimecardTime);
-		    var maxDate = approval.Approvals.Max(x => x.TimecardTime);
+		    var minDate = group.Approvals.Min(x => x.TimecardTime);
+		    var maxDate = group.Approvals.Max(x => x.TimecardTime);
 
 		    if (minDate != null && maxDate != null)
 		    {
@@ -204,14 +204,14 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
 		    }
 		    
 		    //Set Hours
-		    viewHolder.TitleTextView.Text = approval.Description;
+		    viewHolder.TitleTextView.Text = group.Description;
 		    // The group total always sums Hours, even for entries that show a currency amount.
-		    viewHolder.HoursTextView.Text = approval.Approvals.Sum(x => x.Hours).ToString("F2") + " hrs";
+		    viewHolder.HoursTextView.Text = group.Approvals.Sum(x => x.Hours).ToString("F2") + " hrs";
 
 		    //Set status label visibility
-		    if (previousApproval == null || previousApproval.CurrentUserStatus != approval.CurrentUserStatus)
+		    if (previousGroup == null || previousGroup.CurrentUserStatus != group.CurrentUserStatus)
 		    {
-			    viewHolder.StatusTextView.Text = GetStatusDescription(approval.CurrentUserStatus);
+			    viewHolder.StatusTextView.Text = GetStatusDescription(group.CurrentUserStatus);
 			    viewHolder.StatusTextView.Visibility = ViewStates.Visible;
 		    }
 		    else
@@ -223,7 +223,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
 		    //Set checkbox
 		    viewHolder.UpdateCheckedChange(false);
 		    // The group box is ticked only when every entry in it is selected.
-		    viewHolder.GroupCheckBox.Checked = !approval.Approvals.Any(x => !x.IsSelected);
+		    viewHolder.GroupCheckBox.Checked = !group.Approvals.Any(x => !x.IsSelected);
 		    viewHolder.UpdateCheckedChange(true);
 
 		    //Set toggle
