@@ -128,8 +128,8 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
         {
             ReviewTimeCardApprovalListGroupViewHolder holder = null;
 
-            var approval = _viewModel.SortedApprovalList[groupPosition];
-            var previousApproval = groupPosition > 0 ? _viewModel.SortedApprovalList[groupPosition - 1] : null;
+            var group = _viewModel.SortedApprovalList[groupPosition];
+            var previousGroup = groupPosition > 0 ? _viewModel.SortedApprovalList[groupPosition - 1] : null;
 
             if (convertView == null)
             {
@@ -149,8 +149,8 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
             // Min and Max over nullable dates ignore nulls and give null when no claim has a date,
             // in which case the range text is left untouched, so a recycled view may keep a
             // previous group's text.
-            var min = approval.Approvals.Select(x => x.ApprovalVote.TimecardTime).Min();
-            var max = approval.Approvals.Select(x => x.ApprovalVote.TimecardTime).Max();
+            var min = group.Approvals.Select(x => x.ApprovalVote.TimecardTime).Min();
+            var max = group.Approvals.Select(x => x.ApprovalVote.TimecardTime).Max();
 
             if(min.HasValue && max.HasValue)
             {
@@ -166,17 +166,17 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
                 }
             }
 
-            holder.TitleTextView.Text = approval.Description;
+            holder.TitleTextView.Text = group.Description;
             // Total is the sum of all claim amounts in the group, formatted as currency with two
             // decimals.
-            holder.HoursTextView.Text = approval.Approvals.Sum(x => x.ApprovalVote.Amount).ToString("C2") + " ";
+            holder.HoursTextView.Text = group.Approvals.Sum(x => x.ApprovalVote.Amount).ToString("C2") + " ";
 
             // The status heading is shown only on the first group of each run of equal
             // CurrentUserStatus, so the sorted list reads as sections. This relies on PerformSort
             // keeping equal statuses adjacent.
-            if (previousApproval == null || previousApproval.CurrentUserStatus != approval.CurrentUserStatus)
+            if (previousGroup == null || previousGroup.CurrentUserStatus != group.CurrentUserStatus)
             {
-                holder.StatusTextView.Text = GetStatusDescription(approval.CurrentUserStatus);
+                holder.StatusTextView.Text = GetStatusDescription(group.CurrentUserStatus);
                 holder.StatusTextView.Visibility = ViewStates.Visible;
             }
             else
@@ -191,7 +191,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
             // The group box is ticked only when every claim in the group is selected; one
             // unselected claim leaves it clear. An empty group shows as ticked because Any finds
             // nothing.
-            holder.GroupCheckBox.Checked = !approval.Approvals.Any(x => x.ApprovalVote.IsSelected == false);
+            holder.GroupCheckBox.Checked = !group.Approvals.Any(x => x.ApprovalVote.IsSelected == false);
             holder.UpdateCheckedChange(true);
 
             // parent is cast to ExpandableListView, so this adapter must only be attached to one.
