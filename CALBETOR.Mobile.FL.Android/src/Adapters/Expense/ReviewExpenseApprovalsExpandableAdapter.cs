@@ -268,19 +268,19 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
         /// </summary>
         private string GetStatusDescription(byte status)
         {
-            var order = string.Empty;
+            var description = string.Empty;
 
             switch (status)
             {
                 case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingApproval:
-                    order = "Marked Approved";
+                    description = "Marked Approved";
                     break;
                 case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingRejected:
-                    order = "Marked Rejected";
+                    description = "Marked Rejected";
                     break;
             }
 
-            return order;
+            return description;
         }
     }
 }
