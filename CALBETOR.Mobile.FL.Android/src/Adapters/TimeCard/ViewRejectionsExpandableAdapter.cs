@@ -306,7 +306,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
         /// <returns></returns>
         public override View GetGroupView(int groupPosition, bool isExpanded, View convertView, ViewGroup parent)
         {
-            var expenseByDate = _sortedRejections[groupPosition];
+            var rejectionGroup = _sortedRejections[groupPosition];
             ViewTimeCardRejectionListGroupViewHolder viewHolderGroup = null;
 
             if (convertView == null)
@@ -324,8 +324,8 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
 
             // Min and Max over nullable dates skip nulls and return null only when every card in
             // the group has no time; then the detail text is left unchanged from any recycled row.
-            var minDate = expenseByDate.ToList().Select(x => x.TimecardTime).Min();
-            var maxDate = expenseByDate.ToList().Select(x => x.TimecardTime).Max();
+            var minDate = rejectionGroup.ToList().Select(x => x.TimecardTime).Min();
+            var maxDate = rejectionGroup.ToList().Select(x => x.TimecardTime).Max();
 
             if (minDate.HasValue && maxDate.HasValue)
             {
@@ -341,13 +341,13 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
                 }
             }
 
-            viewHolderGroup.TitleTextView.Text = expenseByDate.Key;
+            viewHolderGroup.TitleTextView.Text = rejectionGroup.Key;
             // Sums Amount across all cards in the group and formats as currency.
-            viewHolderGroup.HoursTextView.Text = $"{expenseByDate.Sum(x => x.Amount).ToString("C2")} ";
+            viewHolderGroup.HoursTextView.Text = $"{rejectionGroup.Sum(x => x.Amount).ToString("C2")} ";
             viewHolderGroup.UpdateCheckedChange(false);
             // The group box is checked only when every child is selected; an empty group would
             // count as checked.
-            viewHolderGroup.GroupCheckBox.Checked = !expenseByDate.ToList().Any(x => !x.IsSelected);
+            viewHolderGroup.GroupCheckBox.Checked = !rejectionGroup.ToList().Any(x => !x.IsSelected);
             viewHolderGroup.UpdateCheckedChange(true);
             // Parent is assumed to be the ExpandableListView; the arrow icon follows its expansion
             // state rather than the isExpanded argument.
