@@ -64,26 +64,26 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard.Signatures
             }
 
             TextView dateTextview = convertView.FindViewById<TextView>(Resource.Id.Signatures_TimecardReview_ListViewItem_DateHeader_TextView);
-            TextView actualTextView = convertView.FindViewById<TextView>(Resource.Id.Signatures_TimecardReview_ListViewItem_DateHeader_TotalTxtTextView);
+            TextView totalLabelTextView = convertView.FindViewById<TextView>(Resource.Id.Signatures_TimecardReview_ListViewItem_DateHeader_TotalTxtTextView);
             TextView totalHoursTextview = convertView.FindViewById<TextView>(Resource.Id.Signatures_TimecardReview_ListViewItem_DateHeader_TotalHoursTxtView);
-            ListView myListView = convertView.FindViewById<ListView>(Resource.Id.Signatures_TimecardReview_ChildListView);
-            myListView.SetFooterDividersEnabled(false);
-            myListView.SetHeaderDividersEnabled(false);
-            myListView.Divider = null;
-            myListView.DividerHeight = 0;
+            ListView childListView = convertView.FindViewById<ListView>(Resource.Id.Signatures_TimecardReview_ChildListView);
+            childListView.SetFooterDividersEnabled(false);
+            childListView.SetHeaderDividersEnabled(false);
+            childListView.Divider = null;
+            childListView.DividerHeight = 0;
             // ElementAt walks the keys on every call, so finding a row costs time in proportion to
             // its position.
             var dateKey = CurrentPayPeriodDictionarySortedByTimecardDate.Keys.ElementAt(position);
-            var dateText = Convert.ToDateTime(dateKey).DayOfWeek.ToString();
-            dateTextview.Text = dateText + " " + dateKey;
+            var dayOfWeekText = Convert.ToDateTime(dateKey).DayOfWeek.ToString();
+            dateTextview.Text = dayOfWeekText + " " + dateKey;
             // The header total is the sum of the hours for that date, for example 3.5 + 4.25 shown
             // as "7.75 hrs".
             totalHoursTextview.Text = string.Format("{0:0.00}", CurrentPayPeriodDictionarySortedByTimecardDate[dateKey].Sum(x => x.Hours)) + " hrs";
             //check if is daily based on daily flag
             if(this.IsDaily){
-                actualTextView.Text = "Daily Total";
+                totalLabelTextView.Text = "Daily Total";
             } else{
-                actualTextView.Text = "Weekly Total";
+                totalLabelTextView.Text = "Weekly Total";
             }
 
 
@@ -108,18 +108,18 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard.Signatures
             if (expanded[dateKey])
             {
                 SignaturesTimecardReviewListChildAdapter childAdatper = adapterStore[dateKey];
-                myListView.Adapter = childAdatper;
-                myListView.Visibility = ViewStates.Visible;
+                childListView.Adapter = childAdatper;
+                childListView.Visibility = ViewStates.Visible;
                 // The nested ListView sits inside another ListView, so its height has to be set by
                 // hand or it would show only part of its rows.
-                ListUtils.setListViewHeightBasedOnChildren(myListView);
+                ListUtils.setListViewHeightBasedOnChildren(childListView);
             }
             else
             {
                 // Detaching the adapter from collapsed rows stops a recycled view from keeping
                 // another date's entries.
-                myListView.Adapter = null;
-                myListView.Visibility = ViewStates.Gone;
+                childListView.Adapter = null;
+                childListView.Visibility = ViewStates.Gone;
             }
 
 
