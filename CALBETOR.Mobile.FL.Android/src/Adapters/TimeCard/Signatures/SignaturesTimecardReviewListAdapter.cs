@@ -107,8 +107,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard.Signatures
             //Check to see if the date is currently expanded
             if (expanded[dateKey])
             {
-                SignaturesTimecardReviewListChildAdapter childAdatper = adapterStore[dateKey];
-                childListView.Adapter = childAdatper;
+                childListView.Adapter = adapterStore[dateKey];
                 childListView.Visibility = ViewStates.Visible;
                 // The nested ListView sits inside another ListView, so its height has to be set by
                 // hand or it would show only part of its rows.
