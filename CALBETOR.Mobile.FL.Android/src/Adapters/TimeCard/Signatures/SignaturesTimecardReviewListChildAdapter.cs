@@ -117,16 +117,16 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard.Signatures
         {
             // At position 0 this empty entry is never compared, because every comparison is also
             // guarded by position != 0.
-            var mostRecentTimecard = new UnsignedTimecard();
+            var previousTimecard = new UnsignedTimecard();
             if (position != 0)
             {
-                mostRecentTimecard = UnsignedTimecardsData[position - 1];
+                previousTimecard = UnsignedTimecardsData[position - 1];
             }
-            if (position != 0 && mostRecentTimecard.JobDescription == currentTimecard.JobDescription)
+            if (position != 0 && previousTimecard.JobDescription == currentTimecard.JobDescription)
             {
-                if (mostRecentTimecard.PhaseDescription == currentTimecard.PhaseDescription && currentTimecard.PhaseDescription != null)
+                if (previousTimecard.PhaseDescription == currentTimecard.PhaseDescription && currentTimecard.PhaseDescription != null)
                 {
-                    if (mostRecentTimecard.CostCodeDescription == currentTimecard.CostCodeDescription)
+                    if (previousTimecard.CostCodeDescription == currentTimecard.CostCodeDescription)
                     {
                         return Resource.Layout.Signatures_TimecardReview_ListViewChildItemLayout_MinimumData;
                     }
@@ -143,7 +143,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard.Signatures
                     }
                     else
                     {
-                        if (position != 0 && mostRecentTimecard.CostCodeDescription == currentTimecard.CostCodeDescription)
+                        if (position != 0 && previousTimecard.CostCodeDescription == currentTimecard.CostCodeDescription)
                         {
                             return Resource.Layout.Signatures_TimecardReview_ListViewChildItemLayout_MinimumData;
                         }
