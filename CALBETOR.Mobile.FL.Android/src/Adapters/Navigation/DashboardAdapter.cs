@@ -71,12 +71,12 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Navigation
                 // Only real tiles need binding here; the customize tile has no data to bind.
                 case VIEW_TYPE_ITEM:
                     var setting = _dashboardSettings[position];
-                    var view = setting.ToDashboardItem();
+                    var dashboardItem = setting.ToDashboardItem();
                     var itemHolder = holder as DashboardItemViewHolder;
 
-                    itemHolder.TitleTextView.SetText(view.TitleResourceID);
-                    itemHolder.BackgroundCardView.SetCardBackgroundColor(ContextCompat.GetColor(holder.ItemView.Context, view.ColorResourceID));
-                    itemHolder.IconImageView.SetImageResource(view.IconResourceID);
+                    itemHolder.TitleTextView.SetText(dashboardItem.TitleResourceID);
+                    itemHolder.BackgroundCardView.SetCardBackgroundColor(ContextCompat.GetColor(holder.ItemView.Context, dashboardItem.ColorResourceID));
+                    itemHolder.IconImageView.SetImageResource(dashboardItem.IconResourceID);
 
                     // TileName picks which count drives the badge. A count of zero or less hides
                     // the badge, and Invisible keeps its space so the tile layout does not shift.
