@@ -99,18 +99,18 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.JobFiles
 
         public override int GetChildrenCount(int groupPosition)
         {
-            int item = 0;
+            int count = 0;
             switch (groupPosition)
             {
                 case POSITION_RECENT_ITEMS:
-                    item = _recentlyUsedItems.Count();
+                    count = _recentlyUsedItems.Count();
                     break;
                 case POSITION_ALL_ITEMS:
-                    item = _filteredItems.Count();
+                    count = _filteredItems.Count();
                     break;
             }
 
-            return item;
+            return count;
         }
 
         /// <summary>
