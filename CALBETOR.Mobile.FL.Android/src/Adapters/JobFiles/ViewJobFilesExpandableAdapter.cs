@@ -97,19 +97,19 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.JobFiles
 
         public override int GetChildrenCount(int groupPosition)
         {
-            int item = 0;
+            int count = 0;
 
             switch (groupPosition)
             {
                 case POSITION_PENDING_IMAGES:
-                    item = _pendingImages.Count();
+                    count = _pendingImages.Count();
                     break;
                 case POSITION_SYNCED_IMAGES:
-                    item = _syncedImages.Count();
+                    count = _syncedImages.Count();
                     break;
             }
 
-            return item;
+            return count;
         }
 
         /// <summary>
