@@ -49,10 +49,8 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.JobFiles
             // the previous photo.
             if (item.Data != null && item.Data.Length > 0)
             {
-                var bytes = item.Data;
                 var options = await GetBitmapOptionsOfImageAsync(item.Data);
-                var loadScaledDownBitmapForDisplayAsync = await LoadScaledDownBitmapForDisplayAsync(bytes, options, GetThumbnailWidth(viewHolder.ItemView.Context), GetThumbnailHeight(viewHolder.ItemView.Context));
-                using (var image = loadScaledDownBitmapForDisplayAsync)
+                using (var image = await LoadScaledDownBitmapForDisplayAsync(item.Data, options, GetThumbnailWidth(viewHolder.ItemView.Context), GetThumbnailHeight(viewHolder.ItemView.Context)))
                     viewHolder.ImageView.SetImageBitmap(image);
             }
             else
