@@ -105,10 +105,10 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.JobFiles
             if (context != null)
             {
                 var displayMetrics = context.Resources.DisplayMetrics;
-                var CardViewMargin = ConvertDpToPixel(context.Resources.GetDimension(Resource.Dimension.card_view_margin));
+                var cardViewMargin = ConvertDpToPixel(context.Resources.GetDimension(Resource.Dimension.card_view_margin));
                 // Dividing by Density turns the pixel width into dp.
                 size = (int)(displayMetrics.WidthPixels / displayMetrics.Density);
-                size -= (CardViewMargin * 2);
+                size -= (cardViewMargin * 2);
             }
             return size;
         }
