@@ -65,22 +65,22 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Weather
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            RecyclerView.ViewHolder vhNew = null;
+            RecyclerView.ViewHolder viewHolder = null;
 
             // Chooses the layout from _items rather than from viewType, so it relies on both being
             // derived from the same list state.
             if (_items.Any())
             {
-                View vCard = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.adapter_view_weather_forecast, parent, false);
-                vhNew = new WeatherForecastViewHolder(vCard, null);
+                View itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.adapter_view_weather_forecast, parent, false);
+                viewHolder = new WeatherForecastViewHolder(itemView, null);
             }
             else
             {
-                View vEmpty = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.view_holder_common_empty, parent, false);
-                vhNew = new EmptyViewHolder(vEmpty);
+                View emptyView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.view_holder_common_empty, parent, false);
+                viewHolder = new EmptyViewHolder(emptyView);
             }
 
-            return vhNew;
+            return viewHolder;
         }
         public override int GetItemViewType(int position)
         {
