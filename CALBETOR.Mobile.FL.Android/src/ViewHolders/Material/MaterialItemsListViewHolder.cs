@@ -72,9 +72,9 @@ namespace CALBETOR.Mobile.FL.Android.ViewHolders.Material
         /// <summary>
         /// A unit that is not in the list is ignored and the spinner keeps its current choice.
         /// </summary>
-        public void SetSelection(string unitNo)
+        public void SetSelection(string unitDescription)
         {
-            var desiredItemPosition = _adapterList.IndexOf(unitNo);
+            var desiredItemPosition = _adapterList.IndexOf(unitDescription);
 
             if (desiredItemPosition > -1)
             {
