@@ -39,7 +39,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.SubmitMenu
         public async Task<List<SubmitItemViewModel>> GetSubmitModulesListAsync()
         {
             // The list order here is the order of the menu items.
-            List<SubmitItemViewModel> _itemList = new List<SubmitItemViewModel>();
+            List<SubmitItemViewModel> itemList = new List<SubmitItemViewModel>();
 
             var clientModule = await _settingsService.GetClientModuleAsync();
 
@@ -48,52 +48,52 @@ namespace CALBETOR.Mobile.FL.Android.Services.SubmitMenu
             // Throws if either settings object is null, as neither is checked.
             if (clientModule.Timecard && roleSetting.IsTimecardEnabled)
             {
-                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvTimeCard, Resource.String.timecard_title));
+                itemList.Add(new SubmitItemViewModel(Resource.Id.tvTimeCard, Resource.String.timecard_title));
             }
 
             if (clientModule.ExpenseTracking && roleSetting.IsExpenseTrackingEnabled)
             {
-                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvExpense, Resource.String.submitrecord_expensetracking_title));
+                itemList.Add(new SubmitItemViewModel(Resource.Id.tvExpense, Resource.String.submitrecord_expensetracking_title));
             }
 
             if (clientModule.Equipment && roleSetting.IsEquipmentEnabled)
             {
-                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvEquipment, Resource.String.equipment_title));
+                itemList.Add(new SubmitItemViewModel(Resource.Id.tvEquipment, Resource.String.equipment_title));
             }
 
             if (clientModule.Material && roleSetting.IsMaterialEnabled)
             {
-                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvMaterial, Resource.String.material_title));
+                itemList.Add(new SubmitItemViewModel(Resource.Id.tvMaterial, Resource.String.material_title));
             }
 
             // Purchase orders depend on the Timecard module; there is no module flag of their own
             // here.
             if (clientModule.Timecard && roleSetting.IsPurchaseOrderEnabled)
             {
-                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvPurchaseOrder, Resource.String.purchase_order_title));
+                itemList.Add(new SubmitItemViewModel(Resource.Id.tvPurchaseOrder, Resource.String.purchase_order_title));
             }
 
             if (clientModule.Notes && roleSetting.IsJobNoteEnabled)
             {
-                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvNote, Resource.String.note_title));
+                itemList.Add(new SubmitItemViewModel(Resource.Id.tvNote, Resource.String.note_title));
             }
 
             if (clientModule.Weather && roleSetting.IsWeatherEnabled)
             {
-                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvWeather, Resource.String.weather_title));
+                itemList.Add(new SubmitItemViewModel(Resource.Id.tvWeather, Resource.String.weather_title));
             }
 
             if (clientModule.Quantity && roleSetting.IsQuantityEnabled)
             {
-                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvQuantityComplete, Resource.String.quantity_title));
+                itemList.Add(new SubmitItemViewModel(Resource.Id.tvQuantityComplete, Resource.String.quantity_title));
             }
 
             if (clientModule.Rfc && roleSetting.IsRFCEnabled)
             {
-                _itemList.Add(new SubmitItemViewModel(Resource.Id.tvRFC, Resource.String.rfc_title));
+                itemList.Add(new SubmitItemViewModel(Resource.Id.tvRFC, Resource.String.rfc_title));
             }
 
-            return _itemList;
+            return itemList;
         }
         #endregion
     }
