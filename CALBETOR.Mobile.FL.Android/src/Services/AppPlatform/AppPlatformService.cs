@@ -42,8 +42,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.AppPlatform
             try
             {
                 // Only the flag is used; the error value from the check is discarded.
-                var (_isUpdateRequired, _error) = await _appPlatformBusiness.IsUpdateRequiredAsync();
-                isUpdateRequired = _isUpdateRequired;
+                (isUpdateRequired, _) = await _appPlatformBusiness.IsUpdateRequiredAsync();
             }
             catch (Exception)
             {
