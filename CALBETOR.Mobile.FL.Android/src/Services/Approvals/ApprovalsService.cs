@@ -64,10 +64,10 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
         /// </summary>
         public async Task<int> GetApprovalsCountAsync()
         {
-            var approvals = 0;
+            var approvalsCount = 0;
             try
             {
-                approvals = await _approvalsBusiness.GetAllApprovalsCount();
+                approvalsCount = await _approvalsBusiness.GetAllApprovalsCount();
             }
             catch (Exception ex)
             {
@@ -77,16 +77,16 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
                     ex);
             }
 
-            return approvals;
+            return approvalsCount;
         }
 
 
         public async Task<int> GetRejectionsCountAsync()
         {
-            var approvals = 0;
+            var rejectionsCount = 0;
             try
             {
-                approvals = await _approvalsBusiness.GetRejectionsCount();
+                rejectionsCount = await _approvalsBusiness.GetRejectionsCount();
             }
             catch (Exception ex)
             {
@@ -96,7 +96,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
                     ex);
             }
 
-            return approvals;
+            return rejectionsCount;
 
         }
 
