@@ -79,7 +79,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Sync
         private INoteService _noteService;
         private IPreferenceService _preferenceService;
         private IPurchaseOrderService _purchaseOrderService;
-        private IQuantityCompleteService _quantityComplete;
+        private IQuantityCompleteService _quantityCompleteService;
         private IRFCService _rfcService;
         private ISchedulerService _schedulerService;
         private ISettingsService _settingsService;
@@ -134,7 +134,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Sync
             INoteService noteService,
             IPreferenceService preferenceService,
             IPurchaseOrderService purchaseOrderService,
-            IQuantityCompleteService quantityComplete,
+            IQuantityCompleteService quantityCompleteService,
             IRFCService rfcService,
             ISchedulerService schedulerService,
             ISettingsService settingsService,
@@ -159,7 +159,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Sync
             _noteService = noteService;
             _preferenceService = preferenceService;
             _purchaseOrderService = purchaseOrderService;
-            _quantityComplete = quantityComplete;
+            _quantityCompleteService = quantityCompleteService;
             _rfcService = rfcService;
             _schedulerService = schedulerService;
             _settingsService = settingsService;
@@ -502,7 +502,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Sync
             _employeeGroupsService?.Terminate();
             _equipmentGroupsService?.Terminate();
             _equipmentService?.Terminate();
-            _quantityComplete?.Terminate();
+            _quantityCompleteService?.Terminate();
             _rfcService?.Terminate();
             _userDefaultsService?.Terminate();
             _weatherService?.Terminate();
@@ -535,7 +535,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Sync
             await _employeeGroupsService.InitializeAsync(dbOperations);
             await _equipmentGroupsService.InitializeAsync(dbOperations);
             await _equipmentService.InitializeAsync(dbOperations);
-            await _quantityComplete.InitializeAsync(dbOperations);
+            await _quantityCompleteService.InitializeAsync(dbOperations);
             await _rfcService.InitializeAsync(dbOperations);
             await _userDefaultsService.InitializeAsync(dbOperations);
             await _weatherService.InitializeAsync(dbOperations);
@@ -598,7 +598,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Sync
                 _employeeGroupsService.SetAuthModel(authModel);
                 _equipmentGroupsService.SetAuthModel(authModel);
                 _equipmentService.SetAuthModel(authModel);
-                _quantityComplete.SetAuthModel(authModel);
+                _quantityCompleteService.SetAuthModel(authModel);
                 _rfcService.SetAuthModel(authModel);
                 _userDefaultsService.SetAuthModel(authModel);
                 _weatherService.SetAuthModel(authModel);
