@@ -376,9 +376,9 @@ namespace CALBETOR.Mobile.FL.Android.Services.Sync
 
                 SyncTriggers syncTriggers = await SyncTriggers.Factory(dbOperations);
                 var authModel = _preferenceService.GetAuthModel();
-                var DatabasePath = GetDatabasePath(authModel);
+                var databasePath = GetDatabasePath(authModel);
 
-                response = await syncTriggers.SendLocalDBToFoundation(DatabasePath, PlatformEnum.Android);
+                response = await syncTriggers.SendLocalDBToFoundation(databasePath, PlatformEnum.Android);
 
             }
             catch (Exception exc)
