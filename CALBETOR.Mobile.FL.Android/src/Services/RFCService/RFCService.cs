@@ -55,19 +55,19 @@ namespace CALBETOR.Mobile.FL.Android.Services.RFCService
         {
             // On a thrown error the caller receives this empty list, not null, so "no change
             // requests" and "load failed" look the same.
-            var RFC = new List<Rfc>();
+            var rfcs = new List<Rfc>();
             // If InitializeAsync was never called, the null business field throws here and the
             // catch turns it into a logged error.
             try
             {
-                RFC = await _rfcBusiness.GetRFCsListAsync();
+                rfcs = await _rfcBusiness.GetRFCsListAsync();
             }
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.error_message_rfc), "RFCService.GetRFCAsync", ex);
             }
 
-            return RFC;
+            return rfcs;
         }
 
         public async Task<Rfc> GetRFCByIdAsync(string rfcId)
