@@ -12,10 +12,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Notes
     {
         Task<List<Note>> GetNotesAsync();
         Task<Note> GetNoteByIdAsync(string noteId);
-        /// <summary>
-        /// Despite the parameter name, this lookup is by job number.
-        /// </summary>
-        Task<List<Note>> GetNotesByJobNoAsync(string noteId);
+        Task<List<Note>> GetNotesByJobNoAsync(string jobNo);
         /// <summary>
         /// Saves a whole list in one call, with the recently-used switch applying to every note in
         /// it.
