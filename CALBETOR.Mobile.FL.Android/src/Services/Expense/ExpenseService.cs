@@ -54,8 +54,8 @@ namespace CALBETOR.Mobile.FL.Android.Services.Expense
                 // A second SettingsBusiness instance is created for the blob storage business
                 // instead of reusing settingsBusiness from above.
                 IAzureBlobStorageBusiness azureBlobBusiness = new AzureBlobStorageBusiness(dBOperations, await SettingsBusiness.Factory(dBOperations));
-                IApprovalsBusiness azureApprovalsBusiness = await ApprovalsBusiness.Factory(dBOperations);
-                _expenseBusiness = new ExpenseBusiness(iBOperations, settingsBusiness, timecardsBusiness, azureBlobBusiness, azureApprovalsBusiness);
+                IApprovalsBusiness approvalsBusiness = await ApprovalsBusiness.Factory(dBOperations);
+                _expenseBusiness = new ExpenseBusiness(iBOperations, settingsBusiness, timecardsBusiness, azureBlobBusiness, approvalsBusiness);
             }
         }
 
