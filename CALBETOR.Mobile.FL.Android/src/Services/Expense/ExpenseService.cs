@@ -47,15 +47,13 @@ namespace CALBETOR.Mobile.FL.Android.Services.Expense
             // clears it.
             if (_expenseBusiness == null)
             {
-                IDBOperations iBOperations = dBOperations;
-
                 ISettingsBusiness settingsBusiness = await SettingsBusiness.Factory(dBOperations);
                 ITimecardsBusiness timecardsBusiness = await TimecardsBusiness.Factory(dBOperations);
                 // A second SettingsBusiness instance is created for the blob storage business
                 // instead of reusing settingsBusiness from above.
                 IAzureBlobStorageBusiness azureBlobBusiness = new AzureBlobStorageBusiness(dBOperations, await SettingsBusiness.Factory(dBOperations));
                 IApprovalsBusiness approvalsBusiness = await ApprovalsBusiness.Factory(dBOperations);
-                _expenseBusiness = new ExpenseBusiness(iBOperations, settingsBusiness, timecardsBusiness, azureBlobBusiness, approvalsBusiness);
+                _expenseBusiness = new ExpenseBusiness(dBOperations, settingsBusiness, timecardsBusiness, azureBlobBusiness, approvalsBusiness);
             }
         }
 
