@@ -23,6 +23,6 @@ namespace CALBETOR.Mobile.FL.Android.Services.Materials
         /// Takes no list, unlike SubmitMaterialsAsync, which submits only the headers passed in.
         /// </summary>
         Task<bool> SubmitAllMaterialsAsync();
-        Task<bool> DeleteMaterialAsync(MaterialHeader materials);
+        Task<bool> DeleteMaterialAsync(MaterialHeader material);
     }
 }
