@@ -143,10 +143,10 @@ namespace CALBETOR.Mobile.FL.Android.Services.Maintenance
 
         public async Task<UnitType> GetUnitTypeByNoAsync(string unitTypeNo)
         {
-            var unitType = await GetUnitTypesAsync();
+            var unitTypes = await GetUnitTypesAsync();
             // Unit types are matched on their Value property. The same rules apply as the other
             // ByNo lookups, with null when nothing matches.
-            return unitType.FirstOrDefault(x => x.Value.Equals(unitTypeNo, StringComparison.OrdinalIgnoreCase));
+            return unitTypes.FirstOrDefault(x => x.Value.Equals(unitTypeNo, StringComparison.OrdinalIgnoreCase));
         }
 
         public async Task<List<Employees>> GetEmployeesAsync()
@@ -399,18 +399,18 @@ namespace CALBETOR.Mobile.FL.Android.Services.Maintenance
 
         public async Task<List<UnitType>> GetUnitTypesAsync()
         {
-            var unitType = new List<UnitType>();
+            var unitTypes = new List<UnitType>();
             try
             {
                 // The business call here is synchronous. The method is async only so it can await
                 // the error logger and match the shape of the other getters.
-                unitType = _maintenanceBusiness.GetUnitTypes();
+                unitTypes = _maintenanceBusiness.GetUnitTypes();
             }
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(Application.Context.GetString(Resource.String.LOG_Maintenance_ErrorUnitTypes), "MaintenanceService.GetUnitTypesAsync", ex);
             }
-            return unitType;
+            return unitTypes;
         }
     }
 }
