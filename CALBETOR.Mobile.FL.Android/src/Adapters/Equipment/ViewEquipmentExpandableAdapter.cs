@@ -217,9 +217,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Equipment
                 viewHolder = convertView.Tag as ViewEquipmentListGroupViewHolder;
             }
 
-            var ticketHeader = _sortedEquipment[groupPosition].Key;
-
-            viewHolder.TitleTextView.Text = ticketHeader;
+            viewHolder.TitleTextView.Text = _sortedEquipment[groupPosition].Key;
             // Detach the old listener before setting Checked, for the same reason as the child
             // rows: a recycled header would otherwise rewrite the selection of the group it showed
             // before.
