@@ -63,9 +63,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard.Signatures
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
-            int type = holder.ItemViewType;
-
-            switch (type)
+            switch (holder.ItemViewType)
             {
 
                 case VIEW_TYPE_EMPTY:
