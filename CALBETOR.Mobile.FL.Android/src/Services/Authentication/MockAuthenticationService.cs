@@ -11,21 +11,17 @@ namespace CALBETOR.Mobile.FL.Android.Services.Authentication
     {
         public async Task<AuthenticationResponseViewModel> AuthenticateUserAsync(string username, string password)
         {
-            var response = await Task.FromResult(new AuthenticationResponseViewModel
+            return await Task.FromResult(new AuthenticationResponseViewModel
             {
                 IsAuthenticated = true
             });
-
-            return response;
         }
 
         public async Task<bool> ReauthenticateUserAsync()
         {
             // Reauthentication always succeeds, so flows that rely on a real refresh are never
             // exercised with this service.
-            var response = await Task.FromResult(true);
-
-            return response;
+            return await Task.FromResult(true);
         }
     }
 }
