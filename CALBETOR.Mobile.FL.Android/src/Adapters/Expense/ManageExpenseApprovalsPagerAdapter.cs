@@ -36,7 +36,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
         public override int GetItemPosition(Java.Lang.Object @object)
         {
             //prevent reusing of views
-            return -2;
+            return PositionNone;
         }
 
         /// <summary>
