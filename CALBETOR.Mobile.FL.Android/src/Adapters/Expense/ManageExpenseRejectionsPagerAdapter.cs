@@ -33,7 +33,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
         public override int GetItemPosition(Java.Lang.Object @object)
         {
             //prevent reusing of views
-            return -2;
+            return PositionNone;
         }
 
         public override Fragment GetItem(int position)
