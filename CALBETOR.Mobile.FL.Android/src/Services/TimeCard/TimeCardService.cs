@@ -283,7 +283,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.TimeCard
                     {
                         ClockInLatitude = result != null ? result.Latitude.ToString() : null,
                         ClockInLongitude = result != null ? result.Longitude.ToString() : null,
-                        ClockInFlag = result != null ? 0 : 1
+                        ClockInFlag = result != null ? (int)TimecardLocationFlag.HighAccuracy : (int)TimecardLocationFlag.Unavailable
                     };
 
                     timeclock.TimecardLocation = location;
@@ -309,18 +309,18 @@ namespace CALBETOR.Mobile.FL.Android.Services.TimeCard
 
                 foreach (var timeclock in timeCards)
                 {
-                    // A card with no clock-in location is marked with ClockInFlag 1, the same
-                    // value used when no clock-in fix was captured.
+                    // A card with no clock-in location is marked with ClockInFlag Unavailable, the
+                    // same value used when no clock-in fix was captured.
                     if (timeclock.TimecardLocation == null)
                     {
-                        timeclock.TimecardLocation = new TimecardLocation() { ClockInFlag = 1 };
+                        timeclock.TimecardLocation = new TimecardLocation() { ClockInFlag = (int)TimecardLocationFlag.Unavailable };
                     }
 
                     timeclock.TimecardLocation.ClockOutLatitude = result != null ? result.Latitude.ToString() : null;
                     timeclock.TimecardLocation.ClockOutLongitude = result != null ? result.Longitude.ToString() : null;
-                    // Same flag rule as clock-in: 0 when coordinates were captured, 1 when they
-                    // were not.
-                    timeclock.TimecardLocation.ClockOutFlag = result != null ? 0 : 1;
+                    // Same flag rule as clock-in: HighAccuracy when coordinates were captured,
+                    // Unavailable when they were not.
+                    timeclock.TimecardLocation.ClockOutFlag = result != null ? (int)TimecardLocationFlag.HighAccuracy : (int)TimecardLocationFlag.Unavailable;
                 }
             }
         }
