@@ -8,6 +8,7 @@ using CALBETOR.Mobile.FL.Android.Shared.Models.Expenses;
 using CALBETOR.Mobile.FL.Android.Utils;
 using CALBETOR.Mobile.FL.Android.ViewHolders.Expense;
 using CALBETOR.Mobile.FL.Android.ViewHolders.TimeCard;
+using CALBETOR.Mobile.FL.Android.ViewModels.TimeCard;
 using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 using JavaObject = Java.Lang.Object;
 
@@ -169,18 +170,18 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Expense
 		/// </summary>
 		private int GetStatusOrder(byte status)
 		{
-			var order = 0;
+			var order = (int)ApprovalTimeCardViewModel.StatusOrder.None;
 
 			switch (status)
 			{
 				case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.Unreviewed:
-					order = 1;
+					order = (int)ApprovalTimeCardViewModel.StatusOrder.Pending;
 					break;
 				case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingRejected:
-					order = 2;
+					order = (int)ApprovalTimeCardViewModel.StatusOrder.Rejected;
 					break;
 				case (byte)CALBETOR.Mobile.FL.CrossPlatform.Library.Business.FLBusinessHelper.StatusOfApprovalRecord.PendingApproval:
-					order = 3;
+					order = (int)ApprovalTimeCardViewModel.StatusOrder.Approved;
 					break;
 				default:
 					break;
