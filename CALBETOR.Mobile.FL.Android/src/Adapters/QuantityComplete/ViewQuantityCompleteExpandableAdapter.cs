@@ -62,9 +62,8 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.QuantityComplete
         }
 
         /// <summary>
-        /// Rebuilds the groups from _quantityComplete. Every element must be a
-        /// Domain.Library.CloudStorage.QuantityComplete with a QuantityDate, or the cast or .Value
-        /// throws.
+        /// Rebuilds the groups from _quantityComplete. Every element must have a QuantityDate, or
+        /// .Value throws.
         /// </summary>
         private void PerformSort()
         {
