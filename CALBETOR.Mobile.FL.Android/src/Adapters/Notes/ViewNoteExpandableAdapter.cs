@@ -46,7 +46,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Notes
         /// <summary>
         /// GroupBy keeps source order inside each group, so the first OrderBy sets the child order
         /// and the last one sets the group order. For example, by Date, notes for one day are
-        /// listed by job description. By CustomerFacility, a job's notes are listed by NoteDate.
+        /// listed by job description. By Job, a job's notes are listed by NoteDate.
         /// Any other SortBy value leaves the previous grouping in place.
         /// </summary>
         private void PerformSort()
