@@ -14,7 +14,7 @@ using CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage;
 namespace CALBETOR.Mobile.FL.Android.Adapters.RFC
 {
     /// <summary>
-    /// Expandable list of requests, grouped by job when SortBy is Newest and by date otherwise;
+    /// Expandable list of requests, grouped by job when SortBy is Job and by date otherwise;
     /// _sortedRFC is empty, so GroupCount is zero, until NotifyDataSetChanged is first called.
     /// </summary>
     public class ViewRFCExpandableAdapter : BaseExpandableListAdapter, ExpandableListView.IOnChildClickListener
