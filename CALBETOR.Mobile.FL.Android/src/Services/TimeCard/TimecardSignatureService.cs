@@ -50,8 +50,8 @@ namespace CALBETOR.Mobile.FL.Android.Services.TimeCard
 
         public async Task<SignatureMethod> GetSignatureMedthodAsync()
         {
-            // Any failure, including use before initialization, is logged and reported as None
-            // rather than thrown.
+            // Any failure, including use before initialization, is logged and reported as
+            // NoEmployeesFound rather than thrown.
             var signatureMethod = SignatureMethod.NoEmployeesFound;
             try
             {
