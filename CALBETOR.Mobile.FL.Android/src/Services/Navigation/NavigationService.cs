@@ -99,8 +99,8 @@ namespace CALBETOR.Mobile.FL.Android.Services.Navigation
 						timeCardMenu.MenuItems.Add(new MenuItemViewModel(Resource.Id.gridTimeCard, Resource.String.mf_geolocation_button_text));
 					}
 
-					// The signature entry needs both a company method other than 0 and a user
-					// signature method other than None.
+					// The signature entry needs both a company method other than Disabled and a user
+					// signature method other than NoEmployeesFound.
 					if (companySettings.TimecardSignatureMethod != (byte)TimecardSignatureMethod.Disabled && signatureMethod != CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.Cas.SignatureMethod.NoEmployeesFound)
 					{
 						timeCardMenu.MenuItems.Add(new MenuItemViewModel(Resource.Id.signaturesEmployeeQueue, Resource.String.mf_timecard_signature_button_text));
