@@ -251,8 +251,9 @@ namespace CALBETOR.Mobile.FL.Android.Services.Approvals
         }
 
         /// <summary>
-        /// True only when the business result status is Ok. A non-Ok result is logged as a warning
-        /// with the result, while an exception is logged as an error with the submitted approvals.
+        /// True only when the business result status is Success. Any other result is logged as a
+        /// warning with the result, while an exception is logged as an error with the submitted
+        /// approvals.
         /// </summary>
         public async Task<bool> SubmitApprovalsAsync(List<ApprovalGroupApprovalVote> approvals)
         {
