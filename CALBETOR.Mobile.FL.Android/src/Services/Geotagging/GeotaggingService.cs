@@ -63,8 +63,8 @@ namespace CALBETOR.Mobile.FL.Android.Services.Geotagging
         /// <returns>true or false</returns>
         public async Task<bool> UpdateJobLocation(JobLocation jobLocation)
         {
-            // Only SUCCESSFUL_ONLINE counts as success here; any other status, including an
-            // offline result, returns false and is logged as a warning.
+            // Only Success counts as success here; any other status returns false and is logged
+            // as a warning.
             var isSuccessful = false;
 
             try
