@@ -84,8 +84,8 @@ namespace CALBETOR.Mobile.FL.Android.Services.TimeCard
                     await AppendLocationForGeocodingTimecardsClockIn(timeCards);
 
                 var result = await _timecardsBusiness.SaveTimecards(timeCards, saveRecentlyUsedMaintenanceItems, isClockIn);
-                // Only SUCCESS counts here. Any other status, including
-                // NO_TABLE_OBJECTS_TO_PROCESS, is logged as a warning and returned as false.
+                // Only Success counts here. Any other status, including NoActionPerformed, is
+                // logged as a warning and returned as false.
                 if (result.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
                 {
                     isSuccessful = true;
