@@ -127,7 +127,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Weather
 
             try
             {
-                // Only TRANSACTION_SUCCESS counts as success. Any other status is logged as a
+                // Only Success counts as success. Any other status is logged as a
                 // warning with the full validation result attached.
                 var validation = await _weatherBusiness.SaveWeather(weather, saveRecentlyUsedMaintenanceItems);
                 if (validation.ResultStatus == CALBETOR.Mobile.Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
