@@ -119,7 +119,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Notes
 			try
 			{
 				var response = await _notesBusiness.SaveNotes(notes, saveRecentlyUsedMaintenanceItems);
-				// Only a Passed status counts as success; any other status is logged as a warning
+				// Only a Success status counts as success; any other status is logged as a warning
 				// together with the response and reported as false.
 				if (response.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
 				{
