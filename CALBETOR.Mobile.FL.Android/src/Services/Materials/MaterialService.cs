@@ -71,7 +71,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Materials
 			try
 			{
 				var response = await _materialBusiness.SaveMaterialAsync(material, saveRecentlyUsedMaintenanceItems);
-				// Any status other than Passed is a soft failure, logged with the response so the
+				// Any status other than Success is a soft failure, logged with the response so the
 				// reason can be traced.
 				if (response.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
 				{
