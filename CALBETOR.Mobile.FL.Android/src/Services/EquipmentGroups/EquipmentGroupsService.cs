@@ -137,9 +137,8 @@ namespace CALBETOR.Mobile.FL.Android.Services.EquipmentGroups
         }
 
         /// <summary>
-        /// Returns true only when the transaction reports COMMITTEDALLSUCCESSFUL. Any other status
-        /// is logged as a warning with the transaction, and an exception is logged as an error with
-        /// the group.
+        /// Returns true only when the transaction reports Success. Any other status is logged as a
+        /// warning with the transaction, and an exception is logged as an error with the group.
         /// </summary>
         public async Task<bool> CreateEquipmentGroupAsync(CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings.Group group)
         {
@@ -170,7 +169,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.EquipmentGroups
 
         /// <summary>
         /// The whole group is handed to the business layer, and success follows the same
-        /// committed-all rule as creation.
+        /// Success rule as creation.
         /// </summary>
         public async Task<bool> UpdateEquipmentGroupAsync(CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings.Group group)
         {
