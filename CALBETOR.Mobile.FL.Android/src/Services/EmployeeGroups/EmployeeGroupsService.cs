@@ -135,7 +135,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.EmployeeGroups
         }
 
         /// <summary>
-        /// True only on COMMITTEDALLSUCCESSFUL. Other statuses log a warning carrying the
+        /// True only on Success. Other statuses log a warning carrying the
         /// transaction, and exceptions log an error carrying the group.
         /// </summary>
         public async Task<bool> CreateEmployeeGroupAsync(CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings.Group group)
@@ -166,8 +166,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.EmployeeGroups
         }
 
         /// <summary>
-        /// Passes the full group to the business layer and uses the same committed-all success rule
-        /// as creation.
+        /// Passes the full group to the business layer and uses the same Success rule as creation.
         /// </summary>
         public async Task<bool> UpdateEmployeeGroupAsync(CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings.Group group)
         {
