@@ -234,7 +234,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Dashboard
         }
 
         /// <summary>
-        /// Returns true only when the whole transaction reports Successful. Anything else is logged
+        /// Returns true only when the whole transaction reports Success. Anything else is logged
         /// as a warning, and exceptions are logged as errors; both cases return false.
         /// </summary>
         public async Task<bool> SaveDashboardSettingsAsync(List<DashboardSetting> dashboardSettings)
