@@ -208,7 +208,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Expense
             try
             {
                 var result = await _expenseBusiness.SubmitExpenseTimecardsAsync(ids);
-                // PARTIAL_SUCCESSFUL also returns true, so some of the given ids may not have been
+                // PartialSuccess also returns true, so some of the given ids may not have been
                 // submitted even when this reports success.
                 if (result.ResultStatus == TransactionResultStatus.Success || result.ResultStatus == TransactionResultStatus.PartialSuccess)
                     isSuccessful = true;
@@ -271,8 +271,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.Expense
                 {
                     var noLocalImageList = imageList.Where(i => i.FileStream != null).ToList();
                     var result = await _expenseBusiness.SaveExpenseImagesToAzure(noLocalImageList);
-                    // Any status other than SUCCESSFUL_ONLINE leaves the result false without a
-                    // log entry.
+                    // Any status other than Success leaves the result false without a log entry.
                     if (result.ResultStatus == TransactionResultStatus.Success)
                     {
                         isSuccess = true;
