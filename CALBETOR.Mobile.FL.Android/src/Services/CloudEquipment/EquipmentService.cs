@@ -114,7 +114,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.CloudEquipment
 
             try
             {
-                // Only a Clean result counts as success; any other status is logged as a warning
+                // Only a Success result counts as success; any other status is logged as a warning
                 // together with the whole transaction result.
                 var multiTransactionResult = await _equipmentBusiness.SaveEquipment(equipment, saveRecentlyUsedMaintenanceItems);
                 if (multiTransactionResult.ResultStatus == Common.Domain.Library.MultiTransactionDTO.TransactionResultStatus.Success)
