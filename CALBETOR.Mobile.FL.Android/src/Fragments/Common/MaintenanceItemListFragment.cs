@@ -143,9 +143,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Common
         {
             // An unknown or missing type name falls back to Default, which matches no case in
             // ReloadItemsAsync and leaves the list empty.
-            if (Enum.TryParse(Arguments.GetString(ArgumentKey.MaintenanceItemType.ToString()), out MaintenanceItemType itemTypeT))
+            if (Enum.TryParse(Arguments.GetString(ArgumentKey.MaintenanceItemType.ToString()), out MaintenanceItemType parsedItemType))
             {
-                _itemType = itemTypeT;
+                _itemType = parsedItemType;
             }
             else
             {
