@@ -37,7 +37,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Common
         {
             // RetainInstance keeps the loaded lists across a configuration change, which is why
             // OnViewCreated skips reloading when a saved state is present.
-            var maintenanceItemListDialogFragment = new MaintenanceItemListFragment { RetainInstance = true };
+            var fragment = new MaintenanceItemListFragment { RetainInstance = true };
 
             var bundle = new Bundle();
 
@@ -49,9 +49,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Common
             bundle.PutString(ArgumentKey.ItemNo.ToString(), itemNo);
             bundle.PutBoolean(ArgumentKey.IsClockIn.ToString(), isClockIn);
 
-            maintenanceItemListDialogFragment.Arguments = bundle;
+            fragment.Arguments = bundle;
 
-            return maintenanceItemListDialogFragment;
+            return fragment;
         }
 
         [ServiceDependency]
