@@ -47,15 +47,15 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         /// </summary>
         public static AddExpenseTrackingFragment NewInstance()
         {
-            AddExpenseTrackingFragment dialogFragment = new AddExpenseTrackingFragment
+            AddExpenseTrackingFragment fragment = new AddExpenseTrackingFragment
             {
                 RetainInstance = true
             };
 
             Bundle arguments = new Bundle();
-            dialogFragment.Arguments = arguments;
+            fragment.Arguments = arguments;
 
-            return dialogFragment;
+            return fragment;
         }
         #endregion
 
