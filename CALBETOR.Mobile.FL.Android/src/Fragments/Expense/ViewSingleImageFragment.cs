@@ -32,7 +32,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         #region Fields
 
         private WebView _webview;
-        private TextView _noteEditText;
+        private TextView _notesTextView;
         private TextView _fileNameTextView;
         private TextView _fileDateTextView;
         private TimecardImage _timecardImage;
@@ -97,7 +97,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                 {
                     _fileNameTextView.Text = _timecardImage.DisplayName;
                     _fileDateTextView.Text = _timecardImage.CreateDate.ToShortDateString();
-                    _noteEditText.Text = "Notes: " + _timecardImage.Description;
+                    _notesTextView.Text = "Notes: " + _timecardImage.Description;
 
                     // The overview mode and wide viewport settings fit the whole image to the
                     // view, and zoom stays available by pinch without the on-screen buttons.
@@ -130,7 +130,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         {
             _fileNameTextView = view.FindViewById<TextView>(Resource.Id.textViewImageFileName);
             _fileDateTextView = view.FindViewById<TextView>(Resource.Id.textViewImageFileDate);
-            _noteEditText = view.FindViewById<TextView>(Resource.Id.textViewImageAssociatedNotes);
+            _notesTextView = view.FindViewById<TextView>(Resource.Id.textViewImageAssociatedNotes);
             _webview = view.FindViewById<WebView>(Resource.Id.webview);
         }
     }
