@@ -183,7 +183,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             // Results from cancelled pickers are ignored, so a field keeps its previous text and
             // value when the user backs out of a list.
             if (resultCode != (int) Result.Ok) return;
-            int expCatTypeNo;
+            int expenseCategoryId;
             switch ((RequestCode) requestCode)
             {
                 case RequestCode.CostCodeField:
@@ -223,9 +223,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                     
                     // The category list returns its number as text; a value that does not parse as
                     // an int leaves the category and the form layout unchanged.
-                    if (int.TryParse(expCat.No, out expCatTypeNo))
+                    if (int.TryParse(expCat.No, out expenseCategoryId))
                     {
-                        SetExpenseCategory(expCatTypeNo);
+                        SetExpenseCategory(expenseCategoryId);
                         // Text and value are read back from the view model after
                         // SetExpenseCategory, so they reflect the category the view model accepted
                         // rather than the raw list item.
