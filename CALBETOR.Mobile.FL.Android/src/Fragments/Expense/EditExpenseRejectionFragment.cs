@@ -721,8 +721,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                 // empty list.
                 if (_viewModel.GetAttachmentCount != 0)
                 {
-                    var imageList = JsonConvert.SerializeObject(_viewModel.GetImageList);
-                    intent.PutExtra(ExpenseImagesActivity.IntentExtra.TimecardImageList.ToString(), imageList);
+                    var imageListJson = JsonConvert.SerializeObject(_viewModel.GetImageList);
+                    intent.PutExtra(ExpenseImagesActivity.IntentExtra.TimecardImageList.ToString(), imageListJson);
                 }
 
                 StartActivityForResult(intent, (int)RequestCode.Image);
