@@ -85,9 +85,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
                 if (!_beginOdometerFormField.IsInvalid() && !_endOdometerFormField.IsInvalid())
                 {
-                    // Despite its name, this passes only when the end reading is strictly greater
-                    // than the start; equal readings are refused.
-                    if (IsBeginGreaterThanEndOdometer())
+                    if (IsEndGreaterThanBeginOdometer())
                     {
                         clickPositive = true;
                     }
@@ -155,7 +153,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             }
         }
 
-        private bool IsBeginGreaterThanEndOdometer()
+        private bool IsEndGreaterThanBeginOdometer()
         {
             bool retVal = false;
 
