@@ -175,8 +175,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         public MileageDialogEventArgs(string beginOdometer = null, string endOdometer = null)
         {
             // Unparsable or null readings become 0.
-            BeginOdometer = Decimal.TryParse(beginOdometer, out var odometer) ? odometer : 0;
-            EndOdometer = Decimal.TryParse(endOdometer, out var odometer2) ? odometer2 : 0;
+            BeginOdometer = Decimal.TryParse(beginOdometer, out var beginValue) ? beginValue : 0;
+            EndOdometer = Decimal.TryParse(endOdometer, out var endValue) ? endValue : 0;
         }
 
         public decimal BeginOdometer { get; set; }
