@@ -196,8 +196,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                         // The index is looked up from the model after the await, not taken from
                         // the pager. It reflects where this item sits in the list once the call
                         // returns.
-                        var activeRejectionIndex = _viewModel.GetActiveApprovalIndex(approvalVoteExpenseModel);
-                        RemoveApprovalFromActiveList(activeRejectionIndex);
+                        var activeApprovalIndex = _viewModel.GetActiveApprovalIndex(approvalVoteExpenseModel);
+                        RemoveApprovalFromActiveList(activeApprovalIndex);
 
                         Toast.MakeText(Application.Context, Resource.String.set_as_unreviewed_success, ToastLength.Long).Show();
                     }
@@ -236,8 +236,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
                     if (rejectionResult)
                     {
-                        var activeRejectionIndex = _viewModel.GetActiveApprovalIndex(approvalVoteExpenseModel);
-                        RemoveApprovalFromActiveList(activeRejectionIndex);
+                        var activeApprovalIndex = _viewModel.GetActiveApprovalIndex(approvalVoteExpenseModel);
+                        RemoveApprovalFromActiveList(activeApprovalIndex);
 
                         Toast.MakeText(Application.Context, Resource.String.expense_rejection_queued_successful, ToastLength.Long).Show();
                     }
@@ -254,9 +254,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             }
         }
 
-        private void RemoveApprovalFromActiveList(int activeRejectionIndex)
+        private void RemoveApprovalFromActiveList(int activeApprovalIndex)
         {
-            _viewModel.RemoveApproval(activeRejectionIndex);
+            _viewModel.RemoveApproval(activeApprovalIndex);
             // The adapter is notified before SetCurrentItem so the pager knows the new count when
             // it moves to the new index.
             _adapter.NotifyDataSetChanged();
@@ -268,8 +268,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                 // item. Example: with 3 items, removing index 2 leaves a count of 2, index 2 is
                 // empty, so the pager shows index 1. Removing index 0 shows the former index 1,
                 // now at 0.
-                var newIndex = _viewModel.ExpenseApprovalList.ElementAtOrDefault(activeRejectionIndex) != null
-                    ? activeRejectionIndex
+                var newIndex = _viewModel.ExpenseApprovalList.ElementAtOrDefault(activeApprovalIndex) != null
+                    ? activeApprovalIndex
                     : _viewModel.ExpenseApprovalList.Count - 1;
                 _viewPager.SetCurrentItem(newIndex, true);
                 // Selection is raised directly so the handler also runs when the index does not
@@ -305,8 +305,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
                     if (approvalResult)
                     {
-                        var activeRejectionIndex = _viewModel.GetActiveApprovalIndex(approvalVoteExpenseModel);
-                        RemoveApprovalFromActiveList(activeRejectionIndex);
+                        var activeApprovalIndex = _viewModel.GetActiveApprovalIndex(approvalVoteExpenseModel);
+                        RemoveApprovalFromActiveList(activeApprovalIndex);
 
                         Toast.MakeText(Application.Context, Resource.String.expense_approval_queued_success, ToastLength.Long).Show();
                             
