@@ -91,7 +91,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             _addExpenseTrackingFragment.OnSaveClick += async (sender, args) =>
             {
                 await LoadAsync(async () =>
-                     await _viewExpenseTrackingFragment.ReloadLoadExpenses()
+                     await _viewExpenseTrackingFragment.ReloadExpenses()
                 );
 
             };

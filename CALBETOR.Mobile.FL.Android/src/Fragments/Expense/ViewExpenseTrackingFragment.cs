@@ -107,7 +107,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             if (savedInstanceState == null || !_isPageDataLoaded)
             {
                 _isPageDataLoaded = true;
-                await LoadAsync(async () => await ReloadLoadExpenses());
+                await LoadAsync(async () => await ReloadExpenses());
             }
         }
 
@@ -115,7 +115,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         /// The refresh must finish before notifying, otherwise the adapter redraws from the old
         /// lists.
         /// </summary>
-        public async Task ReloadLoadExpenses()
+        public async Task ReloadExpenses()
         {
             await _viewModel.RefreshExpenseViewModelData();
             _expandableListAdapter.NotifyDataSetChanged();
@@ -153,7 +153,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
         private async void ExpandableListViewRefresh(object sender, EventArgs e)
         {
-            await ReloadLoadExpenses();
+            await ReloadExpenses();
             // The refresh indicator stops only after the reload finishes, so it stays visible for
             // the whole load.
             _expandableListView.StopRefreshing();
