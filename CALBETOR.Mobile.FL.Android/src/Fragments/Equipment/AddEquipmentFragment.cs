@@ -454,9 +454,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Equipment
                     // Null-conditional access on a foreach source still throws when the group is
                     // null. That exception lands in the catch below and shows the save-failed
                     // toast.
-                    foreach (var i in _equipmentGroup?.GroupMembers.Where(x => x.IsSelected))
+                    foreach (var member in _equipmentGroup?.GroupMembers.Where(x => x.IsSelected))
                     {
-                        equipments.Add(CreateEquipmentFromFields(i.MemberNo, _equipmentGroup?.GroupID));
+                        equipments.Add(CreateEquipmentFromFields(member.MemberNo, _equipmentGroup?.GroupID));
                     }
                 }
                 else
