@@ -670,22 +670,22 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
         {
             List<ItemListViewModel> recentList = new List<ItemListViewModel>();
 
-            var employeeJson = new List<string>();
+            var selectedEmployeeNos = new List<string>();
 
             // A missing or malformed field value is ignored so the picker still opens, just with
             // no preselected employees.
             try
             {
-                employeeJson = JsonConvert.DeserializeObject<List<string>>(_employeeFormField?.Value);
+                selectedEmployeeNos = JsonConvert.DeserializeObject<List<string>>(_employeeFormField?.Value);
             }
             catch
             {
                 // ignored
             }
 
-            if (employeeJson != null && employeeJson.Any())
+            if (selectedEmployeeNos != null && selectedEmployeeNos.Any())
             {
-                recentList = employeeJson.ToItemList();
+                recentList = selectedEmployeeNos.ToItemList();
             }
 
             StartMultiItemListActivity((int)RequestCode.EmployeeField, MaintenanceItemType.Employee, recentList);
