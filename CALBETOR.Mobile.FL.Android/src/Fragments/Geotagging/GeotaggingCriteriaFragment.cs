@@ -668,7 +668,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
 
         private void EmployeeFormField_Click(object sender, EventArgs e)
         {
-            List<ItemListViewModel> recentList = new List<ItemListViewModel>();
+            List<ItemListViewModel> preselectedItems = new List<ItemListViewModel>();
 
             var selectedEmployeeNos = new List<string>();
 
@@ -685,10 +685,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
 
             if (selectedEmployeeNos != null && selectedEmployeeNos.Any())
             {
-                recentList = selectedEmployeeNos.ToItemList();
+                preselectedItems = selectedEmployeeNos.ToItemList();
             }
 
-            StartMultiItemListActivity((int)RequestCode.EmployeeField, MaintenanceItemType.Employee, recentList);
+            StartMultiItemListActivity((int)RequestCode.EmployeeField, MaintenanceItemType.Employee, preselectedItems);
         }
 
         private async void SetLocationButton_ClickAsync(object sender, EventArgs e)
