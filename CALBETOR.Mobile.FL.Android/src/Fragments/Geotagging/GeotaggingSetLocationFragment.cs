@@ -722,12 +722,12 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
 
         private void DropJobMarker(LatLng jobLatLng)
         {
-            var bitmapDecriptorFactory = VectorToBitmapUtil.BitmapDescriptorFromVector(global::Android.App.Application.Context, Resource.Drawable.ic_marker_map_pin_with_shadow);
+            var pinIcon = VectorToBitmapUtil.BitmapDescriptorFromVector(global::Android.App.Application.Context, Resource.Drawable.ic_marker_map_pin_with_shadow);
 
             // Any earlier marker is removed first so only one job pin is ever on the map.
             _jobMarker?.Remove();
 
-            var markerOptions = new MarkerOptions().SetPosition(jobLatLng).SetIcon(bitmapDecriptorFactory);
+            var markerOptions = new MarkerOptions().SetPosition(jobLatLng).SetIcon(pinIcon);
 
             _jobMarker = _map.AddMarker(markerOptions);
 
