@@ -692,9 +692,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             // After a save, cancelling the radius edit recenters on the saved job position.
             _mapCenter = _jobLocationLatLng;
 
-            var successful = await _geotaggingService.UpdateJobLocation(_jobLocation);
-
-            return successful;
+            return await _geotaggingService.UpdateJobLocation(_jobLocation);
         }
 
         /// <summary>
