@@ -727,13 +727,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
         /// <summary>
         /// Called when pin is clicked on the map
         /// </summary>
-        /// <param name="p0"></param>
+        /// <param name="clusterItem"></param>
         /// <returns></returns>
-        public bool OnClusterItemClick(Java.Lang.Object p0)
+        public bool OnClusterItemClick(Java.Lang.Object clusterItem)
         {
             // Tapping the already-selected pin deselects it. Tapping a different pin clears any
             // search-bar selection and the old pin first.
-            if ((ClusterItem)p0 == _previouslySelectedClusterItem)
+            if ((ClusterItem)clusterItem == _previouslySelectedClusterItem)
             {
                 ClearSelectedPinEmployee();
                 _previouslySelectedClusterItem = null;
@@ -742,7 +742,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             {
                 ClearSeachBarSelectedEmployee();
                 ResetPreviouslySelectedPin();
-                var clusterPin = (ClusterItem)p0;
+                var clusterPin = (ClusterItem)clusterItem;
                 ActivatePin(clusterPin);
             }
             // Returning true consumes the tap, so the map's default marker behaviour does not run.
