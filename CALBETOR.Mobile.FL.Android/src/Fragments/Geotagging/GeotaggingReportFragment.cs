@@ -381,8 +381,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
         {
             // This is the same bounds and 100 px padding used when the pins were first laid out,
             // so the view returns to its initial framing.
-            var cu = CameraUpdateFactory.NewLatLngBounds(_bounds, 100);
-            _map.AnimateCamera(cu);
+            _map.AnimateCamera(CameraUpdateFactory.NewLatLngBounds(_bounds, 100));
         }
 
         /// <summary>
@@ -650,8 +649,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             try
             {
                 _bounds = latLngBoundsBuilder.Build();
-                var cu = CameraUpdateFactory.NewLatLngBounds(_bounds, 100);
-                _map.MoveCamera(cu);
+                _map.MoveCamera(CameraUpdateFactory.NewLatLngBounds(_bounds, 100));
                 // Clock-in items are added before clock-out items. FirstOrDefault lookups on
                 // _fullClusterList are keyed by employee and timestamp, so this order only matters
                 // if a clock-in and a clock-out share both values.
