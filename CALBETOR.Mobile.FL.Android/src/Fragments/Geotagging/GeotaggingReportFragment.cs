@@ -691,7 +691,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
         {
             var bitmap = VectorToBitmapUtil.BitmapDescriptorFromVector(Context, Resource.Drawable.fsiandroidlib_geotagging_map_pin_job_location);
             var markerOptions = new MarkerOptions().SetPosition(_jobLocation).SetIcon(bitmap);
-            var marker = _map.AddMarker(markerOptions);
+            _map.AddMarker(markerOptions);
         }
 
         public override void OnSaveInstanceState(Bundle outState)
@@ -767,7 +767,6 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             // GetMarker can return null for an item drawn inside a cluster, so the icon is only
             // set when a marker exists.
             var marker = _customClusterRenderer.GetMarker(clusterPin);
-            var nextMarker = marker;
             _previouslySelectedClusterItem = clusterPin;
             if (clusterPin.IsClockIn)
             {
