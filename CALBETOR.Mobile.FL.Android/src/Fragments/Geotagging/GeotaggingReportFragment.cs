@@ -402,9 +402,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             intent.PutExtra(GeotaggingReportActivity.IntentExtra.SelectedJob.ToString(), JsonConvert.SerializeObject(_job));
             // The search-bar employee wins when both are set.
             intent.PutExtra(GeotaggingReportActivity.IntentExtra.SelectedEmployee.ToString(), JsonConvert.SerializeObject(_selectedBarEmployee ?? _selectedPinEmployee));
-            // Request code 0 equals RequestCode.SelectedTimecard, so OnActivityResult handles the
-            // result of this launch.
-            StartActivityForResult(intent, 0);
+            StartActivityForResult(intent, (int)RequestCode.SelectedTimecard);
             StartActivityWithAnimation(StartActivityAnimation.SlideInBottom);
         }
 
