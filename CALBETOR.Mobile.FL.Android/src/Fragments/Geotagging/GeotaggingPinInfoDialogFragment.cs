@@ -42,10 +42,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
         /// Filled from the arguments in OnCreateDialog, so each recreation of the dialog reads them
         /// again.
         /// </summary>
-        private GeolocationTimecard SelectedTimecard;
-        private Employees SelectedEmployee;
-        private bool IsClockIn;
-        private Jobs SelectedJob;
+        private GeolocationTimecard _selectedTimecard;
+        private Employees _selectedEmployee;
+        private bool _isClockIn;
+        private Jobs _selectedJob;
 
         public static GeotaggingPinInfoDialogFragment NewInstance(Employees selectedEmployee, GeolocationTimecard timecard, Jobs selectedJob, bool isClockIn)
         {
@@ -66,10 +66,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
         {
             // Each argument must be present: a missing string makes deserialisation fail or yields
             // null, and the lines below dereference these fields.
-            SelectedTimecard = JsonConvert.DeserializeObject<GeolocationTimecard>(Arguments.GetString(ArgumentKey.SelectedTimecard.ToString()));
-            SelectedEmployee = JsonConvert.DeserializeObject<Employees>(Arguments.GetString(ArgumentKey.SelectedEmployee.ToString()));
-            IsClockIn = Arguments.GetBoolean(ArgumentKey.IsClockIn.ToString());
-            SelectedJob = JsonConvert.DeserializeObject<Jobs>(Arguments.GetString(ArgumentKey.SelectedJob.ToString()));
+            _selectedTimecard = JsonConvert.DeserializeObject<GeolocationTimecard>(Arguments.GetString(ArgumentKey.SelectedTimecard.ToString()));
+            _selectedEmployee = JsonConvert.DeserializeObject<Employees>(Arguments.GetString(ArgumentKey.SelectedEmployee.ToString()));
+            _isClockIn = Arguments.GetBoolean(ArgumentKey.IsClockIn.ToString());
+            _selectedJob = JsonConvert.DeserializeObject<Jobs>(Arguments.GetString(ArgumentKey.SelectedJob.ToString()));
 
             // No parent is given because the view is handed to the AlertDialog builder below.
             var view = LayoutInflater.From(Context).Inflate(Resource.Layout.view_geolocation_pin_info, null);
@@ -81,51 +81,51 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             _distance = view.FindViewById<TextView>(Resource.Id.view_geolocation_pin_info_distance);
             _message = view.FindViewById<TextView>(Resource.Id.view_geolocation_pin_info_message);
 
-            _employeeDescription.Text = SelectedEmployee.employee_full_description;
+            _employeeDescription.Text = _selectedEmployee.employee_full_description;
             // The timecard's UserNo is formatted into the author string.
-            _author.Text = Context.Resources.GetString(Resource.String.view_geotagging_author, SelectedTimecard.UserNo);
+            _author.Text = Context.Resources.GetString(Resource.String.view_geotagging_author, _selectedTimecard.UserNo);
 
-            if (IsClockIn)
+            if (_isClockIn)
             {
                 _type.Text = GetString(Resource.String.geotagging_clockin);
 
                 // TimecardDate and StartTime are read with .Value, so a clock-in without either
                 // throws here.
-                _timestamp.Text = SelectedTimecard.TimecardDate.Value.ToShortDateString() + " - " + SelectedTimecard.StartTime.Value.ToShortTimeString();
+                _timestamp.Text = _selectedTimecard.TimecardDate.Value.ToShortDateString() + " - " + _selectedTimecard.StartTime.Value.ToShortTimeString();
 
                 // A flag outside these four cases leaves the distance and message views as the
                 // layout defines them.
-                switch (SelectedTimecard.ClockInFlag)
+                switch (_selectedTimecard.ClockInFlag)
                 {
                     case Domain.Library.CloudStorage.TimecardLocationFlag.NotTagged:
                         {
                             // Red marks a clock-in outside the job radius, black one inside; this
                             // colouring repeats in every case that keeps the distance visible.
-                            _distance.SetTextColor(SelectedTimecard.IsClockInOutsideRadius ? global::Android.Graphics.Color.Red : global::Android.Graphics.Color.Black);
+                            _distance.SetTextColor(_selectedTimecard.IsClockInOutsideRadius ? global::Android.Graphics.Color.Red : global::Android.Graphics.Color.Black);
                             _message.SetText(Resource.String.geotagging_result_missing);
                             break;
                         }
                     case Domain.Library.CloudStorage.TimecardLocationFlag.ManuallyRecorded:
                         {
-                            _distance.SetTextColor(SelectedTimecard.IsClockInOutsideRadius ? global::Android.Graphics.Color.Red : global::Android.Graphics.Color.Black);
+                            _distance.SetTextColor(_selectedTimecard.IsClockInOutsideRadius ? global::Android.Graphics.Color.Red : global::Android.Graphics.Color.Black);
                             _message.SetText(Resource.String.geotagging_result_manual);
                             break;
                         }
                     case Domain.Library.CloudStorage.TimecardLocationFlag.Calculated:
                         {
-                            _distance.SetTextColor(SelectedTimecard.IsClockInOutsideRadius ? global::Android.Graphics.Color.Red : global::Android.Graphics.Color.Black);
+                            _distance.SetTextColor(_selectedTimecard.IsClockInOutsideRadius ? global::Android.Graphics.Color.Red : global::Android.Graphics.Color.Black);
                             _message.SetText(Resource.String.geotagging_result_success);
                             // Only this case and NotCalculated set the distance text; the others
                             // keep the layout's default text.
-                            _distance.Text = Context.Resources.GetString(Resource.String.view_geotagging_clockin_distance, SelectedTimecard.ClockInDistanceFromJob?.ToString());
+                            _distance.Text = Context.Resources.GetString(Resource.String.view_geotagging_clockin_distance, _selectedTimecard.ClockInDistanceFromJob?.ToString());
                             break;
                         }
                     case Domain.Library.CloudStorage.TimecardLocationFlag.NotCalculated:
                         {
                             // With no status message to show, only the distance remains.
                             _message.Visibility = global::Android.Views.ViewStates.Gone;
-                            _distance.SetTextColor(SelectedTimecard.IsClockInOutsideRadius ? global::Android.Graphics.Color.Red : global::Android.Graphics.Color.Black);
-                            _distance.Text = Context.Resources.GetString(Resource.String.view_geotagging_clockin_distance, SelectedTimecard.ClockInDistanceFromJob?.ToString());
+                            _distance.SetTextColor(_selectedTimecard.IsClockInOutsideRadius ? global::Android.Graphics.Color.Red : global::Android.Graphics.Color.Black);
+                            _distance.Text = Context.Resources.GetString(Resource.String.view_geotagging_clockin_distance, _selectedTimecard.ClockInDistanceFromJob?.ToString());
                             break;
                         }
                 }
@@ -136,9 +136,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
 
                 // StopTime is read with .Value, so an open timecard with no clock-out time throws
                 // here.
-                _timestamp.Text = SelectedTimecard.TimecardDate.Value.ToShortDateString() + " - " + SelectedTimecard.StopTime.Value.ToShortTimeString();
+                _timestamp.Text = _selectedTimecard.TimecardDate.Value.ToShortDateString() + " - " + _selectedTimecard.StopTime.Value.ToShortTimeString();
 
-                switch (SelectedTimecard.ClockOutFlag)
+                switch (_selectedTimecard.ClockOutFlag)
                 {
                     case Domain.Library.CloudStorage.TimecardLocationFlag.NotTagged:
                         {
@@ -150,24 +150,24 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
                         }
                     case Domain.Library.CloudStorage.TimecardLocationFlag.ManuallyRecorded:
                         {
-                            _distance.SetTextColor(SelectedTimecard.IsClockOutOutsideRadius ? global::Android.Graphics.Color.Red : global::Android.Graphics.Color.Black);
+                            _distance.SetTextColor(_selectedTimecard.IsClockOutOutsideRadius ? global::Android.Graphics.Color.Red : global::Android.Graphics.Color.Black);
                             _message.SetText(Resource.String.geotagging_result_manual);
                             break;
                         }
                     case Domain.Library.CloudStorage.TimecardLocationFlag.Calculated:
                         {
-                            _distance.SetTextColor(SelectedTimecard.IsClockOutOutsideRadius ? global::Android.Graphics.Color.Red : global::Android.Graphics.Color.Black);
+                            _distance.SetTextColor(_selectedTimecard.IsClockOutOutsideRadius ? global::Android.Graphics.Color.Red : global::Android.Graphics.Color.Black);
                             _message.SetText(Resource.String.geotagging_result_success);
                             // The clock-out distance goes into the same format string as the
                             // clock-in distance.
-                            _distance.Text = Context.Resources.GetString(Resource.String.view_geotagging_clockin_distance, SelectedTimecard.ClockOutDistanceFromJob?.ToString());
+                            _distance.Text = Context.Resources.GetString(Resource.String.view_geotagging_clockin_distance, _selectedTimecard.ClockOutDistanceFromJob?.ToString());
                             break;
                         }
                     case Domain.Library.CloudStorage.TimecardLocationFlag.NotCalculated:
                         {
                             _message.Visibility = global::Android.Views.ViewStates.Gone;
-                            _distance.SetTextColor(SelectedTimecard.IsClockOutOutsideRadius ? global::Android.Graphics.Color.Red : global::Android.Graphics.Color.Black);
-                            _distance.Text = Context.Resources.GetString(Resource.String.view_geotagging_clockin_distance, SelectedTimecard.ClockOutDistanceFromJob?.ToString());
+                            _distance.SetTextColor(_selectedTimecard.IsClockOutOutsideRadius ? global::Android.Graphics.Color.Red : global::Android.Graphics.Color.Black);
+                            _distance.Text = Context.Resources.GetString(Resource.String.view_geotagging_clockin_distance, _selectedTimecard.ClockOutDistanceFromJob?.ToString());
                             break;
                         }
                 }
