@@ -175,13 +175,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
 
             // SetCancelable(false) means the dialog closes only through the OK button, whose
             // handler does nothing beyond closing it.
-            var dialog = new AlertDialog.Builder(Context)
+            return new AlertDialog.Builder(Context)
                                         .SetView(view)
                                         .SetPositiveButton(Resource.String.ok_action, (sender, args) => { })
                                         .SetCancelable(false)
                                         .Create();
-
-            return dialog;
         }
     }
 }
