@@ -54,8 +54,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Common
             }
 
             // The platform picker counts months from zero, so January 2024 is passed as month 0.
-            DatePickerDialog datePicker = new DatePickerDialog(Context, this, selectedDate.Year, selectedDate.Month - 1, selectedDate.Day);
-            return datePicker;
+            return new DatePickerDialog(Context, this, selectedDate.Year, selectedDate.Month - 1, selectedDate.Day);
         }
 
 
