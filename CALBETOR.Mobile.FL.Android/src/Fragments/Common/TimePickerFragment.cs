@@ -37,8 +37,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Common {
             // Follows the device's 12/24-hour setting so the dialog matches the rest of the
             // system.
             var is24Hours = DateFormat.Is24HourFormat(Context);
-            var dialog = new TimePickerDialog(Context, this, currentDateTime.Hour, currentDateTime.Minute, is24Hours);
-            return dialog;
+            return new TimePickerDialog(Context, this, currentDateTime.Hour, currentDateTime.Minute, is24Hours);
         }
 
         public void OnTimeSet(global::Android.Widget.TimePicker view, int hourOfDay, int minute) {
