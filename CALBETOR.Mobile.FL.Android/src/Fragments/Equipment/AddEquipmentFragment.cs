@@ -873,9 +873,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Equipment
         {
             await LoadAsync(async () =>
             {
-                var result = await _equipmentGroupsService.GetEquipmentGroupByIDAsync(e);
-
-                _equipmentGroup = result;
+                _equipmentGroup = await _equipmentGroupsService.GetEquipmentGroupByIDAsync(e);
 
                 _editGroupAccessoryLayout.Visibility = string.IsNullOrEmpty(e)
                     ? ViewStates.Gone
