@@ -580,8 +580,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
         {
             if (!string.IsNullOrEmpty(e))
             {
-                var amount = _viewModel.CalculateAmount(e);
-                _amountFormField.Text = amount;
+                _amountFormField.Text = _viewModel.CalculateAmount(e);
             }
             else
             {
