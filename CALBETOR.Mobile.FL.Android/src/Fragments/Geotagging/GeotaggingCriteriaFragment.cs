@@ -529,7 +529,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
 
         private GeolocationFilter CreateReportFilters()
         {
-            var filters = new GeolocationFilter
+            return new GeolocationFilter
             {
                 JobNo = _jobFormField.Value,
                 EmployeeNos = SelectedEmployeeNoList.ToArray(),
@@ -538,8 +538,6 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
                 ShowPinsInsideJobArea = _showJobsInAreaSwitch.Checked,
                 ShowPinsWithNoLocation = _showJobsWithNoLocationSwitch.Checked
             };
-
-            return filters;
         }
 
         /// <summary>
