@@ -168,10 +168,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             // created.
             _filteredTimecardList.Clear();
 
-            List<GeolocationTimecard> filteredList =
-                _reportData.Where(x => x.EmployeeNo == _selectedEmployee.employee_no).ToList();
-
-            _filteredTimecardList.AddRange(filteredList);
+            _filteredTimecardList.AddRange(_reportData.Where(x => x.EmployeeNo == _selectedEmployee.employee_no).ToList());
             _timecardAdapter.NotifyDataSetChanged();
         }
     }
