@@ -227,12 +227,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.AbstractFragments
 
         protected void StartMultiItemListActivity(int requestCode, MaintenanceItemType type, List<ItemListViewModel> itemList)
         {
-            var maintenanceItemType = type;
             var intent = new Intent(this.Context, typeof(MultiSelectActivity));
             // The item list is passed as a JSON string extra, so every item must be serializable
             // by Newtonsoft.Json.
             intent.PutExtra(MultiSelectActivity.IntentExtra.SelectedItems.ToString(), JsonConvert.SerializeObject(itemList));
-            intent.PutExtra(MultiSelectActivity.IntentExtra.MaintenanceItemType.ToString(), (int)maintenanceItemType);
+            intent.PutExtra(MultiSelectActivity.IntentExtra.MaintenanceItemType.ToString(), (int)type);
 
             this.StartActivityForResult(intent, requestCode);
             this.StartActivityWithAnimation(StartActivityAnimation.SlideInBottom);
