@@ -353,9 +353,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
         private void BuildAttachmentCountText()
         {
-            int count = _expenseViewModel.TimecardImageCount;
-            string attachmentCountText = $"{count} Attachment(s)";
-            _attachmentCountTextView.Text = attachmentCountText;
+            _attachmentCountTextView.Text = $"{_expenseViewModel.TimecardImageCount} Attachment(s)";
         }
 
         private void EmployeeFormField_Click(object sender, EventArgs e)
