@@ -1077,8 +1077,6 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
                 LoopFields((ViewGroup)View, (formField) =>
                 {
-                    string tag = formField.FieldTag.ToString();
-
                     // Only visible, non-empty fields are stored. Miles, fixed-rate quantity and
                     // amount are excluded because they change with every entry.
                     if (formField.IsVisible && !string.IsNullOrEmpty(formField.Value) && formField.FieldTag != mileageTag && formField.FieldTag != fixedRateTag && formField.FieldTag != amountTag)
