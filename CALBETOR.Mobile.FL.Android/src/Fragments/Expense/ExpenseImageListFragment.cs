@@ -128,8 +128,6 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
                     });
                 }
 
-                // This runs before the awaited load finishes; the adapter is not notified again
-                // once the list is set.
                 _adapter.NotifyDataSetChanged();
             }
         }
