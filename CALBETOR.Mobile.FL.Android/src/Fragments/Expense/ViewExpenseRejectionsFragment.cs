@@ -171,7 +171,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
             sortTypeSpinnerArrayAdapter.SetDropDownViewResource(global::Android.Resource.Layout.SimpleSpinnerDropDownItem);
 
             // The listener is attached before the adapter is set, so the spinner's initial
-            // selection of position 0 also applies PayPeriodAscending.
+            // selection of position 0 also applies SortBy.Date.
             _sortTypeSpinner.ItemSelected += SortTypeSpinner_ItemSelected;
             _sortTypeSpinner.Adapter = sortTypeSpinnerArrayAdapter;
 
