@@ -300,8 +300,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Equipment
        
         private void ExpandableListView_SortTypeSpinner_ItemSelected(object sender, ItemSelectedEventArgs e)
         {
-            // Positions follow the order of the equipment_sort_types array: 0 is number, 1 is
-            // description, 2 is make. Any other position leaves the sort unchanged but still
+            // Positions follow the order of the equipment_sort_types array: 0 is equipment, 1 is
+            // date, 2 is job. Any other position leaves the sort unchanged but still
             // redraws the list.
             switch (e.Position)
             {
