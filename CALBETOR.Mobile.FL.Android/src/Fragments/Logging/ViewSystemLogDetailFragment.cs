@@ -87,7 +87,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Logging
 
         private Dictionary<string, string> CreateInfoDictionary()
         {
-            var logData = new Dictionary<string, string>();
+            var sections = new Dictionary<string, string>();
 
             // This text and the serialized items must be valid JSON; JToken.Parse throws on
             // anything else. They are re-indented for reading.
@@ -95,25 +95,25 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Logging
             {
                 // The resource strings are used as dictionary keys, so two sections whose strings
                 // are the same would make Add throw.
-                logData.Add(GetString(Resource.String.click_details), JToken.Parse(_logData.AdditionalInfo).ToString(Formatting.Indented));
+                sections.Add(GetString(Resource.String.click_details), JToken.Parse(_logData.AdditionalInfo).ToString(Formatting.Indented));
             }
 
             if (!string.IsNullOrWhiteSpace(_logData.MethodInfo))
             {
-                logData.Add(GetString(Resource.String.click_subject), _logData.MethodInfo);
+                sections.Add(GetString(Resource.String.click_subject), _logData.MethodInfo);
             }
 
             if (!string.IsNullOrWhiteSpace(_logData.Exception))
             {
-                logData.Add(GetString(Resource.String.click_message), _logData.Exception);
+                sections.Add(GetString(Resource.String.click_message), _logData.Exception);
             }
 
             if (!string.IsNullOrWhiteSpace(_logData.AdditionalItemsSerialized))
             {
-                logData.Add(GetString(Resource.String.click_data), JToken.Parse(_logData.AdditionalItemsSerialized).ToString(Formatting.Indented));
+                sections.Add(GetString(Resource.String.click_data), JToken.Parse(_logData.AdditionalItemsSerialized).ToString(Formatting.Indented));
             }
 
-            return logData;
+            return sections;
         }
 
         private enum ArgumentKey
