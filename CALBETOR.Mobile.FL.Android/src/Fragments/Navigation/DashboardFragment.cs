@@ -167,10 +167,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Navigation
         /// </summary>
         public void OnMoved(RecyclerView.ViewHolder viewHolder, int sourcePosition, int targetPosition)
         {
-            var swapSetting = _dashboardSettings[sourcePosition];
+            var movedSetting = _dashboardSettings[sourcePosition];
 
             _dashboardSettings.RemoveAt(sourcePosition);
-            _dashboardSettings.Insert(targetPosition, swapSetting);
+            _dashboardSettings.Insert(targetPosition, movedSetting);
 
             _adapter.NotifyItemMoved(sourcePosition, targetPosition);
         }
