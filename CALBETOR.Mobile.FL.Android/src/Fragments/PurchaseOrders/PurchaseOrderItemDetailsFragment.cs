@@ -94,7 +94,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
         {
             // Unlike the indexing below, this read has a null check, but both still need e to be
             // inside SelectedPOItems.
-            var currentSelectedUnitOfMeasureNo = _viewModel.SelectedPOItems[e]?.No;
+            var itemNo = _viewModel.SelectedPOItems[e]?.No;
             // The callback captures index e and is kept until the picker returns; a later tap
             // replaces it, so only the last requested row is updated.
             _onUnitOfMeasureSelected = (unitOfMeasure) =>
@@ -106,7 +106,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
             };
 
             StartItemListActivity((int)RequestCode.UomField, MaintenanceItemType.ItemUnitOfMeasure, 
-                                  itemNo: currentSelectedUnitOfMeasureNo);
+                                  itemNo: itemNo);
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
