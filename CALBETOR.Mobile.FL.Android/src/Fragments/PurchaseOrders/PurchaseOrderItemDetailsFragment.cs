@@ -190,7 +190,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
             }
         }
 
-        private void GenericItemButtonClick(object sender1, EventArgs e)
+        private void GenericItemButtonClick(object sender, EventArgs e)
         {
             // The dialog limits input to the character count from the integer resource.
             var inputAlertDialog = GenericInputAlertDialog.NewInstance(Resources.GetString(Resource.String.warningAddPurchaseOrderItemsGenericItem), Resources.GetString(Resource.String.alertDialogCancel), Resources.GetString(Resource.String.alertDialogEnter), Resources.GetInteger(Resource.Integer.addPurchaseOrderItemsGenericItemMaxCharLimit));
