@@ -131,11 +131,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
                 // model has it.
                 if (!string.IsNullOrEmpty(Arguments.GetString(PurchaseOrderItemDetailsActivity.IntentExtra.SelectedItems.ToString())))
                 {
-                    var tempItems = JsonConvert.DeserializeObject<List<PurchaseOrderItemListModel>>(Arguments.GetString(PurchaseOrderItemDetailsActivity.IntentExtra.SelectedItems.ToString()));
+                    var selectedItems = JsonConvert.DeserializeObject<List<PurchaseOrderItemListModel>>(Arguments.GetString(PurchaseOrderItemDetailsActivity.IntentExtra.SelectedItems.ToString()));
 
                     await LoadAsync(async () =>
                     {
-                        await _viewModel.InitializeDataAsync(tempItems);
+                        await _viewModel.InitializeDataAsync(selectedItems);
                     });
                 }
 
