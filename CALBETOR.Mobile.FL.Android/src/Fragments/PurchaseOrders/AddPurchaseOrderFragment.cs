@@ -369,7 +369,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
             {
                 valid = false;
             }
-            else if (!DateTime.TryParse(_dateFormField?.Value, out DateTime test))
+            else if (!DateTime.TryParse(_dateFormField?.Value, out _))
             {
                 valid = false;
             }
