@@ -382,7 +382,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
             var jobNo = string.IsNullOrWhiteSpace(_jobFormField?.Value) ? null : _jobFormField?.Value;
             var jobDesc = _jobFormField.Text;
             var purchaseOrderNumber = _purchaseOrderNumber?.FinalNextPurchaseOrderNumber;
-            var purchaseOrderValue = _poNumberEditText.Value;
+            var purchaseOrderNumberChanged = _poNumberEditText.Value;
             // A blank or null item Value yields a null list, which is what a basic order passes
             // on.
             var purchaseOrderItems = JsonConvert.DeserializeObject<List<PurchaseOrderItem>>(_itemFormField?.Value);
@@ -405,7 +405,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
                 date,
                 _vendorFormField?.Value,
                 purchaseOrderNumber,
-                purchaseOrderValue,
+                purchaseOrderNumberChanged,
                 purchaseOrderItems,
                 quantity,
                 description,
