@@ -386,11 +386,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
             // A blank or null item Value yields a null list, which is what a basic order passes
             // on.
             var purchaseOrderItems = JsonConvert.DeserializeObject<List<PurchaseOrderItem>>(_itemFormField?.Value);
-            decimal quantity;
-            _ = decimal.TryParse(_amountFormField?.Text, out decimal tryResult);
-            // decimal.TryParse leaves tryResult at zero on failure, so a blank or unparseable
+            decimal amount;
+            _ = decimal.TryParse(_amountFormField?.Text, out decimal parsedAmount);
+            // decimal.TryParse leaves parsedAmount at zero on failure, so a blank or unparseable
             // amount is saved as zero rather than stopping the save.
-            quantity = tryResult == default ? decimal.Zero : tryResult;
+            amount = parsedAmount == default ? decimal.Zero : parsedAmount;
             var description = string.IsNullOrWhiteSpace(_descriptionFormField?.Text) ? null : _descriptionFormField?.Text;
             // "D" is written whenever the switch is checked or the view model reports
             // detailed-only, so a hidden switch still yields a detailed order in that mode;
@@ -407,7 +407,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
                 purchaseOrderNumber,
                 purchaseOrderNumberChanged,
                 purchaseOrderItems,
-                quantity,
+                amount,
                 description,
                 format,
                 _editPOHeader?.ID);
