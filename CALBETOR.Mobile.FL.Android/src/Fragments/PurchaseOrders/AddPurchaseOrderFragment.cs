@@ -625,11 +625,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
 
                     // Picker items are copied to stored order items and marked selected so they
                     // show as chosen when the picker is reopened.
-                    var tempCloudStorageItem = new List<PurchaseOrderItem>();
+                    var selectedOrderItems = new List<PurchaseOrderItem>();
 
                     foreach (var item in purchaseOrderItems)
                     {
-                        tempCloudStorageItem.Add(new PurchaseOrderItem
+                        selectedOrderItems.Add(new PurchaseOrderItem
                         {
                             ID = item.Id,
                             item_full_description = item.FullDescription,
@@ -643,15 +643,15 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
                         });
                     }
 
-                    _itemFormField.Value = JsonConvert.SerializeObject(tempCloudStorageItem);
+                    _itemFormField.Value = JsonConvert.SerializeObject(selectedOrderItems);
 
-                    SetItemFormFieldText(tempCloudStorageItem);
+                    SetItemFormFieldText(selectedOrderItems);
 
                     if (_viewModel.IsPOAmountEnabled)
                     {
                         // The subtotal is formatted to two decimals, for example 3 items at 1.5
                         // give "4.50"; it only fills the field when the amount setting is on.
-                        _amountFormField.Text = $"{_viewModel.GetSubTotalAmount(tempCloudStorageItem):0.00}";
+                        _amountFormField.Text = $"{_viewModel.GetSubTotalAmount(selectedOrderItems):0.00}";
                     }
 
                     break;
