@@ -685,13 +685,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
         private void OptionsTextView_Click(object sender, EventArgs e)
         {
             // create the view hang the popup menu off of
-            View v = sender as View;
-            PopupMenu popupMenu = new PopupMenu(Activity, v);
+            View anchorView = sender as View;
+            PopupMenu popupMenu = new PopupMenu(Activity, anchorView);
 
             // inflate an XML resource to the popup menu
-            MenuInflater inflate = popupMenu.MenuInflater;
+            MenuInflater menuInflater = popupMenu.MenuInflater;
             // add the XML
-            inflate.Inflate(Resource.Menu.menu_defaults, popupMenu.Menu);
+            menuInflater.Inflate(Resource.Menu.menu_defaults, popupMenu.Menu);
 
             popupMenu.MenuItemClick += OptionsPopupMenu_MenuItemClickAsync;
 
