@@ -748,12 +748,12 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
         {
             List<PurchaseOrderItemListModel> poItems = new List<PurchaseOrderItemListModel>();
 
-            var temp = JsonConvert.DeserializeObject<List<PurchaseOrderItem>>(_itemFormField.Value);
+            var savedItems = JsonConvert.DeserializeObject<List<PurchaseOrderItem>>(_itemFormField.Value);
 
             // A null or empty item list sends an empty selection to the picker instead of null.
-            if (temp != null && temp.Any())
+            if (savedItems != null && savedItems.Any())
             {
-                poItems = temp.ToItemList();
+                poItems = savedItems.ToItemList();
             }
 
             var intent = new Intent(Context, typeof(PurchaseOrderItemSelectionActivity));
