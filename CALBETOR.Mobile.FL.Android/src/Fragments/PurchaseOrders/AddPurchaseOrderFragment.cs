@@ -997,7 +997,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
         private async Task SaveUserDefaultsAsync()
         {
             var newUserDefaults = new List<UserDefault>();
-            var ItemFieldTag = Resources.GetString(Resource.String.pref_po_items);
+            var itemFieldTag = Resources.GetString(Resource.String.pref_po_items);
 
             await LoadAsync(async () =>
             {
@@ -1010,7 +1010,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
                     // this into a UserDefaults view model or extension function
 
                     // Purchase Order Items
-                    if (formField.FieldTag == ItemFieldTag)
+                    if (formField.FieldTag == itemFieldTag)
                     {
                         tempValue = await CreatePOItemsUserDefaultValue(formField.Value);
                     }
