@@ -1050,9 +1050,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
         {
             // A blank Value gives a null list, which is passed on to the service unchanged.
             var itemList = JsonConvert.DeserializeObject<List<PurchaseOrderItem>>(value);
-            var serializedString = await _userDefaultsService.ConvertPOItemsToUserDefaultSerializedString(itemList, _jobFormField.Value);
-
-            return serializedString;
+            return await _userDefaultsService.ConvertPOItemsToUserDefaultSerializedString(itemList, _jobFormField.Value);
         }
         #endregion
     }
