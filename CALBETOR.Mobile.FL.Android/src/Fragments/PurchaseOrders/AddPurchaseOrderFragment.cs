@@ -598,8 +598,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
                 return;
             }
 
-            // Request codes are enum positions: JobField is 0 and VendorField is 2, matching the
-            // literals passed to StartItemListActivity.
+            // Request codes are the RequestCode values the pickers were started with.
             switch ((RequestCode)requestCode)
             {
                 case RequestCode.JobField:
@@ -715,7 +714,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
 
         private void JobFormField_Click(object sender, EventArgs e)
         {
-            StartItemListActivity(0,
+            StartItemListActivity((int)RequestCode.JobField,
                 MaintenanceItemType.Job);
         }
 
@@ -740,7 +739,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
 
         private void VendorFormField_Click(object sender, EventArgs e)
         {
-            StartItemListActivity(2,
+            StartItemListActivity((int)RequestCode.VendorField,
                 MaintenanceItemType.Vendor);
         }
 
@@ -822,7 +821,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
 
         private void NoJobDialogFragment_OnPositiveButtonClick(object sender, EventArgs e)
         {
-            StartItemListActivity(0,
+            StartItemListActivity((int)RequestCode.JobField,
                 MaintenanceItemType.Job);
         }
 
@@ -896,7 +895,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
 
         private void GetJobForPO(object sender, EventArgs e)
         {
-            StartItemListActivity(0,
+            StartItemListActivity((int)RequestCode.JobField,
                 MaintenanceItemType.Job);
         }
 
