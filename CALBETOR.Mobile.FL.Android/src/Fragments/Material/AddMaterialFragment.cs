@@ -318,10 +318,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
         private void Items_Click(object sender, EventArgs e)
         {
             var items = new List<MaterialItemListViewModel>();
-            var tempItems = JsonConvert.DeserializeObject<List<MaterialItem>>(itemsFormField.Value);
-            if (tempItems != null && tempItems.Any())
+            var savedItems = JsonConvert.DeserializeObject<List<MaterialItem>>(itemsFormField.Value);
+            if (savedItems != null && savedItems.Any())
             {
-                items = tempItems.ToItemList();
+                items = savedItems.ToItemList();
 			}
 
 
