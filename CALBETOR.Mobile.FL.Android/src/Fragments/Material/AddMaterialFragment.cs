@@ -658,7 +658,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
             var newUserDefaults = new List<UserDefault>();
             var itemFieldTag = Resources.GetString(Resource.String.material_fi);
 
-            async Task LoopFormFields(IFormField formField)
+            async Task AddUserDefaultForField(IFormField formField)
             {
                 var value = string.Empty;
                 // The items field needs a special value, so it goes through the user defaults
@@ -682,7 +682,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
 
             await LoadAsync(async () =>
             {
-                await LoopFields((ViewGroup)View, LoopFormFields);
+                await LoopFields((ViewGroup)View, AddUserDefaultForField);
 
                 var saved = await _userDefaultsService.SaveUserDefaultsAsync(newUserDefaults);
                 if (saved)
