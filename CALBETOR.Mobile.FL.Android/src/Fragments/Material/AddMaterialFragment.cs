@@ -616,8 +616,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
             material.ToPhaseNo = (phaseFormField.IsVisible && !string.IsNullOrEmpty(phaseFormField.Value)) ? phaseFormField.Value : null;
             material.ToCostCodeNo = (costCodeFormField.IsVisible && !string.IsNullOrEmpty(costCodeFormField.Value)) ? costCodeFormField.Value : null;
 
-            var items = JsonConvert.DeserializeObject<List<MaterialItem>>(itemsFormField.Value);
-            material.MaterialItems = items;
+            material.MaterialItems = JsonConvert.DeserializeObject<List<MaterialItem>>(itemsFormField.Value);
 
             return material;
         }
@@ -715,9 +714,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
                 material.CategoryNo = GetString(Resource.String.category_warehouse);
             }
 
-            var serializedObj = await _userDefaultsService.ConvertMaterialItemsToUserDefaultSerializedString(material);
-
-            return serializedObj;
+            return await _userDefaultsService.ConvertMaterialItemsToUserDefaultSerializedString(material);
         }
 
         /// <summary>
