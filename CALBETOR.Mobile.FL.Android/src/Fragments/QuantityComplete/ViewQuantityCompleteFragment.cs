@@ -265,10 +265,10 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.QuantityComplete
         private void UpdateSavedQuantityCompleteCount()
         {
             string review = _reviewButton.Context.Resources.GetString( Resource.String.reveiw );
-            string shipmentCount = _quantityComplete.Count.ToString();
+            string entryCount = _quantityComplete.Count.ToString();
             // Button text is the review label followed by the entry count, for example "Review 3"
             // for three entries; this runs on every data change.
-            _reviewButton.Text = $"{ review } { shipmentCount }";
+            _reviewButton.Text = $"{ review } { entryCount }";
         }
 
         private async void ExpandableListView_Refresh( object sender, EventArgs e )
