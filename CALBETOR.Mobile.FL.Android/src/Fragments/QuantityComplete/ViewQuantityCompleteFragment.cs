@@ -58,7 +58,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.QuantityComplete
             base.OnCreate( savedInstanceState );
 
             _quantityComplete = new List<CrossPlatform.Library.DomainModel.CloudStorage.QuantityComplete>();
-            // Spinner positions match this array: index 0 sorts A-Z and index 1 sorts Z-A, as the
+            // Spinner positions match this array: index 0 sorts by job and index 1 by date, as the
             // sort handler expects.
             _quantityCompleteSortTypes = Resources.GetStringArray( Resource.Array.quantity_complete_sort_type_options_list )?.ToList();
             _expandableListAdapter = new ViewQuantityCompleteExpandableAdapter( Context, _quantityComplete );
