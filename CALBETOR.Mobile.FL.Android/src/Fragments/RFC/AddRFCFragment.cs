@@ -294,8 +294,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.RFC
             // Dates are parsed with the current culture, the same one ToShortDateString used to
             // write them. A field that is empty or cannot be parsed is stored as null rather than
             // failing.
-            newRFC.RFCDate = DateTime.TryParse(_RFCDateFormField.Value, out DateTime date) ? date : (DateTime?)null;
-            newRFC.RespondByDate = DateTime.TryParse(_respondByDateFormField.Value, out DateTime date1) ? date1 : (DateTime?)null;
+            newRFC.RFCDate = DateTime.TryParse(_RFCDateFormField.Value, out DateTime rfcDate) ? rfcDate : (DateTime?)null;
+            newRFC.RespondByDate = DateTime.TryParse(_respondByDateFormField.Value, out DateTime respondByDate) ? respondByDate : (DateTime?)null;
             // Numbers follow the same rule: text that decimal.TryParse rejects, such as "" or a
             // lone ".", becomes null.
             newRFC.EstimatedIncome = decimal.TryParse(_estimatedIncomeFormField.Value, out decimal income) ? income : (decimal?)null;
