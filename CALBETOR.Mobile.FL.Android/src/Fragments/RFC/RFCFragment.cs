@@ -47,9 +47,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.RFC
             base.OnCreate(savedInstanceState);
             // An argument that is missing or does not parse falls back to MenuAction.Default,
             // which selects no tab in SetupViewPager.
-            var menuActionExists = Enum.TryParse(Arguments.GetString(ArgumentKeys.MenuAction.ToString()), out MenuAction menuAction);
-
-            if (menuActionExists)
+            if (Enum.TryParse(Arguments.GetString(ArgumentKeys.MenuAction.ToString()), out MenuAction menuAction))
             {
                 _menuAction = menuAction;
             }
