@@ -291,7 +291,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.RFC
 
         private void ExpandableListView_SortTypeSpinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
-            // Position 0 sorts newest first and 1 oldest first; any other position keeps the
+            // Position 0 sorts by job and 1 by date; any other position keeps the
             // current order but still refreshes.
             switch (e.Position)
             {
