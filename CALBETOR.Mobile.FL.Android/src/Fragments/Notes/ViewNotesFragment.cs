@@ -317,8 +317,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Notes
         {
             switch (e.Position)
             {
-                // Positions follow the order of note_sortby_spinner_values: 0 is oldest and 1 is
-                // newest. Any other position leaves SortBy unchanged but still refreshes the list.
+                // Positions follow the order of note_sortby_spinner_values: 0 sorts by date and 1 by
+                // job. Any other position leaves SortBy unchanged but still refreshes the list.
                 case 0:
                     _expandableListAdapter.SortBy = Android.Enumerations.SortBy.Date;
                     break;
