@@ -69,17 +69,17 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         /// <returns>The new instance of the ViewTimeCardRejectionsFragment.</returns>
         public static ViewTimeCardRejectionsFragment NewInstance()
         {
-            //Create the approvals fragment
-            var approvalsFragment = new ViewTimeCardRejectionsFragment
+            //Create the rejections fragment
+            var fragment = new ViewTimeCardRejectionsFragment
             {
                 RetainInstance = true
             };
 
             //Create the arguments to carry to the fragment
             var args = new Bundle();
-            approvalsFragment.Arguments = args;
+            fragment.Arguments = args;
 
-            return approvalsFragment;
+            return fragment;
         }
 
         public override void OnCreate(Bundle savedInstanceState)
