@@ -273,9 +273,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         {
             // As with delete, the selection is copied now so the resubmit acts on the cards chosen
             // at the moment of the tap.
-            var selectedApprovals = _rejections.Where(x => x.IsSelected).ToList();
+            var selectedRejections = _rejections.Where(x => x.IsSelected).ToList();
 
-            if (selectedApprovals.Any())
+            if (selectedRejections.Any())
             {
                 var fragment = GenericDialogFragment.NewInstance(
                     GetString(Resource.String.dialog_resubmit_title), //Title
@@ -289,12 +289,12 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                 {
                     await LoadAsync(async () =>
                     {
-                        var success = await _approvalsService.ResubmitTimeCardsAsync(selectedApprovals);
+                        var success = await _approvalsService.ResubmitTimeCardsAsync(selectedRejections);
 
                         if (success)
                         {
                             //Remove timecards temporarily after they are submitted.
-                            selectedApprovals.ForEach(x => _rejections.Remove(x));
+                            selectedRejections.ForEach(x => _rejections.Remove(x));
                             _adapter.NotifyDataSetChanged();
 
                             //Show dialog because we need to sync
