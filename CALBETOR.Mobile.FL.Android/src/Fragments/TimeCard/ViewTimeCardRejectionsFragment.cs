@@ -353,8 +353,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         /// <param name="e"></param>
         private void SortTypeSpinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
-            // Positions map to the order of the approveSortBy string array: 0 sorts by model, 1 by
-            // division. Any other position leaves the current sort in place, so the array and this
+            // Positions map to the order of the approveSortBy string array: 0 sorts by job, 1 by
+            // employee. Any other position leaves the current sort in place, so the array and this
             // switch must stay in step.
             switch (e.Position)
             {
