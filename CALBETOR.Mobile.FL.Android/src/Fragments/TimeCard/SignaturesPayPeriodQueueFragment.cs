@@ -144,11 +144,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 
             if (checkedPayPeriod.Any())
             {
-                var SelectedPayperiodStringList = JsonConvert.SerializeObject(checkedPayPeriod);
+                var selectedPayPeriodsJson = JsonConvert.SerializeObject(checkedPayPeriod);
                 var queueEmployeeString = JsonConvert.SerializeObject(_queueEmployee);
 
                 var intent = new Intent(this.Context, typeof(SignaturesTimecardReviewActivity));
-                intent.PutExtra(IntentExtra.SelectedPayPeriods.ToString(), SelectedPayperiodStringList);
+                intent.PutExtra(IntentExtra.SelectedPayPeriods.ToString(), selectedPayPeriodsJson);
                 intent.PutExtra(IntentExtra.QueueEmployee.ToString(), queueEmployeeString);
 
                 this.StartActivityForResult(intent, 0);
