@@ -113,7 +113,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             _recyclerView = view.FindViewById<global::Android.Support.V7.Widget.RecyclerView>(Resource.Id.ClockCardSignaturesPayPeriodQueueRecyclerView);
             _openPayPeriodButton = view.FindViewById<Button>(Resource.Id.openPayPeriodButton);
 
-            _openPayPeriodButton.Click += _openPayPeriodButton_Click;
+            _openPayPeriodButton.Click += OpenPayPeriodButton_Click;
             _addWeekButton.Click += AddButton_Click;
             _minusWeekButton.Click += MinusButton_Click;
             _recyclerView.SetLayoutManager(new LinearLayoutManager(this.Context));
@@ -136,7 +136,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 
         private event EventHandler OnPayPeriodChecked;
 
-        private void _openPayPeriodButton_Click(object sender, EventArgs e)
+        private void OpenPayPeriodButton_Click(object sender, EventArgs e)
         {
             // Only periods flagged as selected are passed on; with none selected, a toast is shown
             // and nothing is started.
