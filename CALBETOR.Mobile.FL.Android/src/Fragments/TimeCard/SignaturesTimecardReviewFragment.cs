@@ -191,7 +191,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                 // On restore the statement flags come back as a three-slot array, one slot per
                 // statement position in order, so the loop below numbers them from 1 to match
                 // STATEMENT_ONE_POSITION through STATEMENT_THREE_POSITION.
-                var temp = savedInstanceState.GetStringArray(IntentExtra.CheckboxArray.ToString());
+                var statementFlags = savedInstanceState.GetStringArray(IntentExtra.CheckboxArray.ToString());
                 int position = 1;
 
                 // Strokes are kept so reopening the pad can show the earlier drawing; the byte
@@ -205,7 +205,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 
 
                 // load statement data
-                foreach (var statementFlag in temp)
+                foreach (var statementFlag in statementFlags)
                 {
                     SetStatementFlag(position, statementFlag);
                     position++;
