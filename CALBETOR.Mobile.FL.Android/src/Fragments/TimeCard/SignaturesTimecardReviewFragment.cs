@@ -489,11 +489,11 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         // Button Events
         private void Yes_CheckedChange(object sender, EventArgs e)
         {
-            var v = sender as CheckBox;
-            int position = (int)v.GetTag(Resource.Id.statement);
+            var checkBox = sender as CheckBox;
+            int position = (int)checkBox.GetTag(Resource.Id.statement);
             // Clicking an already-checked Yes unchecks it, which clears the flag to null instead
             // of setting it to No.
-            var statementFlag = v.Checked ? GetString(Resource.String.yes) : null; // null removes the check from the server flag
+            var statementFlag = checkBox.Checked ? GetString(Resource.String.yes) : null; // null removes the check from the server flag
 
             SetStatementFlag(position, statementFlag);
         }
@@ -536,9 +536,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 
         private void No_CheckedChange(object sender, EventArgs e)
         {
-            var v = sender as CheckBox;
-            int position = (int)v.GetTag(Resource.Id.statement);
-            var statementFlag = v.Checked ? GetString(Resource.String.no) : null;
+            var checkBox = sender as CheckBox;
+            int position = (int)checkBox.GetTag(Resource.Id.statement);
+            var statementFlag = checkBox.Checked ? GetString(Resource.String.no) : null;
             // null removes the check from the server flag
 
             SetStatementFlag(position, statementFlag);
@@ -615,7 +615,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         void DeclineSigning_CheckedChange(object sender, EventArgs e)
         {
             // cast object
-            var v = sender as Switch;
+            var declineSwitch = sender as Switch;
 
             // clear drawables
             signaturePadTextView.SetCompoundDrawablesWithIntrinsicBounds(0, 0, 0, 0);
@@ -625,7 +625,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             _strokes = null;
             _signedTimecardObject.EmployeeSignatureDeclineFlag = GetString(Resource.String.no);
 
-            if (v.Checked)
+            if (declineSwitch.Checked)
             {
                 // notify user, pad will be disabled
                 signaturePadTextView.Text = GetString(Resource.String.Employee_Signature_Declined_Disclaimer);
