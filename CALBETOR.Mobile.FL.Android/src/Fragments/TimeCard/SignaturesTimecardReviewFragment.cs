@@ -229,9 +229,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         {
             base.OnActivityResult(requestCode, resultCode, data);
 
-            // -1 is Activity.RESULT_OK; any other result, such as a cancelled pad, leaves the
+            // Only Result.Ok counts; any other result, such as a cancelled pad, leaves the
             // current signature, strokes and image untouched.
-            if ((int)resultCode == -1 && requestCode == (int)RequestCode.PadStrokes)
+            if (resultCode == Result.Ok && requestCode == (int)RequestCode.PadStrokes)
             {
                 _signatureByteArray = data.GetByteArrayExtra(SignaturesSignaturePadFragment.IntentExtra.Bitmap.ToString());
                 _strokes = JsonConvert.DeserializeObject<System.Drawing.PointF[][]>(data.GetStringExtra(SignaturesSignaturePadFragment.IntentExtra.Strokes.ToString()));
