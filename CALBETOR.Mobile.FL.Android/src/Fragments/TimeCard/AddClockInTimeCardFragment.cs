@@ -151,7 +151,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 
         #region Public Methods
 
-        public static AddClockInTimeCardFragment NewInstance(Group _switchGroup, Timecard _switchTimeCard)
+        public static AddClockInTimeCardFragment NewInstance(Group switchGroup, Timecard switchTimeCard)
         {
             // RetainInstance keeps this object, and with it _employeeGroup, _switchGroup and
             // _switchTimeCard, across configuration changes, so only view state has to be written
@@ -163,8 +163,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             // The group and card travel as JSON strings in the arguments. A null object serializes
             // to the text null, which deserializes back to null in OnCreate.
             Bundle args = new Bundle();
-            args.PutString(ArgumentKeys.SwitchGroup.ToString(), JsonConvert.SerializeObject(_switchGroup));
-            args.PutString(ArgumentKeys.SwitchTimeCard.ToString(), JsonConvert.SerializeObject(_switchTimeCard));
+            args.PutString(ArgumentKeys.SwitchGroup.ToString(), JsonConvert.SerializeObject(switchGroup));
+            args.PutString(ArgumentKeys.SwitchTimeCard.ToString(), JsonConvert.SerializeObject(switchTimeCard));
             fragment.Arguments = args;
 
             return fragment;
