@@ -377,9 +377,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                 // code and other values fill the form. With no members, or no card on the first
                 // member, the ID is null and the form keeps its current values.
                 var timeCard = await _timeCardService.GetTimeCardByIdAsync(_switchGroup.GroupMembers.FirstOrDefault()?.EmployeeTimecard?.ID);
-                var timeCardCreator = timeCard ?? _switchGroup.GroupMembers.FirstOrDefault()?.EmployeeTimecard;
+                var sourceTimeCard = timeCard ?? _switchGroup.GroupMembers.FirstOrDefault()?.EmployeeTimecard;
 
-                ReloadFieldsFromTimeCard(timeCardCreator);
+                ReloadFieldsFromTimeCard(sourceTimeCard);
 
                 // Selecting position 1 shows the group field and hides the employee field through
                 // TimeCardTypeSpinner_ItemSelected.
