@@ -437,7 +437,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
 
             _timeCardOptionsTextView.Click += TimeCardOptionsTextView_Click;
             _clockInButton.Click += ClockInButton_Click;
-            _switchButton.Click += _SwitchButton_Click;
+            _switchButton.Click += SwitchButton_Click;
             _cancelButton.Click += CancelButton_Click;
 
             _groupFormField.Click += GroupFormField_Click;
@@ -479,7 +479,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         /// Clocks out the running cards first and saves new ones only if that step reports success.
         /// If the save then fails, the old cards stay clocked out and no new card exists.
         /// </summary>
-        private async void _SwitchButton_Click(object sender, EventArgs e)
+        private async void SwitchButton_Click(object sender, EventArgs e)
         {
             if (!HasInvalidFields(View as ViewGroup))
             {
