@@ -485,9 +485,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             {
                 await LoadAsync(async () =>
                 {
-                    bool clockOutTimeCards = await ClockOutTimeCardsAsync();
+                    bool areClockedOut = await ClockOutTimeCardsAsync();
 
-                    if (clockOutTimeCards)
+                    if (areClockedOut)
                     {
                         await SaveTimeCardsAsync();
                     }
