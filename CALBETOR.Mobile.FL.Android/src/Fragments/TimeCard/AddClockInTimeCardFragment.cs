@@ -602,7 +602,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
         /// </summary>
         private Timecard CreateTimeCardFromFields(string employeeNo, string groupID = null)
         {
-            Timecard timecard = new Timecard()
+            return new Timecard()
             {
                 EmployeeNo = employeeNo,
                 GroupID = groupID,
@@ -617,8 +617,6 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                 TimecardDate = DateTime.Now.Date,
                 StartTime = DateTime.Now
             };
-
-            return timecard;
         }
 
         private void UpdateSelectedGroupMembersCount()
