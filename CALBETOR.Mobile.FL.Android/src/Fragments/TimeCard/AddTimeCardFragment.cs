@@ -505,9 +505,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             {
                 // When the group selection is cleared, e is empty; the accessory layout is then
                 // hidden whatever the lookup returns.
-                Group group = await _employeeGroupsService.GetEmployeeGroupByIDAsync(e);
-
-                _employeeGroup = group;
+                _employeeGroup = await _employeeGroupsService.GetEmployeeGroupByIDAsync(e);
                 _editGroupAccessoryLayout.Visibility = String.IsNullOrEmpty(e) ? ViewStates.Gone : ViewStates.Visible;
                 UpdateSelectedGroupMembersCount();
             });
