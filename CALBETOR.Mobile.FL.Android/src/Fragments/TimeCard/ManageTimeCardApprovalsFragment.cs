@@ -196,11 +196,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                     await LoadAsync(async () =>
                     {
                         fragment.UpdateApprovalFromFields();
-                        // The note is set on the same object that is sent below, because the cast
-                        // reuses the fragment's approval instance.
-                        var approval = (Domain.Library.CloudStorage.ApprovalGroupApprovalVote)fragment.Approval;
                         // The note entered in the rejection dialog arrives as the event argument.
-                        approval.EditNote = args;
+                        fragment.Approval.EditNote = args;
                         var updateSuccessful =
                             await _approvalsService.SetAsPendingRejectionAsync(
                                 new List<ApprovalGroupApprovalVote> { fragment.Approval });
