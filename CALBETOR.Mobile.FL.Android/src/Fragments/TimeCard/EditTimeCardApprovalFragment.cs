@@ -526,7 +526,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
                             {
                                 //Adjust the visibility depending on if the Time In and Out field has a value
                                 //If the EditText has a value then show it otherwise show the Hours EditText.
-                                //NOTE: You have to check for null or empty and for empty because the value can be null the first time this function is called by the OnValueSetFromScanner function
+                                //NOTE: Text may be empty
                                 if (!string.IsNullOrEmpty(_timeInOutFormField.Text))
                                 {
                                     _hoursFormField.IsVisible = false;
