@@ -76,8 +76,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             base.OnCreate(savedInstanceState);
 
             _timeCards = new List<Timecard>();
-            // The spinner positions handled in the sort-type handler (0 Status, 1 Date, 2
-            // TaskOrder) must match the order of this string array.
+            // The spinner positions handled in the sort-type handler (0 Job, 1 Date, 2
+            // Employee) must match the order of this string array.
             _timeCardSortTypes = Resources.GetStringArray(Resource.Array.timecard_sort_types)?.ToList();
             // The adapter holds this same list instance, so every later change mutates _timeCards
             // in place and never replaces it.
