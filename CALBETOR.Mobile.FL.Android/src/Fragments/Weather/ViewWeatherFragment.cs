@@ -95,7 +95,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Weather
 
             _weather = new List<CrossPlatform.Library.DomainModel.CloudStorage.Weather>();
             // The order of this array must match the positions handled in
-            // ExpandableListView_SortTypeSpinner_ItemSelected: 0 for date, 1 for name.
+            // ExpandableListView_SortTypeSpinner_ItemSelected: 0 for date, 1 for job.
             _weatherSortTypes = Resources.GetStringArray(Resource.Array.sortTypesArray)?.ToList();
 
             // The adapter holds this same list instance, so every later change is made by clearing
