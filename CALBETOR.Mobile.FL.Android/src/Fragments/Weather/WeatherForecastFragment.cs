@@ -154,12 +154,12 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Weather
                 {
                     // Fine location is checked first so the system prompt appears only when it is
                     // not already granted.
-                    var permissionAlreadyGranted = await _permissionService.CheckPermissionStatusAsync(this, global::Android.Manifest.Permission.AccessFineLocation);
-                    var isPermissionGranted = permissionAlreadyGranted == PermissionStatus.Granted;
+                    var permissionStatus = await _permissionService.CheckPermissionStatusAsync(this, global::Android.Manifest.Permission.AccessFineLocation);
+                    var isPermissionGranted = permissionStatus == PermissionStatus.Granted;
                     if (!isPermissionGranted)
                     {
-                        var permissionsRequested = await _permissionService.RequestPermissionAsync(this, global::Android.Manifest.Permission.AccessFineLocation, PermissionRequestCode.Location);
-                        isPermissionGranted = permissionsRequested == PermissionStatus.Granted;
+                        var requestedStatus = await _permissionService.RequestPermissionAsync(this, global::Android.Manifest.Permission.AccessFineLocation, PermissionRequestCode.Location);
+                        isPermissionGranted = requestedStatus == PermissionStatus.Granted;
                     }
 
                     if (isPermissionGranted)
