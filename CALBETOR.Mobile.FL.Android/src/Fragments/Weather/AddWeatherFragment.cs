@@ -675,13 +675,13 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Weather
         public List<WindDirection> GetWindDirections()
         {
             var windDirections = new List<WindDirection>();
-            var announcements = new List<string>();
+            var directionNames = new List<string>();
 
             // Each direction gets a fresh GUID, so IDs differ on every call and must not be stored
             // or compared across calls.
-            announcements = Resources.GetStringArray(Resource.Array.wind_directions)?.ToList();
+            directionNames = Resources.GetStringArray(Resource.Array.wind_directions)?.ToList();
 
-            foreach (var item in announcements)
+            foreach (var item in directionNames)
             {
                 windDirections.Add(new WindDirection
                 {
