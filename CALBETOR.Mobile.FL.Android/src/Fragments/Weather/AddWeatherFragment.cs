@@ -574,7 +574,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Weather
                 {
                     // Asks for fine location permission if not yet granted; on refusal a settings
                     // dialog is shown and null is returned.
-                    var location = await this.GetLocationPermissionAsync();
+                    var location = await this.GetLastKnownLocationIfPermittedAsync();
                     var jobZip = await this.GetZipFromJobAsync(_jobFormField?.Value);
                     var useGeolocationFirst = await this.GetGeoLocationSettingsAsync();
                     // The device location may be null when permission is denied; the job's zip
@@ -610,7 +610,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Weather
             return currentWeather;
         }
 
-        private async Task<global::Android.Locations.Location> GetLocationPermissionAsync()
+        private async Task<global::Android.Locations.Location> GetLastKnownLocationIfPermittedAsync()
         {
             global::Android.Locations.Location location = null;
             if (await _permissionService.CheckPermissionStatusAsync(this, global::Android.Manifest.Permission.AccessFineLocation) == Enumerations.PermissionStatus.Granted ||
@@ -630,7 +630,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Weather
         {
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
             // Forwarded so that the awaited RequestPermissionAsync call in
-            // GetLocationPermissionAsync can complete.
+            // GetLastKnownLocationIfPermittedAsync can complete.
             _permissionService.OnRequestPermissionsResult(requestCode, permissions, grantResults);
         }
 
