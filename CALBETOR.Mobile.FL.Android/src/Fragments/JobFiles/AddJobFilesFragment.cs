@@ -262,7 +262,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.JobFiles
                             {
                                 Caption = file.Caption,
                                 CreateDate = file.CreatedDateTime,
-                                DocumentType = 1,
+                                DocumentType = (int)AppConfigurationFL.DocumentType.Image,
                                 JoinKeyType = AppConfigurationFL.IMAGE_RECORD_TYPE_FIELD_LOG,
                                 JoinKeyValue = _job.job_no,
                                 ModifiedOn = file.CreatedDateTime,
