@@ -97,7 +97,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             try
             {
                 await CheckTokenExpiry();
-                var _service = new APIService<ImageDetail>(UserInfo, AppConfigurationCommon.ImagingApiUrl);
+                var apiService = new APIService<ImageDetail>(UserInfo, AppConfigurationCommon.ImagingApiUrl);
                 var routeParams = new Dictionary<string, List<string>>
                 {
                     { "uniqueIdn", new List<string>{ uniqueIdn } }
@@ -110,7 +110,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     dateTimeSuppyParam = updatedSince.ToString();
                 // The same parameters serve both routes, and the flag picks whether thumbnails or
                 // full images come back.
-                return await _service.GetByDateTime(dateTimeSuppyParam, thumbnails ? "Image/GetImageThumbnailsByUniqueIdn" : "Image/GetImagesByUniqueIdn", routeParams);
+                return await apiService.GetByDateTime(dateTimeSuppyParam, thumbnails ? "Image/GetImageThumbnailsByUniqueIdn" : "Image/GetImagesByUniqueIdn", routeParams);
 
             }
             catch (Exception)
@@ -190,8 +190,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             try
             {
                 await CheckTokenExpiry();
-                var _service = new APIService<ImageDetail>(UserInfo, AppConfigurationCommon.ImagingApiUrl);
-                var response = await _service.GetImageById(id, type.ToString(), "Image/GetImageById", null);
+                var apiService = new APIService<ImageDetail>(UserInfo, AppConfigurationCommon.ImagingApiUrl);
+                var response = await apiService.GetImageById(id, type.ToString(), "Image/GetImageById", null);
                 // A response without a Content-Disposition header or a file name throws here, and
                 // the catch turns that into a null result. A missing Size becomes 0.
                 var returnImage = new ImageDetail() {
