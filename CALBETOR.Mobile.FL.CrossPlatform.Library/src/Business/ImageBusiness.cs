@@ -194,13 +194,12 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 var response = await apiService.GetImageById(id, type.ToString(), "Image/GetImageById", null);
                 // A response without a Content-Disposition header or a file name throws here, and
                 // the catch turns that into a null result. A missing Size becomes 0.
-                var returnImage = new ImageDetail() {
+                return new ImageDetail() {
                     FileData = await response.Content.ReadAsByteArrayAsync(),
                     NameOf = response.Content.Headers.ContentDisposition.FileName.Trim('"'),
                     Size = response.Content.Headers.ContentDisposition.Size.HasValue ? (int)response.Content.Headers.ContentDisposition.Size.Value : 0,
                     DocumentType = type
                 };
-                return returnImage;
             }
             catch (Exception)
             {
