@@ -89,14 +89,14 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
             CompanySetting settings = await this._settingsBusiness.GetCompanySettingsAsync();
             //validate records
-            var result1 = FLValidator.ValidateMaterials(new List<MaterialHeader>() { materialVm }, settings);
+            var validationResult = FLValidator.ValidateMaterials(new List<MaterialHeader>() { materialVm }, settings);
 
-            if (result1.InvalidRecords.Any())
+            if (validationResult.InvalidRecords.Any())
             {
-                result.ErrorResult.InvalidObjects.AddRange(result1.InvalidRecords);
+                result.ErrorResult.InvalidObjects.AddRange(validationResult.InvalidRecords);
             }
 
-            var validMaterialVms = result1.ValidRecords;
+            var validMaterialVms = validationResult.ValidRecords;
             if (validMaterialVms.Count > 0)
             {
                 var savedMaterial = (await this._dbOperations.SaveAsync(validMaterialVms)).FirstOrDefault();
