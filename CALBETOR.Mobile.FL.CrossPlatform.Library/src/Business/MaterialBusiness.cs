@@ -187,13 +187,13 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             }
 
             //retrieve all records to submit
-            var MaterialHeaders = await this._dbOperations.GetAsync<MaterialHeader>(i => ids.Contains(i.ID) && i.IsDeleted == false);
-            var MaterialHeadersToSubmit = MaterialHeaders.ToList();
+            var materialHeaders = await this._dbOperations.GetAsync<MaterialHeader>(i => ids.Contains(i.ID) && i.IsDeleted == false);
+            var materialHeadersToSubmit = materialHeaders.ToList();
             var materialItems = await this.GetMaterialItemsByHeaderIDs(ids);
 
             List<string> headerIdsToDelete = new List<string>();
             List<string> itemsIdsToDelete = new List<string>();
-            foreach (var materialHeader in MaterialHeadersToSubmit)
+            foreach (var materialHeader in materialHeadersToSubmit)
             {
                 headerIdsToDelete.Add(materialHeader.ID);
                 itemsIdsToDelete.AddRange(materialItems.Where(o => o.MaterialHeaderRecordID == materialHeader.ID).Select(x => x.ID));
@@ -215,10 +215,10 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 throw new ForbiddenOperationException();
             // All headers are loaded and then filtered in memory to the current company, user and
             // client, keeping only those not yet deleted or submitted.
-            var MaterialHeaders = (await this._dbOperations.GetAsync<MaterialHeader>(expression: null)).Where(o => o.CompanyRowID == UserInfo.CompanyRowID && o.UserNo == UserInfo.UserName && o.ClientNo == UserInfo.ClientID && !o.IsDeleted && !o.IsSubmitted);
-            if (MaterialHeaders.Any())
+            var materialHeaders = (await this._dbOperations.GetAsync<MaterialHeader>(expression: null)).Where(o => o.CompanyRowID == UserInfo.CompanyRowID && o.UserNo == UserInfo.UserName && o.ClientNo == UserInfo.ClientID && !o.IsDeleted && !o.IsSubmitted);
+            if (materialHeaders.Any())
             {
-                return await this.SubmitMaterialByHeaderIDs(new List<string>(MaterialHeaders.Select(i => i.ID)));
+                return await this.SubmitMaterialByHeaderIDs(new List<string>(materialHeaders.Select(i => i.ID)));
             }
             // Having nothing to submit counts as success.
             return true;
