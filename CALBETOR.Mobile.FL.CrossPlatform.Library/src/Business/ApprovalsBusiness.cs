@@ -67,12 +67,9 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             toReturn._dbOperations = dbObj;
             toReturn._servicesBusiness = new ServicesBusiness(dbObj);
             toReturn._recentlyUsedItemsBusiness = new RecentlyUsedItemsBusiness(dbObj);
-            var userInformation = await toReturn._servicesBusiness.GetUserInfo(toReturn._authModel.UserID, toReturn._authModel.AccessToken);
-            toReturn.UserInfo = userInformation;
-            var settingsBusiness = await SettingsBusiness.Factory(dbObj);
-            toReturn._settingsBusiness = settingsBusiness;
-            var timecardsBusiness = await TimecardsBusiness.Factory(dbObj);
-            toReturn._timecardsBusiness = timecardsBusiness;
+            toReturn.UserInfo = await toReturn._servicesBusiness.GetUserInfo(toReturn._authModel.UserID, toReturn._authModel.AccessToken);
+            toReturn._settingsBusiness = await SettingsBusiness.Factory(dbObj);
+            toReturn._timecardsBusiness = await TimecardsBusiness.Factory(dbObj);
             return toReturn;
         }
 
