@@ -70,8 +70,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             toReturn._maintenanceBusiness = (await MaintenanceBusiness.Factory(dbObj));
             toReturn._settingsBusiness = (await SettingsBusiness.Factory(dbObj));
             //This may throw an http request exception if called while disconnected from network.
-            User userInfo = await toReturn._servicesBusiness.GetUserInfo(toReturn._authModel.UserID, toReturn._authModel.AccessToken);
-            toReturn.UserInfo = userInfo;
+            toReturn.UserInfo = await toReturn._servicesBusiness.GetUserInfo(toReturn._authModel.UserID, toReturn._authModel.AccessToken);
             return toReturn;
         }
 
