@@ -48,8 +48,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             toReturn._servicesBusiness = new ServicesBusiness(dbObj);
             toReturn._recentlyUsedItemsBusiness = new RecentlyUsedItemsBusiness(dbObj);
             toReturn.UserInfo = await toReturn._servicesBusiness.GetUserInfo(toReturn._authModel.UserID, toReturn._authModel.AccessToken);
-            var maintenanceBusiness = await MaintenanceBusiness.Factory(dbObj);
-            toReturn._maintenanceBusiness = maintenanceBusiness;
+            toReturn._maintenanceBusiness = await MaintenanceBusiness.Factory(dbObj);
             return toReturn;
         }
 
