@@ -49,8 +49,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             toReturn._servicesBusiness = new ServicesBusiness(dbObj);
             toReturn._recentlyUsedItemsBusiness = new RecentlyUsedItemsBusiness(dbObj);
             toReturn.UserInfo = await toReturn._servicesBusiness.GetUserInfo(toReturn._authModel.UserID, toReturn._authModel.AccessToken);
-            var settingsBusiness = await SettingsBusiness.Factory(dbObj, toReturn.UserInfo);
-            toReturn._settingsBusiness = settingsBusiness;
+            toReturn._settingsBusiness = await SettingsBusiness.Factory(dbObj, toReturn.UserInfo);
 
             return toReturn;
         }
