@@ -47,8 +47,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
             toReturn.UserInfo = await toReturn._servicesBusiness.GetUserInfo(toReturn._authModel.UserID, toReturn._authModel.AccessToken);
 
-            SettingsBusiness settingsBus = await SettingsBusiness.Factory(dbObj, toReturn.UserInfo);
-            toReturn._settingsBusiness = settingsBus;
+            toReturn._settingsBusiness = await SettingsBusiness.Factory(dbObj, toReturn.UserInfo);
 
             return toReturn;
         }
