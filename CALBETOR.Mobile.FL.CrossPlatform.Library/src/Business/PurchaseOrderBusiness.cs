@@ -59,8 +59,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             // and must be set when Factory runs.
             toReturn.UserInfo = await toReturn._servicesBusiness.GetUserInfo(toReturn._authModel.UserID, toReturn._authModel.AccessToken);
 
-            var settingsBusiness = await SettingsBusiness.Factory(dbObj, toReturn.UserInfo);
-            toReturn._settingsBusiness = settingsBusiness;
+            toReturn._settingsBusiness = await SettingsBusiness.Factory(dbObj, toReturn.UserInfo);
 
 
             return toReturn;
