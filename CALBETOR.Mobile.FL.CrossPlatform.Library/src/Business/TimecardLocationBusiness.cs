@@ -39,8 +39,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             toReturn._dbOperations = dbObj;
             toReturn._servicesBusiness = new ServicesBusiness(dbObj);
             toReturn.UserInfo = await toReturn._servicesBusiness.GetUserInfo(toReturn._authModel.UserID, toReturn._authModel.AccessToken);
-            SettingsBusiness settingsBusiness = await SettingsBusiness.Factory(dbObj, toReturn.UserInfo);
-            toReturn._settingsBusiness = settingsBusiness;
+            toReturn._settingsBusiness = await SettingsBusiness.Factory(dbObj, toReturn.UserInfo);
             return toReturn;
         }
 
