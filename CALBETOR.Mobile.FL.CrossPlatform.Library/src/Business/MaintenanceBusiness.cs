@@ -48,9 +48,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             };
 
             var userInfo = await new ServicesBusiness(dbObj).GetUserInfo(mtceBusiness._authModel.UserID, mtceBusiness._authModel.AccessToken);
-            var settingsBusiness = await SettingsBusiness.Factory(dbObj, userInfo);
 
-            mtceBusiness._settingsBusiness = settingsBusiness;
+            mtceBusiness._settingsBusiness = await SettingsBusiness.Factory(dbObj, userInfo);
             mtceBusiness._recentlyUsedItemsBusiness = new RecentlyUsedItemsBusiness(dbObj);
 
             mtceBusiness.UserInfo = userInfo;
