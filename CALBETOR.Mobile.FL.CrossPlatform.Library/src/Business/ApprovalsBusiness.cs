@@ -75,10 +75,10 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
         public async Task<bool> IsUserTimecardApproverAsync()
         {
-            var eligibilityToApprove = await GetAllApproverIdsForUser();
+            var approverIds = await GetAllApproverIdsForUser();
 
             // Returns true when the user holds at least one approver record in any group.
-            return ((eligibilityToApprove?.Count() ?? 0) > 0) ? true : false;
+            return ((approverIds?.Count() ?? 0) > 0) ? true : false;
         }
 
 
