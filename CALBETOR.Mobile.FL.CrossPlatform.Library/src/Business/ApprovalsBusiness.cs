@@ -246,9 +246,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
         public async Task<MultiTransactionResult<ApprovalGroupApprovalVote>> SubmitApprovalsAsync(List<ApprovalGroupApprovalVote> approvals)
         {
-            var result = new MultiTransactionResult<ApprovalGroupApprovalVote>();
-            result = await UpdateVoteStatus(approvals, isSubmit: true);
-            return result;
+            return await UpdateVoteStatus(approvals, isSubmit: true);
         }
 
         /// <summary>
@@ -822,10 +820,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 throw new ArgumentException(nameof(ApprovalGroupApprovalVote));
             }
 
-            var result = new MultiTransactionResult<ApprovalGroupApprovalVote>();
-            result = await UpdateVoteStatus(approvals, status);
-
-            return result;
+            return await UpdateVoteStatus(approvals, status);
         }
 
         /// <summary>
