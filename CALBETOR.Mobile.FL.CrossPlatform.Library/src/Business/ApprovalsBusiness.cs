@@ -524,34 +524,34 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 companySettings = await _settingsBusiness.GetCompanySettingsAsync();
             }
 
-            foreach (var o in approvals)
+            foreach (var vote in approvals)
             {
                 // A vote whose job is not among the visible jobs ends up with an empty JobNo and
                 // description rather than null.
-                var job = jobs.FirstOrDefault(j => j.job_no == o.JobNo);
+                var job = jobs.FirstOrDefault(j => j.job_no == vote.JobNo);
 
                 if (!listOnly) //only grab full data when the whole object is needed
                 {
-                    var jobUnfiltered = jobsUnfiltered.FirstOrDefault(j => j.job_no == o.JobNo);
+                    var jobUnfiltered = jobsUnfiltered.FirstOrDefault(j => j.job_no == vote.JobNo);
                     var costCodeList = maintenanceBusiness.FilterCostCodes(costCodesUnfiltered, jobCostCodeFiltersUnfiltered,
-                        companySettings, jobCostCodeMethod: jobUnfiltered?.cost_code_method, jobNo: o.JobNo, phaseNo: o.PhaseNo);
+                        companySettings, jobCostCodeMethod: jobUnfiltered?.cost_code_method, jobNo: vote.JobNo, phaseNo: vote.PhaseNo);
                     // For budgeted jobs the phase and cost code text comes from the job budget
                     // join. Otherwise the cost code description is kept only while the code
                     // survives the role filter.
-                    if (o.JobNo != null && IsJobBudgeted(jobUnfiltered))
+                    if (vote.JobNo != null && IsJobBudgeted(jobUnfiltered))
                     {
-                        o.phase_full_description = o.job_phase_full_description ?? "";
-                        o.cost_code_full_description = o.job_cost_code_full_description ?? "";
+                        vote.phase_full_description = vote.job_phase_full_description ?? "";
+                        vote.cost_code_full_description = vote.job_cost_code_full_description ?? "";
                     }
                     else
                     {
-                        o.cost_code_full_description = costCodeList.Contains(o.CostCodeNo) ? o.cost_code_full_description ?? "" : "";
+                        vote.cost_code_full_description = costCodeList.Contains(vote.CostCodeNo) ? vote.cost_code_full_description ?? "" : "";
                     }
                     // A cost code that the filter removes is blanked to "", not left null.
-                    o.CostCodeNo = costCodeList.FirstOrDefault(x => x == o.CostCodeNo) ?? "";
+                    vote.CostCodeNo = costCodeList.FirstOrDefault(x => x == vote.CostCodeNo) ?? "";
                 }
-                o.job_full_description = job != null ? o.job_full_description : "";
-                o.JobNo = job != null ? job.job_no : "";
+                vote.job_full_description = job != null ? vote.job_full_description : "";
+                vote.JobNo = job != null ? job.job_no : "";
             }
 
             return approvals;
