@@ -239,7 +239,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             if (!await HasAccess())
                 throw new ForbiddenOperationException();
 
-            List<Note> Items = new List<Note>();
+            List<Note> notesToSave = new List<Note>();
             foreach (string recordId in recordIds)
             {
                 if (string.IsNullOrWhiteSpace(recordId))
@@ -257,12 +257,12 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     // Timestamps are stored in UTC.
                     item.UpdateDate = DateTime.Now.ToUniversalTime();
                     item.IsSynced = false;
-                    Items.Add(item);
+                    notesToSave.Add(item);
                 }
             }
 
-            if (Items.Count > 0)
-                await _dbOperations.SaveAsync(Items);
+            if (notesToSave.Count > 0)
+                await _dbOperations.SaveAsync(notesToSave);
             return true;
         }
 
