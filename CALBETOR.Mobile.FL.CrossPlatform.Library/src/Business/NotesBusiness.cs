@@ -284,18 +284,16 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 // Nulls and blanks are removed after the Count check, so a list of only blanks
                 // still builds MaintenanceBusiness but then matches nothing.
                 ids = UtilityService.FilterOutNullAndEmptyFromStringList(ids);
-                var x = await _dbOperations.GetAsync<Note>(i => ids.Contains(i.ID) && i.IsDeleted == false);
-
-                var NotesToSubmit = x.ToList();
+                var notesToSubmit = (await _dbOperations.GetAsync<Note>(i => ids.Contains(i.ID) && i.IsDeleted == false)).ToList();
 
 
-                var jobNos = NotesToSubmit?.Select(i => i.JobNo)?.ToList();
+                var jobNos = notesToSubmit?.Select(i => i.JobNo)?.ToList();
 
                 // The job lookup must run before the delete, because DeleteNotes makes these notes
                 // invisible to later queries. Its result is not used here.
                 await maintenanceBusiness.GetJobsKeyValueForNotesRowNoAsync(jobNos);
 
-                foreach (var item in NotesToSubmit)
+                foreach (var item in notesToSubmit)
                 {
                     if (item != null)
                     {
