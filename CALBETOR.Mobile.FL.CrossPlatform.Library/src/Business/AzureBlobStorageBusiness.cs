@@ -119,11 +119,11 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             }
         }
 
-        public async Task<global::System.IO.Stream> GetImageStreamAsync(global::System.Guid expenseID)
+        public async Task<global::System.IO.Stream> GetImageStreamAsync(global::System.Guid blobName)
         {
             var sasUri = await this.GetSasUriObject().ConfigureAwait(false);
             // The returned stream is rewound to its start after download, ready for reading.
-            return await this.GetImageStreamAsync(sasUri.SasUrl, expenseID.ToString());
+            return await this.GetImageStreamAsync(sasUri.SasUrl, blobName.ToString());
         }
 
         public async Task<string> GetImageBaseUrl()

@@ -22,7 +22,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts
         /// </summary>
         Task<MultiTransactionResult<TimecardImage>> UploadImagesAsync(IEnumerable<AzureTimecardImageModel> images);
         Task DeleteImagesAsync(IEnumerable<Guid> imageIDs);
-        Task<Stream> GetImageStreamAsync(Guid expenseID);
+        Task<Stream> GetImageStreamAsync(Guid blobName);
         Task<string> GetImageBaseUrl();
         #endregion
     }
