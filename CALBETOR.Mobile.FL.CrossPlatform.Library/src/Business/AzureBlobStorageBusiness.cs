@@ -282,9 +282,9 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
         private async Task<bool> HasExpenseAccess()
         {
-            var settingsBusiness = await this._settingsBusiness.GetRoleSettingsAsync().ConfigureAwait(false);
+            var roleSettings = await this._settingsBusiness.GetRoleSettingsAsync().ConfigureAwait(false);
             // No role settings means no access.
-            return settingsBusiness?.IsExpenseTrackingEnabled ?? false;
+            return roleSettings?.IsExpenseTrackingEnabled ?? false;
         }
 
         private async Task SetUser()
