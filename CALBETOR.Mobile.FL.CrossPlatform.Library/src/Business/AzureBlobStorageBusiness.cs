@@ -229,9 +229,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     await CheckTokenExpiry2().ConfigureAwait(false);
 
                     var apiService = new APIService<SasObject>(_user, AppConfigurationCommon.syncApiUrl);
-                    var response = await apiService.GetData(_authModel, "Expenses/GetSharedAccesSignature").ConfigureAwait(false);
-
-                    return response;
+                    return await apiService.GetData(_authModel, "Expenses/GetSharedAccesSignature").ConfigureAwait(false);
                 }
                 catch (Exception)
                 {
