@@ -137,7 +137,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 // The token is refreshed before the request because the auth model is passed to
                 // the service call.
                 await CheckTokenExpiry();
-                var _APIservice = new APIService<List<string>>(UserInfo, AppConfigurationCommon.syncApiUrl);
+                var apiService = new APIService<List<string>>(UserInfo, AppConfigurationCommon.syncApiUrl);
                 var Parameters = new Dictionary<string, string>
                 {
                     { "placesApiKey", placesApiKey},
@@ -147,7 +147,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 };
                 // A fresh token that is never cancelled, so the request cannot be aborted from
                 // here.
-                return await _APIservice.GetData(_authModel, $"GeoTagging/PlacesAutocomplete", Parameters, new System.Threading.CancellationToken());
+                return await apiService.GetData(_authModel, $"GeoTagging/PlacesAutocomplete", Parameters, new System.Threading.CancellationToken());
 
             }
             catch (Exception)
@@ -178,7 +178,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             try
             {
                 await CheckTokenExpiry();
-                var _APIservice = new APIService<string>(UserInfo, AppConfigurationCommon.syncApiUrl);
+                var apiService = new APIService<string>(UserInfo, AppConfigurationCommon.syncApiUrl);
                 var Parameters = new Dictionary<string, string>
                 {
                     { "placesApiKey", key},
@@ -187,7 +187,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 };
                 // The lookup is sent through the sync API, with the key as a query parameter,
                 // instead of calling the places service directly.
-                return await _APIservice.GetData(_authModel, $"GeoTagging/Address", Parameters, new System.Threading.CancellationToken());
+                return await apiService.GetData(_authModel, $"GeoTagging/Address", Parameters, new System.Threading.CancellationToken());
 
             }
             catch (Exception)
@@ -216,7 +216,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             try
             {
                 await CheckTokenExpiry();
-                var _APIservice = new APIService<PlacesLocation>(UserInfo, AppConfigurationCommon.syncApiUrl);
+                var apiService = new APIService<PlacesLocation>(UserInfo, AppConfigurationCommon.syncApiUrl);
                 var Parameters = new Dictionary<string, string>
                 {
                     { "placesApiKey", key},
@@ -224,7 +224,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 };
                 // Same pattern as the address lookup, with the same gating and the same exception
                 // behaviour.
-                return await _APIservice.GetData(_authModel, $"GeoTagging/LatLng", Parameters, new System.Threading.CancellationToken());
+                return await apiService.GetData(_authModel, $"GeoTagging/LatLng", Parameters, new System.Threading.CancellationToken());
 
             }
             catch (Exception)
@@ -304,8 +304,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 System.Net.Http.HttpResponseMessage response;
 
                 await CheckTokenExpiry();
-                var _APIservice = new FLAPIService(UserInfo, $"GeoTagging/Report");
-                response = await _APIservice.GetGeotaggingReportData(serializedReportParameters);
+                var apiService = new FLAPIService(UserInfo, $"GeoTagging/Report");
+                response = await apiService.GetGeotaggingReportData(serializedReportParameters);
 
 
                 // The body is deserialized without checking the status code. A JSON "null" body
