@@ -138,7 +138,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 // the service call.
                 await CheckTokenExpiry();
                 var apiService = new APIService<List<string>>(UserInfo, AppConfigurationCommon.syncApiUrl);
-                var Parameters = new Dictionary<string, string>
+                var parameters = new Dictionary<string, string>
                 {
                     { "placesApiKey", placesApiKey},
                     { "addressSearch", addressSearch},
@@ -147,7 +147,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 };
                 // A fresh token that is never cancelled, so the request cannot be aborted from
                 // here.
-                return await apiService.GetData(_authModel, $"GeoTagging/PlacesAutocomplete", Parameters, new System.Threading.CancellationToken());
+                return await apiService.GetData(_authModel, $"GeoTagging/PlacesAutocomplete", parameters, new System.Threading.CancellationToken());
 
             }
             catch (Exception)
@@ -179,7 +179,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             {
                 await CheckTokenExpiry();
                 var apiService = new APIService<string>(UserInfo, AppConfigurationCommon.syncApiUrl);
-                var Parameters = new Dictionary<string, string>
+                var parameters = new Dictionary<string, string>
                 {
                     { "placesApiKey", key},
                     { "latitude", lat},
@@ -187,7 +187,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 };
                 // The lookup is sent through the sync API, with the key as a query parameter,
                 // instead of calling the places service directly.
-                return await apiService.GetData(_authModel, $"GeoTagging/Address", Parameters, new System.Threading.CancellationToken());
+                return await apiService.GetData(_authModel, $"GeoTagging/Address", parameters, new System.Threading.CancellationToken());
 
             }
             catch (Exception)
@@ -217,14 +217,14 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             {
                 await CheckTokenExpiry();
                 var apiService = new APIService<PlacesLocation>(UserInfo, AppConfigurationCommon.syncApiUrl);
-                var Parameters = new Dictionary<string, string>
+                var parameters = new Dictionary<string, string>
                 {
                     { "placesApiKey", key},
                     { "address", address}
                 };
                 // Same pattern as the address lookup, with the same gating and the same exception
                 // behaviour.
-                return await apiService.GetData(_authModel, $"GeoTagging/LatLng", Parameters, new System.Threading.CancellationToken());
+                return await apiService.GetData(_authModel, $"GeoTagging/LatLng", parameters, new System.Threading.CancellationToken());
 
             }
             catch (Exception)
