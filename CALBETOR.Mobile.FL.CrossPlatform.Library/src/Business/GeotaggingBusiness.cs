@@ -261,9 +261,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             // Marks the record for the next sync pass.
             jobLocation.IsSynced = false;
 
-            var result = await _dbOperations.SaveAsync(jobLocation, false);
-
-            return result;
+            return await _dbOperations.SaveAsync(jobLocation, false);
         }
 
         /// <summary>
@@ -284,9 +282,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             // Reset so an edited location is sent again even if the earlier version had synced.
             savedJobLocation.IsSynced = false;
 
-            var result = await _dbOperations.SaveAsync(savedJobLocation, false);
-
-            return result;
+            return await _dbOperations.SaveAsync(savedJobLocation, false);
         }
 
         /// <summary>
