@@ -57,8 +57,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             // Counts every non-deleted row on the device, with no company, client or user
             // restriction, unlike the list query.
-            var _quantityCompletes = await _dbOperations.GetAsync<QuantityComplete>(x => x.IsDeleted == false);
-            return _quantityCompletes.Count;
+            var quantityCompletes = await _dbOperations.GetAsync<QuantityComplete>(x => x.IsDeleted == false);
+            return quantityCompletes.Count;
         }
 
         /// <summary>
