@@ -69,12 +69,12 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// </summary>
         private string BuildQuantityCompleteQuery()
         {
-            var t1 = "QuantityComplete";
-            var t2 = "Jobs";
-            var t3 = "Phases";
-            var t4 = "CostCodes";
-            var t5 = "JobBudgetPhaseCostCode";
-            var t6 = "UnitsOfMeasure";
+            var quantityCompleteTable = "QuantityComplete";
+            var jobsTable = "Jobs";
+            var phasesTable = "Phases";
+            var costCodesTable = "CostCodes";
+            var jobBudgetTable = "JobBudgetPhaseCostCode";
+            var unitsTable = "UnitsOfMeasure";
             var userName = UserInfo.UserName;
             // Single quotes in the user name are doubled because the name is spliced into a quoted
             // SQL literal below; an apostrophe such as O'Neil would otherwise end the string early
@@ -82,47 +82,47 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             if (userName.Contains("'"))
                 userName = userName.Replace("'", "''");
             return $@"
-                SELECT DISTINCT {t1}.{nameof(QuantityComplete.ClientNo)},
-                       {t1}.{nameof(QuantityComplete.UserNo)},
-	                   {t1}.{nameof(QuantityComplete.CompanyRowID)},
-	                   {t1}.{nameof(QuantityComplete.CreateDate)},
-	                   {t1}.{nameof(QuantityComplete.Note)},
-	                   {t1}.{nameof(QuantityComplete.QuantityDate)},
-	                   {t1}.{nameof(QuantityComplete.UpdateDate)},
-	                   {t1}.{nameof(QuantityComplete.Quantity)},
-	                   {t1}.{nameof(QuantityComplete.IsSelected)},
-	                   {t1}.{nameof(QuantityComplete.IsSynced)},
-                       {t1}.{nameof(QuantityComplete.IsSubmitted)},
-	                   {t1}.{nameof(QuantityComplete.IsValid)},
-                       {t1}.{nameof(QuantityComplete.ID)},
-	                   {t1}.{nameof(QuantityComplete.IsDeleted)},
-                       {t2}.job_no as {nameof(QuantityComplete.JobNo)},
-                       {t2}.cost_code_method as {nameof(QuantityComplete.CostCodeMethod)},
-                       IfNull({t2}.job_full_description, '') as {nameof(QuantityComplete.job_full_description)},
-                       {t6}.unit_no as {nameof(QuantityComplete.UnitNo)},
-                       IfNull({t6}.unit_of_measure_full_description, '') as {nameof(QuantityComplete.unit_of_measure_full_description)},
-					   {t3}.phase_no as {nameof(QuantityComplete.PhaseNo)},
-	                   (CASE WHEN {t2}.cost_code_method = '{FLBusinessHelper.JOB_BUDGETED_COST_CODE_METHOD}' 
-                              THEN trim({t5}.phase_no) || ' - ' || {t5}.PhaseName          
-                              ELSE {t3}.phase_full_description 
+                SELECT DISTINCT {quantityCompleteTable}.{nameof(QuantityComplete.ClientNo)},
+                       {quantityCompleteTable}.{nameof(QuantityComplete.UserNo)},
+	                   {quantityCompleteTable}.{nameof(QuantityComplete.CompanyRowID)},
+	                   {quantityCompleteTable}.{nameof(QuantityComplete.CreateDate)},
+	                   {quantityCompleteTable}.{nameof(QuantityComplete.Note)},
+	                   {quantityCompleteTable}.{nameof(QuantityComplete.QuantityDate)},
+	                   {quantityCompleteTable}.{nameof(QuantityComplete.UpdateDate)},
+	                   {quantityCompleteTable}.{nameof(QuantityComplete.Quantity)},
+	                   {quantityCompleteTable}.{nameof(QuantityComplete.IsSelected)},
+	                   {quantityCompleteTable}.{nameof(QuantityComplete.IsSynced)},
+                       {quantityCompleteTable}.{nameof(QuantityComplete.IsSubmitted)},
+	                   {quantityCompleteTable}.{nameof(QuantityComplete.IsValid)},
+                       {quantityCompleteTable}.{nameof(QuantityComplete.ID)},
+	                   {quantityCompleteTable}.{nameof(QuantityComplete.IsDeleted)},
+                       {jobsTable}.job_no as {nameof(QuantityComplete.JobNo)},
+                       {jobsTable}.cost_code_method as {nameof(QuantityComplete.CostCodeMethod)},
+                       IfNull({jobsTable}.job_full_description, '') as {nameof(QuantityComplete.job_full_description)},
+                       {unitsTable}.unit_no as {nameof(QuantityComplete.UnitNo)},
+                       IfNull({unitsTable}.unit_of_measure_full_description, '') as {nameof(QuantityComplete.unit_of_measure_full_description)},
+					   {phasesTable}.phase_no as {nameof(QuantityComplete.PhaseNo)},
+	                   (CASE WHEN {jobsTable}.cost_code_method = '{FLBusinessHelper.JOB_BUDGETED_COST_CODE_METHOD}' 
+                              THEN trim({jobBudgetTable}.phase_no) || ' - ' || {jobBudgetTable}.PhaseName          
+                              ELSE {phasesTable}.phase_full_description 
                               END) as {nameof(QuantityComplete.phase_full_description)},
-						{t4}.cost_code_no as {nameof(QuantityComplete.CostCodeNo)},
-						 (CASE WHEN {t2}.cost_code_method = '{FLBusinessHelper.JOB_BUDGETED_COST_CODE_METHOD}'
-                              THEN trim({t5}.cost_code_no) || ' - ' || {t5}.CostCodeName
-                              ELSE {t4}.cost_code_full_description                              
+						{costCodesTable}.cost_code_no as {nameof(QuantityComplete.CostCodeNo)},
+						 (CASE WHEN {jobsTable}.cost_code_method = '{FLBusinessHelper.JOB_BUDGETED_COST_CODE_METHOD}'
+                              THEN trim({jobBudgetTable}.cost_code_no) || ' - ' || {jobBudgetTable}.CostCodeName
+                              ELSE {costCodesTable}.cost_code_full_description                              
                               END) as {nameof(QuantityComplete.cost_code_full_description)},
-					  (trim({t5}.phase_no) || ' - ' || {t5}.PhaseName) as {nameof(QuantityComplete.job_phase_full_description)},
-                      (trim({t5}.cost_code_no) || ' - ' || {t5}.CostCodeName) as {nameof(QuantityComplete.job_cost_code_full_description)}
-                FROM {t1}  
-                LEFT JOIN {t2} ON {t2}.job_no = {t1}.{nameof(QuantityComplete.JobNo)}
-                LEFT JOIN {t3} ON {t3}.phase_no = {t1}.{nameof(QuantityComplete.PhaseNo)}
-                LEFT JOIN {t6} ON {t6}.unit_no = {t1}.{nameof(QuantityComplete.UnitNo)}
-                LEFT JOIN {t4} ON {t4}.cost_code_no = {t1}.{nameof(QuantityComplete.CostCodeNo)}
-                LEFT JOIN {t5} ON {t5}.job_no = {t1}.{nameof(QuantityComplete.JobNo)}
-                AND {t5}.phase_no = IfNull({t1}.{nameof(QuantityComplete.PhaseNo)}, '         1')
-                AND {t5}.cost_code_no = {t1}.{nameof(QuantityComplete.CostCodeNo)}
-                WHERE {t1}.{nameof(QuantityComplete.CompanyRowID)} = {UserInfo.CompanyRowID} AND {t1}.{nameof(QuantityComplete.IsDeleted)} = 0
-                AND {t1}.{nameof(QuantityComplete.ClientNo)} = '{UserInfo.ClientID}' AND {t1}.{nameof(QuantityComplete.UserNo)} = '{userName}'";
+					  (trim({jobBudgetTable}.phase_no) || ' - ' || {jobBudgetTable}.PhaseName) as {nameof(QuantityComplete.job_phase_full_description)},
+                      (trim({jobBudgetTable}.cost_code_no) || ' - ' || {jobBudgetTable}.CostCodeName) as {nameof(QuantityComplete.job_cost_code_full_description)}
+                FROM {quantityCompleteTable}  
+                LEFT JOIN {jobsTable} ON {jobsTable}.job_no = {quantityCompleteTable}.{nameof(QuantityComplete.JobNo)}
+                LEFT JOIN {phasesTable} ON {phasesTable}.phase_no = {quantityCompleteTable}.{nameof(QuantityComplete.PhaseNo)}
+                LEFT JOIN {unitsTable} ON {unitsTable}.unit_no = {quantityCompleteTable}.{nameof(QuantityComplete.UnitNo)}
+                LEFT JOIN {costCodesTable} ON {costCodesTable}.cost_code_no = {quantityCompleteTable}.{nameof(QuantityComplete.CostCodeNo)}
+                LEFT JOIN {jobBudgetTable} ON {jobBudgetTable}.job_no = {quantityCompleteTable}.{nameof(QuantityComplete.JobNo)}
+                AND {jobBudgetTable}.phase_no = IfNull({quantityCompleteTable}.{nameof(QuantityComplete.PhaseNo)}, '         1')
+                AND {jobBudgetTable}.cost_code_no = {quantityCompleteTable}.{nameof(QuantityComplete.CostCodeNo)}
+                WHERE {quantityCompleteTable}.{nameof(QuantityComplete.CompanyRowID)} = {UserInfo.CompanyRowID} AND {quantityCompleteTable}.{nameof(QuantityComplete.IsDeleted)} = 0
+                AND {quantityCompleteTable}.{nameof(QuantityComplete.ClientNo)} = '{UserInfo.ClientID}' AND {quantityCompleteTable}.{nameof(QuantityComplete.UserNo)} = '{userName}'";
         }
 
         /// <summary>
@@ -132,14 +132,14 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// </summary>
         private async Task<List<QuantityComplete>> GetQuantityCompleteAsync(bool listOnly, string id = null, string jobNo = null)
         {
-            var t1 = "QuantityComplete";
+            var quantityCompleteTable = "QuantityComplete";
 
             var quantityCompletes = BuildQuantityCompleteQuery();
 
             if (id != null)
-                quantityCompletes = $"{quantityCompletes} AND {t1}.ID = '{id.Replace("'", "''")}'";
+                quantityCompletes = $"{quantityCompletes} AND {quantityCompleteTable}.ID = '{id.Replace("'", "''")}'";
             if (jobNo != null)
-                quantityCompletes = $"{quantityCompletes} AND {t1}.JobNo = '{jobNo.Replace("'", "''")}'";
+                quantityCompletes = $"{quantityCompletes} AND {quantityCompleteTable}.JobNo = '{jobNo.Replace("'", "''")}'";
 
             var updatedQuantityComplete = await _dbOperations.QueryAsync<QuantityComplete>(quantityCompletes);
 
