@@ -134,14 +134,14 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             var quantityCompleteTable = "QuantityComplete";
 
-            var quantityCompletes = BuildQuantityCompleteQuery();
+            var query = BuildQuantityCompleteQuery();
 
             if (id != null)
-                quantityCompletes = $"{quantityCompletes} AND {quantityCompleteTable}.ID = '{id.Replace("'", "''")}'";
+                query = $"{query} AND {quantityCompleteTable}.ID = '{id.Replace("'", "''")}'";
             if (jobNo != null)
-                quantityCompletes = $"{quantityCompletes} AND {quantityCompleteTable}.JobNo = '{jobNo.Replace("'", "''")}'";
+                query = $"{query} AND {quantityCompleteTable}.JobNo = '{jobNo.Replace("'", "''")}'";
 
-            var updatedQuantityComplete = await _dbOperations.QueryAsync<QuantityComplete>(quantityCompletes);
+            var updatedQuantityComplete = await _dbOperations.QueryAsync<QuantityComplete>(query);
 
             if (!listOnly)
                 await EmptyFilteredMaterialMaintenanceKeys(updatedQuantityComplete);
