@@ -144,7 +144,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             var updatedQuantityComplete = await _dbOperations.QueryAsync<QuantityComplete>(query);
 
             if (!listOnly)
-                await EmptyFilteredMaterialMaintenanceKeys(updatedQuantityComplete);
+                await EmptyFilteredQuantityCompleteMaintenanceKeys(updatedQuantityComplete);
 
             return updatedQuantityComplete;
         }
@@ -153,7 +153,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// Mutates the given entries in place, blanking job and cost code values that the current
         /// role's filters do not allow.
         /// </summary>
-        private async Task EmptyFilteredMaterialMaintenanceKeys(List<QuantityComplete> quantityCompletes)
+        private async Task EmptyFilteredQuantityCompleteMaintenanceKeys(List<QuantityComplete> quantityCompletes)
         {
             MaintenanceBusiness maintenanceBusiness = await MaintenanceBusiness.Factory(_dbOperations);
             var jobs = await maintenanceBusiness.GetJobsAsync(true, null, null);
