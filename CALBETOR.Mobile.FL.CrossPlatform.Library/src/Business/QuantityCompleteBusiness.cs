@@ -302,32 +302,32 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             if (!await HasAccess())
                 throw new ForbiddenOperationException();
 
-            List<QuantityComplete> Items = new List<QuantityComplete>();
+            List<QuantityComplete> items = new List<QuantityComplete>();
 
             foreach (var recordId in recordIds)
             {
                 if (!string.IsNullOrWhiteSpace(recordId))
                 {
-                    var DeviceTimeStamp = DateTime.Now.ToUniversalTime();
-                    var Item = await _dbOperations.GetAsync<QuantityComplete>(recordId);
-                    if (Item != null)
+                    var deviceTimeStamp = DateTime.Now.ToUniversalTime();
+                    var item = await _dbOperations.GetAsync<QuantityComplete>(recordId);
+                    if (item != null)
                     {
-                        Item.IsDeleted = true;
+                        item.IsDeleted = true;
                         // Submitting reuses the delete path. A submitted entry is both deleted and
                         // submitted, which hides it from the lists while it still syncs.
                         if(submitted)
                         {
-                            Item.IsSubmitted = true;
+                            item.IsSubmitted = true;
                         }
-                        Item.UpdateDate = DeviceTimeStamp;
-                        Item.IsSynced = false;
-                        Items.Add(Item);
+                        item.UpdateDate = deviceTimeStamp;
+                        item.IsSynced = false;
+                        items.Add(item);
                     }
                 }
             }
             
-            if (Items.Count > 0)
-                await _dbOperations.SaveAsync(Items, false);
+            if (items.Count > 0)
+                await _dbOperations.SaveAsync(items, false);
 
             return true;
         }
