@@ -457,10 +457,10 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     #endregion Hours
 
                     #region Units
-                    if (eqDefaults.FindUserDefault(UserDefaultConstants.EQUIPMENT_UNITS_UIFIELDTAG, out string unitsVal) && decimal.TryParse(unitsVal, out decimal unitsVal2))
+                    if (eqDefaults.FindUserDefault(UserDefaultConstants.EQUIPMENT_UNITS_UIFIELDTAG, out string unitsVal) && decimal.TryParse(unitsVal, out decimal unitsResult))
                     {
                         defaultEquipment.HasDefaultUnits = true;
-                        defaultEquipment.Units = unitsVal2;
+                        defaultEquipment.Units = unitsResult;
                     }
                     #endregion Units
                 }
