@@ -856,10 +856,10 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     #endregion Description
 
                     #region Items
-                    if (poDefaults.FindUserDefault(UserDefaultConstants.PURCHASEORDER_ITEMS_UIFIELDTAG, out string stringList))
+                    if (poDefaults.FindUserDefault(UserDefaultConstants.PURCHASEORDER_ITEMS_UIFIELDTAG, out string purchaseOrderItemsJson))
                         try
                         {
-                            var defaultWebItemModelList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<WebItemModel>>(stringList);
+                            var defaultWebItemModelList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<WebItemModel>>(purchaseOrderItemsJson);
                             var actualDefaultPurchaseOrderItemList = new List<PurchaseOrderItem>();
 
                             // Same two-shape rule as material items. Without a Unit on every
@@ -868,7 +868,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                             if (defaultWebItemModelList == null || defaultWebItemModelList.Any(x => x.Unit == null))
                             {
                                 //Use this deserialization if they have a list I cannot do anything with.
-                                actualDefaultPurchaseOrderItemList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<PurchaseOrderItem>>(stringList);
+                                actualDefaultPurchaseOrderItemList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<PurchaseOrderItem>>(purchaseOrderItemsJson);
                                 foreach (var item in actualDefaultPurchaseOrderItemList)
                                 {
                                     item.IsSelected = true;
