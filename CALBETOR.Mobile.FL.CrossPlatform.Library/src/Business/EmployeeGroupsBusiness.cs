@@ -102,15 +102,15 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             ids = await _recentlyUsedItemsBusiness.GetRecentlyUsedItemsByResourceAsync(nameof(EmployeeGroup), UserInfo, suppliedRecentlyUsedItems);
             if (ids != null)
             {
-                int ndx = 1;
+                int recentlyUsedOrder = 1;
                 foreach (string id in ids)
                 {
                     foreach (var g in groups)
                     {
                         if (g.GroupID == id)
                         {
-                            g.RecentlyUsedOrder = ndx;
-                            ndx++;
+                            g.RecentlyUsedOrder = recentlyUsedOrder;
+                            recentlyUsedOrder++;
                             break;
                         }
                     }
