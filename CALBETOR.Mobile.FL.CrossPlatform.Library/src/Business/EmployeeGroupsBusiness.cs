@@ -254,15 +254,15 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
             // Only user-owned groups (UserID above 0) and their members get the session user's
             // name and client number; administrator-made groups keep their stored values.
-            foreach (var r in employeeGroups)
+            foreach (var employeeGroup in employeeGroups)
             {
-                if (r.UserID != null && r.UserID > 0)
+                if (employeeGroup.UserID != null && employeeGroup.UserID > 0)
                 {
-                    r.UserNo = UserInfo.UserName;
-                    r.ClientNo = UserInfo.ClientID;
+                    employeeGroup.UserNo = UserInfo.UserName;
+                    employeeGroup.ClientNo = UserInfo.ClientID;
                     foreach (var m in employeeGroupMembers)
                     {
-                        if (m.EmployeeGroupID == r.ID)
+                        if (m.EmployeeGroupID == employeeGroup.ID)
                         {
                             m.UserNo = UserInfo.UserName;
                             m.ClientNo = UserInfo.ClientID;
