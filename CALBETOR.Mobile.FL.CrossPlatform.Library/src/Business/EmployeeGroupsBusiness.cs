@@ -378,11 +378,11 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             return group.UserID == 0 || group.UserID == null;
         }
 
-        private bool GroupViewModelIsValid(Group group, List<Employees> employee)
+        private bool GroupViewModelIsValid(Group group, List<Employees> employees)
         {
             var validationErrors = new List<string>();
             if (String.IsNullOrWhiteSpace(group.GroupName)) { validationErrors.Add("GroupName was not provided"); }
-            var employeeNos = employee.Select(o => o.employee_no).ToList();
+            var employeeNos = employees.Select(o => o.employee_no).ToList();
 
             foreach (var m in group.GroupMembers)
             {
