@@ -239,35 +239,35 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 var jobCostCodeFiltersUnfiltered = await _dbOperations.GetAsync<JobCostCodeFilter>(o => o.RoleID == userRoleIdString && o.IsDeleted == false);
                 var companySettings = await _settingsBusiness.GetCompanySettingsAsync();
 
-                foreach (var eo in updatedEquipment)
+                foreach (var equipment in updatedEquipment)
                 {
-                    var job = jobs.FirstOrDefault(j => j.job_no == eo.JobNo);
-                    var jobUnfiltered = jobsUnfiltered.FirstOrDefault(j => j.job_no == eo.JobNo);
+                    var job = jobs.FirstOrDefault(j => j.job_no == equipment.JobNo);
+                    var jobUnfiltered = jobsUnfiltered.FirstOrDefault(j => j.job_no == equipment.JobNo);
 
                     // jobUnfiltered is null when the entry's job is missing from Jobs for the
                     // user's company, or is deleted there; no cost code method is passed then.
-                    var costCodeNos = maintenanceBusiness.FilterCostCodes(costCodesUnfiltered, jobCostCodeFiltersUnfiltered, companySettings, jobUnfiltered?.cost_code_method, eo.JobNo, eo.PhaseNo);
+                    var costCodeNos = maintenanceBusiness.FilterCostCodes(costCodesUnfiltered, jobCostCodeFiltersUnfiltered, companySettings, jobUnfiltered?.cost_code_method, equipment.JobNo, equipment.PhaseNo);
 
                     // Budgeted jobs take descriptions from the JobBudgetPhaseCostCode join, which
                     // is keyed on job, phase and cost code. A code outside the filtered list falls
                     // back to the CostCodes description.
-                    if (eo.JobNo != null && jobUnfiltered != null && FLBusinessHelper.IsJobBudgeted(jobUnfiltered))
+                    if (equipment.JobNo != null && jobUnfiltered != null && FLBusinessHelper.IsJobBudgeted(jobUnfiltered))
                     {
-                        eo.phase_full_description = eo.job_phase_full_description ?? "";
-                        eo.cost_code_full_description = !costCodeNos.Contains(eo.CostCodeNo) ? eo.cost_code_full_description ?? "" : eo.job_cost_code_full_description;
+                        equipment.phase_full_description = equipment.job_phase_full_description ?? "";
+                        equipment.cost_code_full_description = !costCodeNos.Contains(equipment.CostCodeNo) ? equipment.cost_code_full_description ?? "" : equipment.job_cost_code_full_description;
                     }
                     else
                     {
-                        eo.cost_code_full_description = !costCodeNos.Contains(eo.CostCodeNo) ? "" : eo.cost_code_full_description ?? "";
+                        equipment.cost_code_full_description = !costCodeNos.Contains(equipment.CostCodeNo) ? "" : equipment.cost_code_full_description ?? "";
                     }
 
                     // Need to set this now so we don't return a cost code that has come in but shouldn't be selectable.
-                    eo.CostCodeNo = costCodeNos.FirstOrDefault(x => x == eo.CostCodeNo) ?? "";
+                    equipment.CostCodeNo = costCodeNos.FirstOrDefault(x => x == equipment.CostCodeNo) ?? "";
 
                     // Order matters: the description is cleared before JobNo is overwritten, and
                     // both depend on the same lookup.
-                    eo.job_full_description = job != null ? eo.job_full_description : "";
-                    eo.JobNo = job != null ? job.job_no : "";
+                    equipment.job_full_description = job != null ? equipment.job_full_description : "";
+                    equipment.JobNo = job != null ? job.job_no : "";
                 }
             }
             return updatedEquipment;
