@@ -281,8 +281,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 throw new ForbiddenOperationException();
             }
 
-            var toReturn = await GetEquipmentAsync(false);
-            return toReturn;
+            return await GetEquipmentAsync(false);
         }
 
         public async Task<Equipment> GetEquipmentByIdAsync(string id)
