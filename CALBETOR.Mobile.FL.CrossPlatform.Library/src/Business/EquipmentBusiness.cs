@@ -374,7 +374,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// can send the change. Blank or unknown IDs are skipped silently, and the method always
         /// returns true.
         /// </summary>
-        public async Task<bool> DeleteEquipment(List<string> ID, bool submitted)
+        public async Task<bool> DeleteEquipment(List<string> recordIds, bool submitted)
         {
             var hasAccess = await HasAccess();
             if (hasAccess == false)
@@ -383,7 +383,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             }
 
             var items = new List<Equipment>();
-            foreach (var i in ID)
+            foreach (var i in recordIds)
             {
                 if (!string.IsNullOrWhiteSpace(i))
                 {

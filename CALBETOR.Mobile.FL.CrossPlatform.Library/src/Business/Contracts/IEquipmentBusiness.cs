@@ -28,9 +28,9 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts
         /// <summary>
         /// Deletes all records passed in based on IDs passed in from the local DB and performs an Upsert/Delete on the backend for each record being deleted. 
         /// </summary>
-        /// <param name="ID">Primary Keys/Ids</param>
+        /// <param name="recordIds">Primary Keys/Ids</param>
         /// <returns>bool</returns>
-        Task<bool> DeleteEquipment(List<string> ID, bool submitted);
+        Task<bool> DeleteEquipment(List<string> recordIds, bool submitted);
         Task<bool> SubmitEquipment(List<string> ids);
 
 
