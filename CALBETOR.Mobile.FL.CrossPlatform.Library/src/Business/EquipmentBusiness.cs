@@ -459,14 +459,14 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             // Loads every Equipment row and filters it in memory to the current user's
             // unsubmitted, undeleted entries. HasAccess is then checked again inside
             // SubmitEquipment.
-            var tickets = (await _dbOperations.GetAsync<Equipment>())
+            var equipmentToSubmit = (await _dbOperations.GetAsync<Equipment>())
                                 .Where(o => o.CompanyRowID == UserInfo.CompanyRowID &&
                                 o.UserNo == UserInfo.UserName && o.ClientNo == UserInfo.ClientID &&
                                 !o.IsDeleted && !o.IsSubmitted);
 
-            if (tickets.Any())
+            if (equipmentToSubmit.Any())
             {
-                return await SubmitEquipment(new List<string>(tickets.Select(i => { return i.ID; })));
+                return await SubmitEquipment(new List<string>(equipmentToSubmit.Select(i => { return i.ID; })));
             }
             return true;
         }
