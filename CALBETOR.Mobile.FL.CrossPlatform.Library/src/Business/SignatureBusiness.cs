@@ -275,14 +275,14 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// </summary>
         private IEnumerable<(DateTime startDate, DateTime? endDate)> GetPayPeriod(int weeks)
         {
-            var now = DateTime.Now.AddDays(-7 * weeks).Date;
+            var day = DateTime.Now.AddDays(-7 * weeks).Date;
 
             var payPeriods = new List<(DateTime startDate, DateTime? endDate)>();
 
-            while (now < DateTime.Now.Date)
+            while (day < DateTime.Now.Date)
             {
-                now = now.AddDays(1);
-                payPeriods.Add((startDate: now, endDate: null));
+                day = day.AddDays(1);
+                payPeriods.Add((startDate: day, endDate: null));
             }
 
             return payPeriods;
