@@ -399,10 +399,10 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             // fetch.
             await _dbOperations.PermanentDeleteAsync<UnsignedTimecard>();
 
-            APIService<UnsignedTimecard> serv = new APIService<UnsignedTimecard>(UserInfo);
+            APIService<UnsignedTimecard> apiService = new APIService<UnsignedTimecard>(UserInfo);
             // The weeks count goes to the server as a query parameter, and DateTime.MinValue is
             // passed as the date argument.
-            var unsignedTimecardsFromApi = await serv.GetByDateTime(DateTime.MinValue.ToString(), "Signatures/UnsignedTimecards", new Dictionary<string, List<string>> { { "weeks", new List<string> { weeks.ToString() } } });
+            var unsignedTimecardsFromApi = await apiService.GetByDateTime(DateTime.MinValue.ToString(), "Signatures/UnsignedTimecards", new Dictionary<string, List<string>> { { "weeks", new List<string> { weeks.ToString() } } });
 
             return await _dbOperations.SaveAsync(unsignedTimecardsFromApi);
         }
