@@ -329,23 +329,23 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             return TimecardSignatureMethod.Disabled.Equals((TimecardSignatureMethod)companySettings.TimecardSignatureMethod) || !companySettings.EmployeeSignatureMethod.HasValue;
         }
 
-        public async Task<bool> SubmitSignatures(SignedTimecard signedTimecards)
+        public async Task<bool> SubmitSignatures(SignedTimecard signedTimecard)
         {
             // The nested timecard data is stored as a JSON string next to the signed record.
-            signedTimecards.UnsignedTimecardsSerializedString = JsonConvert.SerializeObject(signedTimecards.UnsignedTimecardData);
+            signedTimecard.UnsignedTimecardsSerializedString = JsonConvert.SerializeObject(signedTimecard.UnsignedTimecardData);
 
-            if (string.IsNullOrWhiteSpace(signedTimecards.EmployeeSignatureDeclineFlag))
+            if (string.IsNullOrWhiteSpace(signedTimecard.EmployeeSignatureDeclineFlag))
             {
                 // A blank decline flag is stored as "N".
-                signedTimecards.EmployeeSignatureDeclineFlag = "N";
+                signedTimecard.EmployeeSignatureDeclineFlag = "N";
             }
 
-            signedTimecards.StatementFlag1 = signedTimecards.StatementFlag1?.ToUpper();
-            signedTimecards.StatementFlag2 = signedTimecards.StatementFlag2?.ToUpper();
-            signedTimecards.StatementFlag3 = signedTimecards.StatementFlag3?.ToUpper();
+            signedTimecard.StatementFlag1 = signedTimecard.StatementFlag1?.ToUpper();
+            signedTimecard.StatementFlag2 = signedTimecard.StatementFlag2?.ToUpper();
+            signedTimecard.StatementFlag3 = signedTimecard.StatementFlag3?.ToUpper();
             // Records with IsSynced false are left for the sync service to upload.
-            signedTimecards.IsSynced = false;
-            await _dbOperations.SaveAsync(signedTimecards);
+            signedTimecard.IsSynced = false;
+            await _dbOperations.SaveAsync(signedTimecard);
 
             await PushSignaturesToServer();
             return true;

@@ -16,11 +16,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Contracts
         /// </summary>
         Task<IEnumerable<EmployeeQueue>> GetSignaturesQueue(int weeks);
         Task<SignatureMethod> GetSignatureMethod();
-
-        /// <summary>
-        /// Takes a single SignedTimecard despite the plural parameter name.
-        /// </summary>
-        Task<bool> SubmitSignatures(SignedTimecard signedTimecards);
+        Task<bool> SubmitSignatures(SignedTimecard signedTimecard);
         void SetAuthModel(AuthModel authModel);
     }
 }
