@@ -454,7 +454,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
         private async Task UpdateTcImageStatus(List<TimecardImage> tcImages)
         {
-            string image_CommonPrefix = await _azureBlobStorageBusiness.GetImageBaseUrl();
+            string imageBaseUrl = await _azureBlobStorageBusiness.GetImageBaseUrl();
 
             // Update TcImage records and post them to DB.
             foreach (TimecardImage tcImage in tcImages)
@@ -462,7 +462,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 tcImage.Status = (byte)TimecardImageStatus.Server;
                 // Every image gets the same base URL, not a per-image URL. A null base URL is
                 // stored as an empty string.
-                tcImage.ImageUrl = image_CommonPrefix ?? "";
+                tcImage.ImageUrl = imageBaseUrl ?? "";
             }
             await _dbOperations.SaveAsync(tcImages);
         }
