@@ -418,7 +418,6 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 var validatedImages = await ValidateTimecardImages(images);
                 if (validatedImages.ResultStatus == TransactionResultStatus.Success)
                 {
-                    // only save valid tcImage records. Others are just ignored.
                     tcImagesToUpdate = validatedImages.SuccessResult;
                 }
                 else
@@ -440,7 +439,6 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 var validatedImages = await ValidateTimecardImages(images);
                 if (validatedImages.ResultStatus == TransactionResultStatus.Success)
                 {
-                    // only save valid tcImage records. Others are just ignored.
                     tcImagesToUpdate = validatedImages.SuccessResult;
                 }
                 else
