@@ -96,7 +96,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators
             };
         }
 
-        private async Task<bool> IsPhased(Timecard a, System.Threading.CancellationToken ct)
+        private async Task<bool> IsPhased(Timecard expense, System.Threading.CancellationToken ct)
         {
             var setting = await _settingsBusiness.GetCompanySettingsAsync();
 
