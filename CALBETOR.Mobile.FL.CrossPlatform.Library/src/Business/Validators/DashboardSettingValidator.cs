@@ -40,7 +40,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators
 
         }
         //Validation Logic
-        public bool DuplicateTileCheck(string tileName)
+        public bool IsKnownTileName(string tileName)
         {
             if (tileList.Contains(tileName))
             {
