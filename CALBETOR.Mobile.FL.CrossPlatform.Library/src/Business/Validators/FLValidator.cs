@@ -101,7 +101,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators
         /// Each tuple pairs a timecard with a string. Only the timecard is stored in the result;
         /// the string is used only during validation.
         /// </summary>
-        public static CollectionValidationResult<Timecard> ValidateTimecards(List<(Timecard t, string attestationComments)> timecards, CompanySetting companySettings, bool isClockIn)
+        public static CollectionValidationResult<Timecard> ValidateTimecards(List<(Timecard timecard, string earnTypeFlag)> timecards, CompanySetting companySettings, bool isClockIn)
         {
             CollectionValidationResult<Timecard> result = new CollectionValidationResult<Timecard>();
             foreach (var tc in timecards)
@@ -109,8 +109,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators
                 // The tuple's string is passed as the fourth argument, which
                 // FluentValidateTimecard receives as EarnTypeFlag and hands to the validator
                 // together with isClockIn.
-                ValidationResult validatedTimecard = FluentValidateTimecard(tc.t, companySettings, isClockIn, tc.attestationComments);
-                AddValidatedObjectToMultiTransaction(result, tc.t, validatedTimecard);
+                ValidationResult validatedTimecard = FluentValidateTimecard(tc.timecard, companySettings, isClockIn, tc.earnTypeFlag);
+                AddValidatedObjectToMultiTransaction(result, tc.timecard, validatedTimecard);
             }
             return result;
         }
