@@ -107,7 +107,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators
             foreach (var tc in timecards)
             {
                 // The tuple's string is passed as the fourth argument, which
-                // FluentValidateTimecard receives as EarnTypeFlag and hands to the validator
+                // FluentValidateTimecard receives as earnTypeFlag and hands to the validator
                 // together with isClockIn.
                 ValidationResult validatedTimecard = FluentValidateTimecard(tc.timecard, companySettings, isClockIn, tc.earnTypeFlag);
                 AddValidatedObjectToMultiTransaction(result, tc.timecard, validatedTimecard);
@@ -228,9 +228,9 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators
         /// A separate validator is built for each call because its rules depend on isClockIn and
         /// the earn-type string as well as the company settings.
         /// </summary>
-        private static ValidationResult FluentValidateTimecard(Timecard t, CompanySetting companySettings, bool isClockIn, string EarnTypeFlag)
+        private static ValidationResult FluentValidateTimecard(Timecard t, CompanySetting companySettings, bool isClockIn, string earnTypeFlag)
         {
-            TimecardValidator validator = new TimecardValidator(companySettings, isClockIn, EarnTypeFlag);
+            TimecardValidator validator = new TimecardValidator(companySettings, isClockIn, earnTypeFlag);
             ValidationResult results = validator.Validate(t);
             return results;
         }
