@@ -118,10 +118,10 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators
         public static CollectionValidationResult<TimecardLocation> ValidateTimecardLocation(List<TimecardLocation> timecardLocation)
         {
             CollectionValidationResult<TimecardLocation> result = new CollectionValidationResult<TimecardLocation>();
-            foreach (var tc in timecardLocation)
+            foreach (var location in timecardLocation)
             {
-                ValidationResult validatedTimecard = FluentValidateTimecardLocation(tc);
-                AddValidatedObjectToMultiTransaction(result, tc, validatedTimecard);
+                ValidationResult validatedRecord = FluentValidateTimecardLocation(location);
+                AddValidatedObjectToMultiTransaction(result, location, validatedRecord);
             }
             return result;
         }
