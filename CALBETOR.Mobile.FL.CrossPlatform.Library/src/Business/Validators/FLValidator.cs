@@ -218,10 +218,10 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators
             return validator.Validate(n);
         }
 
-        private static ValidationResult FluentValidateJobLocation(JobLocation n)
+        private static ValidationResult FluentValidateJobLocation(JobLocation jobLocation)
         {
             JobLocationValidator validator = new JobLocationValidator();
-            return validator.Validate(n);
+            return validator.Validate(jobLocation);
         }
 
         /// <summary>
