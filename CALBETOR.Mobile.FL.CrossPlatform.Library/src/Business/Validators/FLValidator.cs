@@ -231,22 +231,19 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business.Validators
         private static ValidationResult FluentValidateTimecard(Timecard t, CompanySetting companySettings, bool isClockIn, string earnTypeFlag)
         {
             TimecardValidator validator = new TimecardValidator(companySettings, isClockIn, earnTypeFlag);
-            ValidationResult results = validator.Validate(t);
-            return results;
+            return validator.Validate(t);
         }
 
         private static ValidationResult FluentValidateTimecardLocation(TimecardLocation t)
         {
             TimecardLocationValidator validator = new TimecardLocationValidator();
-            ValidationResult results = validator.Validate(t);
-            return results;
+            return validator.Validate(t);
         }
 
         private static ValidationResult FluentValidatePurchaseOrder(PurchaseOrderHeader p, RoleSetting roleSetting)
         {
             PurchaseOrderValidator validator = new PurchaseOrderValidator(roleSetting);
-            ValidationResult results = validator.Validate(p);
-            return results;
+            return validator.Validate(p);
         }
 
         /// <summary>
