@@ -206,7 +206,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             }
 
             await CheckTokenExpiry();
-            var toReturn = new APIService<List<Weather>>(UserInfo, AppConfigurationCommon.syncApiUrl);
+            var weatherService = new APIService<List<Weather>>(UserInfo, AppConfigurationCommon.syncApiUrl);
 
             var parameters = new Dictionary<string, string>
             {
@@ -217,7 +217,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 { "useGeolocationFirst", useGeolocationFirst.ToString()}
             };
 
-            var result = await toReturn.GetData(_authModel, $"Weather/WeatherForecast", parameters);
+            var result = await weatherService.GetData(_authModel, $"Weather/WeatherForecast", parameters);
 
             return result;
         }
