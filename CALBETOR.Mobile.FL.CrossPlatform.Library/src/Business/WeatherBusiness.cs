@@ -217,9 +217,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 { "useGeolocationFirst", useGeolocationFirst.ToString()}
             };
 
-            var result = await weatherService.GetData(_authModel, $"Weather/WeatherForecast", parameters);
-
-            return result;
+            return await weatherService.GetData(_authModel, $"Weather/WeatherForecast", parameters);
         }
 
         /// <summary>
