@@ -72,20 +72,20 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// </summary>
         private string BuildRFCsQuery(string jobNo, string id)
         {
-            string OrganizationTableAlias = "Rfc";
-            string JobsTableAlias = "Jobs";
-            string UserName = UserInfo.UserName;
+            string rfcTable = "Rfc";
+            string jobsTable = "Jobs";
+            string userName = UserInfo.UserName;
             // Doubling single quotes keeps a user name with an apostrophe inside its SQL string
             // literal.
-            if (UserName.Contains("'"))
+            if (userName.Contains("'"))
             {
-                UserName = UserName.Replace("'", "''");
+                userName = userName.Replace("'", "''");
             }
 
             // The placeholders are numbered positionally; the argument list below must keep the
             // same order and count, 0 to 58, or string.Format throws or puts columns in the wrong
             // places.
-            string Query =
+            string queryTemplate =
                 @"
                 SELECT {0}.{1},
                        {2}.{3},
@@ -113,51 +113,51 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 AND {53}.{54} = '{55}' AND {56}.{57} = '{58}'";
             // CompanyRowID goes in unquoted, while ClientNo and UserNo are compared as quoted
             // strings.
-            string SqlQuery = string.Format(Query,
+            string query = string.Format(queryTemplate,
 
-                OrganizationTableAlias, "ClientNo",
-                OrganizationTableAlias, "UserNo",
-                OrganizationTableAlias, "CompanyRowID",
-                OrganizationTableAlias, "CreateDate",
-                OrganizationTableAlias, "RFCDate",
-                OrganizationTableAlias, "RespondByDate",
-                OrganizationTableAlias, "EstimatedIncome",
-                OrganizationTableAlias, "Quantity",
-                OrganizationTableAlias, "EstimatedCost",
-                OrganizationTableAlias, "Units",
-                OrganizationTableAlias, "Description",
-                OrganizationTableAlias, "UpdateDate",
-                OrganizationTableAlias, "IsSelected",
-                OrganizationTableAlias, "IsSynced",
-                OrganizationTableAlias, "IsSubmitted",
-                OrganizationTableAlias, "IsValid",
-                OrganizationTableAlias, "ID",
-                OrganizationTableAlias, "IsDeleted",
-                OrganizationTableAlias, "JobNo", "JobNo",
-                JobsTableAlias, "job_full_description", "job_full_description",
+                rfcTable, "ClientNo",
+                rfcTable, "UserNo",
+                rfcTable, "CompanyRowID",
+                rfcTable, "CreateDate",
+                rfcTable, "RFCDate",
+                rfcTable, "RespondByDate",
+                rfcTable, "EstimatedIncome",
+                rfcTable, "Quantity",
+                rfcTable, "EstimatedCost",
+                rfcTable, "Units",
+                rfcTable, "Description",
+                rfcTable, "UpdateDate",
+                rfcTable, "IsSelected",
+                rfcTable, "IsSynced",
+                rfcTable, "IsSubmitted",
+                rfcTable, "IsValid",
+                rfcTable, "ID",
+                rfcTable, "IsDeleted",
+                rfcTable, "JobNo", "JobNo",
+                jobsTable, "job_full_description", "job_full_description",
 
-                OrganizationTableAlias,
-                JobsTableAlias,
-                JobsTableAlias, "job_no",
-                OrganizationTableAlias, "JobNo",
+                rfcTable,
+                jobsTable,
+                jobsTable, "job_no",
+                rfcTable, "JobNo",
 
-                OrganizationTableAlias, "CompanyRowID", UserInfo.CompanyRowID,
-                OrganizationTableAlias, "IsDeleted",
-                OrganizationTableAlias, "ClientNo", UserInfo.ClientID,
-                OrganizationTableAlias, "UserNo", UserName);
+                rfcTable, "CompanyRowID", UserInfo.CompanyRowID,
+                rfcTable, "IsDeleted",
+                rfcTable, "ClientNo", UserInfo.ClientID,
+                rfcTable, "UserNo", userName);
 
             // The optional ID and job filters use the same quote doubling as the user name.
             if (id != null)
             {
 
-                SqlQuery = SqlQuery + " AND " + OrganizationTableAlias + ".ID = '" + id.Replace("'", "''") + "'";
+                query = query + " AND " + rfcTable + ".ID = '" + id.Replace("'", "''") + "'";
             }
             if (jobNo != null)
             {
 
-                SqlQuery = SqlQuery + " AND " + OrganizationTableAlias + ".JobNo = '" + jobNo.Replace("'", "''") + "'";
+                query = query + " AND " + rfcTable + ".JobNo = '" + jobNo.Replace("'", "''") + "'";
             }
-            return SqlQuery;
+            return query;
 
         }
 
@@ -166,8 +166,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// </summary>
         private async Task<List<Rfc>> GetRFCsAsync(bool listOnly, string jobNo = null,string id=null)
         {
-            string Query = BuildRFCsQuery(jobNo,id);
-            return await _dbOperations.QueryAsync<Rfc>(Query);
+            string query = BuildRFCsQuery(jobNo,id);
+            return await _dbOperations.QueryAsync<Rfc>(query);
         }
 
         public async Task<List<Rfc>> GetRFCsAsync()
@@ -262,7 +262,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 throw new ForbiddenOperationException();
             }
 
-            List<Rfc> Items = new List<Rfc>();
+            List<Rfc> items = new List<Rfc>();
             foreach (string recordId in recordIds)
             {
                 if (!string.IsNullOrEmpty(recordId))
@@ -281,14 +281,14 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                         rfc.UpdateDate = DateTime.Now.ToUniversalTime();
                         rfc.IsSynced = false;
 
-                        Items.Add(rfc);
+                        items.Add(rfc);
                     }
                 }
             }
 
-            if (Items.Count > 0)
+            if (items.Count > 0)
             {
-                await _dbOperations.SaveAsync(Items, false);
+                await _dbOperations.SaveAsync(items, false);
             }
 
             return true;
