@@ -221,21 +221,21 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 throw new ForbiddenOperationException();
             }
 
-            MultiTransactionResult<Rfc> lResult = new MultiTransactionResult<Rfc>();
+            MultiTransactionResult<Rfc> result = new MultiTransactionResult<Rfc>();
 
             FLBusinessHelper.UpdateCloudRecordsWithUserAndSyncInformation(rfcList, UserInfo);
 
-            var lCollectionValidationResult = FLValidator.ValidateRFCs(rfcList);
-            if (lCollectionValidationResult.InvalidRecords.Any())
+            var validationResult = FLValidator.ValidateRFCs(rfcList);
+            if (validationResult.InvalidRecords.Any())
             {
-                lResult.ErrorResult.InvalidObjects.AddRange(lCollectionValidationResult.InvalidRecords);
+                result.ErrorResult.InvalidObjects.AddRange(validationResult.InvalidRecords);
             }
-            List<Rfc>  validRFCs= lCollectionValidationResult.ValidRecords;
+            List<Rfc>  validRFCs= validationResult.ValidRecords;
             if (validRFCs.Count > 0)
             {
 
                 var savedRFCS = await _dbOperations.SaveAsync(validRFCs, false);
-                lResult.SuccessResult.AddRange(savedRFCS);
+                result.SuccessResult.AddRange(savedRFCS);
 
                 if (saveRecentlyUsedMaintenanceItems)
                 {
@@ -248,7 +248,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 }
             }
 
-            return lResult;
+            return result;
         }
 
         /// <summary>
@@ -351,9 +351,9 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         #region PRIVATE METHODS
         private async Task<bool> HasAccess()
         {
-            RoleSetting lRoleSetting = await _settingsBusiness.GetRoleSettingsAsync();
+            RoleSetting roleSettings = await _settingsBusiness.GetRoleSettingsAsync();
             // A missing role setting counts as no access.
-            return lRoleSetting?.IsRFCEnabled ?? false;
+            return roleSettings?.IsRFCEnabled ?? false;
         }
         #endregion
 
