@@ -199,8 +199,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             {
                 return false;
             }
-            List<PurchaseOrderItem> PurchaseOrderItems = await GetPurchaseOrderItemsByHeaderIDs(headerIds);
-            List<string> itemIds = PurchaseOrderItems.Select(o => o.ID).Distinct().ToList();
+            List<PurchaseOrderItem> purchaseOrderItems = await GetPurchaseOrderItemsByHeaderIDs(headerIds);
+            List<string> itemIds = purchaseOrderItems.Select(o => o.ID).Distinct().ToList();
 
             // Items are deleted before headers. If the item pass stops early at a missing record,
             // the headers are still processed.
