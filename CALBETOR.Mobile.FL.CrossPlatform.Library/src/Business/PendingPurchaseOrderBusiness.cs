@@ -44,9 +44,9 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             {
                 _dbOperations = dbObj
             };
-            var UserInfo = await new ServicesBusiness(dbObj).GetUserInfo(toReturn._authModel.UserID, toReturn._authModel.AccessToken);
-            toReturn._settingsBusiness = await SettingsBusiness.Factory(dbObj, UserInfo);
-            toReturn.UserInfo = UserInfo;
+            var userInfo = await new ServicesBusiness(dbObj).GetUserInfo(toReturn._authModel.UserID, toReturn._authModel.AccessToken);
+            toReturn._settingsBusiness = await SettingsBusiness.Factory(dbObj, userInfo);
+            toReturn.UserInfo = userInfo;
             return toReturn;
         }
         
