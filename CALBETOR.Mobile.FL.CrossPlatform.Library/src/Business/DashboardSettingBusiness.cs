@@ -165,7 +165,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// A setting that is toggled off gets position 0.
         /// </summary>
         /// <returns></returns>
-        private DashboardSetting ModifyDatabaseSettingWithUpdateRequest(RoleSetting roleSettings, bool companySettings, DashboardSetting dashboardSettingUpdateRequest, DashboardSetting dbDashboardSetting)
+        private DashboardSetting ModifyDatabaseSettingWithUpdateRequest(RoleSetting roleSettings, bool isTcApprovalEnabled, DashboardSetting dashboardSettingUpdateRequest, DashboardSetting dbDashboardSetting)
         {
             // Only the toggle state and position come from the request; every other field keeps
             // its stored value.
