@@ -127,10 +127,10 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
         public async Task DeleteGroupDataByIDAsync(string id)
         {
-            int id2;
+            int idInt;
             id = await _dbOperations.GuidLookup(id);
             // A blank id, or one that parses as the integer 0, is treated as no record at all.
-            if (String.IsNullOrWhiteSpace(id) || (Int32.TryParse(id, out id2) && id2 == 0))
+            if (String.IsNullOrWhiteSpace(id) || (Int32.TryParse(id, out idInt) && idInt == 0))
             {
                 throw new CriticalRecordNotFoundException("No record with id: " + id + " was found.");
             }
