@@ -165,7 +165,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             dbGroup.IsSynced = false;
             dbGroup.UpdateDate = DateTime.Now.ToUniversalTime();
 
-            // saveToDevice is false for group and member saves throughout this class.
+            // The false is skipGuidLookup (see IBaseDBOperations), as in every group and member
+            // save in this class.
             await _dbOperations.SaveAsync(dbGroup, false);
         }
 
