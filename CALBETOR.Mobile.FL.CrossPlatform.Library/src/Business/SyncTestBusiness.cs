@@ -43,8 +43,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// </summary>
         public async Task<int> GetSyncTestCount()
         {
-            var SyncTestList = await _dbOperations.GetAsync<SyncTest>(x => x.IsDeleted == false);
-            return SyncTestList.Count;
+            var syncTests = await _dbOperations.GetAsync<SyncTest>(x => x.IsDeleted == false);
+            return syncTests.Count;
         }
 
         /// <summary>
@@ -75,11 +75,11 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
         public async Task<SyncTest> GetSyncTestByIdAsync(string id)
         {
-            var SyncTestList = await GetSyncTestAsync(id);
+            var syncTests = await GetSyncTestAsync(id);
 
             // Yields null when no record has that id; a blank id returns the first live record
             // instead.
-            return SyncTestList.FirstOrDefault();
+            return syncTests.FirstOrDefault();
         }
 
         /// <summary>
@@ -108,7 +108,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
         public async Task<bool> DeleteSyncTest(List<string> recordIds, bool submitted)
         {
-            List<SyncTest> Items = new List<SyncTest>();
+            List<SyncTest> items = new List<SyncTest>();
 
             foreach (var id in recordIds)
             {
@@ -116,27 +116,27 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 // returns true.
                 if (!string.IsNullOrWhiteSpace(id))
                 {
-                    SyncTest Item = await _dbOperations.GetAsync<SyncTest>(id);
-                    if (Item != null)
+                    SyncTest item = await _dbOperations.GetAsync<SyncTest>(id);
+                    if (item != null)
                     {
-                        Item.IsDeleted = true;
+                        item.IsDeleted = true;
                         if (submitted)
                         {
-                            Item.IsSubmitted = true;
+                            item.IsSubmitted = true;
                         }
                         // Stored in UTC; IsSynced is cleared so the soft-deleted record is
                         // uploaded on the next sync rather than removed locally.
-                        Item.UpdateDate = DateTime.Now.ToUniversalTime();
-                        Item.IsSynced = false;
-                        Items.Add(Item);
+                        item.UpdateDate = DateTime.Now.ToUniversalTime();
+                        item.IsSynced = false;
+                        items.Add(item);
                     }
                 }
             }
 
             // One save for all changed records; nothing is written when every id was skipped.
-            if (Items.Count > 0)
+            if (items.Count > 0)
             {
-                await _dbOperations.SaveAsync(Items, false);
+                await _dbOperations.SaveAsync(items, false);
             }
 
             return true;
