@@ -31,12 +31,12 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// </summary>
         internal async Task<List<RecentlyUsedItem>> GetAllRecentlyUsedItemsAsync(User userInfo, Expression<Func<RecentlyUsedItem, bool>> predicate = null)
         {
-            Expression<Func<RecentlyUsedItem, bool>> lExpression = PredicateBuilder.Create<RecentlyUsedItem>(r => r.CompanyRowID == userInfo.CompanyRowID && r.ClientNo == userInfo.ClientID && r.UserNo == userInfo.UserName);
+            Expression<Func<RecentlyUsedItem, bool>> expression = PredicateBuilder.Create<RecentlyUsedItem>(r => r.CompanyRowID == userInfo.CompanyRowID && r.ClientNo == userInfo.ClientID && r.UserNo == userInfo.UserName);
             if (predicate != null)
             {
-                lExpression = PredicateBuilder.And(lExpression, predicate);
+                expression = PredicateBuilder.And(expression, predicate);
             }
-            return (await _dbOperations.GetAsync(lExpression)).ToList();
+            return (await _dbOperations.GetAsync(expression)).ToList();
         }
 
 
@@ -53,10 +53,10 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             {
                 // Only the first supplied record for the resource is read, so any duplicates for
                 // the same resource are ignored.
-                RecentlyUsedItem lRecentlyUsedItem = suppliedRecentlyUsedItems.Where(r => r.Resource == resource).FirstOrDefault();
-                if (lRecentlyUsedItem != null && !string.IsNullOrWhiteSpace(lRecentlyUsedItem.RecentlyUsedItems))
+                RecentlyUsedItem recentlyUsedItem = suppliedRecentlyUsedItems.Where(r => r.Resource == resource).FirstOrDefault();
+                if (recentlyUsedItem != null && !string.IsNullOrWhiteSpace(recentlyUsedItem.RecentlyUsedItems))
                 {
-                    return JsonConvert.DeserializeObject<List<string>>(lRecentlyUsedItem.RecentlyUsedItems);
+                    return JsonConvert.DeserializeObject<List<string>>(recentlyUsedItem.RecentlyUsedItems);
                 }
             }
 
@@ -64,19 +64,19 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
             // GET THE RECORD FROM THE DB
 
-            IEnumerable<RecentlyUsedItem> RecentlyUsedItems = await GetAllRecentlyUsedItemsAsync(userInfo, r => r.Resource == resource);
+            IEnumerable<RecentlyUsedItem> storedItems = await GetAllRecentlyUsedItemsAsync(userInfo, r => r.Resource == resource);
             // No stored record yields an empty list rather than null, so callers can enumerate the
             // result without a check.
-            if (!RecentlyUsedItems.Any())
+            if (!storedItems.Any())
             {
                 return new List<string>();
             }
 
 
-            RecentlyUsedItem lDBRecentlyUsedItem = RecentlyUsedItems.FirstOrDefault();
-            if (lDBRecentlyUsedItem != null && !string.IsNullOrWhiteSpace(lDBRecentlyUsedItem.RecentlyUsedItems))
+            RecentlyUsedItem dbRecentlyUsedItem = storedItems.FirstOrDefault();
+            if (dbRecentlyUsedItem != null && !string.IsNullOrWhiteSpace(dbRecentlyUsedItem.RecentlyUsedItems))
             {
-                return JsonConvert.DeserializeObject<List<string>>(lDBRecentlyUsedItem.RecentlyUsedItems);
+                return JsonConvert.DeserializeObject<List<string>>(dbRecentlyUsedItem.RecentlyUsedItems);
             }
 
 
@@ -109,55 +109,55 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         /// </summary>
         public async Task PushRecentlyUsedItemAsync(string resource, string item, User userInfo)
         {
-            RecentlyUsedItem lExistingRU = (await GetAllRecentlyUsedItemsAsync(userInfo, r => r.Resource == resource)).FirstOrDefault();
+            RecentlyUsedItem record = (await GetAllRecentlyUsedItemsAsync(userInfo, r => r.Resource == resource)).FirstOrDefault();
 
-            if (lExistingRU != null)
+            if (record != null)
             {
                 // A blank item, or an existing record with a blank list, leaves the list
                 // unchanged, but the record is still saved below.
-                if (!string.IsNullOrWhiteSpace(item) && !string.IsNullOrWhiteSpace(lExistingRU.RecentlyUsedItems))
+                if (!string.IsNullOrWhiteSpace(item) && !string.IsNullOrWhiteSpace(record.RecentlyUsedItems))
                 {
-                    List<string> lRecentlyUsedItems = JsonConvert.DeserializeObject<List<string>>(lExistingRU.RecentlyUsedItems);
+                    List<string> recentlyUsedItems = JsonConvert.DeserializeObject<List<string>>(record.RecentlyUsedItems);
                     // Removing first keeps each entry unique, so a repeat push only reorders the
                     // list.
-                    lRecentlyUsedItems.Remove(item);
+                    recentlyUsedItems.Remove(item);
 
                     // Trims from the end down to one below the cap so the insert below lands
                     // exactly on it; with a cap of 10 and 12 entries, the last three go, 9 remain,
                     // and the new item makes 10.
-                    while (lRecentlyUsedItems.Count() > (FLBusinessHelper.MAX_RECENTLY_USED_ITEMS - 1))
+                    while (recentlyUsedItems.Count() > (FLBusinessHelper.MAX_RECENTLY_USED_ITEMS - 1))
                     {
-                        lRecentlyUsedItems.RemoveAt(lRecentlyUsedItems.Count() - 1);
+                        recentlyUsedItems.RemoveAt(recentlyUsedItems.Count() - 1);
                     }
 
-                    lRecentlyUsedItems.Insert(0, item);
+                    recentlyUsedItems.Insert(0, item);
 
-                    lExistingRU.RecentlyUsedItems = JsonConvert.SerializeObject(lRecentlyUsedItems);
+                    record.RecentlyUsedItems = JsonConvert.SerializeObject(recentlyUsedItems);
                 }
             }
             else
             {
                 // One timestamp feeds both dates so a new record's create and update times match.
-                DateTime lCurrentTime = DateTime.Now;
+                DateTime currentTime = DateTime.Now;
 
-                lExistingRU = new RecentlyUsedItem()
+                record = new RecentlyUsedItem()
                 {
                     ClientNo = userInfo.ClientID,
                     CompanyRowID = userInfo.CompanyRowID,
-                    CreateDate = lCurrentTime.ToUniversalTime(),
+                    CreateDate = currentTime.ToUniversalTime(),
                     Resource = resource,
-                    UpdateDate = lCurrentTime.ToUniversalTime(),
+                    UpdateDate = currentTime.ToUniversalTime(),
                     UserNo = userInfo.UserName,
                 };
 
                 // A first push stores its item as given, even when it is blank.
-                List<string> lRecentlyUsedItems = new List<string>();
-                lRecentlyUsedItems.Add(item);
+                List<string> recentlyUsedItems = new List<string>();
+                recentlyUsedItems.Add(item);
 
-                lExistingRU.RecentlyUsedItems = JsonConvert.SerializeObject(lRecentlyUsedItems);
+                record.RecentlyUsedItems = JsonConvert.SerializeObject(recentlyUsedItems);
             }
 
-            await UpdateRecentlyUsedItemsAsync(new List<RecentlyUsedItem>() { lExistingRU }, userInfo);
+            await UpdateRecentlyUsedItemsAsync(new List<RecentlyUsedItem>() { record }, userInfo);
         }
     }
 }
