@@ -62,16 +62,16 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             // user and sync information.
             timecardLocations.UpdateCloudRecordsWithUserAndSyncInformation(UserInfo);
 
-            var toSave = FLValidator.ValidateTimecardLocation(timecardLocations);
+            var validationResult = FLValidator.ValidateTimecardLocation(timecardLocations);
 
-            if (toSave.InvalidRecords.Any())
+            if (validationResult.InvalidRecords.Any())
             {
                 // Rejected records are reported alongside any saved ones. One bad record does not
                 // stop the valid ones from being saved.
-                result.ErrorResult.InvalidObjects.AddRange(toSave.InvalidRecords);
+                result.ErrorResult.InvalidObjects.AddRange(validationResult.InvalidRecords);
             }
 
-            var recordsToSave = toSave.ValidRecords;
+            var recordsToSave = validationResult.ValidRecords;
             if (recordsToSave.Any())
             {
                 // updateTimestamp is passed as false to SaveAsync. The result holds the records
