@@ -960,7 +960,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 throw new ForbiddenOperationException();
             }
 
-            var ToReturnClockedOut = new List<Timecard>();
+            var clockedOutTimecards = new List<Timecard>();
             var locations = new List<TimecardLocation>();
             var tcsToSaveList = new List<Timecard>();
             var now = DateTime.Now.ToUniversalTime();
@@ -971,13 +971,13 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 timecard.UpdateDate = now;
                 timecard.IsSynced = false;
 
-                Timecard tc1, tc2;
-                (tc1, tc2) = ClockOutTimecard(timecard, clockOutTime);
+                Timecard firstDayTimecard, secondDayTimecard;
+                (firstDayTimecard, secondDayTimecard) = ClockOutTimecard(timecard, clockOutTime);
 
-                tcsToSaveList.Add(tc1);
-                if (tc2 != null)
+                tcsToSaveList.Add(firstDayTimecard);
+                if (secondDayTimecard != null)
                 {
-                    tcsToSaveList.Add(tc2);
+                    tcsToSaveList.Add(secondDayTimecard);
                 }
 
                 // Location records are gathered only when the role has geotagging enabled.
@@ -989,36 +989,36 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                     {
                         locations.Add(timecard.TimecardLocation);
                     }
-                    if (tc2 != null && tc2.TimecardLocation != null)
+                    if (secondDayTimecard != null && secondDayTimecard.TimecardLocation != null)
                     {
-                        locations.Add(tc2.TimecardLocation);
+                        locations.Add(secondDayTimecard.TimecardLocation);
                     }
                 }
             }
 
             if (locations.Count() > 0)
             {
-                List<TimecardLocation> tl = new List<TimecardLocation>();
+                List<TimecardLocation> validLocations = new List<TimecardLocation>();
                 // Locations are saved together with the timecards only when validation returns at
                 // least one location. Otherwise only the timecards are saved.
-                tl = await _timecardLocationBusiness.ValidateTimecardLocations(UserInfo, locations);
+                validLocations = await _timecardLocationBusiness.ValidateTimecardLocations(UserInfo, locations);
 
-                if (tl != null && tl.Count() > 0)
+                if (validLocations != null && validLocations.Count() > 0)
                 {
-                    var timecardsResult = await _dbOperations.SaveAsync(tcsToSaveList, tl);
-                    ToReturnClockedOut.AddRange(timecardsResult.Item1);
+                    var timecardsResult = await _dbOperations.SaveAsync(tcsToSaveList, validLocations);
+                    clockedOutTimecards.AddRange(timecardsResult.Item1);
                 }
                 else
                 {
-                    ToReturnClockedOut.AddRange(await _dbOperations.SaveAsync(tcsToSaveList));
+                    clockedOutTimecards.AddRange(await _dbOperations.SaveAsync(tcsToSaveList));
                 }
             }
             else
             {
-                ToReturnClockedOut.AddRange(await _dbOperations.SaveAsync(tcsToSaveList));
+                clockedOutTimecards.AddRange(await _dbOperations.SaveAsync(tcsToSaveList));
             }
 
-            return ToReturnClockedOut;
+            return clockedOutTimecards;
         }
 
         /// <summary>
