@@ -1183,10 +1183,10 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 var approvers = await _dbOperations.GetAsync<ApprovalGroupApprover>(x => groupIds.Contains(x.ApprovalGroupID));
                 var members = await _dbOperations.GetAsync<ApprovalGroupMember>(x => groupIds.Contains(x.ApprovalGroupID));
 
-                foreach (var cAG in companyApprovalGroups)
+                foreach (var approvalGroup in companyApprovalGroups)
                 {
-                    cAG.GroupApprovers = approvers.Where(x => x.ApprovalGroupID.ToString() == cAG.ID).ToList();
-                    cAG.GroupMembers = members.Where(x => x.ApprovalGroupID.ToString() == cAG.ID).ToList();
+                    approvalGroup.GroupApprovers = approvers.Where(x => x.ApprovalGroupID.ToString() == approvalGroup.ID).ToList();
+                    approvalGroup.GroupMembers = members.Where(x => x.ApprovalGroupID.ToString() == approvalGroup.ID).ToList();
                 }
 
                 assignmentMethod = (FLBusinessHelper.MobileApprovalAssignmentMethod)companySettings.TCApprovalAssignMethod;
