@@ -1242,9 +1242,6 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 result = await SubmitTimecards(bulkTimecardsToSubmit.Select(m => m.ID).ToList());
             }
 
-            // Must be read before returning, because reading it updates the result object.
-            var resultStatus = result.ResultStatus; // the object will be updated so this needs to be accessed first
-
             return result;
         }
 
