@@ -1308,9 +1308,9 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 if (timecard.TimecardLocation != null)
                 {
                     // The first-day row no longer ends at the real clock-out moment, so its
-                    // clock-out coordinates are cleared and ClockOutFlag is set to 2. The clone of
+                    // clock-out coordinates are cleared and ClockOutFlag is set to Auto. The clone of
                     // the location made for the second day keeps the original clock-out position.
-                    timecard.TimecardLocation.ClockOutFlag = 2;
+                    timecard.TimecardLocation.ClockOutFlag = (int)TimecardLocationFlag.Auto;
                     timecard.TimecardLocation.ClockOutLatitude = null;  // Make sure to remove the latitude
                     timecard.TimecardLocation.ClockOutLongitude = null; // Make sure to remove the longitude
                 }
@@ -1354,13 +1354,13 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             if (secondDayTimecard.TimecardLocation != null)
             {
                 // The cloned location gets its own identity and points to the new timecard. Its
-                // clock-in side is cleared and ClockInFlag is set to 2, because the second day
+                // clock-in side is cleared and ClockInFlag is set to Auto, because the second day
                 // does not start at the real clock-in position.
                 var newLocationId = Guid.NewGuid();
                 secondDayTimecard.TimecardLocation.ID = newLocationId.ToString();
                 secondDayTimecard.TimecardLocation.RecordID = newLocationId;
                 secondDayTimecard.TimecardLocation.TimecardRecordID = Guid.Parse(secondDayTimecard.ID);
-                secondDayTimecard.TimecardLocation.ClockInFlag = 2;
+                secondDayTimecard.TimecardLocation.ClockInFlag = (int)TimecardLocationFlag.Auto;
                 secondDayTimecard.TimecardLocation.ClockInLatitude = null;
                 secondDayTimecard.TimecardLocation.ClockInLongitude = null;
             }
