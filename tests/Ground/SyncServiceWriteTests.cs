@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using CALBETOR.Mobile.Common.Domain.Library.Sync;
 using CALBETOR.Mobile.CrossPlatform.Common.Business;
@@ -29,7 +31,10 @@ namespace CALBETOR.Tests.Ground
 
         public void Dispose() => _database.Dispose();
 
-        private async Task<SyncService<Clients>> SyncServiceFor(SyncType syncType, bool isHardDelete, params Clients[] localRows)
+        private async Task<SyncService<Clients>> SyncServiceFor(SyncType syncType, bool isHardDelete, params Clients[] localRows) =>
+            await SyncServiceFor(syncType, isHardDelete, null, localRows);
+
+        private async Task<SyncService<Clients>> SyncServiceFor(SyncType syncType, bool isHardDelete, string baseApiUrl, params Clients[] localRows)
         {
             await Db.CreateTableAsync<SyncConfiguration>();
             await Db.CreateTableAsync<GuidLookup>();
@@ -46,7 +51,7 @@ namespace CALBETOR.Tests.Ground
             {
                 await Db.SaveAsync(localRows.ToList());
             }
-            return new SyncService<Clients>(Db, null);
+            return new SyncService<Clients>(Db, null, baseApiUrl) { ApiPostRoute = "Clients/Push", ApiGetRoute = "Clients/Get" };
         }
 
         private Clients Row(string id, string name, bool isSynced, bool editedDuringSync = false, bool isDeleted = false)
@@ -159,6 +164,43 @@ namespace CALBETOR.Tests.Ground
             Assert.Equal(new[] { "40" }, rows.Keys);
             Assert.False(rows["40"].IsSynced);
             Assert.Equal(PreviousSyncDate, await LastSyncedAsync());
+        }
+    
+        [Theory]
+        [InlineData(SyncType.PushAndDelete)]
+        [InlineData(SyncType.PushAndPull)]
+        [InlineData(SyncType.PushAndPullRefresh)]
+        [InlineData(SyncType.PushAndKeep)]
+        public async Task APushThatFailsKeepsTheRowsUnsyncedAndIsReported(SyncType syncType)
+        {
+            // Nothing listens on the server's port, so the push fails.
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var sync = await SyncServiceFor(syncType, isHardDelete: true, url, Row("60", "Not on the server yet", isSynced: false));
+
+            await Assert.ThrowsAnyAsync<Exception>(() => sync.StartSync());
+
+            var rows = await LocalRowsAsync();
+            Assert.Equal(new[] { "60" }, rows.Keys);
+            Assert.False(rows["60"].IsSynced);
+        }
+
+        [Fact]
+        public async Task AServerRowForALocalIdEditedDuringSyncKeepsTheEditsUnderTheServerId()
+        {
+            var sync = await SyncServiceFor(SyncType.PushAndPull, isHardDelete: true, Row("local-1", "Pushed", isSynced: false));
+            var request = await sync.GetSyncCollectionAsync();
+            await Db.SaveAsync(new GuidLookup { ID = "local-1", ServerID = "70" });
+
+            await Db.SaveAsync(Row("local-1", "Edited while the push was under way", isSynced: false, editedDuringSync: true));
+            await sync.WriteSyncResponseAsyncGuidLookup(_startSyncTime, Response(Row("70", "Pushed", true)), request);
+
+            var rows = await LocalRowsAsync();
+            Assert.Equal(new[] { "70" }, rows.Keys);
+            Assert.Equal("Edited while the push was under way", rows["70"].Name);
+            Assert.False(rows["70"].IsSynced);
         }
     }
 }

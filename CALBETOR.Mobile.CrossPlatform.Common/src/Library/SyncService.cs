@@ -43,7 +43,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
             try
             {
                 // An unknown SyncType value matches no case, so nothing happens. Pull-only modes
-                // swallow their errors, while PushAndDelete and PushAndKeep pass them on.
+                // swallow their errors, while the push modes pass them on.
                 switch ((SyncType)_syncConfiguration.SyncType)
                 {
                     case SyncType.PullAndUpdate:
@@ -239,7 +239,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                         // Remove the processed response records
                         foreach (var response in responseDataClone.Data)
                         {
-                            if (editedDuringSyncIds.Contains(response.ID))
+                            if (editedDuringSyncIds.Contains(response.ID) || guidLookupList?.Any(m => m.ServerID == response.ID) == true)
                             {
                                 var guidLookup = guidLookupList == null ? null : guidLookupList.FirstOrDefault(m => m.ServerID == response.ID);
                                 var recordOriginalGuidId = guidLookup == null ? null : guidLookup.ID;                                
@@ -443,15 +443,14 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                             pushResponse = await PushData(_data);
                         }
 
-                        
-                        // Local rows are deleted or flagged before the counts are compared. A
-                        // count mismatch therefore throws after the local change is already made.
-                        await DeleteData(_data);
-                        // A count mismatch also covers the empty list returned when a push fails.
-                        if (_data.Count != pushResponse.Count)
+
+                        // The counts are compared before local rows are deleted or flagged, so a
+                        // push that went offline in between (null) or came back short keeps them.
+                        if (pushResponse == null || _data.Count != pushResponse.Count)
                         {
                             throw new Exception("Something went wrong trying to push and delete data.");
                         }
+                        await DeleteData(_data);
                     }
                 }
             }
@@ -487,15 +486,20 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                         {
                             pushResponse = await PushData(_data);
                         }
-                        
+
+                        // A push that went offline in between returns null; the local rows are
+                        // then kept for the next sync.
+                        if (pushResponse == null)
+                        {
+                            throw new Exception("Something went wrong trying to push and pull data.");
+                        }
+
                         // The pushed rows are removed and replaced by the server copies, so the
                         // server IDs and values take over from the local ones.
                         foreach (T d in _data)
                         {
                             await _dbOperations.PermanentDeleteAsync(d);
                         }
-                        // If the push went offline in between, pushResponse is null. SaveToLocal
-                        // then throws, which is swallowed below, and the pull is skipped.
                         await SaveToLocal(pushResponse);
                     }
 
@@ -513,7 +517,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
             }
             catch (Exception)
             {
-                // Do nothing
+                throw;
             }
         }
 
@@ -554,7 +558,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                 if (IsOnline())
                 {
                     // Push results are ignored here, because the full refresh below replaces the
-                    // table with server state.
+                    // table with server state. A failed push throws before the table is replaced.
                     _data = await _dbOperations.GetAsync<T>(m => m.IsSynced == false);
                     if (_data != null && _data.Count > 0)
                     {
@@ -575,7 +579,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
             }
             catch (Exception)
             {
-                // Do nothing for now
+                throw;
             }
         }
 
@@ -596,16 +600,24 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                 {
                     _data = await _dbOperations.GetAsync<T>(m => m.IsSynced == false);
                     if (_data != null && _data.Count > 0)
-                    {                        
+                    {
+                        List<T> pushResponse;
+
                         if (_data.Count > maxSyncCount)
                         {
-                            await IterativePush(_data);
+                            pushResponse = await IterativePush(_data);
                         }
                         else
                         {
-                            await PushData(_data);
+                            pushResponse = await PushData(_data);
                         }
-                        
+
+                        // A push that went offline in between returns null; the rows stay unsynced.
+                        if (pushResponse == null)
+                        {
+                            throw new Exception("Something went wrong trying to push and keep data.");
+                        }
+
                         // Set all objects in data to ISSynced = true
                         _data = _data.Select(m => { m.IsSynced = true; return m; }).ToList();
                         await _dbOperations.SaveAsync<T>(_data, updateTimestamp: true);
@@ -639,17 +651,15 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
             {
                 if (IsOnline())
                 {
-                    // This returns null when offline and an empty list on any exception. Callers
-                    // that read Count on the result throw a NullReferenceException on null.
+                    // This returns null when offline; a failed post throws to the caller.
                     return await _apiService.PostData(localData, ApiPostRoute);
                 }
 
-                // When offline this returns null, unlike the empty list returned on an exception.
                 return null;
             }
             catch (Exception)
             {
-                return new List<T>();
+                throw;
             }
         }
 
@@ -674,8 +684,8 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
 
                         List<T> batchData = data.Skip(i * batchSize).Take(batchSize).ToList();
                         
-                        // A failure in any batch drops into the catch and returns an empty list,
-                        // even after earlier batches were posted.
+                        // A failure in any batch throws to the caller, even after earlier batches
+                        // were posted.
                         responseData = await _apiService.PostData(batchData, ApiPostRoute);
                         foreach (T responseDatum in responseData)
                         {
@@ -691,7 +701,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
             }
             catch (Exception)
             {
-                return new List<T>();
+                throw;
             }
         }
 
