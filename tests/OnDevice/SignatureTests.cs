@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using FieldLogServer;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -47,6 +48,33 @@ namespace CALBETOR.Tests.OnDevice
             using (var database = DeviceDatabase())
             {
                 Assert.Equal(0, database.ExecuteScalar<int>("select count(*) from SignedTimecard"));
+            }
+        }
+
+        [Fact]
+        public async Task A_signature_the_server_cannot_take_stays_on_the_device()
+        {
+            SignInToDashboard(FieldUser, FieldUserPassword);
+            SaveTodaysTimeCard(0);
+            SubmitTimeCardsAndSync();
+            Device.Execute("menu home");
+            Device.Execute("item expandableListView 1");
+            Device.Execute("item frag_dashboard_rv 3 card_view_dashboard_item_card_foreground");
+            Device.Execute("item ClockCardSignaturesQueueRecyclerView 0");
+            Device.Execute("item ClockCardSignaturesPayPeriodQueueRecyclerView 0 checkBox");
+            Device.Execute("tap openPayPeriodButton");
+            Device.Execute("tap signature_review_signature_textview");
+            Device.Execute("draw signaturePadView");
+            Device.Execute("tap signature_submit");
+
+            // The server goes down before the signature is sent, so the push fails.
+            await Server.StopAsync();
+            Device.Execute("tap signature_review_submit_button");
+
+            // The signature is kept on the device for the next push.
+            using (var database = DeviceDatabase())
+            {
+                Assert.Equal(1, database.ExecuteScalar<int>("select count(*) from SignedTimecard"));
             }
         }
     }

@@ -162,8 +162,8 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
             }
 
             // The user's own number is appended to the active employees, so IncludeAll always
-            // yields at least one entry. If the user is also active, they can appear twice.
-            List<string> allActiveEmployeeNumbers = (await MaintenanceBusiness.GetEmployeesAsync(true)).Select(e => e.employee_no).Concat(new[] { employeeNo }).ToList();
+            // yields at least one entry. A user who is also active appears once.
+            List<string> allActiveEmployeeNumbers = (await MaintenanceBusiness.GetEmployeesAsync(true)).Select(e => e.employee_no).Concat(new[] { employeeNo }).Distinct().ToList();
 
             switch ((int?)companySettings.EmployeeSignatureMethod)
             {
@@ -378,21 +378,20 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
                 throw new NotSupportedException();
             }
 
-            // The signed rows are read before the push. They are then deleted whenever any existed
-            // and the device reports a connection, whether or not the push succeeded, because push
-            // errors are discarded.
+            // The signed rows are read before the push. They are deleted only after a push that
+            // succeeded; a push error is discarded and leaves them for the next push.
             List<SignedTimecard> signedTimecards = await _dbOperations.GetAsync<SignedTimecard>();
             try
             {
                 await PushSignaturesToServer();
+
+                if (signedTimecards.Count > 0 && CrossConnectivity.Current.IsConnected)
+                {
+                    await _dbOperations.PermanentDeleteAsync<SignedTimecard>();
+                }
             }
             catch (Exception)
             {
-            }
-
-            if (signedTimecards.Count > 0 && CrossConnectivity.Current.IsConnected)
-            {
-                await _dbOperations.PermanentDeleteAsync<SignedTimecard>();
             }
 
             // Cached unsigned timecards are always cleared, so the local table mirrors only this
