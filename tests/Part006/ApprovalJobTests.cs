@@ -63,6 +63,12 @@ namespace CALBETOR.Tests.Part006
             Assert.Equal(2, mine.TotalRequiredApprovers);
             Assert.Equal(1, mine.TotalApprovals);
             Assert.Empty(await approvals.GetExpenseApprovalsListAsync());
+
+            // The pending list and the single vote keep the whole group's tally.
+            var pending = Assert.Single(await approvals.GetApprovalsListAsync(FLBusinessHelper.StatusOfApprovalRecord.Unreviewed));
+            Assert.Equal((2, 1), (pending.TotalRequiredApprovers, pending.TotalApprovals));
+            var single = await approvals.GetApprovalByIdAsync("vote-mine");
+            Assert.Equal((2, 1), (single.TotalRequiredApprovers, single.TotalApprovals));
         }
     }
 }

@@ -136,7 +136,7 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
         {
             // Full mode (listOnly false) resolves cost codes for this vote. Returns null when the
             // id matches nothing visible to the user.
-            return (await GetApprovalsAsync(null, false, id)).FirstOrDefault();
+            return (await GetApprovalsAsync(x => x.ID == id, false)).FirstOrDefault();
         }
 
         /// <summary>
@@ -469,9 +469,9 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
         /// <summary>
         /// The SQL query fetches every vote for the company and client. The predicate then filters
-        /// in memory, so it works on the joined descriptions as well as the stored columns. Deleted
-        /// rows are removed last, after group totals are computed, so deleted votes still count
-        /// toward TotalRequiredApprovers.
+        /// in memory after the group totals are computed, so the totals count the votes it leaves
+        /// out, and it works on the joined descriptions as well as the stored columns. Deleted
+        /// rows are removed last, so deleted votes still count toward TotalRequiredApprovers.
         /// </summary>
         private async Task<IEnumerable<ApprovalGroupApprovalVote>> GetApprovalsAsync(Func<ApprovalGroupApprovalVote, bool> predicate, bool listOnly, string id = null)
         {
@@ -479,17 +479,18 @@ namespace CALBETOR.Mobile.FL.CrossPlatform.Library.Business
 
             List<ApprovalGroupApprovalVote> approvalsLists = await _dbOperations.QueryAsync<ApprovalGroupApprovalVote>(query);
 
-            if (predicate != null)
-            {
-                approvalsLists = approvalsLists.ToList().Where(predicate).ToList();
-            }
-
-            // With no rows left, the enrichment steps are skipped. The method never returns null,
+            // With no rows, the enrichment steps are skipped. The method never returns null,
             // because an empty list comes back in that case.
             if (approvalsLists?.Count > 0)
             {
                 approvalsLists = await FilterApprovals(approvalsLists, listOnly);
                 approvalsLists = await AssignGroupData(approvalsLists);
+
+                if (predicate != null)
+                {
+                    approvalsLists = approvalsLists.ToList().Where(predicate).ToList();
+                }
+
                 approvalsLists = approvalsLists.Where(a => !a.IsDeleted).ToList();
             }
 
