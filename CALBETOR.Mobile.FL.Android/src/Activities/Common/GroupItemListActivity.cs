@@ -79,33 +79,33 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Common
         private void ShowFragment()
         {
             // After a configuration change the fragment manager restores the tagged fragment, so a
-            // new one and its handlers are created only on first launch.
+            // new one is created only on first launch; the handlers are attached to either.
             _fragment = SupportFragmentManager.FindFragmentByTag(nameof(GroupItemListFragment)) as GroupItemListFragment;
 
             if (_fragment == null)
             {
                 _fragment = GroupItemListFragment.NewInstance(_groupType, _isClockIn);
 
-                // The result is the serialized ItemListViewModel; the caller must deserialize it
-                // with the same type.
-                _fragment.OnItemClicked += delegate (object sender, ItemListViewModel args)
-                {
-                    Intent intent = new Intent();
-                    intent.PutExtra(IntentExtra.SelectedItem.ToString(), JsonConvert.SerializeObject(args));
-                    SetResult(Result.Ok, intent);
-                    Finish();
-                };
-
-                _fragment.OnCancelClick += delegate (object sender, EventArgs args)
-                {
-                    SetResult(Result.Canceled);
-                    Finish();
-                };
-
                 // The tag must match the lookup above, or every recreation would stack a second
                 // fragment.
                 SupportFragmentManager.BeginTransaction().Replace(_frameLayout.Id, _fragment, nameof(GroupItemListFragment)).Commit();
             }
+
+            // The result is the serialized ItemListViewModel; the caller must deserialize it
+            // with the same type.
+            _fragment.OnItemClicked += delegate (object sender, ItemListViewModel args)
+            {
+                Intent intent = new Intent();
+                intent.PutExtra(IntentExtra.SelectedItem.ToString(), JsonConvert.SerializeObject(args));
+                SetResult(Result.Ok, intent);
+                Finish();
+            };
+
+            _fragment.OnCancelClick += delegate (object sender, EventArgs args)
+            {
+                SetResult(Result.Canceled);
+                Finish();
+            };
         }
 
         #endregion

@@ -87,31 +87,31 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Common
 
         private void ShowFragment()
         {
-            // Handlers are attached only when the fragment is new, so a fragment restored after
-            // recreation has none attached here.
+            // The handlers are attached both to a new fragment and to one restored after
+            // recreation.
             _fragment = SupportFragmentManager.FindFragmentByTag(nameof(MaintenanceItemListFragment)) as MaintenanceItemListFragment;
 
             if (_fragment == null)
             {
                 _fragment = MaintenanceItemListFragment.NewInstance(_itemType, _jobNo, _phaseNo, _itemNo, _isClockIn);
 
-                _fragment.OnItemClicked += delegate (object sender, ItemListViewModel args)
-                {
-                    Intent intent = new Intent();
-
-                    intent.PutExtra(IntentExtra.SelectedItem.ToString(), JsonConvert.SerializeObject(args));
-                    SetResult(Result.Ok, intent);
-                    Finish();
-                };
-
-                _fragment.OnCancelClick += delegate (object sender, EventArgs args)
-                {
-                    SetResult(Result.Canceled);
-                    Finish();
-                };
-
                 SupportFragmentManager.BeginTransaction().Replace(_frameLayout.Id, _fragment, nameof(MaintenanceItemListFragment)).Commit();
             }
+
+            _fragment.OnItemClicked += delegate (object sender, ItemListViewModel args)
+            {
+                Intent intent = new Intent();
+
+                intent.PutExtra(IntentExtra.SelectedItem.ToString(), JsonConvert.SerializeObject(args));
+                SetResult(Result.Ok, intent);
+                Finish();
+            };
+
+            _fragment.OnCancelClick += delegate (object sender, EventArgs args)
+            {
+                SetResult(Result.Canceled);
+                Finish();
+            };
         }
 
         #endregion
