@@ -112,7 +112,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Notes
             var viewHolder = new ViewNoteListChildViewHolder();
             if (convertView == null)
             {
-                var inflater = LayoutInflater.From(_context);
+                var inflater = LayoutInflater.From(parent.Context);
                 convertView = inflater.Inflate(Resource.Layout.view_note_child, parent, false);
 
                 viewHolder.ChildCheckbox = convertView.FindViewById<CheckBox>(Resource.Id.note_checkbox_child_body);
@@ -184,7 +184,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Notes
             var viewHolder = new ViewNoteListGroupViewHolder();
             if (convertView == null)
             {
-                var inflater = LayoutInflater.From(_context);
+                var inflater = LayoutInflater.From(parent.Context);
                 convertView = inflater.Inflate(Resource.Layout.view_note_group, parent, false);
                 viewHolder.GroupCheckBox = convertView.FindViewById<CheckBox>(Resource.Id.note_checkbox_group_body);
                 viewHolder.HoursTextView = convertView.FindViewById<TextView>(Resource.Id.note_group_hours_text);

@@ -67,7 +67,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Notes
 
             // The adapter shares this list instance, so later Clear, AddRange and Remove calls on
             // _notes change what the adapter shows after a notify.
-            _expandableListAdapter = new ViewNoteExpandableAdapter(Context, _notes);
+            _expandableListAdapter = new ViewNoteExpandableAdapter(Context.ApplicationContext, _notes);
             _expandableListAdapter.OnItemClicked += ExpandableListAdapter_OnItemClicked;
             _expandableListAdapter.OnItemDeleted += ExpandableListAdapter_OnItemDeleted;
             _expandableListAdapter.OnDataSetChanged += ExpandableListAdapter_OnDataSetChanged;
