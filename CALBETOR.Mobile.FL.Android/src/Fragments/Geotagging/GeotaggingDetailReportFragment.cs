@@ -89,7 +89,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             _filteredTimecardList = new List<GeolocationTimecard>();
             // Needs the report filter: if its argument is missing, _reportFilter is null and this
             // line throws.
-            _timecardAdapter = new GeotaggingTimecardAdapter(_filteredTimecardList, Context, _reportFilter.ShowPinsInsideJobArea);
+            _timecardAdapter = new GeotaggingTimecardAdapter(_filteredTimecardList, Context.ApplicationContext, _reportFilter.ShowPinsInsideJobArea);
             _timecardAdapter.TimecardInDetailsClick += TimecardAdapter_ClockInDetailsClick;
             _timecardAdapter.TimecardOutDetailsClick += TimecardAdapter_ClockOutDetailsClick;
             _timecardAdapter.TimecardInPinClick += TimecardAdapter_ClockInPinClick;
