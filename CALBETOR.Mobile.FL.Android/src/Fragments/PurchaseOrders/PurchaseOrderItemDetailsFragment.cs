@@ -85,7 +85,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
             // to SelectedPOItems outlive a recreated view.
             _viewModel = ViewModelProviders.Of(this, new PurchaseOrderItemDetailViewModelFactory(_purchaseOrderService, _maintenanceService, _settingsService)).Get(Java.Lang.Class.FromType(typeof(PurchaseOrderItemDetailViewModel))) as PurchaseOrderItemDetailViewModel;
 
-            _adapter = new PurchaseOrderItemDetailAdapter(Context, _viewModel);
+            _adapter = new PurchaseOrderItemDetailAdapter(Context.ApplicationContext, _viewModel);
             _adapter.OnDeleteClick += Adapter_OnDeleteClick;
             _adapter.OnUoMClick += Adapter_OnUomClick;
         }
