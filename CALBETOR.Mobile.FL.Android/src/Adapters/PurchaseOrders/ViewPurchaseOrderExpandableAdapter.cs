@@ -99,7 +99,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.PurchaseOrders
             var viewHolder = new ViewPurchaseOrderListChildViewHolder();
             if (convertView == null)
             {
-                var inflater = LayoutInflater.From(_context);
+                var inflater = LayoutInflater.From(parent.Context);
                 convertView = inflater.Inflate(Resource.Layout.view_purchase_order_child, parent, false);
                 viewHolder.ChildCheckbox = convertView.FindViewById<CheckBox>(Resource.Id.checkbox_child_body);
                 viewHolder.TitleTextView = convertView.FindViewById<TextView>(Resource.Id.po_child_job_text);
@@ -163,7 +163,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.PurchaseOrders
             var viewHolder = new ViewPurchaseOrderListGroupViewHolder();
             if (convertView == null)
             {
-                var inflater = LayoutInflater.From(_context);
+                var inflater = LayoutInflater.From(parent.Context);
                 convertView = inflater.Inflate(Resource.Layout.view_purchase_order_group, parent, false);
                 viewHolder.GroupCheckBox = convertView.FindViewById<CheckBox>(Resource.Id.checkbox_group_body);
                 viewHolder.TitleTextView = convertView.FindViewById<TextView>(Resource.Id.po_group_job_text);

@@ -71,7 +71,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.PurchaseOrders
             _poSortTypes = Resources.GetStringArray(Resource.Array.po_sort)?.ToList();
 
             _viewModel = global::Android.Arch.Lifecycle.ViewModelProviders.Of(this, new ViewPurchaseOrderViewModelFactory(_purchaseOrderService)).Get(Java.Lang.Class.FromType(typeof(ViewPurchaseOrderViewModel))) as ViewPurchaseOrderViewModel;
-            _expandableAdapter = new ViewPurchaseOrderExpandableAdapter(Context, _viewModel);
+            _expandableAdapter = new ViewPurchaseOrderExpandableAdapter(Context.ApplicationContext, _viewModel);
             _expandableAdapter.OnPOItemClick += ExpandableAdapter_OnPOItemClick;
             _expandableAdapter.OnPOItemDelete += ExpandableAdapter_OnPOItemDelete;
             _expandableAdapter.OnDataSetChanged += ExpandableAdapter_OnDataSetChanged;
