@@ -129,7 +129,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
             if (convertView == null)
             {
 
-                var layoutInflater = LayoutInflater.From(_context);
+                var layoutInflater = LayoutInflater.From(parent.Context);
                 convertView = layoutInflater.Inflate(Resource.Layout.ViewTimeCardListChild, parent, false);
 
                 viewHolder.ChildCheckbox = convertView.FindViewById<CheckBox>(Resource.Id.ChildCheckBox);
@@ -220,7 +220,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.TimeCard
 
             if (convertView == null)
             {
-                var layoutInflater = LayoutInflater.From(_context);
+                var layoutInflater = LayoutInflater.From(parent.Context);
                 convertView = layoutInflater.Inflate(Resource.Layout.ViewTimeCardListGroup, parent, false);
 
                 viewHolder.GroupCheckBox = convertView.FindViewById<CheckBox>(Resource.Id.GroupCheckBox);

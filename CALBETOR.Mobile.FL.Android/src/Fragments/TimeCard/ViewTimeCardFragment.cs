@@ -81,7 +81,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             _timeCardSortTypes = Resources.GetStringArray(Resource.Array.timecard_sort_types)?.ToList();
             // The adapter holds this same list instance, so every later change mutates _timeCards
             // in place and never replaces it.
-            _expandableListAdapter = new ViewTimeCardExpandableAdapter(Context, _timeCards);
+            _expandableListAdapter = new ViewTimeCardExpandableAdapter(Context.ApplicationContext, _timeCards);
 
             // Handle EventHandlers
             _expandableListAdapter.OnItemClicked += ExpandableListAdapter_OnItemClicked;
