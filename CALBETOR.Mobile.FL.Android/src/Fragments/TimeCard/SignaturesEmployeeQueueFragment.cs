@@ -66,7 +66,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             _filteredEmployeeList = new List<EmployeeQueue>();
             // The adapter keeps a reference to this exact list, so it must be cleared and refilled
             // in place and never reassigned.
-            _adapter = new SignaturesEmployeeQueueAdapter(_filteredEmployeeList, this.Context);
+            _adapter = new SignaturesEmployeeQueueAdapter(_filteredEmployeeList, this.Context.ApplicationContext);
             _adapter.EmployeeClick += Adapter_OnEmployeePicked;
         }
 
