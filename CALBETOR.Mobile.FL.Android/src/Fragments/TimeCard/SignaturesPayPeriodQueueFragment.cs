@@ -82,7 +82,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.TimeCard
             _numberOfWeeks = this.Arguments.GetInt(IntentExtra.Weeks.ToString(), 2);
             // The adapter shares this list instance, so it is only ever cleared and refilled in
             // place.
-            _adapter = new SignaturesPayPeriodQueueAdapter(_payPeriodList, this.Context);
+            _adapter = new SignaturesPayPeriodQueueAdapter(_payPeriodList, this.Context.ApplicationContext);
             _adapter.OnPayPeriodCheck += Adapter_OnItemChecked;
         }
 
