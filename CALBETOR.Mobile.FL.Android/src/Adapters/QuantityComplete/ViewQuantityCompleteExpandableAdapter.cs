@@ -150,7 +150,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.QuantityComplete
 
             if (convertView == null)
             {
-                var layoutInflater = LayoutInflater.From(_context);
+                var layoutInflater = LayoutInflater.From(parent.Context);
                 convertView = layoutInflater.Inflate(Resource.Layout.list_item_view_quantity_completes_child, parent, attachToRoot: false);
 
                 viewHolder.ChildCheckbox = convertView.FindViewById<CheckBox>(Resource.Id.viewQuantityComplete_group_ChildCheckBox);
@@ -240,7 +240,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.QuantityComplete
 
             if (convertView == null)
             {
-                var layoutInflater = LayoutInflater.From(_context);
+                var layoutInflater = LayoutInflater.From(parent.Context);
                 convertView = layoutInflater.Inflate(Resource.Layout.list_item_view_quantity_completes_group, parent, attachToRoot: false);
 
                 viewHolder.GroupCheckBox = convertView.FindViewById<CheckBox>(Resource.Id.viewQuantityCompleteList_Group_GroupCheckBox);

@@ -61,7 +61,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.QuantityComplete
             // Spinner positions match this array: index 0 sorts by job and index 1 by date, as the
             // sort handler expects.
             _quantityCompleteSortTypes = Resources.GetStringArray( Resource.Array.quantity_complete_sort_type_options_list )?.ToList();
-            _expandableListAdapter = new ViewQuantityCompleteExpandableAdapter( Context, _quantityComplete );
+            _expandableListAdapter = new ViewQuantityCompleteExpandableAdapter( Context.ApplicationContext, _quantityComplete );
             _expandableListAdapter.OnItemClicked += ExpandableListAdapter_OnItemClicked;
             _expandableListAdapter.OnItemDeleted += ExpandableListAdapter_OnItemDeleted;
             _expandableListAdapter.OnDataSetChanged += ExpandableListAdapter_OnDataSetChanged;
