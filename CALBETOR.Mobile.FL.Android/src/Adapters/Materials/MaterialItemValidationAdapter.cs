@@ -62,7 +62,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Materials
                     unitsToAdapter.Add(u.unit_of_measure_full_description);
                 }
 
-                itemHolder.SetAdapter(unitsToAdapter, _context);
+                itemHolder.SetAdapter(unitsToAdapter, itemHolder.ItemView.Context);
                 itemHolder.SetSelection(selectedValue);
 
 

@@ -76,7 +76,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
             _isWarehouse = Arguments.GetBoolean(IntentExtra.IsWarehouse.ToString());
             _unitsOfMeasureList = new List<List<UnitsOfMeasure>>();
             _unitsLoadNeeded = true;
-            _adapter = new MaterialItemValidationAdapter(Context, _selectedItemsList, _unitsOfMeasureList);
+            _adapter = new MaterialItemValidationAdapter(Context.ApplicationContext, _selectedItemsList, _unitsOfMeasureList);
             _adapter.OnDeleteClick += Adapter_OnDeleteClick;
         }
 
