@@ -127,7 +127,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Materials
 
             if (convertView == null)
             {
-                var inflater = LayoutInflater.From(_context);
+                var inflater = LayoutInflater.From(parent.Context);
                 convertView = inflater.Inflate(Resource.Layout.material_list_child_item, parent, false);
                 viewHolder.ChildCheckbox = convertView.FindViewById<CheckBox>(Resource.Id.material_list_child_checkbox);
                 viewHolder.DeleteImageButton = convertView.FindViewById<ImageButton>(Resource.Id.material_list_child_delete);
@@ -253,7 +253,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Materials
 
             if (convertView == null)
             {
-                var inflater = LayoutInflater.From(_context);
+                var inflater = LayoutInflater.From(parent.Context);
                 convertView = inflater.Inflate(Resource.Layout.material_list_group_item, parent, false);
                 viewHolder.GroupCheckBox = convertView.FindViewById<CheckBox>(Resource.Id.material_list_group_checkbox);
                 viewHolder.HoursTextView = convertView.FindViewById<TextView>(Resource.Id.material_list_group_badge);

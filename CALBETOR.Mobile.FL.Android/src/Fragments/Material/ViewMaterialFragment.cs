@@ -97,7 +97,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Material
             base.OnCreate(savedInstanceState);
             _materials = new List<MaterialHeader>();
             _materialSortTypes = Resources.GetStringArray(Resource.Array.material_sort_type)?.ToList();
-            _expandableListAdapter = new ViewMaterialExpandableAdapter(Context, _materials);
+            _expandableListAdapter = new ViewMaterialExpandableAdapter(Context.ApplicationContext, _materials);
             _expandableListAdapter.OnItemClicked += ExpandableListAdapter_OnItemClicked;
             _expandableListAdapter.OnItemDeleted += ExpandableListAdapter_OnItemDeleted;
             _expandableListAdapter.OnDataSetChanged += ExpandableListAdapter_OnDataSetChanged; ;
