@@ -110,7 +110,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Equipment
             ViewEquipmentListChildViewHolder viewHolder = new ViewEquipmentListChildViewHolder();
             if (convertView == null)
             {
-                LayoutInflater inflater = LayoutInflater.From(_context);
+                LayoutInflater inflater = LayoutInflater.From(parent.Context);
                 convertView = inflater.Inflate(Resource.Layout.cell_equipment_child, parent, false);
                 viewHolder.ChildCheckbox = convertView.FindViewById<CheckBox>(Resource.Id.childCheckbox);
                 viewHolder.DeleteImageButton = convertView.FindViewById<ImageButton>(Resource.Id.deleteImageButton);
@@ -205,7 +205,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Equipment
             ViewEquipmentListGroupViewHolder viewHolder = new ViewEquipmentListGroupViewHolder();
             if (convertView == null)
             {
-                LayoutInflater inflater = LayoutInflater.From(_context);
+                LayoutInflater inflater = LayoutInflater.From(parent.Context);
                 convertView = inflater.Inflate(Resource.Layout.cell_equipment_group, parent, false);
                 viewHolder.GroupCheckBox = convertView.FindViewById<CheckBox>(Resource.Id.groupCheckBox);
                 viewHolder.TitleTextView = convertView.FindViewById<TextView>(Resource.Id.titleTextView);

@@ -76,7 +76,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Equipment
             _equipmentSortTypes = Resources.GetStringArray(Resource.Array.equipment_sort_types)?.ToList();
             _unitTypes = new List<UnitType>();
 
-            _expandableListAdapter = new ViewEquipmentExpandableAdapter(Context, _equipment, _unitTypes);
+            _expandableListAdapter = new ViewEquipmentExpandableAdapter(Context.ApplicationContext, _equipment, _unitTypes);
             _expandableListAdapter.OnItemClicked += ExpandableListAdapter_OnItemClicked;
             _expandableListAdapter.OnItemDeleted += ExpandableListAdapter_OnItemDeleted;
             _expandableListAdapter.OnDataSetChanged += ExpandableListAdapter_OnDataSetChanged;
