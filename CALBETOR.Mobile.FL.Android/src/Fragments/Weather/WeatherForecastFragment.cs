@@ -79,7 +79,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Weather
             // The adapter holds this same list instance, so later updates must modify it in place
             // (Clear/AddRange) rather than assign a new list, or the adapter would keep showing
             // stale data.
-            _adapter = new WeatherForecastAdapter(Context, _weatherForecast);
+            _adapter = new WeatherForecastAdapter(Context.ApplicationContext, _weatherForecast);
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
