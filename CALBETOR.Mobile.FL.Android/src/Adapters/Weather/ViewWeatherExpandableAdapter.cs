@@ -123,7 +123,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Weather
 
             if (convertView == null)
             {
-                var layoutInflater = LayoutInflater.From(_context);
+                var layoutInflater = LayoutInflater.From(parent.Context);
 
                 convertView = layoutInflater.Inflate(Resource.Layout.adapter_view_weather_expandable_child, parent, false);
 
@@ -203,7 +203,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Weather
 
             if (convertView == null)
             {
-                var layoutInflater = LayoutInflater.From(_context);
+                var layoutInflater = LayoutInflater.From(parent.Context);
 
                 convertView = layoutInflater.Inflate(Resource.Layout.adapter_view_weather_expandable_group, parent, false);
 

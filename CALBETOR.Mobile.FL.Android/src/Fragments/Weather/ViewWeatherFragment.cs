@@ -100,7 +100,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Weather
 
             // The adapter holds this same list instance, so every later change is made by clearing
             // and refilling it rather than replacing it.
-            _expandableListAdapter = new ViewWeatherExpandableAdapter(Context, _weather);
+            _expandableListAdapter = new ViewWeatherExpandableAdapter(Context.ApplicationContext, _weather);
             _expandableListAdapter.OnItemClicked += ExpandableListAdapter_OnItemClicked;
             _expandableListAdapter.OnItemDeleted += ExpandableListAdapter_OnItemDeleted;
             _expandableListAdapter.OnDataSetChanged += ExpandableListAdapter_OnDataSetChanged;
