@@ -111,7 +111,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.RFC
 
             if (convertView == null)
             {
-                var inflater = LayoutInflater.From(_context);
+                var inflater = LayoutInflater.From(parent.Context);
                 convertView = inflater.Inflate(Resource.Layout.ViewRFCListChildRow, parent, false);
 
                 viewHolder.ChildCheckbox = convertView.FindViewById<CheckBox>(Resource.Id.ChildCheckBox);
@@ -198,7 +198,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.RFC
             var viewHolder = new ViewRFCListGroupViewHolder();
             if (convertView == null)
             {
-                var inflater = LayoutInflater.From(_context);
+                var inflater = LayoutInflater.From(parent.Context);
                 convertView = inflater.Inflate(Resource.Layout.ViewRFCListGroupRow, parent, false);
 
                 viewHolder.GroupCheckBox = convertView.FindViewById<CheckBox>(Resource.Id.GroupCheckBox);

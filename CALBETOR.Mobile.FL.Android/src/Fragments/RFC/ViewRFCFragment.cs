@@ -67,7 +67,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.RFC
             _rfcSortTypes = Resources.GetStringArray(Resource.Array.rfc_sort_types_array)?.ToList();
             // The adapter shares the same list instance, so every change to _rfc needs
             // NotifyDataSetChanged to show up.
-            _expandableListAdapter = new ViewRFCExpandableAdapter(Context, _rfc);
+            _expandableListAdapter = new ViewRFCExpandableAdapter(Context.ApplicationContext, _rfc);
             _expandableListAdapter.OnItemClicked += ExpandableListAdapter_OnItemClicked;
             _expandableListAdapter.OnItemDeleted += ExpandableListAdapter_OnItemDeleted;
             _expandableListAdapter.OnDataSetChanged += ExpandableListAdapter_OnDataSetChanged;
