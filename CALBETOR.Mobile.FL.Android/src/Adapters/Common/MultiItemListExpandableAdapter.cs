@@ -76,7 +76,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Common
 
             if (convertView == null)
             {
-                convertView = LayoutInflater.From(_context).Inflate(AndroidResource.Layout.MultiItemListChildLayout, parent, false);
+                convertView = LayoutInflater.From(parent.Context).Inflate(AndroidResource.Layout.MultiItemListChildLayout, parent, false);
                 viewHolder = new MultiItemListChildViewHolder
                 {
                     TitleTextView = convertView.FindViewById<TextView>(AndroidResource.Id.titleTextView),
@@ -118,7 +118,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Common
 
             if (convertView == null)
             {
-                convertView = LayoutInflater.From(_context).Inflate(AndroidResource.Layout.MultiItemListGroupLayout, parent, false);
+                convertView = LayoutInflater.From(parent.Context).Inflate(AndroidResource.Layout.MultiItemListGroupLayout, parent, false);
                 viewHolder = new MultiItemListGroupViewHolder
                 {
                     TitleTextView = convertView.FindViewById<TextView>(AndroidResource.Id.titleTextView),

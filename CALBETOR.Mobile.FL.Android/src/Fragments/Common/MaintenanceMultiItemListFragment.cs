@@ -74,7 +74,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Common {
             _allItems = new List<ItemListViewModel>();
             // The adapter holds these list instances, so later reloads clear and refill _allItems
             // in place rather than replacing it.
-            _expandableListAdapter = new MultiItemListExpandableAdapter(Context, _allItems, _selectedItems);
+            _expandableListAdapter = new MultiItemListExpandableAdapter(Context.ApplicationContext, _allItems, _selectedItems);
         }
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) {
             base.OnCreateView(inflater, container, savedInstanceState);
