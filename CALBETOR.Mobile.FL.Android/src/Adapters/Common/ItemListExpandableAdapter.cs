@@ -76,7 +76,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Common
 
             if (convertView == null)
             {
-                convertView = LayoutInflater.From(_context).Inflate(AndroidResource.Layout.item_view_select_list_child, parent, false);
+                convertView = LayoutInflater.From(parent.Context).Inflate(AndroidResource.Layout.item_view_select_list_child, parent, false);
                 viewHolder = new ItemListChildViewHolder
                 {
                     TitleTextView = convertView.FindViewById<TextView>(AndroidResource.Id.titleTextView)
@@ -114,7 +114,7 @@ namespace CALBETOR.Mobile.FL.Android.Adapters.Common
 
             if (convertView == null)
             {
-                convertView = LayoutInflater.From(_context).Inflate(AndroidResource.Layout.item_view_select_list_group, parent, false);
+                convertView = LayoutInflater.From(parent.Context).Inflate(AndroidResource.Layout.item_view_select_list_group, parent, false);
                 viewHolder = new ItemListGroupViewHolder
                 {
                     TitleTextView = convertView.FindViewById<TextView>(AndroidResource.Id.titleTextView)

@@ -108,7 +108,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Common
 
             // The adapter holds these same list instances, so ReloadItemsAsync must clear and
             // refill them in place rather than assign new lists.
-            _adapter = new ItemListExpandableAdapter(Context, _allItems, _recentlyUsedItems);
+            _adapter = new ItemListExpandableAdapter(Context.ApplicationContext, _allItems, _recentlyUsedItems);
 
             // Clicks are re-raised with the adapter as sender, not this fragment.
             _adapter.OnItemClicked += (sender, args) => OnItemClicked?.Invoke(sender, args);
