@@ -176,7 +176,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Common
             _allItems = new List<ItemListViewModel>();
             _recentlyUsedItems = new List<ItemListViewModel>();
 
-            _adapter = new ItemListExpandableAdapter(Context, _allItems, _recentlyUsedItems);
+            _adapter = new ItemListExpandableAdapter(Context.ApplicationContext, _allItems, _recentlyUsedItems);
             // Forwards the adapter's event through this fragment's own event so hosts need not
             // reach the adapter.
             _adapter.OnItemClicked += (sender, args) => OnItemClicked?.Invoke(sender, args);
