@@ -120,7 +120,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Common
             _allItems = new List<ItemListViewModel>();
             _selectedItems = new List<ItemListViewModel>();
 
-            _expandableListAdapter = new MultiItemListExpandableAdapter(Context, _allItems, _selectedItems);
+            _expandableListAdapter = new MultiItemListExpandableAdapter(Context.ApplicationContext, _allItems, _selectedItems);
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
