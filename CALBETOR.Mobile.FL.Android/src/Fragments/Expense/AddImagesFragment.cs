@@ -85,7 +85,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Expense
 
             // The adapter shares the view model, which holds the image list, so the list and the
             // adapter cannot drift apart.
-            _adapter = new AddImagesAdapter(Context, _viewModel);
+            _adapter = new AddImagesAdapter(Context.ApplicationContext, _viewModel);
             _adapter.OnDeleteClick += Adapter_OnDeleteClick;
         }
 
