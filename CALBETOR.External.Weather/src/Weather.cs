@@ -156,9 +156,8 @@ public class WeatherService
     {
         Weather returnObject = new Weather();
 
-        // Any failure here is swallowed, including a missing location, a network error, bad JSON
-        // or a date string shorter than four characters. The caller then gets a Weather with
-        // default fields, so a failure looks the same as an empty observation.
+        // Any failure here reaches the caller, including a missing location, a network error, bad
+        // JSON or a date string shorter than four characters.
         try
         {
             weatherLocation = CheckLocationObject(weatherLocation);
@@ -174,6 +173,7 @@ public class WeatherService
         }
         catch(Exception)
         {
+            throw;
         }
 
         return returnObject;
@@ -376,7 +376,7 @@ public class WeatherService
         GoogleResponse userGeoLocation = JsonConvert.DeserializeObject<GoogleResponse>(DownloadFromURL(googleUrl));
 
         // Takes only the first geocoding result. An empty or missing results array throws, and the
-        // public methods swallow that exception.
+        // public methods pass that exception on.
         weatherLocation.Longitude = double.TryParse(userGeoLocation.results[0].geometry.location.lng, out longitude) ? longitude : 0;
         weatherLocation.Latitude = double.TryParse(userGeoLocation.results[0].geometry.location.lat, out latitude) ? latitude : 0;
 

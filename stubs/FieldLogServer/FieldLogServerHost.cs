@@ -158,8 +158,16 @@ namespace FieldLogServer
             api.MapGet("/Weather/WeatherCurrent", (HttpRequest request, string googleApiKey, double? latitude, double? longitude, string zipCode, bool? useGeolocationFirst) =>
             {
                 var service = WeatherServiceFor(request, googleApiKey);
-                var weather = service.GetCurrentWeather(new WeatherLocation { Latitude = latitude, Longitude = longitude, ZipCode = zipCode, UseGeolocationFirst = useGeolocationFirst ?? true });
-                return Identity.Json(WeatherRow(weather, ObservationDate(weather)));
+                try
+                {
+                    var weather = service.GetCurrentWeather(new WeatherLocation { Latitude = latitude, Longitude = longitude, ZipCode = zipCode, UseGeolocationFirst = useGeolocationFirst ?? true });
+                    return Identity.Json(WeatherRow(weather, ObservationDate(weather)));
+                }
+                catch (Exception ex)
+                {
+                    // No location, or the weather or geocoding service failed or had nothing for it.
+                    return Results.Problem(ex.Message, statusCode: StatusCodes.Status502BadGateway);
+                }
             });
             api.MapGet("/Weather/WeatherForecast", (HttpRequest request, string googleApiKey, double? latitude, double? longitude, string zipCode, bool? useGeolocationFirst) =>
             {

@@ -60,7 +60,7 @@ namespace CALBETOR.Tests.Server
         }
 
         [Fact]
-        public void CoordinatesAreUsedFirstWhenAskedAndAFarPointOrFailedLookupGivesAnEmptyReading()
+        public void CoordinatesAreUsedFirstWhenAskedAndAFarPointOrFailedLookupIsReported()
         {
             // Coordinates near Chicago reach the Chicago station, whatever the zip code says.
             var chicago = NewService().GetCurrentWeather(new WeatherLocation { ZipCode = "10001", Latitude = 41.88, Longitude = -87.62, UseGeolocationFirst = true });
@@ -68,11 +68,10 @@ namespace CALBETOR.Tests.Server
             Assert.Equal("wi-day-snow", chicago.Icon);
 
             // Anchorage is far from every seeded station, so the weather service has nothing for it.
-            Assert.Null(NewService().GetCurrentWeather(new WeatherLocation { Latitude = 61.2181, Longitude = -149.9003, UseGeolocationFirst = true }).Temperature);
+            Assert.ThrowsAny<Exception>(() => NewService().GetCurrentWeather(new WeatherLocation { Latitude = 61.2181, Longitude = -149.9003, UseGeolocationFirst = true }));
 
-            // Without a geocoding key the lookup is refused, which the client reports as no reading.
-            var refused = NewService(googleApiKey: "").GetCurrentWeather(new WeatherLocation { ZipCode = "10001" });
-            Assert.Null(refused.Temperature);
+            // Without a geocoding key the lookup is refused, which the client reports as a failure.
+            Assert.ThrowsAny<Exception>(() => NewService(googleApiKey: "").GetCurrentWeather(new WeatherLocation { ZipCode = "10001" }));
             Assert.Empty(NewService(googleApiKey: "").GetCurrentWeatherAndThreeDayForecast(new WeatherLocation { ZipCode = "10001" }));
         }
     }
