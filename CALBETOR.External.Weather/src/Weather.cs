@@ -183,8 +183,7 @@ public class WeatherService
     {
         List<Weather> returnObject = new List<Weather>();
 
-        // Same swallowing as the single-observation path. On failure the caller gets whatever
-        // entries were added before the exception, possibly an empty list.
+        // As on the single-observation path, any failure reaches the caller.
         try
         {
             weatherLocation = CheckLocationObject(weatherLocation);
@@ -226,6 +225,7 @@ public class WeatherService
         }
         catch (Exception)
         {
+            throw;
         }
 
         return returnObject;

@@ -172,10 +172,18 @@ namespace FieldLogServer
             api.MapGet("/Weather/WeatherForecast", (HttpRequest request, string googleApiKey, double? latitude, double? longitude, string zipCode, bool? useGeolocationFirst) =>
             {
                 var service = WeatherServiceFor(request, googleApiKey);
-                var list = service.GetCurrentWeatherAndThreeDayForecast(new WeatherLocation { Latitude = latitude, Longitude = longitude, ZipCode = zipCode, UseGeolocationFirst = useGeolocationFirst ?? true });
-                // The first entry is now; each forecast entry after it is the next day's daytime.
-                var today = list.Count > 0 ? ObservationDate(list[0]) ?? DateTime.UtcNow.Date : DateTime.UtcNow.Date;
-                return Identity.Json(new JArray(list.Select((w, i) => WeatherRow(w, i == 0 ? ObservationDate(w) : today.Date.AddDays(i)))));
+                try
+                {
+                    var list = service.GetCurrentWeatherAndThreeDayForecast(new WeatherLocation { Latitude = latitude, Longitude = longitude, ZipCode = zipCode, UseGeolocationFirst = useGeolocationFirst ?? true });
+                    // The first entry is now; each forecast entry after it is the next day's daytime.
+                    var today = list.Count > 0 ? ObservationDate(list[0]) ?? DateTime.UtcNow.Date : DateTime.UtcNow.Date;
+                    return Identity.Json(new JArray(list.Select((w, i) => WeatherRow(w, i == 0 ? ObservationDate(w) : today.Date.AddDays(i)))));
+                }
+                catch (Exception ex)
+                {
+                    // No location, or the weather or geocoding service failed or had nothing for it.
+                    return Results.Problem(ex.Message, statusCode: StatusCodes.Status502BadGateway);
+                }
             });
 
             // Geotagging

@@ -72,7 +72,7 @@ namespace CALBETOR.Tests.Server
 
             // Without a geocoding key the lookup is refused, which the client reports as a failure.
             Assert.ThrowsAny<Exception>(() => NewService(googleApiKey: "").GetCurrentWeather(new WeatherLocation { ZipCode = "10001" }));
-            Assert.Empty(NewService(googleApiKey: "").GetCurrentWeatherAndThreeDayForecast(new WeatherLocation { ZipCode = "10001" }));
+            Assert.ThrowsAny<Exception>(() => NewService(googleApiKey: "").GetCurrentWeatherAndThreeDayForecast(new WeatherLocation { ZipCode = "10001" }));
         }
     }
 }
