@@ -162,9 +162,9 @@ public class WeatherService
         {
             weatherLocation = CheckLocationObject(weatherLocation);
 
-            // Latitude and longitude are appended through the current culture's number formatting.
+            // Latitude and longitude are appended in the invariant culture's number formatting.
             // The HTTP endpoint is queried with FcstType=json.
-            var url = WeatherUrl + "?lat=" + weatherLocation.Latitude + "&lon=" + weatherLocation.Longitude + "&FcstType=json";
+            var url = WeatherUrl + "?lat=" + weatherLocation.Latitude?.ToString(CultureInfo.InvariantCulture) + "&lon=" + weatherLocation.Longitude?.ToString(CultureInfo.InvariantCulture) + "&FcstType=json";
 
             WeatherReturnObject weatherResponse = JsonConvert.DeserializeObject<WeatherReturnObject>(DownloadFromURL(url));
 
@@ -188,7 +188,7 @@ public class WeatherService
         {
             weatherLocation = CheckLocationObject(weatherLocation);
 
-            var url = WeatherUrl + "?lat=" + weatherLocation.Latitude + "&lon=" + weatherLocation.Longitude + "&FcstType=json";
+            var url = WeatherUrl + "?lat=" + weatherLocation.Latitude?.ToString(CultureInfo.InvariantCulture) + "&lon=" + weatherLocation.Longitude?.ToString(CultureInfo.InvariantCulture) + "&FcstType=json";
 
             WeatherReturnObject weatherResponse = JsonConvert.DeserializeObject<WeatherReturnObject>(DownloadFromURL(url));
 
@@ -377,8 +377,8 @@ public class WeatherService
 
         // Takes only the first geocoding result. An empty or missing results array throws, and the
         // public methods pass that exception on.
-        weatherLocation.Longitude = double.TryParse(userGeoLocation.results[0].geometry.location.lng, out longitude) ? longitude : 0;
-        weatherLocation.Latitude = double.TryParse(userGeoLocation.results[0].geometry.location.lat, out latitude) ? latitude : 0;
+        weatherLocation.Longitude = double.TryParse(userGeoLocation.results[0].geometry.location.lng, NumberStyles.Float, CultureInfo.InvariantCulture, out longitude) ? longitude : 0;
+        weatherLocation.Latitude = double.TryParse(userGeoLocation.results[0].geometry.location.lat, NumberStyles.Float, CultureInfo.InvariantCulture, out latitude) ? latitude : 0;
 
         return weatherLocation;
     }

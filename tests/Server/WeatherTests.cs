@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using CALBETOR.External.Weather;
 using Xunit;
@@ -47,6 +48,27 @@ namespace CALBETOR.Tests.Server
             Assert.Equal("wi-day-cloudy", weather.Icon);
             var stationNow = DateTime.UtcNow.AddHours(-5);
             Assert.Equal((stationNow.Month, stationNow.Day), (weather.Date.Month, weather.Date.Day));
+        }
+
+        [Fact]
+        public void ZipCodeIsGeocodedAndReadUnderACultureWhereTheDotGroupsDigits()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                var location = new WeatherLocation { ZipCode = "10001", UseGeolocationFirst = false };
+
+                var weather = NewService().GetCurrentWeather(location);
+
+                Assert.Equal(40.7506, location.Latitude);
+                Assert.Equal(-73.9972, location.Longitude);
+                Assert.Equal("41", weather.Temperature);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
