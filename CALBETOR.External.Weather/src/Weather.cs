@@ -251,9 +251,10 @@ public class WeatherService
         weather.Date = DateTime.MinValue;
 
         // Drops the last four characters of the observation date before parsing, for example a
-        // trailing zone token such as " EST". With NoCurrentDateDefault and no year in the format,
-        // the parsed date falls in year 1. If parsing fails, Date stays DateTime.MinValue.
-        if (DateTime.TryParseExact(weatherReturnObject.currentobservation.Date.Substring(0, weatherReturnObject.currentobservation.Date.Length - 4), "d MMM hh:mm tt", null, DateTimeStyles.NoCurrentDateDefault, out DateTime returnDate))
+        // trailing zone token such as " EST". The service writes English month names and am/pm and
+        // the hour without a leading zero, such as "17 Dec 9:53 am". With no year in the format,
+        // the parsed date falls in the current year. If parsing fails, Date stays DateTime.MinValue.
+        if (DateTime.TryParseExact(weatherReturnObject.currentobservation.Date.Substring(0, weatherReturnObject.currentobservation.Date.Length - 4), "d MMM h:mm tt", CultureInfo.InvariantCulture, DateTimeStyles.NoCurrentDateDefault, out DateTime returnDate))
         {
             weather.Date = returnDate;
         }

@@ -472,7 +472,7 @@ namespace FieldLogServer
                         ["name"] = station["Name"],
                         ["latitude"] = station["Latitude"],
                         ["longitude"] = station["Longitude"],
-                        ["Date"] = local.ToString("d MMM hh:mm ", CultureInfo.InvariantCulture) + local.ToString("tt", CultureInfo.InvariantCulture).ToLowerInvariant() + " " + station["TimeZone"],
+                        ["Date"] = local.ToString("d MMM h:mm ", CultureInfo.InvariantCulture) + local.ToString("tt", CultureInfo.InvariantCulture).ToLowerInvariant() + " " + station["TimeZone"],
                         ["Temp"] = observation["Temp"],
                         ["Dewp"] = observation["Dewp"],
                         ["Relh"] = observation["Relh"],

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using CALBETOR.External.Weather;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace CALBETOR.Tests.Server
@@ -64,11 +65,29 @@ namespace CALBETOR.Tests.Server
                 Assert.Equal(40.7506, location.Latitude);
                 Assert.Equal(-73.9972, location.Longitude);
                 Assert.Equal("41", weather.Temperature);
+                Assert.Equal(DateTime.Today.Year, weather.Date.Year);
             }
             finally
             {
                 CultureInfo.CurrentCulture = culture;
             }
+        }
+
+        [Fact]
+        public void AnObservationAtASingleDigitHourIsReadAsThisYearsDate()
+        {
+            // A copy of the Central Park station, far off, whose local time is now 9 in the morning.
+            var now = DateTime.UtcNow;
+            var station = _server.Store.Find("WeatherStation", "KNYC");
+            station["ID"] = "PHNL";
+            station["Latitude"] = 21.33;
+            station["Longitude"] = -157.94;
+            station["UtcOffsetHours"] = 9 - now.Hour;
+            _server.Store.Upsert("WeatherStation", station);
+
+            var weather = NewService().GetCurrentWeather(new WeatherLocation { Latitude = 21.33, Longitude = -157.94, UseGeolocationFirst = true });
+
+            Assert.Equal((now.Year, now.Month, now.Day, 9), (weather.Date.Year, weather.Date.Month, weather.Date.Day, weather.Date.Hour));
         }
 
         [Fact]
