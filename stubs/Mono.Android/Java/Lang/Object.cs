@@ -1,5 +1,6 @@
 // Stand-in for Java.Lang.Object of Mono.Android (the root of every Java-bound type), written from the app's callers.
 using System;
+using System.Collections.Concurrent;
 using System.Threading;
 using Android.Runtime;
 
@@ -25,7 +26,8 @@ namespace Java.Lang
 
         public virtual Type ThresholdType => GetType();
 
-        public Class Class => new Class(GetType());
+        /// <summary>As in Java, one Class object stands for each type.</summary>
+        public Class Class => Class.FromType(GetType());
 
         public void Dispose()
         {
@@ -50,10 +52,12 @@ namespace Java.Lang
 
     public sealed class Class : Object
     {
+        static readonly ConcurrentDictionary<Type, Class> classes = new ConcurrentDictionary<Type, Class>();
+
         public Class(Type type) { Type = type; }
         public Type Type { get; }
         public string Name => Type.FullName;
-        public static Class FromType(Type type) => new Class(type);
+        public static Class FromType(Type type) => classes.GetOrAdd(type, t => new Class(t));
         public override string ToString() => "class " + Type.FullName;
     }
 }
