@@ -293,14 +293,17 @@ namespace FieldLogServer
                 {
                     case "DailyLog":
                         return ReportPage("Daily Log",
-                            ReportTable(store, user, false, "Weather", "WeatherDate", "JobNo", "GeneralConditions", "Temperature", "WeatherNote") +
-                            ReportTable(store, user, false, "Note", "NoteDate", "JobNo", "Subject", "NoteText"));
+                            ReportTable(store, user, false, _ => true, "Weather", "WeatherDate", "JobNo", "GeneralConditions", "Temperature", "WeatherNote") +
+                            ReportTable(store, user, false, _ => true, "Note", "NoteDate", "JobNo", "Subject", "NoteText"));
                     case "SubmittedTime":
                         return ReportPage("Submitted Time",
-                            ReportTable(store, user, true, "Timecard", "TimecardDate", "JobNo", "PhaseNo", "CostCodeNo", "EarnTypeNo", "Hours"));
+                            ReportTable(store, user, true, _ => true, "Timecard", "TimecardDate", "JobNo", "PhaseNo", "CostCodeNo", "EarnTypeNo", "Hours"));
                     case "SubmittedPurchaseOrders":
                         return ReportPage("Submitted Purchase Orders",
-                            ReportTable(store, user, true, "PurchaseOrderHeader", "PurchaseOrderDate", "PurchaseOrderNumber", "JobNo", "VendorNo", "Amount"));
+                            ReportTable(store, user, true, _ => true, "PurchaseOrderHeader", "PurchaseOrderDate", "PurchaseOrderNumber", "JobNo", "VendorNo", "Amount"));
+                    case "SubmittedExpense":
+                        return ReportPage("Submitted Expenses",
+                            ReportTable(store, user, true, r => (int?)r["TimecardType"] == 2, "Timecard", "TimecardDate", "JobNo", "ExpenseCategoryID", "TCDescription", "Amount"));
                     default:
                         return Results.NotFound();
                 }
@@ -316,13 +319,14 @@ namespace FieldLogServer
         }
 
         /// <summary>
-        /// The user's rows of a table, oldest first, as an HTML table of the given columns: the submitted
-        /// ones, which the device sends as deleted from its own list, or all but those the user deleted.
+        /// The user's rows of a table that pass the filter, oldest first, as an HTML table of the given
+        /// columns: the submitted ones, which the device sends as deleted from its own list, or all but
+        /// those the user deleted.
         /// </summary>
-        private static string ReportTable(TableStore store, UserContext user, bool submitted, string table, params string[] columns)
+        private static string ReportTable(TableStore store, UserContext user, bool submitted, Func<JObject, bool> filter, string table, params string[] columns)
         {
             var rows = store.Rows(table)
-                .Where(r => (string)r["UserNo"] == user.UserName && (submitted ? UserContext.IsSubmitted(r) : UserContext.IsKept(r)))
+                .Where(r => (string)r["UserNo"] == user.UserName && (submitted ? UserContext.IsSubmitted(r) : UserContext.IsKept(r)) && filter(r))
                 .OrderBy(r => (string)r[columns[0]], StringComparer.Ordinal);
             var html = new StringBuilder("<table id=\"" + table + "\"><tr>");
             foreach (var column in columns)

@@ -7,6 +7,7 @@ namespace CALBETOR.Mobile.FL.Android.Enumerations
     {
         DailyLog,
         SubmittedTime,
-        SubmittedPurchaseOrders
+        SubmittedPurchaseOrders,
+        SubmittedExpense
     }
 }

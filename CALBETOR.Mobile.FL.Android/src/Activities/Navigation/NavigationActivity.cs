@@ -436,7 +436,7 @@ namespace CALBETOR.Mobile.FL.Android.Activities.Navigation
                         break;
 
                     case Resource.Id.submittedExpenseReports:
-                        transaction.Replace(_frameLayout.Id, ReportFragment.NewInstance(ReportType.SubmittedTime), ROOT_FRAGMENT_TAG);
+                        transaction.Replace(_frameLayout.Id, ReportFragment.NewInstance(ReportType.SubmittedExpense), ROOT_FRAGMENT_TAG);
                         break;
 
                     case Resource.Id.purchaseOrderReports:

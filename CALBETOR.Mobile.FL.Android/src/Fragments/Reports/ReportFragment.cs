@@ -148,7 +148,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Reports
             reportWebView.SetWebViewClient(webClient);
             string reportPath = string.Empty;
             string reportRoot = _preferenceService.GetApiEnvironment().FieldLogWeb;
-            // A ReportType outside these three cases leaves reportPath empty, so the site root is
+            // A ReportType outside these four cases leaves reportPath empty, so the site root is
             // loaded.
             switch (reportType)
             {
@@ -160,6 +160,9 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Reports
                     break;
                 case ReportType.SubmittedPurchaseOrders:
                     reportPath = Resources.GetString(Resource.String.Report_SubmittedPO_Path);
+                    break;
+                case ReportType.SubmittedExpense:
+                    reportPath = Resources.GetString(Resource.String.Report_SubmittedExpense_Path);
                     break;
             }
             // EscapeUriString leaves reserved characters such as '&' and '+' unescaped, so a token
