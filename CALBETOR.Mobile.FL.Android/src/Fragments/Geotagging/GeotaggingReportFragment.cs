@@ -116,7 +116,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
                 _job = JsonConvert.DeserializeObject<Jobs>(Arguments.GetString(GeotaggingReportActivity.IntentExtra.SelectedJob.ToString()));
                 if (_job.jobLocation != null)
                 {
-                    _jobLocation = new LatLng(Convert.ToDouble(_job.jobLocation.JobLatitude), Convert.ToDouble(_job.jobLocation.JobLongitude));
+                    _jobLocation = new LatLng(Convert.ToDouble(_job.jobLocation.JobLatitude, System.Globalization.CultureInfo.InvariantCulture), Convert.ToDouble(_job.jobLocation.JobLongitude, System.Globalization.CultureInfo.InvariantCulture));
                 }
             }
 

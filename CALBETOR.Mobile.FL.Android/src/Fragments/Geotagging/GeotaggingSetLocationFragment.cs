@@ -247,7 +247,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
 
         private void LoadJobLocationData()
         {
-            _mapCenter = new LatLng(Convert.ToDouble(_selectedJob.jobLocation.JobLatitude), Convert.ToDouble(_selectedJob.jobLocation.JobLongitude));
+            _mapCenter = new LatLng(Convert.ToDouble(_selectedJob.jobLocation.JobLatitude, System.Globalization.CultureInfo.InvariantCulture), Convert.ToDouble(_selectedJob.jobLocation.JobLongitude, System.Globalization.CultureInfo.InvariantCulture));
             _jobLocationLatLng = _mapCenter;
             _mapRadius = (double)_selectedJob.jobLocation.JobRadius;
         }
@@ -443,7 +443,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
         private async Task<LatLng> GetLatLngFromPLacesLocation(string key, string locationString)
         {
             var place = await _geotaggingService.GetLatLngFromAddressAsync(key, locationString);
-            return new LatLng(Convert.ToDouble(place.Lat), Convert.ToDouble(place.Lng));
+            return new LatLng(Convert.ToDouble(place.Lat, System.Globalization.CultureInfo.InvariantCulture), Convert.ToDouble(place.Lng, System.Globalization.CultureInfo.InvariantCulture));
         }
 
         private void CenterMapOnSelectedLocation(LatLng location)
@@ -686,8 +686,8 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
             // staff; a 100 m circle is saved as about 328.08 ft. This reads _drawnCircle, so the
             // marker and circle must have been added before a save.
             _mapRadius = _drawnCircle.Radius / _metersPerFoot;
-            _jobLocation = new JobLocation { JobNo = _selectedJob.job_no, JobLatitude = _jobLocationLatLng.Latitude.ToString(),
-                JobLongitude = _jobLocationLatLng.Longitude.ToString(), JobRadius = (decimal)_mapRadius };
+            _jobLocation = new JobLocation { JobNo = _selectedJob.job_no, JobLatitude = _jobLocationLatLng.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture),
+                JobLongitude = _jobLocationLatLng.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture), JobRadius = (decimal)_mapRadius };
 
             // After a save, cancelling the radius edit recenters on the saved job position.
             _mapCenter = _jobLocationLatLng;
