@@ -1,4 +1,5 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace CALBETOR.Tests.OnDevice
@@ -54,6 +55,16 @@ namespace CALBETOR.Tests.OnDevice
             Assert.Equal(new[] { "200", "300" }, Store.Rows("Timecard").Where(t => (string)t["GroupID"] == crew).Select(t => (string)t["EmployeeNo"]).OrderBy(e => e));
             Assert.Equal(2, Store.Rows("EquipmentGroupMember").Count(m => (string)m["EquipmentGroupID"] == (string)Store.Rows("EquipmentGroup").Single()["ID"]));
             Assert.Equal(2, Store.Rows("Equipment").Count);
+
+            // Another user's group comes with a sync; the field user may not delete it, so its row stays.
+            Store.Upsert("EmployeeGroup", new JObject { ["ID"] = "90", ["ClientRowID"] = 1, ["CompanyRowID"] = 1, ["EEGroupName"] = "Approver crew", ["UserID"] = 1 });
+            Device.Execute("item expandableListView " + Drawer("Sync"));
+            Device.Execute("item expandableListView " + Drawer("Settings"));
+            Device.Execute("item listView 1");
+            Device.Execute("swipe recyclerView 1 left");
+            var screen = Device.Execute("dialog positive");
+            Assert.Contains("#1 titleTextView=\"Approver crew\"", screen);
+            Assert.Contains("toast: Error deleting employee group", screen);
         }
 
         /// <summary>Each field opens its pick list; the first "All" entry is picked.</summary>

@@ -120,17 +120,19 @@ namespace CALBETOR.Mobile.FL.Android.Services.EmployeeGroups
         }
 
         /// <summary>
-        /// Exceptions are logged and not rethrown; the caller gets no signal of failure.
+        /// Exceptions are logged and not rethrown; the caller gets false.
         /// </summary>
-        public async Task DeleteEmployeeGroupAsync(CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings.Group group)
+        public async Task<bool> DeleteEmployeeGroupAsync(CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings.Group group)
         {
             try
             {
                 await _employeeGroupsBusiness.DeleteGroupDataByIDAsync(group.GroupID);
+                return true;
             }
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.Employee_Group_Deletion), "EmployeeGroupsService.DeleteEmployeeGroupAsync", ex, group);
+                return false;
             }
         }
 

@@ -14,6 +14,6 @@ namespace CALBETOR.Mobile.FL.Android.Services.EmployeeGroups
         Task<Group> GetEmployeeGroupByIDAsync(string groupID);
         Task<bool> CreateEmployeeGroupAsync(Group group);
         Task<bool> UpdateEmployeeGroupAsync(Group group);
-        Task DeleteEmployeeGroupAsync(Group group);
+        Task<bool> DeleteEmployeeGroupAsync(Group group);
     }
 }

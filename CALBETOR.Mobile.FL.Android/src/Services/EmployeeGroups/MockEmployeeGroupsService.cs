@@ -106,13 +106,13 @@ namespace CALBETOR.Mobile.FL.Android.Services.EmployeeGroups
         /// <summary>
         /// Removes by instance equality, not by GroupID, so an equal-ID copy stays in the list.
         /// </summary>
-        public async Task DeleteEmployeeGroupAsync(CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings.Group group)
+        public async Task<bool> DeleteEmployeeGroupAsync(CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings.Group group)
         {
             if (_employeeGroups.Contains(group))
             {
                 _employeeGroups.Remove(group);
             }
-            await Task.FromResult(true);
+            return await Task.FromResult(true);
         }
 
         public async Task InitializeAsync(DBOperations dBOperations)

@@ -122,17 +122,19 @@ namespace CALBETOR.Mobile.FL.Android.Services.EquipmentGroups
         }
 
         /// <summary>
-        /// Failures are only logged, so the caller cannot tell whether the delete happened.
+        /// Failures are logged and the caller gets false.
         /// </summary>
-        public async Task DeleteEquipmentGroupAsync(CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings.Group group)
+        public async Task<bool> DeleteEquipmentGroupAsync(CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings.Group group)
         {
             try
             {
                 await _equipmentGroupsBusiness.DeleteGroupDataByIDAsync(group.GroupID);
+                return true;
             }
             catch (Exception ex)
             {
                 await _logService.LogErrorAsync(global::Android.App.Application.Context.GetString(Resource.String.Equipment_Group_Deletion), "EquipmentGroupsService.DeleteEquipmentGroupAsync", ex, group);
+                return false;
             }
         }
 

@@ -14,6 +14,6 @@ namespace CALBETOR.Mobile.FL.Android.Services.EquipmentGroups
         Task<List<Group>> GetEquipmentGroupsAsync();
         Task<bool> CreateEquipmentGroupAsync(Group group);
         Task<bool> UpdateEquipmentGroupAsync(Group group);
-        Task DeleteEquipmentGroupAsync(Group group);
+        Task<bool> DeleteEquipmentGroupAsync(Group group);
     }
 }

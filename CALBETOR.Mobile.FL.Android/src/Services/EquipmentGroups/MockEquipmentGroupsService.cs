@@ -110,7 +110,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.EquipmentGroups
         /// Removal uses reference or Equals identity, not GroupID, so a copy with the same ID is
         /// not removed. Only the first equal entry goes.
         /// </summary>
-        public async Task DeleteEquipmentGroupAsync(CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings.Group group)
+        public async Task<bool> DeleteEquipmentGroupAsync(CALBETOR.Mobile.FL.CrossPlatform.Library.DomainModel.CloudStorage.Settings.Group group)
         {
             if (_equipmentGroups.Contains(group))
             {
@@ -118,6 +118,7 @@ namespace CALBETOR.Mobile.FL.Android.Services.EquipmentGroups
             }
             // Gives the method a real await so it completes asynchronously.
             await Task.Delay(1);
+            return true;
         }
 
         public async Task InitializeAsync(DBOperations dBOperations)

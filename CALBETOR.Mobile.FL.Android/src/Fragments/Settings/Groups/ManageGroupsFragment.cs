@@ -223,22 +223,34 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Settings.Groups
 
             dialog.OnDeleteClick += async (sender, args) =>
             {
+                var isSuccessful = false;
+
                 await LoadAsync(async () =>
                 {
                     switch (_groupType)
                     {
                         case GroupType.Employees:
-                            await _employeeGroupsService.DeleteEmployeeGroupAsync(group);
+                            isSuccessful = await _employeeGroupsService.DeleteEmployeeGroupAsync(group);
                             break;
                         case GroupType.Equipment:
-                            await _equipmentGroupsService.DeleteEquipmentGroupAsync(group);
+                            isSuccessful = await _equipmentGroupsService.DeleteEquipmentGroupAsync(group);
                             break;
                     }
 
-                    // The group is removed locally after the service call without checking any
-                    // result. The stored position is assumed to still match the list.
-                    _groups.Remove(group);
-                    _adapter.NotifyItemRemoved(position);
+                    // The group is removed locally only when the service deleted it. The stored
+                    // position is assumed to still match the list.
+                    if (isSuccessful)
+                    {
+                        _groups.Remove(group);
+                        _adapter.NotifyItemRemoved(position);
+                    }
+                    else
+                    {
+                        // As on cancel, rebinding the swiped row brings it back into view.
+                        _adapter.NotifyItemChanged(position);
+                        Toast.MakeText(global::Android.App.Application.Context, _groupType == GroupType.Employees ? Resource.String.Employee_Group_Deletion : Resource.String.Equipment_Group_Deletion,
+                            ToastLength.Short).Show();
+                    }
                 });
             };
 
