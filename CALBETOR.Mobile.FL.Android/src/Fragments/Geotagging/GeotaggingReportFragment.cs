@@ -604,7 +604,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
                 }
                 else if (_reportFilter.ShowPinsInsideJobArea || (!_reportFilter.ShowPinsInsideJobArea && item.IsClockInOutsideRadius))
                 {
-                    var position = new LatLng(Convert.ToDouble(item.ClockInLatitude), Convert.ToDouble(item.ClockInLongitude));
+                    var position = new LatLng(Convert.ToDouble(item.ClockInLatitude, System.Globalization.CultureInfo.InvariantCulture), Convert.ToDouble(item.ClockInLongitude, System.Globalization.CultureInfo.InvariantCulture));
                     var clockInItem = new ClusterItem
                     {
                         IsClockIn = true,
@@ -627,7 +627,7 @@ namespace CALBETOR.Mobile.FL.Android.Fragments.Geotagging
                 }
                 if (_reportFilter.ShowPinsInsideJobArea || (!_reportFilter.ShowPinsInsideJobArea && item.IsClockOutOutsideRadius))
                 {
-                    var position = new LatLng(Convert.ToDouble(item.ClockOutLatitude), Convert.ToDouble(item.ClockOutLongitude));
+                    var position = new LatLng(Convert.ToDouble(item.ClockOutLatitude, System.Globalization.CultureInfo.InvariantCulture), Convert.ToDouble(item.ClockOutLongitude, System.Globalization.CultureInfo.InvariantCulture));
                     var clockOutItem = new ClusterItem
                     {
                         IsClockIn = false,

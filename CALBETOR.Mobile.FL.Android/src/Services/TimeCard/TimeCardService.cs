@@ -281,8 +281,8 @@ namespace CALBETOR.Mobile.FL.Android.Services.TimeCard
                 {
                     var location = new TimecardLocation
                     {
-                        ClockInLatitude = result != null ? result.Latitude.ToString() : null,
-                        ClockInLongitude = result != null ? result.Longitude.ToString() : null,
+                        ClockInLatitude = result != null ? result.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture) : null,
+                        ClockInLongitude = result != null ? result.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture) : null,
                         ClockInFlag = result != null ? (int)TimecardLocationFlag.HighAccuracy : (int)TimecardLocationFlag.Unavailable
                     };
 
@@ -316,8 +316,8 @@ namespace CALBETOR.Mobile.FL.Android.Services.TimeCard
                         timeclock.TimecardLocation = new TimecardLocation() { ClockInFlag = (int)TimecardLocationFlag.Unavailable };
                     }
 
-                    timeclock.TimecardLocation.ClockOutLatitude = result != null ? result.Latitude.ToString() : null;
-                    timeclock.TimecardLocation.ClockOutLongitude = result != null ? result.Longitude.ToString() : null;
+                    timeclock.TimecardLocation.ClockOutLatitude = result != null ? result.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture) : null;
+                    timeclock.TimecardLocation.ClockOutLongitude = result != null ? result.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture) : null;
                     // Same flag rule as clock-in: HighAccuracy when coordinates were captured,
                     // Unavailable when they were not.
                     timeclock.TimecardLocation.ClockOutFlag = result != null ? (int)TimecardLocationFlag.HighAccuracy : (int)TimecardLocationFlag.Unavailable;
