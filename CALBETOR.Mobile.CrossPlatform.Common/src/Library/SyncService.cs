@@ -443,10 +443,10 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                             pushResponse = await PushData(_data);
                         }
 
-
+                        
                         // The counts are compared before local rows are deleted or flagged, so a
-                        // push that went offline in between (null) or came back short keeps them.
-                        if (pushResponse == null || _data.Count != pushResponse.Count)
+                        // push that came back short keeps them.
+                        if (_data.Count != pushResponse.Count)
                         {
                             throw new Exception("Something went wrong trying to push and delete data.");
                         }
@@ -486,14 +486,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                         {
                             pushResponse = await PushData(_data);
                         }
-
-                        // A push that went offline in between returns null; the local rows are
-                        // then kept for the next sync.
-                        if (pushResponse == null)
-                        {
-                            throw new Exception("Something went wrong trying to push and pull data.");
-                        }
-
+                        
                         // The pushed rows are removed and replaced by the server copies, so the
                         // server IDs and values take over from the local ones.
                         foreach (T d in _data)
@@ -600,24 +593,16 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                 {
                     _data = await _dbOperations.GetAsync<T>(m => m.IsSynced == false);
                     if (_data != null && _data.Count > 0)
-                    {
-                        List<T> pushResponse;
-
+                    {                        
                         if (_data.Count > maxSyncCount)
                         {
-                            pushResponse = await IterativePush(_data);
+                            await IterativePush(_data);
                         }
                         else
                         {
-                            pushResponse = await PushData(_data);
+                            await PushData(_data);
                         }
-
-                        // A push that went offline in between returns null; the rows stay unsynced.
-                        if (pushResponse == null)
-                        {
-                            throw new Exception("Something went wrong trying to push and keep data.");
-                        }
-
+                        
                         // Set all objects in data to ISSynced = true
                         _data = _data.Select(m => { m.IsSynced = true; return m; }).ToList();
                         await _dbOperations.SaveAsync<T>(_data, updateTimestamp: true);
@@ -651,11 +636,12 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
             {
                 if (IsOnline())
                 {
-                    // This returns null when offline; a failed post throws to the caller.
+                    // A failed post throws to the caller.
                     return await _apiService.PostData(localData, ApiPostRoute);
                 }
 
-                return null;
+                // Going offline in between also fails the push, so no caller takes it for success.
+                throw new Exception("The device went offline before the push.");
             }
             catch (Exception)
             {
@@ -697,7 +683,7 @@ namespace CALBETOR.Mobile.CrossPlatform.Common.Library
                     return returnListData;
                 }
 
-                return null;
+                throw new Exception("The device went offline before the push.");
             }
             catch (Exception)
             {
